@@ -1,0 +1,44 @@
+using PaintDotNet;
+using System;
+using System.Reflection;
+
+namespace EdgeDetectAndAffect3Effect {
+    /// <summary>
+    /// Reads the support details from the assembly's own attributes. Each lookup takes element [0],
+    /// so it throws if the attribute is absent.
+    /// </summary>
+    public class PluginSupportInfo : IPluginSupportInfo {
+        public string Author {
+            get {
+                return ((AssemblyCopyrightAttribute)this.GetType().Assembly.GetCustomAttributes(typeof(
+                    AssemblyCopyrightAttribute), false)[0]).Copyright;
+            }
+        }
+
+        public string Copyright {
+            get {
+                return ((AssemblyDescriptionAttribute)this.GetType().Assembly.GetCustomAttributes(typeof(
+                    AssemblyDescriptionAttribute), false)[0]).Description;
+            }
+        }
+
+        public string DisplayName {
+            get {
+                return ((AssemblyProductAttribute)this.GetType().Assembly.GetCustomAttributes(
+                    typeof(AssemblyProductAttribute), false)[0]).Product;
+            }
+        }
+
+        public Version Version {
+            get {
+                return this.GetType().Assembly.GetName().Version;
+            }
+        }
+
+        public Uri WebsiteUri {
+            get {
+                return new Uri("http://forums.getpaint.net/index.php?/topic/107395-fuzzy-edge-detector/");
+            }
+        }
+    }
+}
