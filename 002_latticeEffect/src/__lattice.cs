@@ -119,7 +119,7 @@ namespace __latticeEffect
 			// points map onto the picture.
 			Bitmap bmp = surface.CreateAliasedBitmap();
 			ImageResource imgRes = ImageResource.FromImage(bmp);
-			configUI.SetPropertyControlValue(PropertyNames.Amount2, ControlInfoPropertyNames.StaticImage, imgRes);
+			configUI.SetPropertyControlValue(PropertyNames.Amount2, ControlInfoPropertyNames.StaticImageUnderlay, imgRes);
 			//Amount3:
 			configUI.SetPropertyControlValue(PropertyNames.Amount3, ControlInfoPropertyNames.DisplayName, "Source Rotate");
 			//Amount4:

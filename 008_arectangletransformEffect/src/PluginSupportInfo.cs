@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using PaintDotNet;
 
 namespace a_rectangle_transformEffect
 {

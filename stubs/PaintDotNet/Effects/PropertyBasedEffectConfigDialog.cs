@@ -1,0 +1,107 @@
+// Stand-in for the host's IndirectUI dialog: a plain form with a label and a control per property, OK and Cancel.
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using PaintDotNet.IndirectUI;
+using PaintDotNet.PropertySystem;
+
+namespace PaintDotNet.Effects
+{
+    public sealed class PropertyBasedEffectConfigDialog : EffectConfigDialog
+    {
+        private readonly PropertyCollection props;
+
+        public PropertyBasedEffectConfigDialog(PropertyBasedEffect effect, PropertyCollection props, ControlInfo configUI, PropertyCollection windowProps)
+        {
+            Effect = effect;
+            this.props = props;
+            theEffectToken = new PropertyBasedEffectConfigToken(props);
+            Text = (string)windowProps[ControlInfoPropertyNames.WindowTitle].Value;
+            FormBorderStyle = (bool)windowProps[ControlInfoPropertyNames.WindowIsSizable].Value ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog;
+            AutoSize = true;
+            AutoSizeMode = AutoSizeMode.GrowAndShrink;
+
+            FlowLayoutPanel panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill, WrapContents = false };
+            foreach (PropertyControlInfo info in configUI.PropertyControls)
+            {
+                Property p = ((PropertyBasedEffectConfigToken)theEffectToken).Properties[info.Property.Name];
+                string caption = info.ControlProperties.TryGetValue(ControlInfoPropertyNames.DisplayName.ToString(), out object dn) ? dn as string : p.Name;
+                if (!string.IsNullOrEmpty(caption)) panel.Controls.Add(new Label { Text = caption, AutoSize = true });
+                Control c = CreateControl(p, info);
+                c.Enabled = !p.ReadOnly;
+                p.ReadOnlyChanged += (s, e) => c.Enabled = !p.ReadOnly;
+                panel.Controls.Add(c);
+            }
+
+            Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true };
+            buttons.Controls.Add(ok);
+            buttons.Controls.Add(cancel);
+            panel.Controls.Add(buttons);
+            Controls.Add(panel);
+            AcceptButton = ok;
+            CancelButton = cancel;
+        }
+
+        private Control CreateControl(Property p, PropertyControlInfo info)
+        {
+            EventHandler changed = (s, e) => FinishTokenUpdate();
+            switch (p)
+            {
+                case BooleanProperty b:
+                    {
+                        info.ControlProperties.TryGetValue(ControlInfoPropertyNames.Description.ToString(), out object desc);
+                        CheckBox cb = new CheckBox { Text = desc as string ?? string.Empty, Checked = b.Value, AutoSize = true, Name = p.Name };
+                        cb.CheckedChanged += (s, e) => { b.Value = cb.Checked; changed(s, e); };
+                        return cb;
+                    }
+                case StaticListChoiceProperty choice:
+                    {
+                        ComboBox combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 240, Name = p.Name };
+                        object[] values = choice.ValueChoices;
+                        foreach (object v in values) combo.Items.Add(info.GetValueDisplayName(v));
+                        combo.SelectedIndex = Array.IndexOf(values, choice.Value);
+                        combo.SelectedIndexChanged += (s, e) => { choice.Value = values[combo.SelectedIndex]; changed(s, e); };
+                        return combo;
+                    }
+                case StringProperty str:
+                    {
+                        TextBox tb = new TextBox { Text = str.Value, Width = 240, Multiline = info.ControlType == PropertyControlType.MultiLineTextBox, Name = p.Name };
+                        tb.TextChanged += (s, e) => { str.Value = tb.Text; changed(s, e); };
+                        return tb;
+                    }
+                case Int32Property i:
+                    return Number(p.Name, i.Value, i.MinValue, i.MaxValue, 0, v => { i.Value = (int)v; changed(null, EventArgs.Empty); });
+                case DoubleProperty d:
+                    return Number(p.Name, d.Value, d.MinValue, d.MaxValue, 4, v => { d.Value = (double)v; changed(null, EventArgs.Empty); });
+                case DoubleVectorProperty dv:
+                    {
+                        FlowLayoutPanel xy = new FlowLayoutPanel { AutoSize = true, Name = p.Name };
+                        xy.Controls.Add(Number(p.Name + ".X", dv.ValueX, dv.MinValueX, dv.MaxValueX, 4, v => { dv.ValueX = (double)v; changed(null, EventArgs.Empty); }));
+                        xy.Controls.Add(Number(p.Name + ".Y", dv.ValueY, dv.MinValueY, dv.MaxValueY, 4, v => { dv.ValueY = (double)v; changed(null, EventArgs.Empty); }));
+                        return xy;
+                    }
+                case Int32VectorProperty iv:
+                    {
+                        FlowLayoutPanel xy = new FlowLayoutPanel { AutoSize = true, Name = p.Name };
+                        xy.Controls.Add(Number(p.Name + ".X", iv.ValueX, iv.MinValueX, iv.MaxValueX, 0, v => { iv.ValueX = (int)v; changed(null, EventArgs.Empty); }));
+                        xy.Controls.Add(Number(p.Name + ".Y", iv.ValueY, iv.MinValueY, iv.MaxValueY, 0, v => { iv.ValueY = (int)v; changed(null, EventArgs.Empty); }));
+                        return xy;
+                    }
+                default:
+                    return new Label { Text = Convert.ToString(p.Value), AutoSize = true, Name = p.Name };
+            }
+        }
+
+        private static NumericUpDown Number(string name, double value, double min, double max, int decimals, Action<decimal> set)
+        {
+            decimal Dec(double v) => (decimal)Math.Max(-7.9e27, Math.Min(7.9e27, v));
+            NumericUpDown n = new NumericUpDown { Name = name, DecimalPlaces = decimals, Minimum = Dec(min), Maximum = Dec(max), Value = Dec(value), Width = 120 };
+            n.Increment = decimals == 0 ? 1 : 0.01m;
+            n.ValueChanged += (s, e) => set(n.Value);
+            return n;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// Stand-in: namespaces of the host's API that parts import while using nothing of them yet.
+namespace PaintDotNet.Rendering { internal static class NamespaceMarker { } }
+namespace PaintDotNet.SystemLayer { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Threading { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Imaging { internal static class NamespaceMarker { } }

@@ -1,0 +1,178 @@
+// Stand-in for the host program's effect and file handling: tokens, values, rendering in bands, PNG in and out.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using PaintDotNet;
+using PaintDotNet.Effects;
+using PaintDotNet.IO;
+using PaintDotNet.PropertySystem;
+
+namespace PdnHost
+{
+    public static class EffectHost
+    {
+        /// <summary>The token the host starts with: the property defaults, else the token its own dialog makes, else none.</summary>
+        public static EffectConfigToken CreateDefaultToken(Effect effect)
+        {
+            if (effect is PropertyBasedEffect pbe) return pbe.CreateDefaultToken();
+            if (!effect.CheckForEffectFlags(EffectFlags.Configurable)) return null;
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                if (dialog == null) return null;
+                dialog.Effect = effect;
+                return (EffectConfigToken)dialog.EffectToken?.Clone();
+            }
+        }
+
+        /// <summary>Sets a value on the token (or save token): a property of its PropertyCollection, else a field or property.</summary>
+        public static void SetValue(object token, string name, string text)
+        {
+            PropertyInfo propsInfo = token.GetType().GetProperty("Properties", BindingFlags.Public | BindingFlags.Instance);
+            if (propsInfo?.GetValue(token) is PropertyCollection props)
+            {
+                Property p = props.FindPropertyByName(name) ?? throw new ArgumentException("No property " + name);
+                p.Value = ParseForProperty(p, text);
+                return;
+            }
+            Type t = token.GetType();
+            const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase;
+            FieldInfo f = t.GetField(name, flags);
+            if (f != null) { f.SetValue(token, Parse(f.FieldType, text)); return; }
+            PropertyInfo pi = t.GetProperty(name, flags) ?? throw new ArgumentException("No field or property " + name + " on " + t.Name);
+            pi.SetValue(token, Parse(pi.PropertyType, text));
+        }
+
+        private static object ParseForProperty(Property p, string text)
+        {
+            switch (p)
+            {
+                case StaticListChoiceProperty choice:
+                    {
+                        object[] values = choice.ValueChoices;
+                        object match = values.FirstOrDefault(v => string.Equals(v.ToString(), text, StringComparison.OrdinalIgnoreCase));
+                        if (match != null) return match;
+                        if (int.TryParse(text, out int index) && index >= 0 && index < values.Length) return values[index];
+                        throw new ArgumentException(p.Name + ": choose one of " + string.Join(", ", values));
+                    }
+                case DoubleVectorProperty _:
+                    {
+                        double[] xy = text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+                        return Pair.Create(xy[0], xy[1]);
+                    }
+                case Int32VectorProperty _:
+                    {
+                        int[] xy = text.Split(',').Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+                        return Pair.Create(xy[0], xy[1]);
+                    }
+                case Int32Property _ when text.StartsWith("#"):
+                    return int.Parse(text.Substring(1), NumberStyles.HexNumber);
+                default:
+                    return Parse(p.ValueType, text);
+            }
+        }
+
+        /// <summary>Text to a value of the type: numbers in invariant culture, enums by name, colours as #RRGGBB or #AARRGGBB.</summary>
+        public static object Parse(Type type, string text)
+        {
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            if (type == typeof(ColorBgra)) return ColorBgra.FromColor(ParseColor(text));
+            if (type == typeof(Color)) return ParseColor(text);
+            if (type == typeof(bool) && (text == "0" || text == "1")) return text == "1";
+            if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+            return TypeDescriptor.GetConverter(type).ConvertFromInvariantString(text);
+        }
+
+        public static Color ParseColor(string text)
+        {
+            string hex = text.TrimStart('#');
+            uint v = uint.Parse(hex, NumberStyles.HexNumber);
+            return hex.Length <= 6 ? Color.FromArgb((int)(v | 0xff000000)) : Color.FromArgb((int)v);
+        }
+
+        /// <summary>The environment the host gives an effect: colours, the selection (null: all) and the source.</summary>
+        public static void SetEnvironment(Effect effect, Surface source, Rectangle? selection, ColorBgra primary, ColorBgra secondary)
+        {
+            PdnRegion region = selection.HasValue ? new PdnRegion(Rectangle.Intersect(selection.Value, source.Bounds)) : null;
+            effect.EnvironmentParameters = new EffectEnvironmentParameters(primary, secondary, 2.0f, region, source);
+        }
+
+        /// <summary>Does what the host does: the destination starts as a copy of the source, SetRenderInfo,
+        /// then Render over the selection cut into bands, one after another.</summary>
+        public static Surface Render(Effect effect, EffectConfigToken token, Surface source)
+        {
+            Surface dst = source.Clone();
+            using (RenderArgs dstArgs = new RenderArgs(dst))
+            using (RenderArgs srcArgs = new RenderArgs(source))
+            {
+                effect.SetRenderInfo(token, dstArgs, srcArgs);
+                Rectangle[] bands = Bands(effect.EnvironmentParameters.GetSelection(source.Bounds));
+                for (int i = 0; i < bands.Length; i++) effect.Render(token, dstArgs, srcArgs, bands, i, 1);
+            }
+            return dst;
+        }
+
+        /// <summary>The selection's rectangles cut into bands of at most 16 rows.</summary>
+        public static Rectangle[] Bands(PdnRegion selection)
+        {
+            return selection.GetRegionScansInt().SelectMany(r =>
+                Enumerable.Range(0, (r.Height + 15) / 16).Select(i => new Rectangle(r.X, r.Y + i * 16, r.Width, Math.Min(16, r.Height - i * 16)))).ToArray();
+        }
+
+        public static Surface LoadImage(string path)
+        {
+            using (Bitmap b = new Bitmap(path)) return Surface.CopyFromBitmap(b);
+        }
+
+        public static void SavePng(Surface surface, string path)
+        {
+            using (Bitmap b = new Bitmap(surface.Width, surface.Height, PixelFormat.Format32bppArgb))
+            {
+                BitmapData data = b.LockBits(new Rectangle(0, 0, b.Width, b.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+                unsafe
+                {
+                    for (int y = 0; y < surface.Height; y++)
+                        Buffer.MemoryCopy(surface.GetRowAddressUnchecked(y), (byte*)data.Scan0 + (long)y * data.Stride, surface.Width * 4L, surface.Width * 4L);
+                }
+                b.UnlockBits(data);
+                b.Save(path, ImageFormat.Png);
+            }
+        }
+
+        /// <summary>Loads a file through the file type, handing it the host's SiphonStream, and flattens it.</summary>
+        public static Surface Open(FileType fileType, string path)
+        {
+            using (FileStream fs = File.OpenRead(path))
+            using (SiphonStream input = new SiphonStream(fs))
+            using (Document doc = fileType.Load(input))
+            {
+                Surface s = new Surface(doc.Width, doc.Height);
+                doc.Flatten(s);
+                return s;
+            }
+        }
+
+        /// <summary>Saves a one-layer document made from the surface, with the file type's default save token and the given values.</summary>
+        public static void Save(FileType fileType, Surface image, string path, params string[] assignments)
+        {
+            SaveConfigToken token = fileType.CreateDefaultSaveConfigToken();
+            foreach (string a in assignments)
+            {
+                int eq = a.IndexOf('=');
+                SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
+            }
+            using (Document doc = new Document(image.Width, image.Height))
+            using (Surface scratch = new Surface(image.Width, image.Height))
+            using (FileStream fs = File.Create(path))
+            {
+                doc.Layers.Add(new BitmapLayer(image.Clone()) { Name = "Background" });
+                fileType.Save(doc, fs, token, scratch, (s, e) => { }, false);
+            }
+        }
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for the host program: its start. Loads the parts beside it and runs their effects and file types.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using PaintDotNet;
+using PaintDotNet.Effects;
+
+namespace PdnHost
+{
+    public static class Program
+    {
+        private const string Usage =
+@"usage:
+  PdnHost.exe list
+  PdnHost.exe run ""<effect name>"" in.png out.png [Name=Value ...] [--select x,y,w,h] [--primary #RRGGBB] [--secondary #RRGGBB]
+  PdnHost.exe dialog ""<effect name>"" in.png out.png [--select ...] [--primary ...] [--secondary ...]
+  PdnHost.exe open in.<ext> out.png
+  PdnHost.exe save in.png out.<ext> [Name=Value ...]";
+
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            try
+            {
+                if (args.Length == 0) { Console.Error.WriteLine(Usage); return 2; }
+                PluginLoader loader = new PluginLoader();
+                switch (args[0])
+                {
+                    case "list": return List(loader);
+                    case "run": return RunEffect(loader, args, false);
+                    case "dialog": return RunEffect(loader, args, true);
+                    case "open":
+                        EffectHost.SavePng(EffectHost.Open(loader.FindFileType(args[1], false), args[1]), args[2]);
+                        return 0;
+                    case "save":
+                        EffectHost.Save(loader.FindFileType(args[2], true), EffectHost.LoadImage(args[1]), args[2], args.Skip(3).ToArray());
+                        return 0;
+                    default: Console.Error.WriteLine(Usage); return 2;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("error: " + e);
+                return 1;
+            }
+        }
+
+        private static int List(PluginLoader loader)
+        {
+            foreach (Effect e in loader.Effects)
+            {
+                string menu = e.Category == EffectCategory.Adjustment ? "Adjustments" : "Effects" + (e.SubMenuName != null ? " > " + e.SubMenuName : "");
+                Console.WriteLine($"effect    {e.Name}\t[{menu}]\t{e.GetType().Assembly.GetName().Name}: {e.GetType().FullName}");
+            }
+            foreach (FileType f in loader.FileTypes)
+            {
+                string can = (f.SupportsLoading ? "load" : "") + (f.SupportsLoading && f.SupportsSaving ? "+" : "") + (f.SupportsSaving ? "save" : "");
+                Console.WriteLine($"filetype  {f.Name}\t[{string.Join(" ", f.Extensions)}] {can}\t{f.GetType().Assembly.GetName().Name}: {f.GetType().FullName}");
+            }
+            foreach (string err in loader.Errors) Console.WriteLine("not loaded: " + err);
+            return 0;
+        }
+
+        private static int RunEffect(PluginLoader loader, string[] args, bool showDialog)
+        {
+            Effect effect = loader.CreateEffect(args[1]);
+            Surface source = EffectHost.LoadImage(args[2]);
+            string outPath = args[3];
+            Rectangle? selection = null;
+            ColorBgra primary = ColorBgra.Black, secondary = ColorBgra.White;
+            List<string> assignments = new List<string>();
+            for (int i = 4; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--select":
+                        int[] r = args[++i].Split(',').Select(int.Parse).ToArray();
+                        selection = new Rectangle(r[0], r[1], r[2], r[3]);
+                        break;
+                    case "--primary": primary = ColorBgra.FromColor(EffectHost.ParseColor(args[++i])); break;
+                    case "--secondary": secondary = ColorBgra.FromColor(EffectHost.ParseColor(args[++i])); break;
+                    default: assignments.Add(args[i]); break;
+                }
+            }
+            EffectHost.SetEnvironment(effect, source, selection, primary, secondary);
+
+            EffectConfigToken token;
+            if (showDialog)
+            {
+                EffectConfigDialog dialog = effect.CreateConfigDialog();
+                if (dialog == null) { Console.Error.WriteLine(effect.Name + " has no dialog"); return 1; }
+                dialog.Effect = effect;
+                dialog.EffectSourceSurface = source;
+                Application.EnableVisualStyles();
+                if (dialog.ShowDialog() != DialogResult.OK) { Console.Error.WriteLine("cancelled"); return 3; }
+                token = dialog.EffectToken;
+            }
+            else token = EffectHost.CreateDefaultToken(effect);
+
+            foreach (string a in assignments)
+            {
+                int eq = a.IndexOf('=');
+                if (eq < 0 || token == null) throw new ArgumentException("can't set " + a + (token == null ? ": the effect has no settings" : ""));
+                EffectHost.SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
+            }
+
+            Surface dst = EffectHost.Render(effect, token, source);
+            EffectHost.SavePng(dst, outPath);
+            Console.WriteLine("wrote " + outPath);
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using PaintDotNet;
+using PaintDotNet.Effects;
+using PdnHost;
+
+namespace PluginTests
+{
+    /// <summary>Runs parts the way the host joins them: loaded from bin/ by the host's loader.</summary>
+    public static class TestHost
+    {
+        private static readonly Lazy<PluginLoader> loader = new Lazy<PluginLoader>(() => new PluginLoader());
+        public static PluginLoader Loader => loader.Value;
+
+        /// <summary>A surface whose pixels are given by f(x, y).</summary>
+        public static Surface Image(int width, int height, Func<int, int, ColorBgra> f)
+        {
+            Surface s = new Surface(width, height);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++) s[x, y] = f(x, y);
+            return s;
+        }
+
+        /// <summary>A gradient test image: R = 20x, G = 30y, B = 7(x+y), opaque.</summary>
+        public static Surface Gradient(int width = 8, int height = 8) =>
+            Image(width, height, (x, y) => ColorBgra.FromBgra((byte)(7 * (x + y)), (byte)(30 * y), (byte)(20 * x), 255));
+
+        /// <summary>Runs the effect named as the menu shows it, with its default token and the given values.</summary>
+        public static Surface Run(string effectName, Surface source, params string[] assignments) =>
+            Run(effectName, source, null, ColorBgra.Black, ColorBgra.White, assignments);
+
+        public static Surface Run(string effectName, Surface source, Rectangle? selection, ColorBgra primary, ColorBgra secondary, params string[] assignments)
+        {
+            Effect effect = Loader.CreateEffect(effectName);
+            EffectHost.SetEnvironment(effect, source, selection, primary, secondary);
+            EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
+            foreach (string a in assignments)
+            {
+                int eq = a.IndexOf('=');
+                EffectHost.SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
+            }
+            return EffectHost.Render(effect, token, source);
+        }
+    }
+}
