@@ -8,7 +8,7 @@ namespace AveragedColorBlur
     using System.Collections.Generic;
     using System.Drawing;
     using System.Reflection;
-    using PaintDotNet.UserBlendOps;
+    using static PaintDotNet.UserBlendOps;
 
     /// <summary>
     /// Paint.NET reads the plugin's author, version and website through this attribute.

@@ -268,7 +268,6 @@ namespace CondEffects
             // 
             // HSVCondBox
             // 
-            this.HSVCondBox.Controls.Add(this.RGBCondBox);
             this.HSVCondBox.Controls.Add(this.label15);
             this.HSVCondBox.Controls.Add(this.label14);
             this.HSVCondBox.Controls.Add(this.label13);
@@ -314,7 +313,7 @@ namespace CondEffects
             this.RGBCondBox.Controls.Add(this.label23);
             this.RGBCondBox.Controls.Add(this.label24);
             this.RGBCondBox.Controls.Add(this.red);
-            this.RGBCondBox.Location = new System.Drawing.Point(0, 0);
+            this.RGBCondBox.Location = new System.Drawing.Point(228, 64);
             this.RGBCondBox.Name = "RGBCondBox";
             this.RGBCondBox.Size = new System.Drawing.Size(227, 310);
             this.RGBCondBox.TabIndex = 41;
@@ -1204,6 +1203,7 @@ namespace CondEffects
             this.Controls.Add(this.btncond);
             this.Controls.Add(this.HelpBtn);
             this.Controls.Add(this.HSVCondBox);
+            this.Controls.Add(this.RGBCondBox);
             this.Controls.Add(this.cancelButton);
             this.Controls.Add(this.okButton);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -1214,6 +1214,7 @@ namespace CondEffects
             this.Controls.SetChildIndex(this.okButton, 0);
             this.Controls.SetChildIndex(this.cancelButton, 0);
             this.Controls.SetChildIndex(this.HSVCondBox, 0);
+            this.Controls.SetChildIndex(this.RGBCondBox, 0);
             this.Controls.SetChildIndex(this.HelpBtn, 0);
             this.Controls.SetChildIndex(this.btncond, 0);
             this.Controls.SetChildIndex(this.adj1, 0);
@@ -1486,8 +1487,8 @@ namespace CondEffects
             blue.ValueTo = (int)blueTo.Value;
         }
         /// <summary>
-        /// RGBCondBox sits inside HSVCondBox at (0,0) with the same size. Hiding HSVCondBox
-        /// therefore hides its child as well, so both boxes' Visible flags matter here.
+        /// RGBCondBox sits on the form at HSVCondBox's place with the same size, so only the box
+        /// of the chosen mode is shown.
         /// </summary>
         private void CondMode_SelectedIndexChanged(object sender, EventArgs e)
         {

@@ -17,6 +17,7 @@ namespace ExpandColorEffect {
         public Uri WebsiteUri { get { return new Uri("http://forums.getpaint.net/index.php?showtopic=111716"); } }
     }
 
+    [PluginSupportInfo(typeof(PluginSupportInfo))]
     public class ExpandColorEffectPlugin : PropertyBasedEffect {
         public static string StaticName {
             get {

@@ -34,6 +34,7 @@ namespace PaintDotNet
         public static ColorBgra FromUInt32(uint bgra) { ColorBgra c = new ColorBgra(); c.Bgra = bgra; return c; }
         public static ColorBgra FromOpaqueInt32(int bgr) => FromUInt32((uint)bgr | 0xff000000);
         public int ToOpaqueInt32() => (int)(Bgra & 0x00ffffff);
+        public static int ToOpaqueInt32(ColorBgra color) => color.ToOpaqueInt32();
 
         public static ColorBgra FromBgraClamped(int b, int g, int r, int a) => FromBgra(ClampToByte(b), ClampToByte(g), ClampToByte(r), ClampToByte(a));
         public static ColorBgra FromBgraClamped(float b, float g, float r, float a) => FromBgraClamped((int)Math.Round(b), (int)Math.Round(g), (int)Math.Round(r), (int)Math.Round(a));

@@ -3,3 +3,6 @@ namespace PaintDotNet.Rendering { internal static class NamespaceMarker { } }
 namespace PaintDotNet.SystemLayer { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Threading { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Imaging { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Data { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Controls { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Drawing { internal static class NamespaceMarker { } }

@@ -16,6 +16,7 @@ namespace PdnHost
         private readonly List<string> errors = new List<string>();
         private List<Effect> effects;
         private List<FileType> fileTypes;
+        private readonly object sync = new object();
 
         /// <summary>The folder that holds this program, and the parts beside it.</summary>
         public static string DefaultDirectory => Path.GetDirectoryName(new Uri(typeof(PluginLoader).Assembly.CodeBase).LocalPath);
@@ -49,16 +50,20 @@ namespace PdnHost
         {
             get
             {
-                if (effects != null) return effects;
-                effects = new List<Effect>();
-                foreach (Assembly a in assemblies)
-                    foreach (Type t in TypesOf(a).Where(t => typeof(Effect).IsAssignableFrom(t) && Creatable(t)))
-                    {
-                        try { effects.Add((Effect)Activator.CreateInstance(t)); }
-                        catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
-                    }
-                return effects;
+                lock (sync) return effects ?? (effects = FindEffects());
             }
+        }
+
+        private List<Effect> FindEffects()
+        {
+            List<Effect> effects = new List<Effect>();
+            foreach (Assembly a in assemblies)
+                foreach (Type t in TypesOf(a).Where(t => typeof(Effect).IsAssignableFrom(t) && Creatable(t)))
+                {
+                    try { effects.Add((Effect)Activator.CreateInstance(t)); }
+                    catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
+                }
+            return effects;
         }
 
         /// <summary>The file types: those the parts' factories hand out, then file type classes no factory made.</summary>
@@ -66,25 +71,29 @@ namespace PdnHost
         {
             get
             {
-                if (fileTypes != null) return fileTypes;
-                fileTypes = new List<FileType>();
-                foreach (Assembly a in assemblies)
-                {
-                    Type[] types = TypesOf(a).ToArray();
-                    foreach (Type t in types.Where(t => typeof(IFileTypeFactory).IsAssignableFrom(t) && Creatable(t)))
-                    {
-                        try { fileTypes.AddRange(((IFileTypeFactory)Activator.CreateInstance(t)).GetFileTypeInstances()); }
-                        catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
-                    }
-                    foreach (Type t in types.Where(t => typeof(FileType).IsAssignableFrom(t) && Creatable(t)))
-                    {
-                        if (fileTypes.Any(f => f.GetType() == t)) continue;
-                        try { fileTypes.Add((FileType)Activator.CreateInstance(t)); }
-                        catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
-                    }
-                }
-                return fileTypes;
+                lock (sync) return fileTypes ?? (fileTypes = FindFileTypes());
             }
+        }
+
+        private List<FileType> FindFileTypes()
+        {
+            List<FileType> fileTypes = new List<FileType>();
+            foreach (Assembly a in assemblies)
+            {
+                Type[] types = TypesOf(a).ToArray();
+                foreach (Type t in types.Where(t => typeof(IFileTypeFactory).IsAssignableFrom(t) && Creatable(t)))
+                {
+                    try { fileTypes.AddRange(((IFileTypeFactory)Activator.CreateInstance(t)).GetFileTypeInstances()); }
+                    catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
+                }
+                foreach (Type t in types.Where(t => typeof(FileType).IsAssignableFrom(t) && Creatable(t)))
+                {
+                    if (fileTypes.Any(f => f.GetType() == t)) continue;
+                    try { fileTypes.Add((FileType)Activator.CreateInstance(t)); }
+                    catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
+                }
+            }
+            return fileTypes;
         }
 
         /// <summary>A new instance of the effect with this menu name.</summary>

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
-using ControlLib;
 
 namespace ControlExtensions {
 	///////////////////////////////////////////////////////////////////////////////

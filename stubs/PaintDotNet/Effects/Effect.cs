@@ -11,6 +11,7 @@ namespace PaintDotNet.Effects
         protected Effect(string name, Image image) : this(name, image, null, EffectFlags.None) { }
         protected Effect(string name, Image image, string subMenuName) : this(name, image, subMenuName, EffectFlags.None) { }
         protected Effect(string name, Image image, EffectFlags flags) : this(name, image, null, flags) { }
+        protected Effect(string name, Image image, string subMenuName, EffectOptions options) : this(name, image, subMenuName, options?.Flags ?? EffectFlags.None) { }
 
         protected Effect(string name, Image image, string subMenuName, EffectFlags flags)
         {

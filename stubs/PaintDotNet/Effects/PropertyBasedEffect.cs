@@ -25,6 +25,7 @@ namespace PaintDotNet.Effects
     public abstract class PropertyBasedEffect : Effect
     {
         protected PropertyBasedEffect(string name, Image image, string subMenuName, EffectFlags flags) : base(name, image, subMenuName, flags) { }
+        protected PropertyBasedEffect(string name, Image image, string subMenuName, EffectOptions options) : base(name, image, subMenuName, options) { }
 
         public RenderArgs DstArgs { get; private set; }
         public RenderArgs SrcArgs { get; private set; }
@@ -81,6 +82,9 @@ namespace PaintDotNet.Effects
             SrcArgs = srcArgs;
             OnRender(rois, startIndex, length);
         }
+
+        /// <summary>Renders with the arguments the last SetRenderInfo gave (how one effect runs another).</summary>
+        public void Render(Rectangle[] rois, int startIndex, int length) => OnRender(rois, startIndex, length);
 
         protected abstract void OnRender(Rectangle[] renderRects, int startIndex, int length);
     }

@@ -1,0 +1,18 @@
+using PaintDotNet;
+using Xunit;
+
+namespace PluginTests
+{
+    public class P007APolarTestTests
+    {
+        [Fact]
+        public void RemapOfAUniformImageKeepsItsColour()
+        {
+            // Each column is an angle and each row a radius, both read from the source.
+            ColorBgra c = ColorBgra.FromBgra(30, 20, 10, 255);
+            Surface dst = TestHost.Run("Polar Kaleidoscope", TestHost.Image(12, 10, (x, y) => c));
+            for (int y = 0; y < 10; y++)
+                for (int x = 0; x < 12; x++) Assert.Equal(c, dst[x, y]);
+        }
+    }
+}
