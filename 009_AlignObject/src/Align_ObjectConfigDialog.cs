@@ -52,10 +52,10 @@ namespace Align_Object
             // Caption and place of each button, indexed by its btnClick number.
             string[] captions = { "Center", "Top Left", "Bottom Left", "Top Right", "Bottom Right", "Left", "Right", "Top", "Bottom",
                                   "Left", "Middle", "Right", "Top", "Middle", "Bottom", "In place" };
-            Point[] places = { new Point(95, 70), new Point(10, 30), new Point(10, 110), new Point(180, 30), new Point(180, 110),
-                               new Point(10, 70), new Point(180, 70), new Point(95, 30), new Point(95, 110),
-                               new Point(10, 175), new Point(95, 175), new Point(180, 175),
-                               new Point(280, 30), new Point(280, 70), new Point(280, 110), new Point(10, 215) };
+            Point[] places = { new Point(100, 70), new Point(10, 30), new Point(10, 110), new Point(190, 30), new Point(190, 110),
+                               new Point(10, 70), new Point(190, 70), new Point(100, 30), new Point(100, 110),
+                               new Point(10, 175), new Point(100, 175), new Point(190, 175),
+                               new Point(295, 30), new Point(295, 70), new Point(295, 110), new Point(10, 215) };
             this.positionButtons = new Button[captions.Length];
             this.SuspendLayout();
             for (int i = 0; i < captions.Length; i++)
@@ -65,21 +65,21 @@ namespace Align_Object
                 this.positionButtons[i].Name = "btn" + i;
                 this.positionButtons[i].Text = captions[i];
                 this.positionButtons[i].Location = places[i];
-                this.positionButtons[i].Size = new Size(80, 35);
+                this.positionButtons[i].Size = new Size(88, 35);
                 this.positionButtons[i].UseVisualStyleBackColor = false;
                 this.positionButtons[i].Click += (s, e) => { this.SelectPosition(position); FinishTokenUpdate(); };
                 this.Controls.Add(this.positionButtons[i]);
             }
             this.Controls.Add(new Label { Text = "Align inside the selection", Location = new Point(10, 10), AutoSize = true });
             this.Controls.Add(new Label { Text = "Horizontally only", Location = new Point(10, 155), AutoSize = true });
-            this.Controls.Add(new Label { Text = "Vertically only", Location = new Point(280, 10), AutoSize = true });
+            this.Controls.Add(new Label { Text = "Vertically only", Location = new Point(295, 10), AutoSize = true });
             // 
             // chkBoxTest
             // 
             this.chkBoxTest = new CheckBox();
             this.chkBoxTest.Name = "chkBoxTest";
             this.chkBoxTest.Text = "Make object opaque (In place only)";
-            this.chkBoxTest.Location = new Point(95, 223);
+            this.chkBoxTest.Location = new Point(105, 223);
             this.chkBoxTest.AutoSize = true;
             this.chkBoxTest.CheckedChanged += (s, e) => FinishTokenUpdate();
             // 
@@ -88,7 +88,7 @@ namespace Align_Object
             this.buttonOK = new Button();
             this.buttonOK.Name = "buttonOK";
             this.buttonOK.Text = "OK";
-            this.buttonOK.Location = new Point(200, 260);
+            this.buttonOK.Location = new Point(222, 260);
             this.buttonOK.Size = new Size(75, 27);
             this.buttonOK.Click += new EventHandler(this.buttonOK_Click);
             // 
@@ -97,7 +97,7 @@ namespace Align_Object
             this.buttonCancel = new Button();
             this.buttonCancel.Name = "buttonCancel";
             this.buttonCancel.Text = "Cancel";
-            this.buttonCancel.Location = new Point(285, 260);
+            this.buttonCancel.Location = new Point(308, 260);
             this.buttonCancel.Size = new Size(75, 27);
             this.buttonCancel.Click += new EventHandler(this.buttonCancel_Click);
             // 
@@ -105,7 +105,7 @@ namespace Align_Object
             // 
             this.AcceptButton = this.buttonOK;
             this.CancelButton = this.buttonCancel;
-            this.ClientSize = new Size(372, 297);
+            this.ClientSize = new Size(393, 297);
             this.Controls.Add(this.chkBoxTest);
             this.Controls.Add(this.buttonOK);
             this.Controls.Add(this.buttonCancel);

@@ -201,7 +201,7 @@ namespace BlurBlendEffect
             props[ControlInfoPropertyNames.WindowHelpContentType].Value = WindowHelpContentType.PlainText;
 
             //Add Credits
-            props[ControlInfoPropertyNames.Description].Value = (((" v1.1" + "\n") + "Copyright ©2018 by BriraRa" + "\n") + "All rights reserved.");
+            props[ControlInfoPropertyNames.WindowHelpContent].Value = (((" v1.1" + "\n") + "Copyright ©2018 by BriraRa" + "\n") + "All rights reserved.");
 
             base.OnCustomizeConfigUIWindowProperties(props);
         }

@@ -444,9 +444,9 @@ namespace ClipWarp
             {
                 //inside dest
                 if (X < 0) { X = 0; }
-                if (X >= W - 1) { X = (W - 1) - x; }
+                if (X >= W - 1) { X = W - 1; }
                 if (Y < 0) { Y = 0; }
-                if (Y >= H - 1) { Y = (H - 1) - y; }
+                if (Y >= H - 1) { Y = H - 1; }
             }
 
             // Samples still outside, as can happen with None, leave the source pixel's colour

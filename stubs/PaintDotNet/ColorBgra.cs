@@ -45,7 +45,7 @@ namespace PaintDotNet
         public Color ToColor() => Color.FromArgb(A, R, G, B);
 
         public static implicit operator Color(ColorBgra c) => c.ToColor();
-        public static explicit operator ColorBgra(Color c) => FromColor(c);
+        public static implicit operator ColorBgra(Color c) => FromColor(c);
 
         public ColorBgra NewAlpha(byte newA) => FromBgra(B, G, R, newA);
         public ColorBgra NewRed(byte v) => FromBgra(B, G, v, A);

@@ -48,6 +48,9 @@ namespace PaintDotNet
                 if (l.Visible && l is BitmapLayer bl) bl.RenderOnto(dst);
         }
 
+        /// <summary>Draws the flattened image into the surface of args.</summary>
+        public void Render(RenderArgs args) => Flatten(args.Surface);
+
         public void Dispose() { foreach (Layer l in Layers) l.Dispose(); }
     }
 

@@ -47,6 +47,11 @@ namespace PaintDotNet
         }
 
         public override string ToString() => $"({Hue}, {Saturation}, {Value})";
+
+        public static bool operator ==(HsvColor a, HsvColor b) => a.Hue == b.Hue && a.Saturation == b.Saturation && a.Value == b.Value;
+        public static bool operator !=(HsvColor a, HsvColor b) => !(a == b);
+        public override bool Equals(object obj) => obj is HsvColor other && this == other;
+        public override int GetHashCode() => (Hue * 101 + Saturation) * 101 + Value;
     }
 
     [Serializable]

@@ -6,3 +6,6 @@ namespace PaintDotNet.Imaging { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Data { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Controls { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Drawing { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Actions { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Collections { internal static class NamespaceMarker { } }
+namespace PaintDotNet.HistoryFootprints { internal static class NamespaceMarker { } }

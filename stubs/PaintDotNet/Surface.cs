@@ -115,11 +115,14 @@ namespace PaintDotNet
             return s;
         }
 
+        /// <summary>A 32bppArgb bitmap is read as it is (exact); any other is drawn onto one first.</summary>
         public void CopyFromGdipBitmap(Bitmap bitmap, bool highQuality)
         {
-            using (Bitmap copy = new Bitmap(bitmap.Width, bitmap.Height, PixelFormat.Format32bppArgb))
+            bool direct = bitmap.PixelFormat == PixelFormat.Format32bppArgb;
+            using (Bitmap drawn = direct ? null : new Bitmap(bitmap.Width, bitmap.Height, PixelFormat.Format32bppArgb))
             {
-                using (Graphics g = Graphics.FromImage(copy)) g.DrawImage(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+                Bitmap copy = drawn ?? bitmap;
+                if (!direct) using (Graphics g = Graphics.FromImage(copy)) g.DrawImage(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
                 BitmapData data = copy.LockBits(new Rectangle(0, 0, copy.Width, copy.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
                 try
                 {
@@ -134,10 +137,11 @@ namespace PaintDotNet
         public void CopyFromGdipImage(Image image) => CopyFromGdipImage(image, false);
         public void CopyFromGdipImage(Image image, bool highQuality)
         {
+            if (image is Bitmap bitmap) { CopyFromGdipBitmap(bitmap, highQuality); return; }
             using (Bitmap b = new Bitmap(image)) CopyFromGdipBitmap(b, highQuality);
         }
 
-        /// <summary>Bilinear sample; points outside the surface count as transparent black.</summary>
+        /// <summary>Bilinear sample with pixel (x, y) at the whole coordinates (x, y), as the parts read it; points outside the surface count as transparent black.</summary>
         public ColorBgra GetBilinearSample(float x, float y) => Sample(x, y, 0);
         public ColorBgra GetBilinearSample(float x, float y, bool premultiplied) => Sample(x, y, 0);
         public ColorBgra GetBilinearSampleClamped(float x, float y) => Sample(x, y, 1);
@@ -146,7 +150,7 @@ namespace PaintDotNet
         private ColorBgra Sample(float x, float y, int mode)
         {
             if (width == 0 || height == 0 || float.IsNaN(x) || float.IsNaN(y)) return ColorBgra.TransparentBlack;
-            float fx = x - 0.5f, fy = y - 0.5f;
+            float fx = x, fy = y;
             int x0 = (int)Math.Floor(fx), y0 = (int)Math.Floor(fy);
             float ax = fx - x0, ay = fy - y0;
             ColorBgra c00 = Fetch(x0, y0, mode), c10 = Fetch(x0 + 1, y0, mode), c01 = Fetch(x0, y0 + 1, mode), c11 = Fetch(x0 + 1, y0 + 1, mode);

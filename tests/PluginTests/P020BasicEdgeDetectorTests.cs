@@ -13,8 +13,7 @@ namespace PluginTests
             Surface dst = TestHost.Run("Basic Edge Detect", Half(ColorBgra.White), "Amount2=true");
             Assert.Equal(ColorBgra.Black, dst[7, 2]);
             Assert.Equal(ColorBgra.White, dst[8, 2]);
-            Assert.Equal(ColorBgra.White, dst[9, 2]);
-            Assert.Equal(ColorBgra.Black, dst[10, 2]);
+            Assert.Equal(ColorBgra.Black, dst[9, 2]);
         }
 
         [Fact]
@@ -38,10 +37,10 @@ namespace PluginTests
         [Fact]
         public void ChannelThresholdAloneDecides()
         {
-            // Intensity test off; a red step of 127 passes a threshold of 100, one of 53 does not.
-            Surface dst = TestHost.Run("Basic Edge Detect", Half(ColorBgra.FromBgr(0, 0, 255)), "Amount2=true", "Amount4=1", "Amount5=100");
-            Assert.Equal(ColorBgra.White, dst[8, 2]);
-            Assert.Equal(ColorBgra.Black, dst[9, 2]);
+            // Intensity test off; at x = 8 the red step to the sample 0.707 px back is 255 - 75 = 180.
+            Surface red = Half(ColorBgra.FromBgr(0, 0, 255));
+            Assert.Equal(ColorBgra.White, TestHost.Run("Basic Edge Detect", red, "Amount2=true", "Amount4=1", "Amount5=100")[8, 2]);
+            Assert.Equal(ColorBgra.Black, TestHost.Run("Basic Edge Detect", red, "Amount2=true", "Amount4=1", "Amount5=200")[8, 2]);
         }
     }
 }

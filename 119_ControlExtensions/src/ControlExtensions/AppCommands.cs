@@ -91,8 +91,23 @@ namespace ControlExtensions
         public delegate void AdaptMenuItemHandler(Enum commandId, ToolStripMenuItem tsmi);
         public AdaptMenuItemHandler AdaptMenuItem;
 
-        public delegate void CommandExecuteHandler(Enum commandId, bool key);
+        public delegate void CommandExecuteHandler(Enum commandId, bool key = false);
         public CommandExecuteHandler Execute;
+
+        /// <summary>
+        /// Debug key: the dialog reports the focused control.
+        /// </summary>
+        public const Keys Debug_ControlKey_Info = Keys.Control | Keys.Shift | Keys.Alt | Keys.I;
+
+        public void Define(Enum commandId, string commandTextId)
+        {
+            Define(commandId, commandTextId, Keys.None, '\0', null);
+        }
+
+        public void Define(Enum commandId, string commandTextId, Keys commandKeys)
+        {
+            Define(commandId, commandTextId, commandKeys, '\0', null);
+        }
 
         public void Define(Enum commandId, string commandTextId, Keys commandKeys, Image commandImage)
         {

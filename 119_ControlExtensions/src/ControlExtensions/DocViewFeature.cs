@@ -27,6 +27,14 @@ namespace ControlExtensions {
 		/// <summary>
 		/// All sets every one of the sixteen defined bits.
 		/// </summary>
-		All = 0xFFFF
+		All = 0xFFFF,
+
+		/// <summary>
+		/// Beyond the sixteen toggle bits: the zoom follows the view size (zoom to window), the
+		/// view smooths when it scales down, and a zoom below 1 keeps square pixels.
+		/// </summary>
+		BindBoundsToView = 0x10000,
+		HighQualityWhenScaleDown = 0x20000,
+		SmallerThan1EqualSquarePixel = 0x40000
 	}
 }

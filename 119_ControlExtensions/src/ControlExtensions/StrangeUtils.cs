@@ -22,6 +22,11 @@ namespace ControlExtensions {
 		// main app - [viewcontrol]
 		public Form HostedForm { get; set; }
 
+		// WndProcForm results: WM_IGNORE leaves the message to the form's own handling,
+		// IDC_INFO_ABOUT is the About item of the system menu.
+		public const uint WM_IGNORE = 0;
+		public const uint IDC_INFO_ABOUT = AppMenuStrip.SC_USER_ABOUT;
+
 		/// <summary>
 		/// The flags are combined into one bitmask for the system menu extension: 0x20 popup menu,
 		/// 0x40 fullscreen, 0x10 about. With all three set the value is 0x70.

@@ -1,6 +1,6 @@
 using PaintDotNet;
 using PaintDotNet.Effects;
-using PaintDotNet.UserBlendOps;
+using static PaintDotNet.UserBlendOps;
 using System;
 using System.Drawing;
 

@@ -24,6 +24,8 @@ namespace UtensilsPDN
         private int sliderSmallStep, sliderSmallStepsPerLargeStep, sliderLargeStep;
         private int upDownStep;
         private string checkBoxPrefix, nonCheckBoxSuffix;
+        private ColorBgra[] sliderColors;
+        private bool useExponentialScaleForNext;
         public ConfigureControls(PropertyBasedEffect pbEffect, PropertyCollection props)
         {
             this.pbEffect = pbEffect;
@@ -44,6 +46,9 @@ namespace UtensilsPDN
             // Null means no suffix is pending; SetControlName writes the description only when
             // this is not null.
             nonCheckBoxSuffix = null;
+            // Null means the sliders keep the host's colors.
+            sliderColors = null;
+            useExponentialScaleForNext = false;
         }
         public int DoubleSliderDecimalPlaces { get { return doubleSliderDecimalPlaces; } set { ClampDecimalPlaces(ref value); doubleSliderDecimalPlaces = value; doubleSliderPrecision = DecimalPlacesToPrecision(doubleSliderDecimalPlaces); } }
         public int AngleChooserDecimalPlaces { get { return angleChooserDecimalPlaces; } set { ClampDecimalPlaces(ref value); angleChooserDecimalPlaces = value; angleChooserPrecision = DecimalPlacesToPrecision(angleChooserDecimalPlaces); } }
@@ -73,6 +78,14 @@ namespace UtensilsPDN
         public string NonCheckBoxSuffix { get { return nonCheckBoxSuffix; } set { nonCheckBoxSuffix = value; } }
         public ControlInfo ControlInfo { get { return configUI; } }
         /// <summary>
+        /// The slider colors stay in force for every slider configured after they are set, like the
+        /// step and precision settings; the exponential scale is one-shot, used by the next double
+        /// slider only.
+        /// </summary>
+        public void SliderDecorationColors(ColorBgra[] colors) { sliderColors = colors; }
+        public void DoubleSliderUseExponentialScaleForNext() { useExponentialScaleForNext = true; }
+        private void SetSliderColors(object name) { if (sliderColors != null) { configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.SliderColors, sliderColors); } }
+        /// <summary>
         /// The description slot holds a one-shot suffix: it is applied to the next control
         /// configured and then reset to null, so each suffix must be set again right before the
         /// control it belongs to.
@@ -84,7 +97,7 @@ namespace UtensilsPDN
         /// empty, so later check boxes get no heading unless a new prefix is set.
         /// </summary>
         private void SetCheckBoxControlName(object name, string displayName) { configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.DisplayName, checkBoxPrefix); checkBoxPrefix = string.Empty; configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.Description, displayName); }
-        public void ConfigureIntegerSlider(object name, string displayName) { SetControlName(name, displayName); }
+        public void ConfigureIntegerSlider(object name, string displayName) { SetControlName(name, displayName); SetSliderColors(name); }
         public void ConfigureCheckBox(object name, string displayName) { SetCheckBoxControlName(name, displayName); }
         public void ConfigureColorWheel(object name, string displayName) { SetControlName(name, displayName); configUI.SetPropertyControlType(name, PropertyControlType.ColorWheel); }
         public void ConfigureAngleChooser(object name, string displayName) { SetControlName(name, displayName); configUI.SetPropertyControlType(name, PropertyControlType.AngleChooser); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.UpDownIncrement, angleChooserPrecision * upDownStep); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.DecimalPlaces, angleChooserDecimalPlaces); }
@@ -98,7 +111,7 @@ namespace UtensilsPDN
         /// With the default 2 places and small step 5, the slider moves 0.05 per small step, 0.25
         /// per large step and 0.01 per spinner click.
         /// </summary>
-        public void ConfigureDoubleSlider(object name, string displayName) { SetControlName(name, displayName); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.SliderSmallChange, doubleSliderPrecision * sliderSmallStep); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.SliderLargeChange, doubleSliderPrecision * sliderLargeStep); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.UpDownIncrement, doubleSliderPrecision * upDownStep); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.DecimalPlaces, doubleSliderDecimalPlaces); }
+        public void ConfigureDoubleSlider(object name, string displayName) { SetControlName(name, displayName); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.SliderSmallChange, doubleSliderPrecision * sliderSmallStep); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.SliderLargeChange, doubleSliderPrecision * sliderLargeStep); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.UpDownIncrement, doubleSliderPrecision * upDownStep); configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.DecimalPlaces, doubleSliderDecimalPlaces); SetSliderColors(name); if (useExponentialScaleForNext) { configUI.SetPropertyControlValue(name, ControlInfoPropertyNames.UseExponentialScale, true); useExponentialScaleForNext = false; } }
         /// <summary>
         /// Index i gets choices[i], so the order of the strings must match the order of the
         /// property's static list values. Extra strings past the list are not checked here.

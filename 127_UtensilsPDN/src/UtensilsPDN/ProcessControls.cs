@@ -1395,6 +1395,24 @@ namespace UtensilsPDN
             }
         }
 
+        /// <summary>
+        /// Colors the sliders configured after this call (Configure mode only).
+        /// </summary>
+        public void SliderDecorationColors(ColorBgra[] colors)
+        {
+            if (mode == Mode.Configure)
+                configureControls.SliderDecorationColors(colors);
+        }
+
+        /// <summary>
+        /// Gives the next double slider an exponential scale (Configure mode only).
+        /// </summary>
+        public void DoubleSliderUseExponentialScaleForNext()
+        {
+            if (mode == Mode.Configure)
+                configureControls.DoubleSliderUseExponentialScaleForNext();
+        }
+
         #endregion Misc member variables
     }
 }

@@ -24,6 +24,7 @@ namespace UtensilsPDN
         public static int HelpMenuHeight;
         public static object HelpMenuText;
         public static System.Drawing.Image Icon;
+        public static bool HasUserInterface = true;
     }
     
     /// <summary>
@@ -47,11 +48,21 @@ namespace UtensilsPDN
         public static Image StaticIcon
         { get { return UtensilsPDN.EffectInfo.Icon; } }
 
+        // The same settings as statics of the effect itself, the form other effects set them in.
+        protected static string MenuName { get { return EffectInfo.MenuName; } set { EffectInfo.MenuName = value; } }
+        protected static string TitleBarName { get { return EffectInfo.TitleBarName; } set { EffectInfo.TitleBarName = value; } }
+        protected static string Submenu { get { return EffectInfo.Submenu; } set { EffectInfo.Submenu = value; } }
+        protected static bool HasUserInterface { get { return EffectInfo.HasUserInterface; } set { EffectInfo.HasUserInterface = value; } }
+        protected static string Uri { get { return EffectInfo.Uri; } set { EffectInfo.Uri = value; } }
+        protected static int HelpMenuHeight { get { return EffectInfo.HelpMenuHeight; } set { EffectInfo.HelpMenuHeight = value; } }
+        protected static object HelpMenuText { get { return EffectInfo.HelpMenuText; } set { EffectInfo.HelpMenuText = value; } }
+        protected static Image Icon { get { return EffectInfo.Icon; } set { EffectInfo.Icon = value; } }
+
         /// <summary>
         /// The menu name, icon and submenu are taken from EffectInfo at construction time. Later
         /// changes to those fields do not affect an existing instance.
         /// </summary>
-        public PropertyBasedEffectEZ() : base(StaticName, StaticIcon, SubmenuName, EffectFlags.Configurable) { }
+        public PropertyBasedEffectEZ() : base(StaticName, StaticIcon, SubmenuName, EffectInfo.HasUserInterface ? EffectFlags.Configurable : EffectFlags.None) { }
 
         protected override void OnRender(Rectangle[] rois, int startIndex, int length)
         {

@@ -282,6 +282,31 @@ namespace ControlExtensions
             private set;
         }
 
+        /// <summary>
+        /// True keeps the strip shown; false shows it only while a menu is active.
+        /// </summary>
+        public bool ShowPermanent
+        {
+            get { return MenuBarVisible; }
+            set
+            {
+                MenuBarVisible = value;
+                Visible = value;
+            }
+        }
+
+        /// <summary>
+        /// The system commands that WndProcForm hands back to the form.
+        /// </summary>
+        public enum SystemCommandCodes
+        {
+            SC_MINIMIZE = AppMenuStrip.SC_MINIMIZE,
+            SC_MAXIMIZE = AppMenuStrip.SC_MAXIMIZE,
+            SC_CLOSE = 0xF060,
+            SC_RESTORE = AppMenuStrip.SC_RESTORE,
+            SC_FULLSCREEN = SC_USER_FULLSCREEN
+        }
+
         public AppMenuStrip(Form form)
             : base()
         {

@@ -37,7 +37,7 @@ namespace PaintDotNet.Effects
             {
                 theEffectToken = value;
                 OnEffectTokenChanged();
-                if (theEffectToken != null) InitDialogFromToken(theEffectToken);
+                if (theEffectToken != null) InitDialogFromToken((EffectConfigToken)theEffectToken.Clone());
             }
         }
 
@@ -60,7 +60,7 @@ namespace PaintDotNet.Effects
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            if (!initialized && theEffectToken != null) { initialized = true; InitDialogFromToken(theEffectToken); }
+            if (!initialized && theEffectToken != null) { initialized = true; InitDialogFromToken((EffectConfigToken)theEffectToken.Clone()); }
         }
     }
 

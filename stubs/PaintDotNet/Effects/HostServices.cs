@@ -9,6 +9,12 @@ namespace PaintDotNet
         public static readonly HostServices Instance = new HostServices();
         private readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
 
+        private HostServices()
+        {
+            Register<AppModel.IShellService>(new AppModel.ShellService());
+            Register<AppModel.IEnumLocalizerFactory>(new AppModel.EnumLocalizerFactory());
+        }
+
         public void Register<T>(T service) where T : class => services[typeof(T)] = service;
         public object GetService(Type serviceType) => services.TryGetValue(serviceType, out object s) ? s : null;
     }

@@ -116,6 +116,7 @@ namespace PaintDotNet.IndirectUI
                 case StaticListChoiceProperty _: return PropertyControlType.DropDown;
                 case DoubleVectorProperty _: return PropertyControlType.PanAndSlider;
                 case Int32VectorProperty _: return PropertyControlType.PanAndSlider;
+                case DoubleVector3Property _: return PropertyControlType.RollBallAndSliders;
                 default: return PropertyControlType.Slider;
             }
         }
@@ -131,7 +132,7 @@ namespace PaintDotNet.IndirectUI
                 case PropertyControlType.MultiLineTextBox: return p is StringProperty;
                 case PropertyControlType.AngleChooser: return p is DoubleProperty || p is Int32Property;
                 case PropertyControlType.ColorWheel: return p is Int32Property;
-                case PropertyControlType.Pan:
+                case PropertyControlType.Pan: return p is DoubleVectorProperty || p is Int32VectorProperty || p is DoubleVector3Property;
                 case PropertyControlType.PanAndSlider: return p is DoubleVectorProperty || p is Int32VectorProperty;
                 case PropertyControlType.Slider: return p is DoubleProperty || p is Int32Property || p is DoubleVectorProperty || p is Int32VectorProperty;
                 default: return true;

@@ -67,7 +67,7 @@ namespace System.Drawing.Imaging
         /// </summary>
         /// <param name="bitmap">     The bitmap image of pixels.</param>
         /// <returns>               MemoryStream of data on System.Windows.Forms.clipboard that can be pasted.</returns>
-        public static MemoryStream BitmapToDibStream(Bitmap bitmap)
+        public static MemoryStream BitmapToDibStream(this Bitmap bitmap)
         {
             return new MemoryStream(BitmapToDibBytes(bitmap));
         }
@@ -246,7 +246,7 @@ namespace System.Drawing.Imaging
         /// Both bitmaps are locked as 32bpp ARGB, so a source in another format is converted as it
         /// is read. The copy is a new bitmap owned by the caller.
         /// </summary>
-        public static unsafe Bitmap BgraClone(Bitmap original)
+        public static unsafe Bitmap BgraClone(this Bitmap original)
         {
             Bitmap copy = new Bitmap(original.Width, original.Height);
 

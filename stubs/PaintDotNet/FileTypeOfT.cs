@@ -1,0 +1,31 @@
+// Stand-in for the host's generic FileType<TToken, TWidget>: the typed save token and save widget of a file type.
+using System.IO;
+
+namespace PaintDotNet
+{
+    public abstract class FileType<TToken, TWidget> : FileType
+        where TToken : SaveConfigToken
+        where TWidget : SaveConfigWidget
+    {
+        protected FileType(string name, FileTypeFlags flags, string[] extensions) : base(name, flags, extensions) { }
+
+        protected sealed override SaveConfigToken OnCreateDefaultSaveConfigToken() => OnCreateDefaultSaveConfigTokenT();
+        protected abstract TToken OnCreateDefaultSaveConfigTokenT();
+
+        /// <summary>The save options panel, filled from the default token.</summary>
+        public TWidget CreateSaveConfigWidgetT()
+        {
+            TWidget widget = OnCreateSaveConfigWidgetT();
+            widget.Token = CreateDefaultSaveConfigToken();
+            return widget;
+        }
+
+        protected abstract TWidget OnCreateSaveConfigWidgetT();
+
+        protected sealed override void OnSave(Document input, Stream output, SaveConfigToken token, Surface scratchSurface, ProgressEventHandler callback)
+            => OnSaveT(input, output, (TToken)token, scratchSurface, callback);
+
+        protected virtual void OnSaveT(Document input, Stream output, TToken token, Surface scratchSurface, ProgressEventHandler progressCallback)
+            => throw new System.NotSupportedException();
+    }
+}
