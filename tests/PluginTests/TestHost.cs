@@ -4,6 +4,10 @@ using System.Linq;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PdnHost;
+using Xunit;
+
+// GDI+ under Mono (libgdiplus, fontconfig) is not safe to drive from several threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PluginTests
 {
