@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using PaintDotNet;
-using System.Windows;
+using System.Windows.Forms;
 using DicomFileType;
 
 namespace DicomFileType

@@ -7,7 +7,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using EdgeExpanderEffect.Properties;
-using EffectHelpMenu;
+using UtensilsPDN;
+using EffectHelpMenu = UtensilsPDN;
 
 namespace EdgeExpanderEffect {
     [PluginSupportInfo(typeof(PluginSupportInfo), DisplayName = "Edge Expander")]

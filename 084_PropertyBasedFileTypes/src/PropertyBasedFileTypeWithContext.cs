@@ -1,6 +1,7 @@
 namespace PropertyBasedFileTypes
 {
     using System;
+    using System.Reflection;
     using PaintDotNet;
     using System.ComponentModel;
     using System.Diagnostics;

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Media;
 using System.Windows.Forms;
+using EffectHelpMenu = UtensilsPDN;
 
 namespace TextureSmootherEffect
 {

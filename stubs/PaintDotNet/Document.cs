@@ -25,6 +25,7 @@ namespace PaintDotNet
         public Size Size => new Size(Width, Height);
         public Rectangle Bounds => new Rectangle(0, 0, Width, Height);
         public LayerList Layers { get; }
+        public Metadata Metadata { get; } = new Metadata();
         public MeasurementUnit DpuUnit { get; set; } = MeasurementUnit.Inch;
         public double DpuX { get; set; } = DefaultDpi;
         public double DpuY { get; set; } = DefaultDpi;
@@ -35,7 +36,7 @@ namespace PaintDotNet
             if (image == null) throw new ArgumentNullException(nameof(image));
             Document doc = new Document(image.Width, image.Height);
             BitmapLayer layer = new BitmapLayer(image.Width, image.Height) { Name = "Background" };
-            layer.Surface.CopyFromGdipImage(image);
+            layer.Surface.CopyFromGdipImage(image, false);
             doc.Layers.Add(layer);
             return doc;
         }
@@ -82,10 +83,21 @@ namespace PaintDotNet
         public override int Width => Surface.Width;
         public override int Height => Surface.Height;
 
-        /// <summary>Blends this layer (with its opacity) over dst.</summary>
+        /// <summary>The blend mode the layer is drawn with (normal unless set).</summary>
+        public UserBlendOp BlendOp { get; private set; } = new UserBlendOps.NormalBlendOp();
+        public void SetBlendOp(UserBlendOp blendOp) => BlendOp = blendOp ?? new UserBlendOps.NormalBlendOp();
+
+        /// <summary>Blends this layer (with its opacity and blend mode) over dst.</summary>
         public unsafe void RenderOnto(Surface dst)
         {
             int w = Math.Min(Surface.Width, dst.Width), h = Math.Min(Surface.Height, dst.Height);
+            if (!(BlendOp is UserBlendOps.NormalBlendOp))
+            {
+                BinaryPixelOp op = LayerBlendModeUtil.CreateCompositionOp((LayerBlendMode)Array.IndexOf(UserBlendOps.GetBlendOps(), BlendOp.GetType()), Opacity);
+                for (int y = 0; y < h; y++)
+                    for (int x = 0; x < w; x++) *dst.GetPointAddressUnchecked(x, y) = op.Apply(dst.GetPointUnchecked(x, y), Surface.GetPointUnchecked(x, y));
+                return;
+            }
             for (int y = 0; y < h; y++)
                 for (int x = 0; x < w; x++)
                 {

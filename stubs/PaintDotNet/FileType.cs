@@ -18,6 +18,8 @@ namespace PaintDotNet
 
     public abstract class SaveConfigToken : ICloneable
     {
+        protected SaveConfigToken() { }
+        protected SaveConfigToken(SaveConfigToken copyMe) { }
         public abstract object Clone();
         public virtual void Validate() { }
     }

@@ -12,14 +12,6 @@ namespace PaintDotNet
         protected sealed override SaveConfigToken OnCreateDefaultSaveConfigToken() => OnCreateDefaultSaveConfigTokenT();
         protected abstract TToken OnCreateDefaultSaveConfigTokenT();
 
-        /// <summary>The save options panel, filled from the default token.</summary>
-        public TWidget CreateSaveConfigWidgetT()
-        {
-            TWidget widget = OnCreateSaveConfigWidgetT();
-            widget.Token = CreateDefaultSaveConfigToken();
-            return widget;
-        }
-
         protected abstract TWidget OnCreateSaveConfigWidgetT();
 
         protected sealed override void OnSave(Document input, Stream output, SaveConfigToken token, Surface scratchSurface, ProgressEventHandler callback)

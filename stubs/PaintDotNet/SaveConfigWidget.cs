@@ -1,4 +1,4 @@
-// Stand-in for the host's SaveConfigWidget: the panel of a file type's save options, which makes its token.
+// Stand-in for the host's SaveConfigWidget: the panel of a file type's save options.
 using System.Windows.Forms;
 
 namespace PaintDotNet
@@ -10,26 +10,14 @@ namespace PaintDotNet
         public SaveConfigWidget(FileType fileType) { FileType = fileType; }
 
         public FileType FileType { get; }
-
-        /// <summary>The token the widget shows: set fills the widget from it, get makes one from the widget.</summary>
-        public SaveConfigToken Token
-        {
-            get => OnCreateToken();
-            set => OnInitFromToken(value);
-        }
-
-        protected virtual SaveConfigToken OnCreateToken() => null;
-        protected virtual void OnInitFromToken(SaveConfigToken token) { }
     }
 
+    /// <summary>The typed panel: it fills itself from a token and makes a token from its state.</summary>
     public abstract class SaveConfigWidget<TFileType, TToken> : SaveConfigWidget
         where TFileType : FileType
         where TToken : SaveConfigToken
     {
         protected SaveConfigWidget(FileType fileType) : base(fileType) { }
-
-        protected sealed override SaveConfigToken OnCreateToken() => CreateTokenFromWidget();
-        protected sealed override void OnInitFromToken(SaveConfigToken token) => InitWidgetFromToken((TToken)token);
 
         protected abstract TToken CreateTokenFromWidget();
         protected abstract void InitWidgetFromToken(TToken sourceToken);

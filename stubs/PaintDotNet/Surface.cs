@@ -115,6 +115,19 @@ namespace PaintDotNet
             return s;
         }
 
+        /// <summary>With detectDishonestAlpha, a bitmap whose alpha is 0 everywhere (alpha it does not really carry) is made opaque.</summary>
+        public static Surface CopyFromBitmap(Bitmap bitmap, bool detectDishonestAlpha)
+        {
+            Surface s = CopyFromBitmap(bitmap);
+            bool noAlpha = detectDishonestAlpha;
+            for (int y = 0; y < s.Height && noAlpha; y++)
+                for (int x = 0; x < s.Width && noAlpha; x++) noAlpha = s[x, y].A == 0;
+            if (noAlpha)
+                for (int y = 0; y < s.Height; y++)
+                    for (int x = 0; x < s.Width; x++) s[x, y] = s[x, y].NewAlpha(255);
+            return s;
+        }
+
         /// <summary>A 32bppArgb bitmap is read as it is (exact); any other is drawn onto one first.</summary>
         public void CopyFromGdipBitmap(Bitmap bitmap, bool highQuality)
         {
@@ -134,7 +147,14 @@ namespace PaintDotNet
             }
         }
 
-        public void CopyFromGdipImage(Image image) => CopyFromGdipImage(image, false);
+        /// <summary>A new surface holding the image's pixels.</summary>
+        public static Surface CopyFromGdipImage(Image image)
+        {
+            Surface s = new Surface(image.Width, image.Height);
+            s.CopyFromGdipImage(image, false);
+            return s;
+        }
+
         public void CopyFromGdipImage(Image image, bool highQuality)
         {
             if (image is Bitmap bitmap) { CopyFromGdipBitmap(bitmap, highQuality); return; }

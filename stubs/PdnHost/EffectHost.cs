@@ -29,7 +29,8 @@ namespace PdnHost
             }
         }
 
-        /// <summary>Sets a value on the token (or save token): a property of its PropertyCollection, else a field or property.</summary>
+        /// <summary>Sets a value on the token (or save token): a property of its PropertyCollection, else a key of a dictionary
+        /// of values it holds, else a field or property.</summary>
         public static void SetValue(object token, string name, string text)
         {
             PropertyInfo propsInfo = token.GetType().GetProperty("Properties", BindingFlags.Public | BindingFlags.Instance);
@@ -38,6 +39,16 @@ namespace PdnHost
                 Property p = props.FindPropertyByName(name) ?? throw new ArgumentException("No property " + name);
                 p.Value = ParseForProperty(p, text);
                 return;
+            }
+            // A token that keeps its values in a dictionary by key: the text parsed to the type of the value there.
+            foreach (PropertyInfo dictInfo in token.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (dictInfo.GetIndexParameters().Length == 0 && dictInfo.GetValue(token) is System.Collections.Generic.IDictionary<string, object> items
+                    && items.TryGetValue(name, out object old) && old != null)
+                {
+                    items[name] = old is int && text.StartsWith("#") ? ParseColor(text).ToArgb() : Parse(old.GetType(), text);
+                    return;
+                }
             }
             Type t = token.GetType();
             const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase;
@@ -100,6 +111,22 @@ namespace PdnHost
         {
             PdnRegion region = selection.HasValue ? new PdnRegion(Rectangle.Intersect(selection.Value, source.Bounds)) : null;
             effect.EnvironmentParameters = new EffectEnvironmentParameters(primary, secondary, 2.0f, region, source);
+        }
+
+        /// <summary>Puts the image on the clipboard as the host's Copy does: as a bitmap and as a PNG stream.</summary>
+        public static void CopyToClipboard(Surface image)
+        {
+            Bitmap bitmap;
+            using (Bitmap alias = image.CreateAliasedBitmap()) bitmap = new Bitmap(alias);
+            MemoryStream png = new MemoryStream();
+            bitmap.Save(png, ImageFormat.Png);
+            System.Windows.Forms.DataObject data = new System.Windows.Forms.DataObject();
+            data.SetData(bitmap);
+            data.SetData("PNG", false, png);
+            System.Threading.Thread sta = new System.Threading.Thread(() => System.Windows.Forms.Clipboard.SetDataObject(data));
+            sta.SetApartmentState(System.Threading.ApartmentState.STA);
+            sta.Start();
+            sta.Join();
         }
 
         /// <summary>Does what the host does: the destination starts as a copy of the source, SetRenderInfo,

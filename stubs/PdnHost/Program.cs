@@ -14,7 +14,7 @@ namespace PdnHost
         private const string Usage =
 @"usage:
   PdnHost.exe list
-  PdnHost.exe run ""<effect name>"" in.png out.png [Name=Value ...] [--select x,y,w,h] [--primary #RRGGBB] [--secondary #RRGGBB]
+  PdnHost.exe run ""<effect name>"" in.png out.png [Name=Value ...] [--select x,y,w,h] [--primary #RRGGBB] [--secondary #RRGGBB] [--clipboard img.png]
   PdnHost.exe dialog ""<effect name>"" in.png out.png [--select ...] [--primary ...] [--secondary ...]
   PdnHost.exe open in.<ext> out.png
   PdnHost.exe save in.png out.<ext> [Name=Value ...]";
@@ -81,6 +81,7 @@ namespace PdnHost
                         break;
                     case "--primary": primary = ColorBgra.FromColor(EffectHost.ParseColor(args[++i])); break;
                     case "--secondary": secondary = ColorBgra.FromColor(EffectHost.ParseColor(args[++i])); break;
+                    case "--clipboard": EffectHost.CopyToClipboard(EffectHost.LoadImage(args[++i])); break;
                     default: assignments.Add(args[i]); break;
                 }
             }

@@ -9,3 +9,6 @@ void OutputDebugStringW(const uint16_t *text)
     for (; *text; text++) fputc(*text < 0x80 ? (int)*text : '?', stderr);
     fputc('\n', stderr);
 }
+
+/* GetModuleHandle: there are no Windows modules here, so "not found" (0); callers take their fallback. */
+void *GetModuleHandle(const void *moduleName) { return 0; }

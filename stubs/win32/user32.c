@@ -21,3 +21,5 @@ int FlashWindowEx(void *info) { return 0; }
 short GetKeyState(int key) { return 0; }
 /* No keyboard layout: no key produces the character. */
 unsigned short VkKeyScanW(uint16_t ch) { return 0xFFFF; }
+/* No string tables: LoadString finds nothing (0 characters copied), so callers use their default text. */
+int LoadString(HANDLE instance, unsigned int id, void *buffer, int bufferMax) { return 0; }

@@ -14,7 +14,11 @@ namespace Average_Object_Color
     [EffectCategory(EffectCategory.Effect)]
     public class EffectPlugin : PropertyBasedEffectEZ
 	{
-		static EffectPlugin()
+		// EffectInfo is shared by every effect built on PropertyBasedEffectEZ, so each new instance sets
+		// it to this effect's settings: field initializers run before the base constructor reads it.
+		private readonly bool effectInfoSet = SetEffectInfo();
+
+		static bool SetEffectInfo()
 		{
 			MenuName = "Average Object Color";
 			TitleBarName = "Average Object Color";
@@ -24,6 +28,7 @@ namespace Average_Object_Color
             HelpMenuHeight = 280;
             HelpMenuText = Properties.Resources.Help;
             Icon = Properties.Resources.Icon;
+            return true;
 		}
 
         // Parameter fields

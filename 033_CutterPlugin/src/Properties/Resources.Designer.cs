@@ -56,72 +56,72 @@ namespace CutterPlugin.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        ///   Looks up a localized resource of type System.Windows.Forms.Cursor.
         /// </summary>
-        internal static System.Drawing.Icon CursorArrow {
+        internal static System.Windows.Forms.Cursor CursorArrow {
             get {
                 object obj = ResourceManager.GetObject("CursorArrow", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
+                return ((System.Windows.Forms.Cursor)(obj));
             }
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        ///   Looks up a localized resource of type System.Windows.Forms.Cursor.
         /// </summary>
-        internal static System.Drawing.Icon CursorCutter {
+        internal static System.Windows.Forms.Cursor CursorCutter {
             get {
                 object obj = ResourceManager.GetObject("CursorCutter", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
+                return ((System.Windows.Forms.Cursor)(obj));
             }
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        ///   Looks up a localized resource of type System.Windows.Forms.Cursor.
         /// </summary>
-        internal static System.Drawing.Icon CursorMove {
+        internal static System.Windows.Forms.Cursor CursorMove {
             get {
                 object obj = ResourceManager.GetObject("CursorMove", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
+                return ((System.Windows.Forms.Cursor)(obj));
             }
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        ///   Looks up a localized resource of type System.Windows.Forms.Cursor.
         /// </summary>
-        internal static System.Drawing.Icon CursorSizeNESW {
+        internal static System.Windows.Forms.Cursor CursorSizeNESW {
             get {
                 object obj = ResourceManager.GetObject("CursorSizeNESW", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
+                return ((System.Windows.Forms.Cursor)(obj));
             }
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        ///   Looks up a localized resource of type System.Windows.Forms.Cursor.
         /// </summary>
-        internal static System.Drawing.Icon CursorSizeNS {
+        internal static System.Windows.Forms.Cursor CursorSizeNS {
             get {
                 object obj = ResourceManager.GetObject("CursorSizeNS", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
+                return ((System.Windows.Forms.Cursor)(obj));
             }
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        ///   Looks up a localized resource of type System.Windows.Forms.Cursor.
         /// </summary>
-        internal static System.Drawing.Icon CursorSizeNWSE {
+        internal static System.Windows.Forms.Cursor CursorSizeNWSE {
             get {
                 object obj = ResourceManager.GetObject("CursorSizeNWSE", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
+                return ((System.Windows.Forms.Cursor)(obj));
             }
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Icon similar to (Icon).
+        ///   Looks up a localized resource of type System.Windows.Forms.Cursor.
         /// </summary>
-        internal static System.Drawing.Icon CursorSizeWE {
+        internal static System.Windows.Forms.Cursor CursorSizeWE {
             get {
                 object obj = ResourceManager.GetObject("CursorSizeWE", resourceCulture);
-                return ((System.Drawing.Icon)(obj));
+                return ((System.Windows.Forms.Cursor)(obj));
             }
         }
         

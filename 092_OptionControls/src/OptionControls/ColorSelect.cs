@@ -30,7 +30,6 @@ namespace OptionControls
     [Flags]
     public enum ColorWheelEnum
     {
-        None = 0x0000,
         AddAlpha = 0x0001,
         AddHexInput = 0x0002,
         AddPalette = 0x0004,

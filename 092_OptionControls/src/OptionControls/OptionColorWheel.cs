@@ -1,4 +1,5 @@
 using ControlExtensions;
+using PaintDotNet;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -159,9 +159,9 @@ namespace OptionControls
 
         /// <summary>
         /// Takes the bottoms of the body parts, puts the description below the lowest one and
-        /// shrinks ClientSize to end at the description's bottom.
+        /// shrinks ClientSize to end at the description's bottom, which it returns.
         /// </summary>
-        protected void LayoutEnd(params int[] vPosList)
+        protected int LayoutEnd(params int[] vPosList)
         {
             bool hasFooter = !string.IsNullOrEmpty(Description);
             int vPos = 0;            
@@ -187,6 +187,7 @@ namespace OptionControls
             // Setting ClientSize here can raise another layout pass; the height depends only on
             // the children, so a second pass gives the same result.
             ClientSize = new Size(ClientSize.Width, _descriptionControl.Bottom);
+            return _descriptionControl.Bottom;
         }
 
         /// <summary>

@@ -22,19 +22,8 @@ namespace OptionControls
         private readonly double _maxValue;
 
         public OptionDoubleRotator(Enum optId, OptionContext optContext)
-            : this(optId, optContext, 0.0)
+            : this(optId, optContext, 0.0, -180.0, 180.0)
         {
-        }
-
-        public OptionDoubleRotator(Enum optId, OptionContext optContext, double defaultValue)
-            : this(optId, optContext, defaultValue, -180.0, 180.0)
-        {
-        }
-
-        public OptionDoubleRotator(Enum optId, OptionContext optContext, double defaultValue, double minValue, double maxValue, bool readOnly)
-            : this(optId, optContext, defaultValue, minValue, maxValue)
-        {
-            ReadOnly = readOnly;
         }
 
         public OptionDoubleRotator(Enum optId, OptionContext optContext, double defaultValue, double minValue, double maxValue)
@@ -99,23 +88,6 @@ namespace OptionControls
         {
             get { return _value; }
             set { SetValue(value); }
-        }
-
-        public int DecimalPlaces
-        {
-            get { return _valueNud.DecimalPlaces; }
-            set { _valueNud.DecimalPlaces = value; }
-        }
-
-        public double UpDownIncrement
-        {
-            get { return (double)_valueNud.Increment; }
-            set { _valueNud.Increment = (decimal)value; }
-        }
-
-        public static implicit operator double(OptionDoubleRotator option)
-        {
-            return option.Value;
         }
 
         /// <summary>

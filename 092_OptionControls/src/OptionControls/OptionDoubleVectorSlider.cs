@@ -12,12 +12,6 @@ namespace OptionControls
     {
         private SliderScaleEnum _scaleType;
 
-        public OptionDoubleVectorSlider(Enum optId, OptionContext optContext, double defaultValueX, double minValueX, double maxValueX, double defaultValueY, double minValueY, double maxValueY, bool readOnly)
-            : this(optId, optContext, defaultValueX, minValueX, maxValueX, defaultValueY, minValueY, maxValueY)
-        {
-            ReadOnly = readOnly;
-        }
-
         public OptionDoubleVectorSlider(Enum optId, OptionContext optContext, double defaultValueX, double minValueX, double maxValueX, double defaultValueY, double minValueY, double maxValueY)
             : base(optId, optContext, defaultValueX, minValueX, maxValueX, defaultValueY, minValueY, maxValueY)
         {

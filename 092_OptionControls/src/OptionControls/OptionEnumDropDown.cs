@@ -47,6 +47,14 @@ namespace OptionControls
             }
         }
 
+        /// <summary>
+        /// An option control stands for its value, e.g. (TEnum)(OptionEnumDropDown&lt;TEnum&gt;)control.
+        /// </summary>
+        public static implicit operator TEnum(OptionEnumDropDown<TEnum> option)
+        {
+            return option.Value;
+        }
+
         public int MaxDropDownItems
         {
             get { return _comboBox.MaxDropDownItems; }

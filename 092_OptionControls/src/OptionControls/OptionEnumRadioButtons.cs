@@ -41,6 +41,14 @@ namespace OptionControls
 		}
 
         /// <summary>
+        /// An option control stands for its value, e.g. (TEnum)(OptionEnumRadioButtons&lt;TEnum&gt;)control.
+        /// </summary>
+        public static implicit operator TEnum(OptionEnumRadioButtons<TEnum> option)
+        {
+            return option.Value;
+        }
+
+        /// <summary>
         /// On get, obtains the packed state.
         /// On set, sets the new value for packed state and updates the UI.
         /// </summary>

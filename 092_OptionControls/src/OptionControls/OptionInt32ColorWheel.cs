@@ -1,4 +1,5 @@
 using ControlExtensions;
+using PaintDotNet;
 using System;
 using System.Collections.Generic;
 using System.Linq;

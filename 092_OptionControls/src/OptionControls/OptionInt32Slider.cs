@@ -7,22 +7,6 @@ namespace OptionControls
     /// </summary>
     public sealed class OptionInt32Slider : OptionTypeSlider<int>
     {
-        public OptionInt32Slider(Enum optId, OptionContext optContext)
-            : this(optId, optContext, 0)
-        {
-        }
-
-        public OptionInt32Slider(Enum optId, OptionContext optContext, int defaultValue)
-            : this(optId, optContext, defaultValue, 0, 100)
-        {
-        }
-
-        public OptionInt32Slider(Enum optId, OptionContext optContext, int defaultValue, int minValue, int maxValue, bool readOnly)
-            : this(optId, optContext, defaultValue, minValue, maxValue)
-        {
-            ReadOnly = readOnly;
-        }
-
         public OptionInt32Slider(Enum optId, OptionContext optContext, int defaultValue, int minValue, int maxValue)
             : base(optId, optContext, defaultValue, minValue, maxValue)
         {

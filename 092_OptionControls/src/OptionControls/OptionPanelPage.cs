@@ -60,27 +60,31 @@ namespace OptionControls
         }
 
         /// <summary>
-        /// Children take the full client width, each below the previous one with Ui.vOptionMargin
-        /// between them (none above the first or above one that suppresses its top margin).
+        /// Children stand one below the other with Ui.vOptionMargin between them (none above the
+        /// first or above one that suppresses its top margin), indented as under a header: a
+        /// pages container places the page Ui.indent to the left for that.
         /// </summary>
         protected override void OnLayout(LayoutEventArgs levent)
         {
             int top;
+            int left;
             if (Pages == null)
             {
                 top = LayoutBegin();
+                left = LayoutIndent();
             }
             else
             {
                 _displayNameControl.Visible = false;
                 top = 0;
+                left = Ui.indent;
             }
 
             bool first = true;
             foreach (OptionControl oc in this)
             {
                 int controlTop = top + (first || oc.SuppressTopMargin ? 0 : Ui.vOptionMargin);
-                oc.Bounds = new Rectangle(0, controlTop, ClientSize.Width, oc.Height);
+                oc.Bounds = new Rectangle(left, controlTop, ClientSize.Width - left, oc.Height);
                 if (oc.Height > 0)
                 {
                     top = oc.Bottom;

@@ -81,24 +81,10 @@ namespace OptionControls
             set { SetValue(value); }
         }
 
-        public TValue MinValue { get { return _minValue; } }
-        public TValue MaxValue { get { return _maxValue; } }
-
-        public static implicit operator TValue(OptionTypeEditBox<TValue> option)
-        {
-            return option.Value;
-        }
-
         public TValue UpDownIncrement
         {
             get { return FromNudValue(_valueNud.Increment); }
             set { _valueNud.Increment = ToNudValue(value); }
-        }
-
-        public NumericUnit NumericUnit
-        {
-            get { return _valueNud.NumericUnit; }
-            set { _valueNud.NumericUnit = value; }
         }
 
         /// <summary>

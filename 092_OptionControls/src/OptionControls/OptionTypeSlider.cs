@@ -118,10 +118,6 @@ namespace OptionControls
             set { SetValue(value); }
         }
 
-        public TValue DefaultValue { get { return _defaultValue; } }
-        public TValue MinValue { get { return _minValue; } }
-        public TValue MaxValue { get { return _maxValue; } }
-
         /// <summary>
         /// An option control stands for its value, e.g. (double)(OptionTypeSlider&lt;double&gt;)control.
         /// </summary>
@@ -167,22 +163,6 @@ namespace OptionControls
         {
             get { return FromNudValue(_valueNud.Increment); }
             set { _valueNud.Increment = ToNudValue(value); }
-        }
-
-        public bool SliderShowTickMarks
-        {
-            get { return _slider.TickStyle != TickStyle.None; }
-            set
-            {
-                _slider.TickStyle = value ? TickStyle.BottomRight : TickStyle.None;
-                PerformLayout();
-            }
-        }
-
-        public NumericUnit NumericUnit
-        {
-            get { return _valueNud.NumericUnit; }
-            set { _valueNud.NumericUnit = value; }
         }
 
         /// <summary>

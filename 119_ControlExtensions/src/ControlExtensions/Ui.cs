@@ -9,7 +9,7 @@ using System.Windows.Forms.VisualStyles;
 
 namespace ControlExtensions
 {
-    public static class Ui
+    public static partial class Ui
     {
         private static ControlContext Context = null;
 
@@ -407,6 +407,7 @@ namespace ControlExtensions
             topMargin = ScaleHeight(8);
             rightMargin = ScaleWidth(8);
             bottomMargin = ScaleHeight(8);
+            InitOptionSizes();
         }
 
         public static bool IsScalingEnabled

@@ -15,7 +15,11 @@ namespace Texture_Object_Rounder
 
     public class EffectPlugin : PropertyBasedEffectEZ
     {
-        static EffectPlugin()
+        // EffectInfo is shared by every effect built on PropertyBasedEffectEZ, so each new instance sets
+        // it to this effect's settings: field initializers run before the base constructor reads it.
+        private readonly bool effectInfoSet = SetEffectInfo();
+
+        static bool SetEffectInfo()
         {
             MenuName = "Texture Object Rounder";
             TitleBarName = "Texture Object Rounder";
@@ -27,6 +31,7 @@ namespace Texture_Object_Rounder
 
             HelpMenuText = Texture_Object_Rounder.Properties.Resources.Help;
             Icon = Texture_Object_Rounder.Properties.Resources.Icon;
+            return true;
         }
         // Controls:
         private double HeightScale = 1;
@@ -160,9 +165,11 @@ namespace Texture_Object_Rounder
             int firstX = -1, lastX = -1, beginObjX = -1;
             int beginColorSum = 0, endColorSum = 0;
 
-            for (; X < SelRight; X++)
+            // One step past the selection, read as transparent, so that a run reaching the right edge
+            // is rounded too (it writes only the zero border cell).
+            for (; X <= SelRight; X++)
             {
-                int a = Src[X, Y].A;
+                int a = X < SelRight ? Src[X, Y].A : 0;
                 if (a == 0)
                 {
                     if (firstX != -1)

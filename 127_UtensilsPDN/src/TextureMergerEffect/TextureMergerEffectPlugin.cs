@@ -13,7 +13,11 @@ namespace TextureMergerEffect
 	[PluginSupportInfo(typeof(UtensilsPDN.PropertyBasedEffectEZ.PluginSupportInfo), DisplayName = "Texture Merger")]
 	public class TextureMergerEffectPlugin : PropertyBasedEffectEZ
 	{
-		static TextureMergerEffectPlugin()
+		// EffectInfo is shared by every effect built on PropertyBasedEffectEZ, so each new instance sets
+		// it to this effect's settings: field initializers run before the base constructor reads it.
+		private readonly bool effectInfoSet = SetEffectInfo();
+
+		static bool SetEffectInfo()
 		{
 			EffectInfo.MenuName = "Texture Merger";
 			EffectInfo.TitleBarName = "Texture Merger";
@@ -22,6 +26,7 @@ namespace TextureMergerEffect
 			EffectInfo.HelpMenuHeight = 640;
 			EffectInfo.HelpMenuText = Resources.Help;
 			EffectInfo.Icon = Resources.Icon;
+			return true;
 		}
 
 		#region Control Values

@@ -12,8 +12,8 @@ namespace UtensilsPDN
 {
     /// <summary>
     /// Process-wide settings read by every effect built on PropertyBasedEffectEZ. They must be
-    /// assigned before the first effect instance is constructed, because the base constructor reads
-    /// them.
+    /// assigned before each effect instance is constructed, because the base constructor reads
+    /// them, and other effects built on this class assign them too.
     /// </summary>
     public class EffectInfo
     {

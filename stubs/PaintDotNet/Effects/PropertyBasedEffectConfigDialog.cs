@@ -39,10 +39,32 @@ namespace PaintDotNet.Effects
             FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
             buttons.Controls.Add(ok);
             buttons.Controls.Add(cancel);
+            WindowHelpContentType helpType = (WindowHelpContentType)windowProps[ControlInfoPropertyNames.WindowHelpContentType].Value;
+            if (helpType != WindowHelpContentType.None)
+            {
+                string helpContent = (string)windowProps[ControlInfoPropertyNames.WindowHelpContent].Value;
+                Button help = new Button { Text = "Help" };
+                help.Click += (s, e) => ShowHelp(effect, helpType, helpContent);
+                buttons.Controls.Add(help);
+            }
             panel.Controls.Add(buttons);
             Controls.Add(panel);
             AcceptButton = ok;
             CancelButton = cancel;
+        }
+
+        /// <summary>The Help button: CustomViaCallback calls the effect's own OnWindowHelpButtonClicked(IWin32Window, string)
+        /// with the help content, found by reflection as the host does; other kinds show the content as text.</summary>
+        private void ShowHelp(PropertyBasedEffect effect, WindowHelpContentType type, string content)
+        {
+            if (type == WindowHelpContentType.CustomViaCallback)
+            {
+                System.Reflection.MethodInfo callback = effect.GetType().GetMethod("OnWindowHelpButtonClicked",
+                    System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                    null, new[] { typeof(IWin32Window), typeof(string) }, null);
+                callback?.Invoke(effect, new object[] { this, content });
+            }
+            else MessageBox.Show(this, content, Text);
         }
 
         private Control CreateControl(Property p, PropertyControlInfo info)

@@ -1,0 +1,55 @@
+using PaintDotNet;
+using PaintDotNet.Effects;
+using PdnHost;
+using Xunit;
+
+namespace PluginTests
+{
+    public class P129TextureSmootherTests
+    {
+        // One height-80 peak in the middle of a flat height-0 map.
+        private static Surface Peak() => TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra((byte)(x == 2 && y == 2 ? 80 : 0), 0, 0, 255));
+
+        // Renders twice on one instance, as the host's preview does: the button's value before and after a press.
+        private static Surface Press(params string[] values)
+        {
+            Effect effect = TestHost.Loader.CreateEffect("Texture Smoother");
+            Surface src = Peak();
+            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
+            EffectHost.Render(effect, EffectHost.CreateDefaultToken(effect), src);
+            EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
+            EffectHost.SetValue(token, "SmoothTexture", "1");
+            foreach (string v in values) EffectHost.SetValue(token, v.Split('=')[0], v.Split('=')[1]);
+            return EffectHost.Render(effect, token, src);
+        }
+
+        [Fact]
+        public void SmoothRunsOnAButtonPressNotOnTheFirstRender()
+        {
+            Assert.Equal(80, TestHost.Run("Texture Smoother", Peak(), "SmoothTexture=1")[2, 2].B);
+            Surface dst = Press();
+            // Centre weight 4 of 8: 80 -> 40; each neighbour gets 80/8 = 10; the height sum is kept.
+            Assert.Equal(ColorBgra.FromBgra(40, 0, 0, 255), dst[2, 2]);
+            Assert.Equal(10, dst[1, 2].B);
+            Assert.Equal(10, dst[2, 3].B);
+            Assert.Equal(0, dst[1, 1].B);
+        }
+
+        [Fact]
+        public void FarPixelsDoNotMoveWhenAsked()
+        {
+            Assert.Equal(80, Press("DoNotMoveFar=true")[2, 2].B);
+        }
+
+        [Fact]
+        public void ShadingIsSymmetricAboutAPeak()
+        {
+            Surface src = TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra(0, 0, (byte)(x == 2 && y == 2 ? 200 : 0), 255));
+            Surface dst = TestHost.Run("Texture Smoother", src, "ShowShading=true");
+            Assert.Equal(ColorBgra.White, dst[2, 2]);
+            Assert.Equal(dst[1, 2], dst[3, 2]);
+            Assert.Equal(dst[1, 2], dst[2, 1]);
+            Assert.True(dst[1, 2].R < 128);
+        }
+    }
+}
