@@ -52,6 +52,35 @@ namespace PaintDotNet
         /// <summary>Draws the flattened image into the surface of args.</summary>
         public void Render(RenderArgs args) => Flatten(args.Surface);
 
+        /// <summary>A new document of the same size whose one layer holds the flattened image.</summary>
+        public Document Flatten()
+        {
+            Document doc = new Document(Width, Height) { DpuUnit = DpuUnit, DpuX = DpuX, DpuY = DpuY };
+            BitmapLayer layer = new BitmapLayer(Width, Height) { Name = "Background" };
+            Flatten(layer.Surface);
+            doc.Layers.Add(layer);
+            return doc;
+        }
+
+        /// <summary>A renderer of the flattened image.</summary>
+        public Rendering.IRenderer<ColorBgra> CreateRenderer() => new FlattenedRenderer(this);
+
+        private sealed class FlattenedRenderer : Rendering.IRenderer<ColorBgra>
+        {
+            private readonly Document document;
+
+            public FlattenedRenderer(Document document) { this.document = document; }
+
+            public void Render(Surface dst, Rendering.PointInt32 renderOffset)
+            {
+                using (Surface image = new Surface(document.Width, document.Height))
+                {
+                    document.Flatten(image);
+                    dst.CopySurface(image, Point.Empty, new Rectangle(renderOffset.X, renderOffset.Y, dst.Width, dst.Height));
+                }
+            }
+        }
+
         public void Dispose() { foreach (Layer l in Layers) l.Dispose(); }
     }
 

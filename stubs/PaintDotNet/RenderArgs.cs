@@ -13,7 +13,7 @@ namespace PaintDotNet
         public RenderArgs(Surface surface) { Surface = surface; }
 
         public Surface Surface { get; }
-        public Bitmap Bitmap => bitmap ?? (bitmap = Surface.CreateAliasedBitmap());
+        public Bitmap Bitmap => bitmap ?? (bitmap = new Bitmap(Width, Height, Surface.Stride, PixelFormat.Format32bppArgb, Surface.Scan0Pointer));
         /// <summary>Draws straight into the surface's pixels. Mono's GDI+ draws an Argb bitmap on user memory into a
         /// private premultiplied copy and never writes it back, so this draws through a PArgb alias: exact on opaque pixels.</summary>
         public Graphics Graphics => graphics ?? (graphics = Graphics.FromImage(drawBitmap = new Bitmap(Width, Height, Surface.Stride, PixelFormat.Format32bppPArgb, Surface.Scan0Pointer)));

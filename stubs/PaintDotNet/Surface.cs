@@ -101,11 +101,13 @@ namespace PaintDotNet
         public Bitmap CreateAliasedBitmap() => CreateAliasedBitmap(Bounds, true);
         public Bitmap CreateAliasedBitmap(bool alpha) => CreateAliasedBitmap(Bounds, alpha);
         public Bitmap CreateAliasedBitmap(Rectangle bounds) => CreateAliasedBitmap(bounds, true);
+        /// <remarks>Mono's GDI+ keeps an Argb bitmap on user memory in a private copy (drawing never reaches the
+        /// pixels), so the alias with alpha is PArgb, which works on the pixels themselves: exact where they are opaque.</remarks>
         public Bitmap CreateAliasedBitmap(Rectangle bounds, bool alpha)
         {
             bounds.Intersect(Bounds);
             if (bounds.Width <= 0 || bounds.Height <= 0) throw new ArgumentOutOfRangeException(nameof(bounds));
-            return new Bitmap(bounds.Width, bounds.Height, stride, alpha ? PixelFormat.Format32bppArgb : PixelFormat.Format32bppRgb, (IntPtr)GetPointAddressUnchecked(bounds.Left, bounds.Top));
+            return new Bitmap(bounds.Width, bounds.Height, stride, alpha ? PixelFormat.Format32bppPArgb : PixelFormat.Format32bppRgb, (IntPtr)GetPointAddressUnchecked(bounds.Left, bounds.Top));
         }
 
         public static Surface CopyFromBitmap(Bitmap bitmap)

@@ -12,6 +12,7 @@ namespace PaintDotNet
         private HostServices()
         {
             Register<AppModel.IShellService>(new AppModel.ShellService());
+            Register<AppModel.IPalettesService>(new AppModel.PalettesService());
             Register<AppModel.IEnumLocalizerFactory>(new AppModel.EnumLocalizerFactory());
         }
 
