@@ -7,7 +7,7 @@ using PaintDotNet.Effects;
 using System.Threading;
 
 namespace WelsaBex {
-	[PluginSupportInfo(typeof(PluginSupportInfo), DisplayName="VallaRex Intensity War")]
+	[PluginSupportInfo(typeof(PluginSupportInfo), DisplayName="VallaRex Intensity Warp")]
 	public class EffectPlugin : PaintDotNet.Effects.Effect	{
 		private double CtrlAmnt;
 		private float DtaillAmnt;

@@ -162,7 +162,7 @@ namespace ImageInText
             // The text surface matches the source size because Render reads it at the same x,y as
             // the source. It is reused between calls and cleared, so earlier text does not remain.
             if (textSurface == null) textSurface = new Surface(srcArgs.Surface.Size);
-            else textSurface.Clear(ColorBgra.Transparent);
+            textSurface.Clear(ColorBgra.Transparent);
 
             using (RenderArgs tempArgs = new RenderArgs(textSurface))
             {

@@ -370,7 +370,9 @@ namespace IsometricTiledEffect
                             // width.
                             if (w_pos * Tile.Width + x >= src_width || h_pos * Tile.Height + y >= src_height)
                                 break;
-                            dst[w_pos * Tile.Width + x, h_pos * Tile.Height + y] = tiles[i].pixels[x, y];
+                            // Only this call's rect is written, so another call's clearing can't erase it.
+                            if (rect.Contains(w_pos * Tile.Width + x, h_pos * Tile.Height + y))
+                                dst[w_pos * Tile.Width + x, h_pos * Tile.Height + y] = tiles[i].pixels[x, y];
                         }
                     }
                     w_pos++;
@@ -396,7 +398,8 @@ namespace IsometricTiledEffect
                             // 2 is drawn at y=128.
                             if (tiles[i].x * Tile.Width + x >= src_width || tiles[i].y * Tile.Height + y >= src_height)
                                 break;
-                            dst[tiles[i].x * Tile.Width + x, tiles[i].y * Tile.Height + y] = tiles[i].pixels[x, y];
+                            if (rect.Contains(tiles[i].x * Tile.Width + x, tiles[i].y * Tile.Height + y))
+                                dst[tiles[i].x * Tile.Width + x, tiles[i].y * Tile.Height + y] = tiles[i].pixels[x, y];
                         }
                     }
 

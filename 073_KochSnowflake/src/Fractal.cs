@@ -232,10 +232,11 @@ namespace Koch_Snowflake {
                     PointF pt4 = new PointF((float)(pt1.X + current_line.Xdiff * (2.0 / 3.0)),
                         (float)(pt1.Y + current_line.Ydiff * (2.0 / 3.0)));	// 2/3 of line
 
-                    // pt3 lies LengthDiv3 from pt2 along the segment direction plus draw_angle.
-                    // For (0,0)-(3,0) this gives pt2 (1,0) and pt4 (2,0), and with draw_angle 0,
-                    // pt3 at (2,0).
-                    angle = Math.Atan2(current_line.Ydiff, current_line.Xdiff) + draw_angle;
+                    // pt3 lies LengthDiv3 from pt2, turned 60 degrees from the segment direction:
+                    // to the left of it on screen (y down) for draw_angle 0, to the right for
+                    // Math.PI. For (0,0)-(3,0) this gives pt2 (1,0), pt4 (2,0) and, with
+                    // draw_angle 0, pt3 at (1.5,-0.866).
+                    angle = Math.Atan2(current_line.Ydiff, current_line.Xdiff) - Math.Cos(draw_angle) * Math.PI / 3.0;
 
                     pt3 = new PointF((float)(pt2.X + length_div3 * Math.Cos(angle)),
                         (float)(pt2.Y + length_div3 * Math.Sin(angle)));

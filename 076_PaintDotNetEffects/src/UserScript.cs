@@ -8,6 +8,8 @@ namespace PaintDotNet.Effects
 {
     public partial class UserScript : PaintDotNet.Effects.Effect
     {
+        int Amount1, Amount2;
+
         override public void  Render(EffectConfigToken parameters, RenderArgs dstArgs, RenderArgs srcArgs, Rectangle[] rois, int startIndex, int length)
         {
             // Amounts are copied into fields before rendering so the per-rect Render reads the

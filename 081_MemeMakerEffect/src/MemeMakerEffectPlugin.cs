@@ -6,7 +6,7 @@ using PaintDotNet;
 using PaintDotNet.Effects;
 using PaintDotNet.IndirectUI;
 using PaintDotNet.Rendering;
-using PaintDotNet.UserBlendOps;
+using static PaintDotNet.UserBlendOps;
 using PaintDotNet.PropertySystem;
 
 namespace MemeMakerEffect

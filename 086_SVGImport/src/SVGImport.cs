@@ -49,11 +49,12 @@ namespace SVGImport
                 //load png into Paint.Net and delete temp file
                 Stream png = new System.IO.FileStream(tempFilePath2, System.IO.FileMode.Open);
                 System.Drawing.Image im = System.Drawing.Image.FromStream(png);
+                Document doc = Document.FromImage(im);
                 png.Close();
                 System.IO.File.Delete(tempFilePath2);
                 System.IO.File.Delete(tempFilePath1);
 
-                 return Document.FromImage(im);
+                 return doc;
                 
             } catch {
                 // Any failure lands here, whether Inkscape is absent, no PNG is produced, or the

@@ -257,17 +257,17 @@ namespace NewtonFractalEffect
       if (CICC == "French")
       {
         props[ControlInfoPropertyNames.WindowTitle].Value = "Texture Newton Fractal";
-        props[ControlInfoPropertyNames.Description].Value = "Texture Newton Fractal " + assemblyDescription + "\nCopyright ©2017 Sample Author\nTous droits réservés.";
+        props[ControlInfoPropertyNames.WindowHelpContent].Value = "Texture Newton Fractal " + assemblyDescription + "\nCopyright ©2017 Sample Author\nTous droits réservés.";
       }
       else if (CICC == "Russian")
       {
         props[ControlInfoPropertyNames.WindowTitle].Value = "Структура фрактала Ньютона";
-        props[ControlInfoPropertyNames.Description].Value = "Фрактал Ньютона " + assemblyDescription + "\nCopyright ©Sample Author, 2017\nВсе права защищены.";
+        props[ControlInfoPropertyNames.WindowHelpContent].Value = "Фрактал Ньютона " + assemblyDescription + "\nCopyright ©Sample Author, 2017\nВсе права защищены.";
       }
       else
       {
         props[ControlInfoPropertyNames.WindowTitle].Value = "Newton Fractal Texture";
-        props[ControlInfoPropertyNames.Description].Value = "Newton Fractal Texture " + assemblyDescription + "\nCopyright ©2017 Sample Author\nAll rights reserved.";
+        props[ControlInfoPropertyNames.WindowHelpContent].Value = "Newton Fractal Texture " + assemblyDescription + "\nCopyright ©2017 Sample Author\nAll rights reserved.";
       }
 
       base.OnCustomizeConfigUIWindowProperties(props);

@@ -289,7 +289,7 @@ namespace NormalMapPlusEffect
 		protected override void OnCustomizeConfigUIWindowProperties(PropertyCollection props)
 		{
 			props[ControlInfoPropertyNames.WindowTitle].Value = "NormalMapPlus";
-			props[ControlInfoPropertyNames.WindowHelpContentType].Value = WindowHelpContentType.RichTextFromResource;
+			props[ControlInfoPropertyNames.WindowHelpContentType].Value = WindowHelpContentType.CustomViaCallback;
 			// This resource name must match the embedded compressed help file.
 			props[ControlInfoPropertyNames.WindowHelpContent].Value = "NormalMapPlusEffect.NormalMapPlus.rtz";
 

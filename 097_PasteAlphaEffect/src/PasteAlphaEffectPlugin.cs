@@ -375,11 +375,11 @@ namespace PasteAlphaEffect
                         // scales it by an image dimension, and zoom multiplies the whole
                         // coordinate. With placement (-1,-1) the offset term is 0, so at zoom 1
                         // the first argument is x. With placement (0,0) on a 200×100 image, the
-                        // first argument is (50 + x) × zoom.
-                        float fy = (float)(((Amount2.First + 1) / 2.0) * img.Height + x) * (float)Amount3; // add offset
+                        // first argument is (100 + x) × zoom.
+                        float fy = (float)(((Amount2.First + 1) / 2.0) * img.Width + x) * (float)Amount3; // add offset
                         // At placement (-1,-1) and zoom 1 this is just y. A zoom of 2 doubles the
                         // coordinate, so the clipboard picture is drawn half size on the canvas.
-                        float fx = (float)(((Amount2.Second + 1) / 2.0) * img.Width + y) * (float)Amount3; // add offset
+                        float fx = (float)(((Amount2.Second + 1) / 2.0) * img.Height + y) * (float)Amount3; // add offset
                         // Rounding both coordinates to whole pixels before the bilinear call makes
                         // it return one texel, which gives nearest-neighbour sampling.
                         if (Amount4)

@@ -247,9 +247,9 @@ namespace PDNPalette
 
                     // The key packs hue, saturation, value and alpha into one int so the
                     // SortedList orders by hue first; for example hue 120, saturation 50, value
-                    // 100, alpha 255 gives ((120*100+50)*100+100)*255+255 = 307,303,255. Colours
+                    // 100, alpha 255 gives ((120*100+50)*100+100)*256+255 = 308,505,855. Colours
                     // with equal HSV and alpha collide, which is how duplicates are dropped.
-                    sortHex = ((((newHSV.Hue * 100) + newHSV.Saturation) * 100) + newHSV.Value) * 255 + PaletteToSave.Entries[i].A;
+                    sortHex = ((((newHSV.Hue * 100) + newHSV.Saturation) * 100) + newHSV.Value) * 256 + PaletteToSave.Entries[i].A;
                     // Only the first index with a given key is kept, so a later identical colour
                     // never replaces an earlier one.
                     if (!sorted.ContainsKey(sortHex))

@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using TextDistortionEffect.Distortions;
+using Distortion = TextDistortionEffect.Contracts.IDistortion;
 
 namespace TextDistortionEffect
 {
@@ -60,16 +61,12 @@ namespace TextDistortionEffect
 		}
 
 		/// <summary>
-		/// Points are truncated to integers relative to the top-left of the bounds. With bounds.X
-		/// 100, x 153.7 becomes 53.
+		/// The shapes measure the point, in image coordinates, against the source path's own
+		/// bounds; the rounded bounds are not needed for that.
 		/// </summary>
 		public PointF DistortPoint(PointF point, Rectangle bounds)
 		{
-			Point p = new Point((int)(point.X - bounds.X), (int)(point.Y - bounds.Y));
-			// The origin passed as center is the top-left corner of the bounds, not its middle.
-			Point center = new Point(0, 0);
-			PointF distortedPoint = m_distortion.transformPoint(p, center);
-			return new PointF(distortedPoint.X + bounds.X, distortedPoint.Y + bounds.Y);
+			return m_distortion.Distort(m_path, point);
 		}
 
 	}

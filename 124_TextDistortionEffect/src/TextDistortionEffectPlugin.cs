@@ -6,6 +6,7 @@ using OptionBased.Effects;
 using PaintDotNet.Effects;
 using PaintDotNet;
 using OptionControls;
+using ControlExtensions;
 
 using TextDistortionEffect.Distortions;
 using System.Drawing.Text;

@@ -46,6 +46,8 @@ namespace PaintDotNet
 
         public static implicit operator Color(ColorBgra c) => c.ToColor();
         public static implicit operator ColorBgra(Color c) => FromColor(c);
+        /// <summary>The packed value, B in the low byte (so (byte)color is its blue).</summary>
+        public static explicit operator uint(ColorBgra c) => c.Bgra;
 
         public ColorBgra NewAlpha(byte newA) => FromBgra(B, G, R, newA);
         public ColorBgra NewRed(byte v) => FromBgra(B, G, v, A);

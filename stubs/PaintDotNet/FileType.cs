@@ -70,6 +70,9 @@ namespace PaintDotNet
 
         protected virtual void OnSave(Document input, Stream output, SaveConfigToken token, Surface scratchSurface, ProgressEventHandler callback) => throw new NotSupportedException();
 
+        /// <summary>Whether saving with the token keeps the image as it is (no lossy-save warning).</summary>
+        public virtual bool IsReflexive(SaveConfigToken token) => false;
+
         public override string ToString() => Name;
     }
 }

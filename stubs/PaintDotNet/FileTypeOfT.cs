@@ -17,6 +17,9 @@ namespace PaintDotNet
         protected sealed override void OnSave(Document input, Stream output, SaveConfigToken token, Surface scratchSurface, ProgressEventHandler callback)
             => OnSaveT(input, output, (TToken)token, scratchSurface, callback);
 
+        public sealed override bool IsReflexive(SaveConfigToken token) => IsReflexive((TToken)token);
+        protected virtual bool IsReflexive(TToken token) => false;
+
         protected virtual void OnSaveT(Document input, Stream output, TToken token, Surface scratchSurface, ProgressEventHandler progressCallback)
             => throw new System.NotSupportedException();
     }

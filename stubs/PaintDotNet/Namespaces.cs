@@ -9,3 +9,6 @@ namespace PaintDotNet.Drawing { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Actions { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Collections { internal static class NamespaceMarker { } }
 namespace PaintDotNet.HistoryFootprints { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Editing { internal static class NamespaceMarker { } }
+namespace PaintDotNet.HistoryFunctions { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Settings { internal static class NamespaceMarker { } }

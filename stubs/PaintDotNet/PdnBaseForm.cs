@@ -18,6 +18,9 @@ namespace PaintDotNet
 
         public bool AutoHandleGlassRelatedOptimizations { get; set; }
 
+        /// <summary>Whether the form takes the host theme's back colour; recorded only, since there is no theme here.</summary>
+        public bool UseAppThemeBackColor { get; set; }
+
         /// <summary>The window size that gives the client size, by the form's present frame.</summary>
         public Size ClientSizeToWindowSize(Size clientSize)
         {

@@ -41,6 +41,17 @@ namespace PaintDotNet
             }
         }
 
+        /// <summary>The region's rectangles as GDI+ region data (for new Region(data)).</summary>
+        public System.Drawing.Drawing2D.RegionData GetRegionData()
+        {
+            using (Region region = new Region())
+            {
+                region.MakeEmpty();
+                foreach (Rectangle r in rects) region.Union(r);
+                return region.GetRegionData();
+            }
+        }
+
         public PdnRegion Clone() => new PdnRegion(rects);
         public void Dispose() { }
     }

@@ -32,7 +32,7 @@ namespace PdnHost
                     case "run": return RunEffect(loader, args, false);
                     case "dialog": return RunEffect(loader, args, true);
                     case "open":
-                        EffectHost.SavePng(EffectHost.Open(loader.FindFileType(args[1], false), args[1]), args[2]);
+                        EffectHost.SavePng(MainWindow.Run(() => EffectHost.Open(loader.FindFileType(args[1], false), args[1])), args[2]);
                         return 0;
                     case "save":
                         EffectHost.Save(loader.FindFileType(args[2], true), EffectHost.LoadImage(args[1]), args[2], args.Skip(3).ToArray());

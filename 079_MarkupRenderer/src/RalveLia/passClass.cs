@@ -5,10 +5,16 @@ namespace RalveLia
 {
 /// <summary>
 /// Static holder for one bitmap shared across classes; null until some code assigns it.
+/// ThreadID carries progress in percent; SizeError flags an oversize tile; LastPass numbers
+/// the last render pass asked for; Block is set while a render runs.
 /// </summary>
-class passClass
+public class passClass
 {
 static Bitmap ng;
+static long thid;
+static bool sizeerror;
+static int lastpass;
+static bool block;
 public static Bitmap nugget
 {
 get
@@ -18,6 +24,26 @@ return ng;
 set {
 ng = value;
 }
+}
+public static long ThreadID
+{
+get { return thid; }
+set { thid = value; }
+}
+public static bool SizeError
+{
+get { return sizeerror; }
+set { sizeerror = value; }
+}
+public static int LastPass
+{
+get { return lastpass; }
+set { lastpass = value; }
+}
+public static bool Block
+{
+get { return block; }
+set { block = value; }
 }
 }
 }

@@ -26,6 +26,7 @@ namespace OptionControls
     /// <summary>
     /// Parts a color wheel option shows besides the wheel, sliders and RGB boxes.
     /// ColorMethodsASC1 is the set of the effect dialogs: hex input and palette, no alpha.
+    /// Palette is palette and alpha, so a transparent default (a see-through background) stays.
     /// </summary>
     [Flags]
     public enum ColorWheelEnum
@@ -33,7 +34,7 @@ namespace OptionControls
         AddAlpha = 0x0001,
         AddHexInput = 0x0002,
         AddPalette = 0x0004,
-        Palette = AddPalette,
+        Palette = AddAlpha | AddPalette,
         ColorMethodsASC1 = AddHexInput | AddPalette,
     }
 }

@@ -23,7 +23,7 @@ namespace ControlExtensions
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
         public static extern void OutputDebugStringW([MarshalAs(UnmanagedType.LPWStr), In] string lpOutputString);
 
-        public static void Test(string message)
+        public static void Test(this string message)
         {
             OutputDebugStringW(message);
         }

@@ -11,6 +11,8 @@ namespace PaintDotNet.Effects
         protected Effect(string name, Image image) : this(name, image, null, EffectFlags.None) { }
         protected Effect(string name, Image image, string subMenuName) : this(name, image, subMenuName, EffectFlags.None) { }
         protected Effect(string name, Image image, EffectFlags flags) : this(name, image, null, flags) { }
+        protected Effect(string name, Image image, bool isConfigurable) : this(name, image, null, isConfigurable ? EffectFlags.Configurable : EffectFlags.None) { }
+        protected Effect(string name, Image image, string subMenuName, bool isConfigurable) : this(name, image, subMenuName, isConfigurable ? EffectFlags.Configurable : EffectFlags.None) { }
         protected Effect(string name, Image image, string subMenuName, EffectOptions options) : this(name, image, subMenuName, options?.Flags ?? EffectFlags.None) { }
 
         protected Effect(string name, Image image, string subMenuName, EffectFlags flags)
@@ -47,6 +49,9 @@ namespace PaintDotNet.Effects
 
         /// <summary>Set by the host to stop a render that is under way.</summary>
         public bool IsCancelRequested { get; set; }
+
+        /// <summary>The effect asks the host to stop the render under way (later render calls see IsCancelRequested).</summary>
+        protected void SignalCancelRequest() { IsCancelRequested = true; }
 
         public virtual EffectConfigDialog CreateConfigDialog() => null;
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace PaintDotNet.Effects
 {
-    public class EffectConfigDialog : Form
+    public class EffectConfigDialog : PdnBaseForm
     {
         protected EffectConfigToken theEffectToken;
         private Surface effectSourceSurface;
@@ -18,6 +18,9 @@ namespace PaintDotNet.Effects
         public event EventHandler EffectTokenChanged;
 
         public Effect Effect { get; set; }
+
+        /// <summary>The host's services, as the effect has them.</summary>
+        public IServiceProvider Services => Effect?.Services ?? HostServices.Instance;
 
         public EffectEnvironmentParameters EnvironmentParameters
         {

@@ -53,11 +53,11 @@ namespace PaintDotNet.Effects
             CancelButton = cancel;
         }
 
-        /// <summary>The Help button: CustomViaCallback calls the effect's own OnWindowHelpButtonClicked(IWin32Window, string)
+        /// <summary>The Help button: CustomViaCallback (or its other name Custom) calls the effect's own OnWindowHelpButtonClicked(IWin32Window, string)
         /// with the help content, found by reflection as the host does; other kinds show the content as text.</summary>
         private void ShowHelp(PropertyBasedEffect effect, WindowHelpContentType type, string content)
         {
-            if (type == WindowHelpContentType.CustomViaCallback)
+            if (type == WindowHelpContentType.CustomViaCallback || type == WindowHelpContentType.Custom)
             {
                 System.Reflection.MethodInfo callback = effect.GetType().GetMethod("OnWindowHelpButtonClicked",
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,

@@ -57,7 +57,7 @@ namespace OptionBased.Dialogs
 			var physicalDimension = new SizeF(rectangle.Width/MetafileHeader.DpiX * 2.54f, MetafileHeader.Bounds.Height/MetafileHeader.DpiY * 2.54f);
 			OptionControlList options = new OptionControlList()
 			{
-				new OptionPanelBox(OptionNames.FileBox, optContext)
+				new OptionPanelGroupBox(OptionNames.FileBox, optContext)
 				{
 					new OptionStringText(OptionNames.FileType, optContext, fileType),
 					new OptionDoubleVectorViewBox(OptionNames.FilePhysicalSize, optContext, physicalDimension.Width, physicalDimension.Height) {
@@ -71,7 +71,7 @@ namespace OptionBased.Dialogs
 						Infix = "x"
 					},
 				},
-				new OptionPanelBox(OptionNames.RenderBox, optContext)
+				new OptionPanelGroupBox(OptionNames.RenderBox, optContext)
 				{
 					new OptionDoubleVectorEditBox(OptionNames.RenderResolution, optContext, MetafileHeader.DpiX, 0, 100000, MetafileHeader.DpiY, 0, 100000) {
 						BoxWidthType = BoxWidthType.AutoSize,

@@ -31,6 +31,19 @@ namespace OptionBased.FileTypes
             : base(context.MapKeyToText(context.Id), flags, extensions)
         {
             this.Context = context;
+            InitUi();
+        }
+
+        /// <summary>
+        /// The library's own texts (commands, color names ...) come from the .dlc beside this
+        /// DLL, as for the option-based effects, so the file type's option dialogs find them.
+        /// </summary>
+        private static void InitUi()
+        {
+            System.Reflection.Assembly library = typeof(OptionBasedFileType).Assembly;
+            ControlExtensions.ControlContext context = ControlExtensions.ControlContext.GetContext(library.GetName().Name, library, null);
+            context.MapKeyToText("library");
+            ControlExtensions.Ui.Init(null, context);
         }
 
         /// <summary>

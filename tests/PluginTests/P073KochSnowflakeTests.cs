@@ -1,0 +1,47 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using Xunit;
+
+namespace PluginTests
+{
+    public class P073KochSnowflakeTests
+    {
+        /// <summary>One segment (0,0)-(90,0), one subdivision pass, drawn 1 px wide at offset (10, 100).</summary>
+        private static Bitmap Draw(double drawAngle)
+        {
+            Type fractal = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Fractal")).First(t => t != null);
+            object f = Activator.CreateInstance(fractal, new PointF(0, 0), new PointF(90, 0));
+            fractal.GetMethod("inComplexity").Invoke(f, new object[] { drawAngle });
+            Bitmap b = new Bitmap(110, 200);
+            using (Graphics g = Graphics.FromImage(b))
+            {
+                g.Clear(Color.White);
+                fractal.GetMethod("drawFractal").Invoke(f, new object[] { g, Pens.Black, 10.0, 100.0, 1.0 });
+            }
+            return b;
+        }
+
+        [Fact]
+        public void OutwardPassRaisesAnEquilateralPeakOverTheMiddleThird()
+        {
+            using (Bitmap b = Draw(0))
+            {
+                Assert.Equal(Color.Black.ToArgb(), b.GetPixel(25, 100).ToArgb());  // first third kept
+                Assert.Equal(Color.White.ToArgb(), b.GetPixel(55, 100).ToArgb());  // middle third replaced
+                Assert.Equal(Color.Black.ToArgb(), b.GetPixel(55, 74).ToArgb());   // peak at 100 - 30 * sin 60
+                Assert.Equal(Color.White.ToArgb(), b.GetPixel(55, 126).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void InwardPassPutsThePeakOnTheOtherSide()
+        {
+            using (Bitmap b = Draw(Math.PI))
+            {
+                Assert.Equal(Color.Black.ToArgb(), b.GetPixel(55, 126).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), b.GetPixel(55, 74).ToArgb());
+            }
+        }
+    }
+}
