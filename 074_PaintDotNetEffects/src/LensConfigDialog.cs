@@ -964,7 +964,7 @@ namespace PaintDotNet.Effects
         {
             double x;
            if(nAmount2.Value < nAmount2.Minimum)      { nAmount2.Value = (int)nAmount2.Minimum; }
-           if (nAmount2.Value < nAmount2.Minimum) { nAmount2.Value = (int)nAmount2.Minimum; }
+           if (nAmount2.Value > nAmount2.Maximum) { nAmount2.Value = (int)nAmount2.Maximum; }
             // The slider and numeric box update each other. The loop stops because assigning an
             // equal Value raises no ValueChanged. Both controls must keep the same 0..20 range,
             // since a TrackBar throws ArgumentOutOfRangeException on a value outside its range.
@@ -994,7 +994,7 @@ namespace PaintDotNet.Effects
         private void sAmount2_MouseDown(object sender, EventArgs e)
         {
             if (sAmount2.Value < sAmount2.Minimum) { sAmount2.Value = sAmount2.Minimum; }
-            if (sAmount2.Value < sAmount2.Minimum) { sAmount2.Value = sAmount2.Minimum; }
+            if (sAmount2.Value > sAmount2.Maximum) { sAmount2.Value = sAmount2.Maximum; }
             nAmount2.Value = (int)sAmount2.Value;
             nAmount2.Value = (int)sAmount2.Value;
             K = 2;
@@ -1016,7 +1016,7 @@ namespace PaintDotNet.Effects
         {
             double x;
             if (nAmount3.Value < nAmount3.Minimum) { nAmount3.Value = (int)nAmount3.Minimum; }
-            if (nAmount3.Value < nAmount3.Minimum) { nAmount3.Value = (int)nAmount3.Minimum; }
+            if (nAmount3.Value > nAmount3.Maximum) { nAmount3.Value = (int)nAmount3.Maximum; }
             sAmount3.Value = (int)nAmount3.Value;
           
 
@@ -1036,7 +1036,7 @@ namespace PaintDotNet.Effects
         private void sAmount3_MouseDown(object sender, EventArgs e)
         {
             if (sAmount3.Value < sAmount3.Minimum) { sAmount3.Value = sAmount3.Minimum; }
-            if (sAmount3.Value < sAmount3.Minimum) { sAmount3.Value = sAmount3.Minimum; }
+            if (sAmount3.Value > sAmount3.Maximum) { sAmount3.Value = sAmount3.Maximum; }
             nAmount3.Value = (int)sAmount3.Value;
             nAmount3.Value = (int)sAmount3.Value;
             K = 2;
@@ -1057,7 +1057,7 @@ namespace PaintDotNet.Effects
         {
             double x;
             if (nAmount4.Value < nAmount4.Minimum) { nAmount4.Value = (int)nAmount4.Minimum; }
-            if (nAmount4.Value < nAmount4.Minimum) { nAmount4.Value = (int)nAmount4.Minimum; }
+            if (nAmount4.Value > nAmount4.Maximum) { nAmount4.Value = (int)nAmount4.Maximum; }
             sAmount4.Value = (int)nAmount4.Value;
            
 
@@ -1077,7 +1077,7 @@ namespace PaintDotNet.Effects
         private void sAmount4_MouseDown(object sender, EventArgs e)
         {
             if (sAmount4.Value < sAmount4.Minimum) { sAmount4.Value = sAmount4.Minimum; }
-            if (sAmount4.Value < sAmount4.Minimum) { sAmount4.Value = sAmount4.Minimum; }
+            if (sAmount4.Value > sAmount4.Maximum) { sAmount4.Value = sAmount4.Maximum; }
             nAmount4.Value = (int)sAmount4.Value;
             nAmount4.Value = (int)sAmount4.Value;
             K = 2;
@@ -1098,7 +1098,7 @@ namespace PaintDotNet.Effects
         {
             double x;
             if (nAmount5.Value < nAmount5.Minimum) { nAmount5.Value = (int)nAmount5.Minimum; }
-            if (nAmount5.Value < nAmount5.Minimum) { nAmount5.Value = (int)nAmount5.Minimum; }
+            if (nAmount5.Value > nAmount5.Maximum) { nAmount5.Value = (int)nAmount5.Maximum; }
             sAmount5.Value = (int)nAmount5.Value;
           
 
@@ -1120,7 +1120,7 @@ namespace PaintDotNet.Effects
         private void sAmount5_MouseDown(object sender, EventArgs e)
         {
             if (sAmount5.Value < sAmount5.Minimum) { sAmount5.Value = sAmount5.Minimum; }
-            if (sAmount5.Value < sAmount5.Minimum) { sAmount5.Value = sAmount5.Minimum; }
+            if (sAmount5.Value > sAmount5.Maximum) { sAmount5.Value = sAmount5.Maximum; }
             nAmount5.Value = (int)sAmount5.Value;
             nAmount5.Value = (int)sAmount5.Value;
             K = 2;

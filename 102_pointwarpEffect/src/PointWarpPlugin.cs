@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using PaintDotNet;
 using PaintDotNet.Effects;
+using PaintDotNet.IndirectUI;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;

@@ -7,8 +7,7 @@ using Distortion = TextDistortionEffect.Contracts.IDistortion;
 namespace TextDistortionEffect
 {
 	/// <summary>
-	/// Applies a Distortion to each point of a GraphicsPath, using coordinates relative to the
-	/// path's rounded bounds.
+	/// Applies a Distortion (a shape's IDistortion) to each point of a GraphicsPath.
 	/// </summary>
 	public class DistortionService
 	{

@@ -8,6 +8,8 @@ using System.Drawing.Imaging;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using LorveTec;
+using RalveLia;
 
 namespace QualeRex { 
 	public class EffectPluginConfigDialog
@@ -568,8 +570,8 @@ namespace QualeRex {
             starX = starX < 0 ? 0 : starX;
             starY = starY < 0 ? 0 : starY;
             int finY = pt.Y + radius, finX = pt.X + radius;
-            finX = finX < bitmap.Width ? finX : bitmap.Width - 1;
-            finY = finY < bitmap.Height ? finY : bitmap.Height - 1;
+            finX = finX < bitmap.Width ? finX : bitmap.Width;
+            finY = finY < bitmap.Height ? finY : bitmap.Height;
             for (int j = starY; j < finY; j++)
             {
                 for (int i = starX; i < finX; i++)

@@ -8,6 +8,7 @@ using DraleVoMyColorDialog;
 using System.Drawing.Drawing2D;
 using MyHSVUtil;
 using System.Drawing.Imaging;
+using RalveLia;
 
 namespace BriviLio
 {
@@ -1589,7 +1590,7 @@ namespace BriviLio
 
         private void numericUpDown2_ValueChanged(object sender, EventArgs e)
         {
-            if ((decimal)detailSlide.Value != (filcountNU.Value * 100))
+            if ((decimal)detailSlide.Value != (detailNU.Value * 100))
             {
                 detailSlide.Value = (int)(detailNU.Value * 100);
             }

@@ -8,6 +8,7 @@ using PaintDotNet;
 using PaintDotNet.Effects;
 using PaintDotNet.IndirectUI;
 using PaintDotNet.PropertySystem;
+using PassClass = RalveLia;
 
 namespace ZenviTro
 {

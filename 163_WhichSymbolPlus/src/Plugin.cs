@@ -64,7 +64,7 @@ namespace WhichSymbolPlus
             // InvalidCastException here.
             var token = (FrameConfigToken) parameters;
 
-            for (var i = 0; i < rois.Length; i++)
+            for (var i = startIndex; i < startIndex + length; i++)
             {
                 var roi = rois[i];
 

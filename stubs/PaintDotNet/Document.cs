@@ -52,6 +52,14 @@ namespace PaintDotNet
         /// <summary>Draws the flattened image into the surface of args.</summary>
         public void Render(RenderArgs args) => Flatten(args.Surface);
 
+        /// <summary>Draws the visible layers onto the surface of args, clearing it first if clearBackground.</summary>
+        public void Render(RenderArgs args, bool clearBackground)
+        {
+            if (clearBackground) { Flatten(args.Surface); return; }
+            foreach (Layer l in Layers)
+                if (l.Visible && l is BitmapLayer bl) bl.RenderOnto(args.Surface);
+        }
+
         /// <summary>A new document of the same size whose one layer holds the flattened image.</summary>
         public Document Flatten()
         {
@@ -101,6 +109,14 @@ namespace PaintDotNet
         public abstract int Width { get; }
         public abstract int Height { get; }
         public virtual void Dispose() { }
+
+        /// <summary>A new layer named "Background", filled with opaque white.</summary>
+        public static BitmapLayer CreateBackgroundLayer(int width, int height)
+        {
+            BitmapLayer layer = new BitmapLayer(width, height) { Name = "Background" };
+            layer.Surface.Clear(ColorBgra.White);
+            return layer;
+        }
     }
 
     public sealed class BitmapLayer : Layer

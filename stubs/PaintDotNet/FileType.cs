@@ -58,6 +58,9 @@ namespace PaintDotNet
 
         protected virtual Document OnLoad(Stream input) => throw new NotSupportedException();
 
+        /// <summary>The panel of save options the host shows for this type (a plain empty one unless the type has its own).</summary>
+        public virtual SaveConfigWidget CreateSaveConfigWidget() => new SaveConfigWidget();
+
         public SaveConfigToken CreateDefaultSaveConfigToken() => OnCreateDefaultSaveConfigToken();
         protected virtual SaveConfigToken OnCreateDefaultSaveConfigToken() => null;
 

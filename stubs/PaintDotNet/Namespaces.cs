@@ -12,3 +12,4 @@ namespace PaintDotNet.HistoryFootprints { internal static class NamespaceMarker 
 namespace PaintDotNet.Editing { internal static class NamespaceMarker { } }
 namespace PaintDotNet.HistoryFunctions { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Settings { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Globalization { internal static class NamespaceMarker { } }

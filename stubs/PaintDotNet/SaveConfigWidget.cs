@@ -5,11 +5,26 @@ namespace PaintDotNet
 {
     public class SaveConfigWidget : UserControl
     {
-        public SaveConfigWidget() { }
+        /// <summary>The file type the widget belongs to; a widget made without one names it in InitFileType.</summary>
+        protected FileType fileType;
+        private SaveConfigToken token;
 
-        public SaveConfigWidget(FileType fileType) { FileType = fileType; }
+        public SaveConfigWidget() { InitFileType(); }
 
-        public FileType FileType { get; }
+        public SaveConfigWidget(FileType fileType) { this.fileType = fileType; }
+
+        public FileType FileType => fileType;
+
+        protected virtual void InitFileType() { }
+
+        /// <summary>The token the widget shows: setting it fills the widget from the token.</summary>
+        public SaveConfigToken Token
+        {
+            get => token;
+            set { token = value; InitWidgetFromToken(value); }
+        }
+
+        protected virtual void InitWidgetFromToken(SaveConfigToken sourceToken) { }
     }
 
     /// <summary>The typed panel: it fills itself from a token and makes a token from its state.</summary>

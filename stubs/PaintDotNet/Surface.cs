@@ -57,6 +57,8 @@ namespace PaintDotNet
         public ColorBgra* GetPointAddress(int x, int y) { CheckPoint(x, y); return GetPointAddressUnchecked(x, y); }
         public ColorBgra* GetRowAddressUnchecked(int y) => GetPointAddressUnchecked(0, y);
         public ColorBgra* GetRowAddress(int y) { CheckPoint(0, y); return GetRowAddressUnchecked(y); }
+        /// <summary>Row y as a block of bytes (B, G, R, A per pixel) over the surface's own memory.</summary>
+        public MemoryBlock GetRow(int y) => new MemoryBlock((byte*)GetRowAddress(y), (long)width * 4);
 
         public void Clear(ColorBgra color) => Clear(Bounds, color);
         public void Clear() => Clear(ColorBgra.TransparentBlack);

@@ -79,8 +79,8 @@ namespace UtensilsPDN
         public void DisableControlOnDoubleVector3Values(int control, int con, Tuple<double, double, double>[] values) { ReadOnlyOnValues<Tuple<double, double, double>, DoubleVector3Property>(control, con, values, false); }
         public void EnableControlOnDoubleVector3Values(int control, int con, Tuple<double, double, double>[] values) { ReadOnlyOnValues<Tuple<double, double, double>, DoubleVector3Property>(control, con, values, true); }
 
-        public void DisableControlIfCheckBoxChecked(int checkbox, int control) { rules.Add(new ReadOnlyBoundToBooleanRule(control, checkbox, true)); }
-        public void EnableControlIfCheckBoxChecked(int checkbox, int control) { rules.Add(new ReadOnlyBoundToBooleanRule(control, checkbox, false)); }
+        public void DisableControlIfCheckBoxChecked(int checkbox, int control) { rules.Add(new ReadOnlyBoundToBooleanRule(control, checkbox, false)); }
+        public void EnableControlIfCheckBoxChecked(int checkbox, int control) { rules.Add(new ReadOnlyBoundToBooleanRule(control, checkbox, true)); }
 
         public void LinkIntControlsIfCheckBoxChecked(int checkbox, object[] controls) { rules.Add(new LinkValuesBasedOnBooleanRule<int, Int32Property>(controls, checkbox, false)); }
         public void LinkIntControlsIfCheckBoxNotChecked(int checkbox, object[] controls) { rules.Add(new LinkValuesBasedOnBooleanRule<int, Int32Property>(controls, checkbox, true)); }

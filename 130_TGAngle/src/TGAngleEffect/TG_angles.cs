@@ -76,6 +76,7 @@ namespace TGAngleEffect
     }
   }
 
+  [PluginSupportInfo(typeof(PluginSupportInfo))]
   public class TGTest1EffectPlugin : PropertyBasedEffect
   {
     //GLOBALS//////////////////////////////////

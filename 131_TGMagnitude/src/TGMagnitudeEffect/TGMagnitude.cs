@@ -35,6 +35,7 @@ namespace TGMagnitudeEffect {
         }
     }
 
+    [PluginSupportInfo(typeof(PluginSupportInfo))]
     public class TGMagnitudeEffectPlugin : PropertyBasedEffect {
 
         public enum PropertyNames {

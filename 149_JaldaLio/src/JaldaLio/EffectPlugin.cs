@@ -7,6 +7,7 @@ using System.Drawing;
 
 using System.Drawing.Drawing2D;
 using JaldaLio.Properties;
+using RalveLia;
 
 namespace JaldaLio
 {

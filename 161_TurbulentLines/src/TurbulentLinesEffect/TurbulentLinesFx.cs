@@ -48,7 +48,7 @@ namespace TurbulentLinesEffect
 				// Exact string match, so only a culture whose English name is exactly German
 				// selects this name.
 				if (CICC == "German") {
-					return "Turbulente Kreise"; 
+					return "Turbulente Linien"; 
 				} else {
 		                    return PLUGIN_FRIENDLY_NAME; 
 		                }

@@ -130,7 +130,7 @@ namespace PaintDotNet.IndirectUI
                 case PropertyControlType.RadioButton: return p is StaticListChoiceProperty;
                 case PropertyControlType.TextBox:
                 case PropertyControlType.MultiLineTextBox: return p is StringProperty;
-                case PropertyControlType.AngleChooser: return p is DoubleProperty || p is Int32Property;
+                case PropertyControlType.AngleChooser: return p is DoubleProperty || p is Int32Property || p is DoubleVector3Property;
                 case PropertyControlType.ColorWheel: return p is Int32Property;
                 case PropertyControlType.Pan: return p is DoubleVectorProperty || p is Int32VectorProperty || p is DoubleVector3Property;
                 case PropertyControlType.PanAndSlider: return p is DoubleVectorProperty || p is Int32VectorProperty;

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PaintDotNet.PropertySystem
 {
-    /// <summary>The target is read-only while the source is false (or, inverted, while it is true).</summary>
+    /// <summary>The target is read-only while the source is true (or, inverted, while it is false).</summary>
     public sealed class ReadOnlyBoundToBooleanRule : PropertyCollectionRule
     {
         private readonly string targetName, sourceName;
@@ -23,7 +23,7 @@ namespace PaintDotNet.PropertySystem
             Sync();
         }
 
-        private void Sync() => Owner[targetName].ReadOnly = ((bool)Owner[sourceName].Value) == inverse;
+        private void Sync() => Owner[targetName].ReadOnly = ((bool)Owner[sourceName].Value) != inverse;
     }
 
     /// <summary>The target is read-only while the source holds the value (or, inverted, while it holds another).</summary>

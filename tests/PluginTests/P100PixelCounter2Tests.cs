@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using PaintDotNet;
+using Xunit;
+
+namespace PluginTests
+{
+    public class P100PixelCounter2Tests
+    {
+        // Column 0 dark on rows 2-4, column 1 on rows 5-9 and 12-13, column 2 white; 20 rows.
+        private static readonly Surface Pages = TestHost.Image(3, 20, (x, y) =>
+            (x == 0 && y >= 2 && y <= 4) || (x == 1 && ((y >= 5 && y <= 9) || y == 12 || y == 13)) ? ColorBgra.Black : ColorBgra.White);
+
+        /// <summary>Presses "Save File" and answers the save dialog with a temporary path; returns the CSV's lines.</summary>
+        private static string[] Save(params string[] values)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv"); // a new file: no overwrite question
+            Thread answer = new Thread(() =>
+            {
+                for (int i = 0; i < 250; i++, Thread.Sleep(20))
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Save As");
+                    if (dialog == null) continue;
+                    dialog.Invoke((Action)(() =>
+                    {
+                        Find(dialog, c => c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path; // the file name box
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    }));
+                    return;
+                }
+            });
+            answer.Start();
+            Surface dst = TestHost.Run("PixelCounter 2", Pages, new[] { "Amount3=1" }.Concat(values).ToArray());
+            answer.Join();
+            Assert.Equal(ColorBgra.Black, dst[1, 12]);
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            return lines;
+        }
+
+        private static Control Find(Control c, Func<Control, bool> match) =>
+            match(c) ? c : c.Controls.Cast<Control>().Select(k => Find(k, match)).FirstOrDefault(k => k != null);
+
+        [Fact]
+        public void SaveFileListsEachDarkRunInPixelsWithPageTwiceTheColumnPlusOne()
+        {
+            string[] lines = Save("Amount2=2");
+            Assert.Equal(new[] { "1 , 1 , 2px , 4px", "2 , 3 , 5px , 9px", "3 , 3 , 12px , 13px" }, lines.Skip(1).Take(3).ToArray());
+            Assert.Equal(":End Document", lines[lines.Length - 2]);
+        }
+
+        [Fact]
+        public void CentimetresScaleTheRowsByHeightOverTheSelectionHeight()
+        {
+            // Height 10 over 20 rows: half a centimetre a row.
+            string[] lines = Save("Amount1=10");
+            Assert.Equal("2 , 3 , 2.5 cm. , 4.5 cm.", lines[2]);
+        }
+    }
+}
