@@ -12,6 +12,7 @@ using PaintDotNet.IndirectUI;
 using PaintDotNet.PropertySystem;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
+using PolyGlitch.Effects;
 
 namespace PolyGlitch {
 	[PluginSupportInfo(typeof(PluginSupportInfo), DisplayName="Row Shifter")]

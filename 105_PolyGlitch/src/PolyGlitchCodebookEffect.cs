@@ -10,6 +10,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using PropertyNames = PaintDotNet.IndirectUI.ControlInfoPropertyNames;
+using PolyGlitch.Effects;
 
 namespace PolyGlitch
 {

@@ -6,6 +6,7 @@ using PaintDotNet.Effects;
 using PaintDotNet.IndirectUI;
 using PaintDotNet.PropertySystem;
 using PolyGlitch.Effects.Properties;
+using PolyGlitch.Effects;
 
 namespace PolyGlitch
 {

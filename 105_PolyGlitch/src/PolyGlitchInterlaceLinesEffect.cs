@@ -5,6 +5,7 @@ using PaintDotNet.Effects;
 using PaintDotNet.IndirectUI;
 using PaintDotNet.PropertySystem;
 using PolyGlitch.Effects.Properties;
+using PolyGlitch.Effects;
 
 namespace PolyGlitch
 {

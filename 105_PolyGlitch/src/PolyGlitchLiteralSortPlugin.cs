@@ -7,6 +7,7 @@ using PaintDotNet.IndirectUI;
 using PaintDotNet.PropertySystem;
 using PolyGlitch.Effects.Properties;
 using PolyGlitch.Helpers;
+using PolyGlitch.Effects;
 
 namespace PolyGlitch
 {

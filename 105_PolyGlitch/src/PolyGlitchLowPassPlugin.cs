@@ -11,6 +11,7 @@ using PaintDotNet.IndirectUI;
 using PaintDotNet.Rendering;
 using CodeArtEng.DspToolbox;
 using CodeArtEng.DspToolbox.Filters;
+using PolyGlitch.Effects;
 namespace PolyGlitch
 {
     /// <summary>

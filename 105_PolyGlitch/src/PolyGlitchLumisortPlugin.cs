@@ -8,6 +8,7 @@ using PaintDotNet.IndirectUI;
 using PaintDotNet.PropertySystem;
 using PolyGlitch.Effects.Properties;
 using PolyGlitch.Helpers;
+using PolyGlitch.Effects;
 
 namespace PolyGlitch
 {

@@ -11,6 +11,7 @@ using PaintDotNet.IndirectUI;
 using PaintDotNet.Rendering;
 using CodeArtEng.DspToolbox;
 using PolyGlitch.DSP;
+using PolyGlitch.Effects;
 namespace PolyGlitch
 {
     /// <summary>

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using PolyGlitch.Effects;
 
 namespace PolyGlitch
 {
@@ -49,11 +50,11 @@ namespace PolyGlitch
             // kHz Nyquist limit.
             int sampleFrequencyHz = 1000000;
             List<DiscreteTimeSignal> inputChannels = SurfaceTranslator.SignalsFromRGB(
-                srcArgs.Surface, srcArgs.Bounds, sampleFrequencyHz, DecompositionType.RGB_Alpha);
+                srcArgs.Surface, srcArgs.Bounds, sampleFrequencyHz, 4);
 
             DiscreteTimeSignal inA = inputChannels[chanIdxA[0]];
             DiscreteTimeSignal inB = inputChannels[chanIdxA[1]];
-            DiscreteTimeSignal multiplexOut = QAMMultiplexer.Multiplex(inA, inB, qparam.MultiplexCarrierFrequency);
+            DiscreteTimeSignal multiplexOut = QAMMultiplexer.Multiplex(inA, inB, qparam.MultiplexCarrierFrequency, 0);
             var demultiplexOut = QAMMultiplexer.Demultiplex(multiplexOut, qparam.DemultiplexCarrierFrequencyI, qparam.DemultiplexCarrierFrequencyQ,0,0,0);
 
             // The inputs and the multiplexed signal are not read after demultiplexing.

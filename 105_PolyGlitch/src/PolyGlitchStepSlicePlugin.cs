@@ -5,11 +5,12 @@ using PaintDotNet;
 using PaintDotNet.PropertySystem;
 using PaintDotNet.Effects;
 using PaintDotNet.IndirectUI;
+using PolyGlitch.Effects;
 
 
 namespace PolyGlitch
 {
-	[PluginSupportInfo(typeof(PluginSupportInfo), DisplayName = "Row Shifter")]
+	[PluginSupportInfo(typeof(PluginSupportInfo), DisplayName = "Step Slice")]
 	public class PolyGlitchStepSlicePlugin : PropertyBasedEffect
 	{
 

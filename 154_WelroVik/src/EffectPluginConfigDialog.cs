@@ -583,7 +583,7 @@ namespace WelroVik {
             // becomes 0..20, and position 1234 reads as 12.34.
             Gap.Maximum = GapScroll.Maximum / 100;
             Gap.Minimum = GapScroll.Minimum / 100;
-            Gap.Value = GapScroll.Value / 100;
+            Gap.Value = (decimal)GapScroll.Value / 100;
         }
 
         private void BorderSzScroll_Scroll(object sender, ScrollEventArgs e)

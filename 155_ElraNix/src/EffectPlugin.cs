@@ -55,7 +55,7 @@ namespace ElraNix
         protected override void OnSetRenderInfo(EffectConfigToken parameters, RenderArgs dstArgs, RenderArgs srcArgs)
         {
             EffectPluginConfigToken effectInfo = (EffectPluginConfigToken)parameters;
-            Rectangle selection = EnvironmentParameters.GetSelection(srcArgs.Bounds);
+            Rectangle selection = EnvironmentParameters.GetSelection(srcArgs.Bounds).GetBoundsInt();
             // The target is the whole layer, not the selection, so a stretched photo fills the
             // full layer.
             Rectangle dstRect = new Rectangle(srcArgs.Bounds.X, srcArgs.Bounds.Y, srcArgs.Bounds.Width, srcArgs.Bounds.Height);

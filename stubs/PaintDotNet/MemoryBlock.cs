@@ -15,6 +15,8 @@ namespace PaintDotNet
 
         public long Length { get; }
 
+        public IntPtr Pointer => (IntPtr)start;
+
         public byte this[long index]
         {
             get { Check(index); return start[index]; }

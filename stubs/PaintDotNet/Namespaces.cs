@@ -13,3 +13,5 @@ namespace PaintDotNet.Editing { internal static class NamespaceMarker { } }
 namespace PaintDotNet.HistoryFunctions { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Settings { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Globalization { internal static class NamespaceMarker { } }
+namespace PaintDotNet.ComponentModel { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Base { internal static class NamespaceMarker { } }

@@ -59,6 +59,7 @@ namespace PaintDotNet
         public ColorBgra* GetRowAddress(int y) { CheckPoint(0, y); return GetRowAddressUnchecked(y); }
         /// <summary>Row y as a block of bytes (B, G, R, A per pixel) over the surface's own memory.</summary>
         public MemoryBlock GetRow(int y) => new MemoryBlock((byte*)GetRowAddress(y), (long)width * 4);
+        public MemoryBlock Scan0 => new MemoryBlock((byte*)scan0, (long)height * stride);
 
         public void Clear(ColorBgra color) => Clear(Bounds, color);
         public void Clear() => Clear(ColorBgra.TransparentBlack);

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using PaintDotNet;
 using PaintDotNet.Effects;
 
 namespace PolyGlitch.Effects

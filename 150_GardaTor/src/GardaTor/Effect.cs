@@ -7,6 +7,7 @@ using PaintDotNet.Effects;
 using GardaTor.Properties;
 using MyHSVUtil;
 using Pelbebex;
+using RalveLia;
 
 namespace GardaTor
 {
@@ -216,7 +217,7 @@ namespace GardaTor
 						stac.Push(point);
 						point.Offset(-1,-1);
 						stac.Push(point);
-						point.Offset(0, -1);
+						point.Offset(1, -1);
 						stac.Push(point);
 					}
 					else

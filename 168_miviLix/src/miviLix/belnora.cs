@@ -152,14 +152,14 @@ namespace miviLix
         this.Render(this.DstArgs.Surface, this.SrcArgs.Surface, rois[index]);
     }
 
-    private byte GetNewColor(int gnc_color, double gnc_alpha)
+    private byte GetNewColor(int gnc_color, int gnc_key, double gnc_alpha)
     {
-      double num = ((double) gnc_color - (double) this.Amount1.R * gnc_alpha) / (1.0 - gnc_alpha);
-      if (gnc_color < 0)
-        gnc_color = 0;
-      if (gnc_color > (int) byte.MaxValue)
-        gnc_color = (int) byte.MaxValue;
-      return (byte) gnc_color;
+      double num = ((double) gnc_color - (double) gnc_key * gnc_alpha) / (1.0 - gnc_alpha);
+      if (num < 0.0)
+        num = 0.0;
+      if (num > (double) byte.MaxValue)
+        num = (double) byte.MaxValue;
+      return (byte) num;
     }
 
     private void Render(Surface dst, Surface src, Rectangle rect)
@@ -191,9 +191,9 @@ namespace miviLix
               // Ratio of distance to threshold, always from 0 to 1 inside this branch. An exact
               // match gives 0 and the edge of the range gives 1.
               double num3 = num2 / (double) (this.Amount2 * num1);
-              color.R = this.GetNewColor(r, num3);
-              color.G = this.GetNewColor(g, num3);
-              color.B = this.GetNewColor(b, num3);
+              color.R = this.GetNewColor(r, amount1R, num3);
+              color.G = this.GetNewColor(g, amount1G, num3);
+              color.B = this.GetNewColor(b, amount1B, num3);
               // Alpha grows with distance, so an exact match becomes fully transparent (0) and
               // pixels at the threshold stay nearly opaque (255).
               color.A = (byte) (255.0 * num3);

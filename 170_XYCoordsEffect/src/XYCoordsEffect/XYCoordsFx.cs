@@ -179,10 +179,6 @@ namespace XYCoordsEffect
             Surface dst = DstArgs.Surface;
             Surface src = SrcArgs.Surface;
 
-            // This selection surface is never read below; only the bounds taken on the next line
-            // are used.
-            Surface selec = EnvironmentParameters.GetSelection(src.Bounds);
-
             Rectangle rect = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
 
             ColorBgra PrimaryColor = EnvironmentParameters.PrimaryColor;

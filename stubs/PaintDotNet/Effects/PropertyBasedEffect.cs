@@ -30,6 +30,9 @@ namespace PaintDotNet.Effects
         public RenderArgs DstArgs { get; private set; }
         public RenderArgs SrcArgs { get; private set; }
 
+        /// <summary>The token of the render under way (the host's Effect&lt;TToken&gt;.Token), set before the part's OnSetRenderInfo.</summary>
+        protected PropertyBasedEffectConfigToken Token { get; private set; }
+
         public PropertyCollection CreatePropertyCollection() => OnCreatePropertyCollection();
         protected abstract PropertyCollection OnCreatePropertyCollection();
 
@@ -52,6 +55,8 @@ namespace PaintDotNet.Effects
                 new BooleanProperty(ControlInfoPropertyNames.WindowIsSizable, false),
                 StaticListChoiceProperty.CreateForEnum(ControlInfoPropertyNames.WindowHelpContentType, WindowHelpContentType.None, false),
                 new StringProperty(ControlInfoPropertyNames.WindowHelpContent, string.Empty),
+                new StringProperty(ControlInfoPropertyNames.DisplayName, Name ?? string.Empty),
+                new StringProperty(ControlInfoPropertyNames.Description, string.Empty),
             });
             OnCustomizeConfigUIWindowProperties(props);
             return props;
@@ -69,6 +74,7 @@ namespace PaintDotNet.Effects
 
         protected override void OnSetRenderInfo(EffectConfigToken parameters, RenderArgs dstArgs, RenderArgs srcArgs)
         {
+            Token = (PropertyBasedEffectConfigToken)parameters;
             DstArgs = dstArgs;
             SrcArgs = srcArgs;
             OnSetRenderInfo((PropertyBasedEffectConfigToken)parameters, dstArgs, srcArgs);
@@ -78,6 +84,7 @@ namespace PaintDotNet.Effects
 
         public sealed override void Render(EffectConfigToken parameters, RenderArgs dstArgs, RenderArgs srcArgs, Rectangle[] rois, int startIndex, int length)
         {
+            Token = (PropertyBasedEffectConfigToken)parameters;
             DstArgs = dstArgs;
             SrcArgs = srcArgs;
             OnRender(rois, startIndex, length);
