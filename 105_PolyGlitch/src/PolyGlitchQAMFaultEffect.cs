@@ -63,13 +63,13 @@ namespace PolyGlitch
             multiplexOut.Clear();
 
             var outChannels = new DiscreteTimeSignal[2] { demultiplexOut.Item1, demultiplexOut.Item2 };
-            // Index 0 writes blue, 1 green, 2 red. FromBgr takes no alpha, so the source pixel's
+            // Index 0 writes red, 1 green, 2 blue, as the token numbers the channels. FromBgr takes no alpha, so the source pixel's
             // alpha is not carried through.
             Func<ColorBgra, byte, ColorBgra>[] channelSetters = new Func<ColorBgra, byte, ColorBgra>[] // Lambdas for Setting channels
             {
-                        (c, v) => ColorBgra.FromBgr(v, c.G, c.R),
+                        (c, v) => ColorBgra.FromBgr(c.B, c.G, v),
                         (c, v) => ColorBgra.FromBgr(c.B, v, c.R),
-                        (c, v) => ColorBgra.FromBgr(c.B, c.G, v)
+                        (c, v) => ColorBgra.FromBgr(v, c.G, c.R)
             };
 
             Surface sSurface = srcArgs.Surface;

@@ -127,7 +127,7 @@ namespace PolyGlitch
                     if (offset < 0)
                         offset = -offset;
                     // The offset is fractional, so a bilinear sample is used.
-                    dst[x, y] = src.GetBilinearSample(offset, (float)y);
+                    dst[x, y + rect.Top] = src.GetBilinearSample(offset, (float)(y + rect.Top));
                 }
             }
         }

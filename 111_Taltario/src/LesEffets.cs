@@ -41,7 +41,7 @@ namespace Taltario
         }
 
         public LesEffets() : base(LesEffets.StaticName, StaticIcon, LesEffets.StaticSubMenuName,
-           EffectFlags.Configurable|EffectFlags.Single)
+           EffectFlags.Configurable|EffectFlags.SingleThreaded)
         {
             this.dosave = false;
         }

@@ -759,10 +759,10 @@ namespace Shape3D
                     return;
                 }
 
-                // The resource base name is built from the assembly name, so renaming the assembly
-                // breaks lookup. A missing resource throws on the first GetString and the catch
+                // The resource base name is built from the namespace the string tables are
+                // embedded under. A missing resource throws on the first GetString and the catch
                 // leaves the earlier language in place.
-                ResourceManager rm = new ResourceManager(asm.GetName().Name + ".Resources." + re_lang_name, asm);
+                ResourceManager rm = new ResourceManager(typeof(EffectPluginConfigDialog).Namespace + ".Resources." + re_lang_name, asm);
 
                 if (rm == null)
                 {

@@ -2,6 +2,7 @@ namespace Shape3D
 {
     using PaintDotNet.Effects;
     using System.Windows.Forms;
+    using Shape3D.Properties;
 
     /// <summary>
     /// Dialog for the default effect configuration UI.

@@ -1,3 +1,4 @@
+using PaintDotNet;
 using System;
 using System.Windows.Forms;
 using System.Reflection;

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using PaintDotNet;
 using PaintDotNet.Effects;
+using RalveLia;
 
 
 namespace QuavaRia
@@ -158,7 +159,8 @@ namespace QuavaRia
                     {
                         // Ascending, so larger tiles are drawn last, on top.
                         case 1: Array.Sort(ScaleFactor); break;
-                        case 2: Array.Reverse(ScaleFactor); break;
+                        // Descending, so smaller tiles are drawn last, on top.
+                        case 2: Array.Sort(ScaleFactor); Array.Reverse(ScaleFactor); break;
                     }
                     for (int n = 0; n < FillCount; n++)
                     {

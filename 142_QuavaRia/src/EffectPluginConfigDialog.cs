@@ -7,6 +7,7 @@ using PaintDotNet.Effects;
 using PaintDotNet;
 using System.Drawing.Imaging;
 using System.Reflection;
+using RalveLia;
 
 namespace QuavaRia
 {
@@ -96,8 +97,10 @@ namespace QuavaRia
             constrainBox.Checked = Constrain;
 
             Sprite = token.Sprite;          //Sprite Sheets Selection Box
-            SpriteX.Value = (decimal)Sprite.Width;
-            SpriteY.Value = (decimal)Sprite.Height;
+            // Both boxes read the token: SpriteX's ValueChanged rebuilds Sprite from the boxes,
+            // with SpriteY still at its old value.
+            SpriteX.Value = (decimal)token.Sprite.Width;
+            SpriteY.Value = (decimal)token.Sprite.Height;
 
             Sort = token.Sort;              //Sorting Order
             // Exactly one button ends up checked. The CheckedChanged that follows sets Sort again,

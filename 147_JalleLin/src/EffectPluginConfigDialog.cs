@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using PaintDotNet.Effects;
 using PaintDotNet;
 using System.Drawing.Drawing2D;
+using LorveTec;
 
 
 namespace JalleLin

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.IO;
 using PaintDotNet;
 using PaintDotNet.Effects;
+using LorveTec;
 
 
 

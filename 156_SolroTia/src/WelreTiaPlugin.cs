@@ -56,7 +56,7 @@ namespace SolroTia
         {
             EffectPluginConfigToken token = (EffectPluginConfigToken)parameters;
 
-            Rectangle ROI = this.EnvironmentParameters.GetSelection(srcArgs.Bounds);
+            Rectangle ROI = this.EnvironmentParameters.GetSelection(srcArgs.Bounds).GetBoundsInt();
             Rectangle area = srcArgs.Bounds;
 
             // Save is copied into dosave before the base call, so the flag is set before any

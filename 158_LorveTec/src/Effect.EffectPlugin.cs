@@ -50,7 +50,7 @@ namespace LorveTec
 			// With Save off, the destination surface is left as it is.
 			if (dosave) {
 				//First load the (temporary) bitmap
-				Bitmap srcb = new Bitmap(Path.GetTempPath() + "TRSM.bmp");
+				Bitmap srcb = new Bitmap(Path.GetTempPath() + "VALBEVIA.bmp");
 				RenderArgs a = new RenderArgs(dstArgs.Surface);
 				Graphics g = a.Graphics;
 				// Clearing first leaves any area the bitmap does not cover transparent, since the

@@ -5,7 +5,7 @@ using PaintDotNet;
 
 namespace LorveTec
 {
-	internal class MyUtils
+	public class MyUtils
 	{
 
 		#region "Methods"
@@ -17,6 +17,12 @@ namespace LorveTec
 		{
 			p = (p < l ? l : p > h ? h : p);
 			return p;
+		}
+
+		public static int clampD(double p, int l, int h)
+		{
+			p = (p < l ? l : p > h ? h : p);
+			return (int)p;
 		}
 
 		public static Point clampP(Point p, Rectangle r)

@@ -15,3 +15,5 @@ namespace PaintDotNet.Settings { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Globalization { internal static class NamespaceMarker { } }
 namespace PaintDotNet.ComponentModel { internal static class NamespaceMarker { } }
 namespace PaintDotNet.Base { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Core { internal static class NamespaceMarker { } }
+namespace PaintDotNet.Direct2D1 { internal static class NamespaceMarker { } }

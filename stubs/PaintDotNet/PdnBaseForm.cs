@@ -21,6 +21,9 @@ namespace PaintDotNet
         /// <summary>Whether the form takes the host theme's back colour; recorded only, since there is no theme here.</summary>
         public bool UseAppThemeBackColor { get; set; }
 
+        /// <summary>Whether the form fades while it is not the active window (a host option); recorded only.</summary>
+        public bool EnableInstanceOpacity { get; set; }
+
         /// <summary>The window size that gives the client size, by the form's present frame.</summary>
         public Size ClientSizeToWindowSize(Size clientSize)
         {

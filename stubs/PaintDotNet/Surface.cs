@@ -73,6 +73,16 @@ namespace PaintDotNet
             }
         }
 
+        /// <summary>The transparency checkerboard: 8-pixel squares, white and light grey, opaque.</summary>
+        public void ClearWithCheckerboardPattern()
+        {
+            for (int y = 0; y < height; y++)
+            {
+                ColorBgra* p = GetRowAddressUnchecked(y);
+                for (int x = 0; x < width; x++) p[x] = ((x >> 3) + (y >> 3)) % 2 == 0 ? ColorBgra.FromBgra(255, 255, 255, 255) : ColorBgra.FromBgra(191, 191, 191, 255);
+            }
+        }
+
         /// <summary>Copies the part of source that overlaps this surface, to the same place.</summary>
         public void CopySurface(Surface source) => CopySurface(source, Point.Empty, source.Bounds);
         public void CopySurface(Surface source, Rectangle roi) => CopySurface(source, roi.Location, roi);

@@ -87,12 +87,13 @@ namespace PdnHost
             }
         }
 
-        /// <summary>Text to a value of the type: numbers in invariant culture, enums by name, colours as #RRGGBB or #AARRGGBB.</summary>
+        /// <summary>Text to a value of the type: numbers in invariant culture, enums by name, colours as #RRGGBB or #AARRGGBB, a Pair of doubles as x,y.</summary>
         public static object Parse(Type type, string text)
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(ColorBgra)) return ColorBgra.FromColor(ParseColor(text));
+            if (type == typeof(Pair<double, double>)) { double[] xy = text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray(); return Pair.Create(xy[0], xy[1]); }
             if (type == typeof(Color)) return ParseColor(text);
             if (type == typeof(bool) && (text == "0" || text == "1")) return text == "1";
             if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -116,8 +117,7 @@ namespace PdnHost
         /// <summary>Puts the image on the clipboard as the host's Copy does: as a bitmap and as a PNG stream.</summary>
         public static void CopyToClipboard(Surface image)
         {
-            Bitmap bitmap;
-            using (Bitmap alias = image.CreateAliasedBitmap()) bitmap = new Bitmap(alias);
+            Bitmap bitmap = ToBitmap(image);
             MemoryStream png = new MemoryStream();
             bitmap.Save(png, ImageFormat.Png);
             System.Windows.Forms.DataObject data = new System.Windows.Forms.DataObject();
@@ -158,17 +158,21 @@ namespace PdnHost
 
         public static void SavePng(Surface surface, string path)
         {
-            using (Bitmap b = new Bitmap(surface.Width, surface.Height, PixelFormat.Format32bppArgb))
+            using (Bitmap b = ToBitmap(surface)) b.Save(path, ImageFormat.Png);
+        }
+
+        /// <summary>A copy of the surface as a 32bppArgb bitmap (straight alpha, every value kept).</summary>
+        public static Bitmap ToBitmap(Surface surface)
+        {
+            Bitmap b = new Bitmap(surface.Width, surface.Height, PixelFormat.Format32bppArgb);
+            BitmapData data = b.LockBits(new Rectangle(0, 0, b.Width, b.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            unsafe
             {
-                BitmapData data = b.LockBits(new Rectangle(0, 0, b.Width, b.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
-                unsafe
-                {
-                    for (int y = 0; y < surface.Height; y++)
-                        Buffer.MemoryCopy(surface.GetRowAddressUnchecked(y), (byte*)data.Scan0 + (long)y * data.Stride, surface.Width * 4L, surface.Width * 4L);
-                }
-                b.UnlockBits(data);
-                b.Save(path, ImageFormat.Png);
+                for (int y = 0; y < surface.Height; y++)
+                    Buffer.MemoryCopy(surface.GetRowAddressUnchecked(y), (byte*)data.Scan0 + (long)y * data.Stride, surface.Width * 4L, surface.Width * 4L);
             }
+            b.UnlockBits(data);
+            return b;
         }
 
         /// <summary>Loads a file through the file type, handing it the host's SiphonStream, and flattens it.</summary>

@@ -39,11 +39,26 @@ namespace PdnHost
 
         private static IEnumerable<Type> TypesOf(Assembly a)
         {
-            try { return a.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+            try { return a.GetTypes().Where(Loads); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null && Loads(t)); }
+        }
+
+        // Under Mono a type whose fields name a missing assembly (e.g. WPF's) fails when first looked into: the host skips it.
+        private static bool Loads(Type t)
+        {
+            try { typeof(Effect).IsAssignableFrom(t); return true; }
+            catch (TypeLoadException) { return false; }
         }
 
         private static bool Creatable(Type t) => !t.IsAbstract && !t.IsGenericTypeDefinition && t.GetConstructor(Type.EmptyTypes) != null;
+
+        /// <summary>Whether t is a creatable T; a type that can't be loaded (it names an assembly Mono lacks) is none.</summary>
+        private static bool Is<T>(Type t)
+        {
+            try { return typeof(T).IsAssignableFrom(t) && Creatable(t); }
+            catch (TypeLoadException) { return false; }
+            catch (FileNotFoundException) { return false; }
+        }
 
         /// <summary>One instance of every effect class the parts hold, as the host makes them for its menus.</summary>
         public IReadOnlyList<Effect> Effects
@@ -58,7 +73,7 @@ namespace PdnHost
         {
             List<Effect> effects = new List<Effect>();
             foreach (Assembly a in assemblies)
-                foreach (Type t in TypesOf(a).Where(t => typeof(Effect).IsAssignableFrom(t) && Creatable(t)))
+                foreach (Type t in TypesOf(a).Where(Is<Effect>))
                 {
                     try { effects.Add((Effect)Activator.CreateInstance(t)); }
                     catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
@@ -81,12 +96,12 @@ namespace PdnHost
             foreach (Assembly a in assemblies)
             {
                 Type[] types = TypesOf(a).ToArray();
-                foreach (Type t in types.Where(t => typeof(IFileTypeFactory).IsAssignableFrom(t) && Creatable(t)))
+                foreach (Type t in types.Where(Is<IFileTypeFactory>))
                 {
                     try { fileTypes.AddRange(((IFileTypeFactory)Activator.CreateInstance(t)).GetFileTypeInstances()); }
                     catch (Exception e) { errors.Add(t.FullName + ": " + (e.InnerException ?? e).Message); }
                 }
-                foreach (Type t in types.Where(t => typeof(FileType).IsAssignableFrom(t) && Creatable(t)))
+                foreach (Type t in types.Where(Is<FileType>))
                 {
                     if (fileTypes.Any(f => f.GetType() == t)) continue;
                     try { fileTypes.Add((FileType)Activator.CreateInstance(t)); }

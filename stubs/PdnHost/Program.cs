@@ -107,7 +107,14 @@ namespace PdnHost
                 EffectHost.SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
             }
 
-            Surface dst = EffectHost.Render(effect, token, source);
+            // Where there is a display, the host's main window stays open while the effect renders, as the
+            // host's does: parts find it through Application.OpenForms.
+            Surface dst;
+            using (Form main = Environment.GetEnvironmentVariable("DISPLAY") != null ? new Form { Text = "PdnHost" } : null)
+            {
+                main?.Show();
+                dst = EffectHost.Render(effect, token, source);
+            }
             EffectHost.SavePng(dst, outPath);
             Console.WriteLine("wrote " + outPath);
             return 0;

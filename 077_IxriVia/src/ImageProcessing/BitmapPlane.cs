@@ -94,6 +94,18 @@ namespace IxriVia.ImageProcessing
             return _elements[y, x];
         }
 
+        /// <summary>
+        /// Bilinear interpolation between the four pixels around (x, y), edges clamped as in
+        /// GetPixelSafe.
+        /// </summary>
+        public float GetPixelInterpolate(float x, float y)
+        {
+            int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y);
+            float fx = x - x0, fy = y - y0;
+            return (GetPixelSafe(x0, y0) * (1 - fx) + GetPixelSafe(x0 + 1, y0) * fx) * (1 - fy)
+                + (GetPixelSafe(x0, y0 + 1) * (1 - fx) + GetPixelSafe(x0 + 1, y0 + 1) * fx) * fy;
+        }
+
         public override void Assign(MatrixFloat source)
         {
             base.Assign(source);

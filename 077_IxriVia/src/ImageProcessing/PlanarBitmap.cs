@@ -158,6 +158,18 @@ namespace IxriVia.ImageProcessing
         }
 
         /// <summary>
+        /// The pixel at (x, y) as an opaque colour: planes 0, 1, 2 are R, G, B; 0..1 becomes 0..255,
+        /// rounded and clamped.
+        /// </summary>
+        public global::PaintDotNet.ColorBgra this[int x, int y]
+        {
+            get
+            {
+                return global::PaintDotNet.ColorBgra.FromBgraClamped(Planes[2][x, y] * 255, Planes[1][x, y] * 255, Planes[0][x, y] * 255, 255f);
+            }
+        }
+
+        /// <summary>
         /// A changed value drops both lookup tables so they are rebuilt for the new gamma on next
         /// use.
         /// </summary>

@@ -6,7 +6,7 @@ using PaintDotNet.Rendering;
 
 namespace Velnefen
 {
-	public class LP
+	public partial class LP
 	{
 		/// <summary>
 		/// Lists the effects offered as brushes. A new array is built on every call, so a caller

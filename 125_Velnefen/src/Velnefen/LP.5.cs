@@ -5,7 +5,7 @@ namespace Velnefen
     /// Static lookup that places every EffectType in a single-parent category tree. Nothing is
     /// stored and nothing changes, so it can be called from any thread.
     /// </summary>
-    public class LP
+    public partial class LP
     {
 
         /// <summary>

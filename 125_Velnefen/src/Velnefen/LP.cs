@@ -1,16 +1,9 @@
 using System.Windows.Forms;
 using System.IO.Compression;
-using Velnefen.SU.PreciseResources;
 using PaintDotNet;
 
 namespace Velnefen {
     public partial class LP {
-        #region Private Variables
-
-        private int language;
-
-        #endregion
-
         /// <summary>
         /// Looks up text in the currently stored language by passing it to the two-argument
         /// overload.

@@ -4,5 +4,6 @@ namespace PaintDotNet.Effects
     public sealed class EffectOptions
     {
         public EffectFlags Flags { get; set; }
+        public EffectRenderingSchedule RenderingSchedule { get; set; }
     }
 }

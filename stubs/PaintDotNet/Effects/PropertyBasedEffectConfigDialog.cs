@@ -19,10 +19,7 @@ namespace PaintDotNet.Effects
             theEffectToken = new PropertyBasedEffectConfigToken(props);
             Text = (string)windowProps[ControlInfoPropertyNames.WindowTitle].Value;
             FormBorderStyle = (bool)windowProps[ControlInfoPropertyNames.WindowIsSizable].Value ? FormBorderStyle.Sizable : FormBorderStyle.FixedDialog;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
-
-            FlowLayoutPanel panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill, WrapContents = false };
+            FlowLayoutPanel panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, Dock = DockStyle.Fill, WrapContents = false, AutoScroll = true };
             foreach (PropertyControlInfo info in configUI.PropertyControls)
             {
                 Property p = ((PropertyBasedEffectConfigToken)theEffectToken).Properties[info.Property.Name];
@@ -36,7 +33,7 @@ namespace PaintDotNet.Effects
 
             Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
+            FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true, WrapContents = false, Dock = DockStyle.Bottom };
             buttons.Controls.Add(ok);
             buttons.Controls.Add(cancel);
             WindowHelpContentType helpType = (WindowHelpContentType)windowProps[ControlInfoPropertyNames.WindowHelpContentType].Value;
@@ -47,8 +44,10 @@ namespace PaintDotNet.Effects
                 help.Click += (s, e) => ShowHelp(effect, helpType, helpContent);
                 buttons.Controls.Add(help);
             }
-            panel.Controls.Add(buttons);
             Controls.Add(panel);
+            Controls.Add(buttons);
+            Size content = panel.GetPreferredSize(Size.Empty), row = buttons.GetPreferredSize(Size.Empty);
+            ClientSize = new Size(Math.Max(content.Width, row.Width) + 20, Math.Min(content.Height, 700) + row.Height + 10);
             AcceptButton = ok;
             CancelButton = cancel;
         }

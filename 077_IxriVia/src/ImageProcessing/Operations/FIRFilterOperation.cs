@@ -38,23 +38,24 @@ namespace IxriVia.ImageProcessing.Operations
             {
                 int lineIndex = y;
                 int lineIndex1 = FIRFilterOperation.Wrap(lineIndex - halfSizeY, srcPlane.Height);
+                int lineIndex2 = FIRFilterOperation.Wrap(lineIndex + halfSizeY, srcPlane.Height);
 
                 for (var x = 0; x < dstPlane.Width; x++)
                 {
                     var value = 0.0f;
 
                     var coffs = Kernel.Elements;
-                    var k = 0;
 
                     for (var xx = -halfSizeX; xx <= halfSizeX; xx++)
                     {
                         var recIndex = FIRFilterOperation.Wrap(x + xx, srcPlane.Width);
+                        var k = 0;
 
                         for (var yy = lineIndex1; ; yy = FIRFilterOperation.Wrap(yy + 1, srcPlane.Height))
                         {
-                            value += srcPlane.Elements[yy, recIndex] * coffs[k++];
+                            value += srcPlane.Elements[yy, recIndex] * coffs[k++, xx + halfSizeX];
 
-                            if (yy == lineIndex) break;
+                            if (yy == lineIndex2) break;
                         }
                     }
 
@@ -122,11 +123,11 @@ namespace IxriVia.ImageProcessing.Operations
             Parallel.Invoke(
                 () => ApplyToPlaneClamp(srcPlane, dstPlane, ROI.Rectangle(0, 0, dstPlane.Width, halfSizeY)),
                 () => ApplyToPlaneClamp(srcPlane, dstPlane,
-                    ROI.Rectangle(0, dstPlane.Height - halfSizeY, dstPlane.Width, dstPlane.Height)),
+                    ROI.Rectangle(0, dstPlane.Height - halfSizeY, dstPlane.Width, halfSizeY)),
                 () => ApplyToPlaneClamp(srcPlane, dstPlane,
-                    ROI.Rectangle(0, halfSizeY, halfSizeX, dstPlane.Height - halfSizeY)),
+                    ROI.Rectangle(0, halfSizeY, halfSizeX, dstPlane.Height - 2 * halfSizeY)),
                 () => ApplyToPlaneClamp(srcPlane, dstPlane,
-                    ROI.Rectangle(dstPlane.Width - halfSizeX, halfSizeY, dstPlane.Width, dstPlane.Height - halfSizeY)));
+                    ROI.Rectangle(dstPlane.Width - halfSizeX, halfSizeY, halfSizeX, dstPlane.Height - 2 * halfSizeY)));
         }
 
         /// <summary>

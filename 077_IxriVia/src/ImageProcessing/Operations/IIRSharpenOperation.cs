@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Threading.Tasks;
 using IxriVia.Mathematics;
-using IxriVia.Mathematics.ColorSpace;
 
 namespace IxriVia.ImageProcessing.Operations
 {

@@ -1,6 +1,5 @@
 using System;
 using IxriVia.Mathematics;
-using IxriVia.Mathematics.ColorSpace;
 
 namespace IxriVia.ImageProcessing.Operations
 {

@@ -101,7 +101,9 @@ namespace IxriVia.PaintDotNet.Plugins
         // With no settings dialog, the bar sits 4 pixels right of and below the first open form.
         if (effectForm == null)
         {
-          var loc = System.Windows.Forms.Application.OpenForms[0].Location;
+          // Updates are then posted to that form's UI thread.
+          _effectForm = System.Windows.Forms.Application.OpenForms[0];
+          var loc = _effectForm.Location;
           loc.Offset(new System.Drawing.Point(4, 4));
           this.Location = loc;
         }

@@ -39,31 +39,31 @@ namespace IxriVia.PaintDotNet.Plugins.LocalStatsDenoisingFilter
       return new PropertyCollection(props, propRules);
     }
 
-    protected override PaintDotNet.IndirectUI.ControlInfo OnCreateConfigUI(PropertyCollection props)
+    protected override global::PaintDotNet.IndirectUI.ControlInfo OnCreateConfigUI(PropertyCollection props)
     {
       var configUI = CreateDefaultConfigUI(props);
-      configUI.SetPropertyControlValue(PropertyNames.Weight, PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Noise filter weight");
-      configUI.SetPropertyControlValue(PropertyNames.Weight, PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.1d);
-      configUI.SetPropertyControlValue(PropertyNames.Weight, PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.1d);
+      configUI.SetPropertyControlValue(PropertyNames.Weight, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Noise filter weight");
+      configUI.SetPropertyControlValue(PropertyNames.Weight, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.1d);
+      configUI.SetPropertyControlValue(PropertyNames.Weight, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.1d);
 
-      configUI.SetPropertyControlValue(PropertyNames.Strength, PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Luminance filter strength");
-      configUI.SetPropertyControlValue(PropertyNames.Strength, PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
-      configUI.SetPropertyControlValue(PropertyNames.Strength, PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.Strength, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Luminance filter strength");
+      configUI.SetPropertyControlValue(PropertyNames.Strength, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.Strength, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
 
-      configUI.SetPropertyControlValue(PropertyNames.ChrominanceStrength, PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Extra chrominance filter strength");
-      configUI.SetPropertyControlValue(PropertyNames.ChrominanceStrength, PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
-      configUI.SetPropertyControlValue(PropertyNames.ChrominanceStrength, PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.ChrominanceStrength, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Extra chrominance filter strength");
+      configUI.SetPropertyControlValue(PropertyNames.ChrominanceStrength, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.ChrominanceStrength, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
       
-      configUI.SetPropertyControlValue(PropertyNames.Sigma, PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Smoothing filter size");
-      configUI.SetPropertyControlValue(PropertyNames.Sigma, PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
-      configUI.SetPropertyControlValue(PropertyNames.Sigma, PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.Sigma, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Smoothing filter size");
+      configUI.SetPropertyControlValue(PropertyNames.Sigma, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.Sigma, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
 
-      configUI.SetPropertyControlValue(PropertyNames.Smoothing, PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Local stats smoothing");
-      configUI.SetPropertyControlValue(PropertyNames.Smoothing, PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
-      configUI.SetPropertyControlValue(PropertyNames.Smoothing, PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.Smoothing, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Local stats smoothing");
+      configUI.SetPropertyControlValue(PropertyNames.Smoothing, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.TickFrequency, 0.5d);
+      configUI.SetPropertyControlValue(PropertyNames.Smoothing, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.SmallStep, 0.5d);
 
-      configUI.SetPropertyControlValue(PropertyNames.ShowOriginal, PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Preview");
-      configUI.SetPropertyControlValue(PropertyNames.ShowOriginal, PaintDotNet.IndirectUI.ControlInfoPropertyNames.Description, "Show original");
+      configUI.SetPropertyControlValue(PropertyNames.ShowOriginal, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.DisplayName, "Preview");
+      configUI.SetPropertyControlValue(PropertyNames.ShowOriginal, global::PaintDotNet.IndirectUI.ControlInfoPropertyNames.Description, "Show original");
 
       return configUI;
     }
