@@ -440,11 +440,11 @@ namespace Taltario
         public static Font ValidateFont(string FontName, float FontSize)
         {
             FontStyle FStyle = default(FontStyle);
-            // The temporary family can be disposed here because the Font made from it does not
-            // depend on this FontFamily instance.
+            // The temporary family can be disposed here because the Font is made from its name
+            // and does not depend on this FontFamily instance.
             using (var FontChecker = new FontFamily(FontName)) {
                 FStyle = GetFontStyle(FontChecker);
-                return new Font(FontChecker, FontSize, FStyle);
+                return new Font(FontChecker.Name, FontSize, FStyle);
             }
         }
 

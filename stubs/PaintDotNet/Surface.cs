@@ -111,6 +111,9 @@ namespace PaintDotNet
         object ICloneable.Clone() => Clone();
 
         /// <summary>A GDI+ bitmap that shares this surface's pixels.</summary>
+        /// <summary>Each aliased bitmap keeps its surface (and so the pixels it draws on) alive.</summary>
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Bitmap, Surface> aliases = new System.Runtime.CompilerServices.ConditionalWeakTable<Bitmap, Surface>();
+
         public Bitmap CreateAliasedBitmap() => CreateAliasedBitmap(Bounds, true);
         public Bitmap CreateAliasedBitmap(bool alpha) => CreateAliasedBitmap(Bounds, alpha);
         public Bitmap CreateAliasedBitmap(Rectangle bounds) => CreateAliasedBitmap(bounds, true);
@@ -120,7 +123,9 @@ namespace PaintDotNet
         {
             bounds.Intersect(Bounds);
             if (bounds.Width <= 0 || bounds.Height <= 0) throw new ArgumentOutOfRangeException(nameof(bounds));
-            return new Bitmap(bounds.Width, bounds.Height, stride, alpha ? PixelFormat.Format32bppPArgb : PixelFormat.Format32bppRgb, (IntPtr)GetPointAddressUnchecked(bounds.Left, bounds.Top));
+            Bitmap alias = new Bitmap(bounds.Width, bounds.Height, stride, alpha ? PixelFormat.Format32bppPArgb : PixelFormat.Format32bppRgb, (IntPtr)GetPointAddressUnchecked(bounds.Left, bounds.Top));
+            aliases.Add(alias, this);
+            return alias;
         }
 
         public static Surface CopyFromBitmap(Bitmap bitmap)

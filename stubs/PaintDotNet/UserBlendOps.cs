@@ -44,7 +44,13 @@ namespace PaintDotNet
 
         public static UserBlendOp CreateBlendOp(Type opType) => (UserBlendOp)Activator.CreateInstance(opType);
 
-        public sealed class NormalBlendOp : UserBlendOp { protected override int BlendChannel(int a, int b) => b; }
+        public sealed class NormalBlendOp : UserBlendOp
+        {
+            private static readonly NormalBlendOp instance = new NormalBlendOp();
+            protected override int BlendChannel(int a, int b) => b;
+            /// <summary>rhs over lhs, as Apply does, without making an op first.</summary>
+            public static ColorBgra ApplyStatic(ColorBgra lhs, ColorBgra rhs) => instance.Apply(lhs, rhs);
+        }
         public sealed class MultiplyBlendOp : UserBlendOp { protected override int BlendChannel(int a, int b) => (a * b + 127) / 255; }
         public sealed class AdditiveBlendOp : UserBlendOp { protected override int BlendChannel(int a, int b) => Math.Min(255, a + b); }
         public sealed class ColorBurnBlendOp : UserBlendOp { protected override int BlendChannel(int a, int b) => a == 255 ? 255 : b == 0 ? 0 : Math.Max(0, 255 - (255 - a) * 255 / b); }

@@ -163,6 +163,17 @@ namespace Velnefen
             return Description(language, type);
         }
 
+        /// <summary>
+        /// Help text of the tools that have one; other types have none and give an empty string.
+        /// </summary>
+        public static string Description(int i, EffectType type) {
+            switch (type) {
+                case EffectType.Text: return Text(i, "Type the text below the preview and drag the frame to place it. The tabs set colours, gradients, outline, shadow, 3D and deformations; the toolbar sets font, size, style, alignment and warp.", "", "", "", "", "", "");
+                case EffectType.Dingbats: return Text(i, "Pick a symbol font and insert its characters with the Symbol button.", "", "", "", "", "", "");
+                default: return "";
+            }
+        }
+
         public string MenuName(EffectType type) {
             // A nonzero preview index appends "...", the menu mark for an entry that opens a
             // dialog; e.g. a name "Glow" with index 2 shows as "Glow...".

@@ -999,7 +999,7 @@ namespace Velnefen
             Bitmap bm = null;
             try
             {
-                if (backGround == BackgroundType.Original)
+                if (backGround == BackgroundType.CurrentImage)
                 {
                     // An exact size match gets a copy, so the result can be changed without
                     // touching srcImg. Otherwise it is resampled bicubically.

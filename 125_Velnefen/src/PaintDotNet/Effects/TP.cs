@@ -36,7 +36,7 @@ namespace PaintDotNet.Effects
         }
 
         public TP()
-            : base("Text Pro", StaticImage, EffectFlags.Configurable | unchecked((EffectFlags)long.MinValue))
+            : base(StaticName, StaticImage, StaticSubMenuName, EffectFlags.Configurable | unchecked((EffectFlags)long.MinValue))
         {
         }
 
@@ -67,7 +67,7 @@ namespace PaintDotNet.Effects
 
                     using (Graphics g = Graphics.FromImage(srcImg))
                     {
-                        tct.textTool.Draw(g, tct.TextRect, null);
+                        tct.textTool.Draw(g, tct.TextRect, null, 0f);
                         if (tct.Watermark)
                         {
                             Util.DrawWaterMark(g, srcImg.Width, srcImg.Height);
