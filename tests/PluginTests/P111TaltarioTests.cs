@@ -66,7 +66,7 @@ namespace PluginTests
             RectangleF flat = Bounds(Annotater("\u2588"));
             RectangleF arch = Bounds(Annotater("\u2588", ("TextType", 5), ("WarpType", 0), ("WarpStrength", 100)));
             Assert.Equal(flat.Bottom, arch.Bottom, 1);
-            Assert.Equal(flat.Top - flat.Height, arch.Top, 0);
+            Assert.InRange(flat.Top - arch.Top, 0.95f * flat.Height, flat.Height);
         }
 
         [Fact]

@@ -11,13 +11,15 @@ namespace PluginTests
     {
         private static readonly RectangleF Box = new RectangleF(2, 2, 4, 4);
 
-        // Renders with the dialog's default token, its text tool given the values; " " draws no glyph.
+        // Renders with the dialog's default token, its text tool reset (the dialog restores the last
+        // settings) and given the values; " " draws no glyph.
         private static Surface Render(Surface src, bool render, bool watermark, params object[] tool)
         {
             Effect effect = TestHost.Loader.CreateEffect("Text Pro");
             EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
             EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
             object textTool = Get(token, "textTool");
+            textTool.GetType().GetMethod("Init").Invoke(textTool, null);
             Set(textTool, "Text", " ");
             for (int i = 0; i < tool.Length; i += 2) Set(textTool, (string)tool[i], tool[i + 1]);
             Set(token, "Render", render);
