@@ -125,7 +125,7 @@ namespace PaintDotNet.IndirectUI
         {
             switch (t)
             {
-                case PropertyControlType.CheckBox: return p is BooleanProperty;
+                case PropertyControlType.CheckBox: return p is BooleanProperty || p is Int32Property;
                 case PropertyControlType.DropDown:
                 case PropertyControlType.RadioButton: return p is StaticListChoiceProperty;
                 case PropertyControlType.TextBox:
