@@ -36,10 +36,9 @@ namespace PaintDotNet
         public int ToOpaqueInt32() => (int)(Bgra & 0x00ffffff);
         public static int ToOpaqueInt32(ColorBgra color) => color.ToOpaqueInt32();
 
-        public static ColorBgra FromBgraClamped(int b, int g, int r, int a) => FromBgra(ClampToByte(b), ClampToByte(g), ClampToByte(r), ClampToByte(a));
+        public static ColorBgra FromBgraClamped(int b, int g, int r, int a) => FromBgra(Int32Util.ClampToByte(b), Int32Util.ClampToByte(g), Int32Util.ClampToByte(r), Int32Util.ClampToByte(a));
         public static ColorBgra FromBgraClamped(float b, float g, float r, float a) => FromBgraClamped((int)Math.Round(b), (int)Math.Round(g), (int)Math.Round(r), (int)Math.Round(a));
 
-        private static byte ClampToByte(int x) => (byte)(x < 0 ? 0 : x > 255 ? 255 : x);
 
         public static ColorBgra FromColor(Color c) => FromBgra(c.B, c.G, c.R, c.A);
         public Color ToColor() => Color.FromArgb(A, R, G, B);

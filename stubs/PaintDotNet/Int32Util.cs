@@ -3,7 +3,7 @@ namespace PaintDotNet
 {
     public static class Int32Util
     {
-        public static byte ClampToByte(int x) => (byte)(x < 0 ? 0 : x > 255 ? 255 : x);
-        public static int Clamp(int x, int min, int max) => x < min ? min : x > max ? max : x;
+        public static byte ClampToByte(int x) => (byte)x.Clamp(0, 255);
+        public static int Clamp(int x, int min, int max) => x.Clamp(min, max);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the host program's effect and file handling: tokens, values, rendering in bands, PNG in and out.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -58,6 +59,17 @@ namespace PdnHost
             pi.SetValue(token, Parse(pi.PropertyType, text));
         }
 
+        /// <summary>Sets each Name=Value on the token, in order.</summary>
+        public static void SetValues(object token, IEnumerable<string> assignments)
+        {
+            foreach (string a in assignments)
+            {
+                int eq = a.IndexOf('=');
+                if (eq < 0) throw new ArgumentException("can't set " + a + ": Name=Value is needed");
+                SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
+            }
+        }
+
         private static object ParseForProperty(Property p, string text)
         {
             switch (p)
@@ -69,11 +81,6 @@ namespace PdnHost
                         if (match != null) return match;
                         if (int.TryParse(text, out int index) && index >= 0 && index < values.Length) return values[index];
                         throw new ArgumentException(p.Name + ": choose one of " + string.Join(", ", values));
-                    }
-                case DoubleVectorProperty _:
-                    {
-                        double[] xy = text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-                        return Pair.Create(xy[0], xy[1]);
                     }
                 case Int32VectorProperty _:
                     {
@@ -192,11 +199,7 @@ namespace PdnHost
         public static void Save(FileType fileType, Surface image, string path, params string[] assignments)
         {
             SaveConfigToken token = fileType.CreateDefaultSaveConfigToken();
-            foreach (string a in assignments)
-            {
-                int eq = a.IndexOf('=');
-                SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
-            }
+            SetValues(token, assignments);
             using (Document doc = new Document(image.Width, image.Height))
             using (Surface scratch = new Surface(image.Width, image.Height))
             using (FileStream fs = File.Create(path))

@@ -100,12 +100,8 @@ namespace PdnHost
             }
             else token = EffectHost.CreateDefaultToken(effect);
 
-            foreach (string a in assignments)
-            {
-                int eq = a.IndexOf('=');
-                if (eq < 0 || token == null) throw new ArgumentException("can't set " + a + (token == null ? ": the effect has no settings" : ""));
-                EffectHost.SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
-            }
+            if (token == null && assignments.Count > 0) throw new ArgumentException("can't set " + assignments[0] + ": the effect has no settings");
+            EffectHost.SetValues(token, assignments);
 
             // Where there is a display, the host's main window stays open while the effect renders, as the
             // host's does: parts find it through Application.OpenForms.

@@ -40,8 +40,7 @@ namespace PluginTests
             Surface src = Src();
             EffectHost.SetEnvironment(e, src, null, ColorBgra.Black, ColorBgra.White);
             EffectConfigToken token = EffectHost.CreateDefaultToken(e);
-            foreach (string a in new[] { "Amount1=I", Font(), "Amount9=true", "Amount8=0.2,0" })
-                EffectHost.SetValue(token, a.Substring(0, a.IndexOf('=')), a.Substring(a.IndexOf('=') + 1));
+            EffectHost.SetValues(token, new[] { "Amount1=I", Font(), "Amount9=true", "Amount8=0.2,0" });
             Surface first = EffectHost.Render(e, token, src), second = EffectHost.Render(e, token, src);
             Assert.Equal(255, first[210, 150].A);
             Assert.Equal(0, first[150, 150].A);

@@ -39,11 +39,7 @@ namespace PluginTests
             Effect effect = Loader.CreateEffect(effectName);
             EffectHost.SetEnvironment(effect, source, selection, primary, secondary);
             EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
-            foreach (string a in assignments)
-            {
-                int eq = a.IndexOf('=');
-                EffectHost.SetValue(token, a.Substring(0, eq), a.Substring(eq + 1));
-            }
+            EffectHost.SetValues(token, assignments);
             return EffectHost.Render(effect, token, source);
         }
     }

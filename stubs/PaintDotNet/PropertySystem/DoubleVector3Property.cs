@@ -18,12 +18,10 @@ namespace PaintDotNet.PropertySystem
         public Tuple<double, double, double> MinValues { get; }
         public Tuple<double, double, double> MaxValues { get; }
 
-        private static double Clamp(double v, double min, double max) => v < min ? min : v > max ? max : v;
-
         protected override object CoerceValue(object newValue)
         {
             Tuple<double, double, double> t = (Tuple<double, double, double>)base.CoerceValue(newValue);
-            return Tuple.Create(Clamp(t.Item1, MinValues.Item1, MaxValues.Item1), Clamp(t.Item2, MinValues.Item2, MaxValues.Item2), Clamp(t.Item3, MinValues.Item3, MaxValues.Item3));
+            return Tuple.Create(t.Item1.Clamp(MinValues.Item1, MaxValues.Item1), t.Item2.Clamp(MinValues.Item2, MaxValues.Item2), t.Item3.Clamp(MinValues.Item3, MaxValues.Item3));
         }
     }
 }
