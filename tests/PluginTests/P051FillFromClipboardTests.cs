@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using PaintDotNet;
 using PdnHost;
 using Xunit;
@@ -41,10 +39,7 @@ namespace PluginTests
         [Fact]
         public void HelpResourceIsALengthPrefixedGzipOfRtf()
         {
-            Assembly part = TestHost.Loader.CreateEffect("From Clipboard").GetType().Assembly;
-            string text;
-            using (StreamReader r = new StreamReader(part.GetManifestResourceStream("FillFromClipboardEffect.FillFromClipboardHelp.rtz"))) text = r.ReadToEnd();
-            string rtf = (string)part.GetType("FillFromClipboardEffect.FillFromClipboardEffectPlugin").GetMethod("DecompressString").Invoke(null, new object[] { text });
+            string rtf = TestHost.HelpRtf(TestHost.Loader.CreateEffect("From Clipboard"), "FillFromClipboardEffect.FillFromClipboardHelp.rtz");
             Assert.StartsWith(@"{\rtf1", rtf);
             Assert.EndsWith("}", rtf);
         }

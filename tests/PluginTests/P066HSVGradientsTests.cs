@@ -1,6 +1,4 @@
-using System.IO;
 using PaintDotNet;
-using PaintDotNet.Effects;
 using Xunit;
 
 namespace PluginTests
@@ -40,11 +38,7 @@ namespace PluginTests
         [Fact]
         public void HelpResourceDecompressesToRtf()
         {
-            Effect e = TestHost.Loader.CreateEffect("Gradient");
-            string text;
-            using (Stream s = e.GetType().Assembly.GetManifestResourceStream("HSVGradientsEffect.GradientHelp.rtz"))
-            using (StreamReader r = new StreamReader(s)) text = r.ReadToEnd();
-            Assert.StartsWith(@"{\rtf1", (string)e.GetType().GetMethod("DecompressString").Invoke(null, new object[] { text }));
+            Assert.StartsWith(@"{\rtf1", TestHost.HelpRtf(TestHost.Loader.CreateEffect("Gradient"), "HSVGradientsEffect.GradientHelp.rtz"));
         }
     }
 }

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using PaintDotNet;
 using PdnHost;
 using Xunit;
@@ -49,10 +47,7 @@ namespace PluginTests
         [Fact]
         public void HelpResourceIsALengthPrefixedGzipOfRtf()
         {
-            Assembly part = TestHost.Loader.CreateEffect("Mismatch Eraser").GetType().Assembly;
-            string text;
-            using (StreamReader r = new StreamReader(part.GetManifestResourceStream("MismatchEraserEffect.MismatchEraser.rtz"))) text = r.ReadToEnd();
-            string rtf = (string)part.GetType("MismatchEraserEffect.MismatchEraserEffectPlugin").GetMethod("DecompressString").Invoke(null, new object[] { text });
+            string rtf = TestHost.HelpRtf(TestHost.Loader.CreateEffect("Mismatch Eraser"), "MismatchEraserEffect.MismatchEraser.rtz");
             Assert.StartsWith(@"{\rtf1", rtf);
             Assert.EndsWith("}", rtf);
         }

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PaintDotNet.IndirectUI;
@@ -36,9 +34,7 @@ namespace PluginTests
             PropertyBasedEffect effect = (PropertyBasedEffect)TestHost.Loader.CreateEffect("NormalMapPlus");
             PaintDotNet.PropertySystem.PropertyCollection props = effect.CreateWindowProperties();
             Assert.Equal(WindowHelpContentType.CustomViaCallback, props[ControlInfoPropertyNames.WindowHelpContentType].Value);
-            string text;
-            using (StreamReader r = new StreamReader(effect.GetType().Assembly.GetManifestResourceStream((string)props[ControlInfoPropertyNames.WindowHelpContent].Value))) text = r.ReadToEnd();
-            string rtf = (string)effect.GetType().GetMethod("DecompressString").Invoke(null, new object[] { text });
+            string rtf = TestHost.HelpRtf(effect, (string)props[ControlInfoPropertyNames.WindowHelpContent].Value);
             Assert.StartsWith(@"{\rtf1", rtf);
             Assert.EndsWith("}", rtf);
         }

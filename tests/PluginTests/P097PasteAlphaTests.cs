@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using PaintDotNet;
 using PdnHost;
 using Xunit;
@@ -48,10 +46,7 @@ namespace PluginTests
         [Fact]
         public void HelpResourceIsALengthPrefixedGzipOfRtf()
         {
-            Assembly part = TestHost.Loader.CreateEffect("Paste Alpha").GetType().Assembly;
-            string text;
-            using (StreamReader r = new StreamReader(part.GetManifestResourceStream("PasteAlphaEffect.PasteAlphaHelp.rtz"))) text = r.ReadToEnd();
-            string rtf = (string)part.GetType("PasteAlphaEffect.PasteAlphaEffectPlugin").GetMethod("DecompressString").Invoke(null, new object[] { text });
+            string rtf = TestHost.HelpRtf(TestHost.Loader.CreateEffect("Paste Alpha"), "PasteAlphaEffect.PasteAlphaHelp.rtz");
             Assert.StartsWith(@"{\rtf1", rtf);
             Assert.EndsWith("}", rtf);
         }

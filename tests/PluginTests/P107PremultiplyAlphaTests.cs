@@ -1,5 +1,3 @@
-using System.IO;
-using System.Reflection;
 using PaintDotNet;
 using Xunit;
 
@@ -31,10 +29,7 @@ namespace PluginTests
         [Fact]
         public void HelpResourceIsALengthPrefixedGzipOfRtf()
         {
-            Assembly part = TestHost.Loader.CreateEffect(Name).GetType().Assembly;
-            string text;
-            using (StreamReader r = new StreamReader(part.GetManifestResourceStream("PremultiplyAlphaEffect.PremultiplyAlpha.rtz"))) text = r.ReadToEnd();
-            string rtf = (string)part.GetType("PremultiplyAlphaEffect.PremultiplyAlphaEffectPlugin").GetMethod("DecompressString").Invoke(null, new object[] { text });
+            string rtf = TestHost.HelpRtf(TestHost.Loader.CreateEffect(Name), "PremultiplyAlphaEffect.PremultiplyAlpha.rtz");
             Assert.StartsWith(@"{\rtf1", rtf);
             Assert.EndsWith("}", rtf);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using PaintDotNet;
 using PaintDotNet.Effects;
@@ -41,6 +42,14 @@ namespace PluginTests
             EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
             EffectHost.SetValues(token, assignments);
             return EffectHost.Render(effect, token, source);
+        }
+
+        /// <summary>The effect's help: its embedded resource run through the effect's own DecompressString.</summary>
+        public static string HelpRtf(Effect effect, string resourceName)
+        {
+            string text;
+            using (StreamReader r = new StreamReader(effect.GetType().Assembly.GetManifestResourceStream(resourceName))) text = r.ReadToEnd();
+            return (string)effect.GetType().GetMethod("DecompressString").Invoke(null, new object[] { text });
         }
     }
 }
