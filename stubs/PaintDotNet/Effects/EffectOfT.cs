@@ -7,10 +7,12 @@ namespace PaintDotNet.Effects
         where TToken : EffectConfigToken
     {
         protected Effect(string name, Image image, string subMenuName, EffectFlags flags) : base(name, image, subMenuName, flags) { }
+        protected Effect(string name, Image image, string subMenuName, EffectOptions options) : base(name, image, subMenuName, options) { }
 
+        /// <summary>The token of the render under way, set before the part's OnSetRenderInfo.</summary>
         protected TToken Token { get; private set; }
-        protected RenderArgs DstArgs { get; private set; }
-        protected RenderArgs SrcArgs { get; private set; }
+        public RenderArgs DstArgs { get; private set; }
+        public RenderArgs SrcArgs { get; private set; }
 
         protected sealed override void OnSetRenderInfo(EffectConfigToken parameters, RenderArgs dstArgs, RenderArgs srcArgs)
         {

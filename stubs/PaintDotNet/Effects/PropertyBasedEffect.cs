@@ -22,16 +22,10 @@ namespace PaintDotNet.Effects
         public override object Clone() => new PropertyBasedEffectConfigToken(this);
     }
 
-    public abstract class PropertyBasedEffect : Effect
+    public abstract class PropertyBasedEffect : Effect<PropertyBasedEffectConfigToken>
     {
         protected PropertyBasedEffect(string name, Image image, string subMenuName, EffectFlags flags) : base(name, image, subMenuName, flags) { }
         protected PropertyBasedEffect(string name, Image image, string subMenuName, EffectOptions options) : base(name, image, subMenuName, options) { }
-
-        public RenderArgs DstArgs { get; private set; }
-        public RenderArgs SrcArgs { get; private set; }
-
-        /// <summary>The token of the render under way (the host's Effect&lt;TToken&gt;.Token), set before the part's OnSetRenderInfo.</summary>
-        protected PropertyBasedEffectConfigToken Token { get; private set; }
 
         public PropertyCollection CreatePropertyCollection() => OnCreatePropertyCollection();
         protected abstract PropertyCollection OnCreatePropertyCollection();
@@ -72,27 +66,7 @@ namespace PaintDotNet.Effects
             return new PropertyBasedEffectConfigDialog(this, props, CreateConfigUI(props), CreateWindowProperties());
         }
 
-        protected override void OnSetRenderInfo(EffectConfigToken parameters, RenderArgs dstArgs, RenderArgs srcArgs)
-        {
-            Token = (PropertyBasedEffectConfigToken)parameters;
-            DstArgs = dstArgs;
-            SrcArgs = srcArgs;
-            OnSetRenderInfo((PropertyBasedEffectConfigToken)parameters, dstArgs, srcArgs);
-        }
-
-        protected virtual void OnSetRenderInfo(PropertyBasedEffectConfigToken newToken, RenderArgs dstArgs, RenderArgs srcArgs) { }
-
-        public sealed override void Render(EffectConfigToken parameters, RenderArgs dstArgs, RenderArgs srcArgs, Rectangle[] rois, int startIndex, int length)
-        {
-            Token = (PropertyBasedEffectConfigToken)parameters;
-            DstArgs = dstArgs;
-            SrcArgs = srcArgs;
-            OnRender(rois, startIndex, length);
-        }
-
         /// <summary>Renders with the arguments the last SetRenderInfo gave (how one effect runs another).</summary>
         public void Render(Rectangle[] rois, int startIndex, int length) => OnRender(rois, startIndex, length);
-
-        protected abstract void OnRender(Rectangle[] renderRects, int startIndex, int length);
     }
 }
