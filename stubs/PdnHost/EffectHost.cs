@@ -34,6 +34,9 @@ namespace PdnHost
         /// of values it holds, else a field or property.</summary>
         public static void SetValue(object token, string name, string text)
         {
+            // The host has no way to set what a part's own registration check decides.
+            if (token.GetType().FullName == "Velnefen.TextProConfigToken" && name.Equals("Watermark", StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("can't set Watermark: Text Pro's registration check decides it, not the host");
             PropertyInfo propsInfo = token.GetType().GetProperty("Properties", BindingFlags.Public | BindingFlags.Instance);
             if (propsInfo?.GetValue(token) is PropertyCollection props)
             {
@@ -94,13 +97,17 @@ namespace PdnHost
             }
         }
 
-        /// <summary>Text to a value of the type: numbers in invariant culture, enums by name, colours as #RRGGBB or #AARRGGBB, a Pair of doubles as x,y.</summary>
+        /// <summary>Text to a value of the type: numbers in invariant culture, enums by name, colours as #RRGGBB or #AARRGGBB, a Pair of doubles or a PointF as x,y, a 3-vector as x,y,z.</summary>
         public static object Parse(Type type, string text)
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(ColorBgra)) return ColorBgra.FromColor(ParseColor(text));
-            if (type == typeof(Pair<double, double>)) { double[] xy = text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray(); return Pair.Create(xy[0], xy[1]); }
+            double[] v = type == typeof(Pair<double, double>) || type == typeof(PointF) || type == typeof(Tuple<double, double, double>)
+                ? text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray() : null;
+            if (type == typeof(Pair<double, double>)) return Pair.Create(v[0], v[1]);
+            if (type == typeof(PointF)) return new PointF((float)v[0], (float)v[1]);
+            if (type == typeof(Tuple<double, double, double>)) return Tuple.Create(v[0], v[1], v[2]);
             if (type == typeof(Color)) return ParseColor(text);
             if (type == typeof(bool) && (text == "0" || text == "1")) return text == "1";
             if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -138,17 +145,35 @@ namespace PdnHost
 
         /// <summary>Does what the host does: the destination starts as a copy of the source, SetRenderInfo,
         /// then Render over the selection cut into bands, one after another.</summary>
-        public static Surface Render(Effect effect, EffectConfigToken token, Surface source)
+        public static Surface Render(Effect effect, EffectConfigToken token, Surface source) => Render(effect, token, source, source.Clone());
+
+        /// <summary>Renders into the given destination (the dialog's live preview keeps one for the whole dialog);
+        /// of what the effect writes, only the selection is kept: outside it the pixels are the source's.</summary>
+        public static Surface Render(Effect effect, EffectConfigToken token, Surface source, Surface dst)
         {
-            Surface dst = source.Clone();
+            PdnRegion selection = effect.EnvironmentParameters.GetSelection(source.Bounds);
             using (RenderArgs dstArgs = new RenderArgs(dst))
             using (RenderArgs srcArgs = new RenderArgs(source))
             {
                 effect.SetRenderInfo(token, dstArgs, srcArgs);
-                Rectangle[] bands = Bands(effect.EnvironmentParameters.GetSelection(source.Bounds));
+                Rectangle[] bands = Bands(selection);
                 for (int i = 0; i < bands.Length; i++) effect.Render(token, dstArgs, srcArgs, bands, i, 1);
             }
+            using (Surface rendered = dst.Clone())
+            {
+                dst.CopySurface(source);
+                dst.CopySurface(rendered, selection);
+            }
             return dst;
+        }
+
+        /// <summary>The host's live preview: it renders the dialog's token when the dialog opens and each time the token
+        /// changes, into the one destination kept for the whole dialog.</summary>
+        public static void LivePreview(EffectConfigDialog dialog, Surface source, Surface dst)
+        {
+            EventHandler preview = (s, e) => { if (dialog.EffectToken != null) Render(dialog.Effect, (EffectConfigToken)dialog.EffectToken.Clone(), source, dst); };
+            dialog.Shown += preview;
+            dialog.EffectTokenChanged += preview;
         }
 
         /// <summary>The selection's rectangles cut into bands of at most 16 rows.</summary>

@@ -16,6 +16,8 @@ namespace PdnHost
             using (Form main = new Form { Name = "MainForm", Text = "PdnHost", StartPosition = FormStartPosition.Manual, Location = new Point(0, 0), Size = new Size(640, 480) })
             {
                 main.Show();
+                // Its first paint is pumped before the job takes the thread.
+                Application.DoEvents();
                 return job();
             }
         }

@@ -86,31 +86,33 @@ namespace PdnHost
                 }
             }
             EffectHost.SetEnvironment(effect, source, selection, primary, secondary);
+            if (showDialog) Application.EnableVisualStyles();
 
-            EffectConfigToken token;
-            if (showDialog)
+            // Where there is a display, the host's main window stays open while the dialog shows and the effect
+            // renders, as the host's does: parts find it through Application.OpenForms.
+            Surface dst = source.Clone();
+            int result = MainWindow.Run(() =>
             {
-                EffectConfigDialog dialog = effect.CreateConfigDialog();
-                if (dialog == null) { Console.Error.WriteLine(effect.Name + " has no dialog"); return 1; }
-                dialog.Effect = effect;
-                dialog.EffectSourceSurface = source;
-                Application.EnableVisualStyles();
-                if (dialog.ShowDialog() != DialogResult.OK) { Console.Error.WriteLine("cancelled"); return 3; }
-                token = dialog.EffectToken;
-            }
-            else token = EffectHost.CreateDefaultToken(effect);
+                EffectConfigToken token;
+                if (showDialog)
+                {
+                    EffectConfigDialog dialog = effect.CreateConfigDialog();
+                    if (dialog == null) { Console.Error.WriteLine(effect.Name + " has no dialog"); return 1; }
+                    dialog.Effect = effect;
+                    dialog.EffectSourceSurface = source;
+                    EffectHost.LivePreview(dialog, source, dst);
+                    if (dialog.ShowDialog() != DialogResult.OK) { Console.Error.WriteLine("cancelled"); return 3; }
+                    token = dialog.EffectToken;
+                }
+                else token = EffectHost.CreateDefaultToken(effect);
 
-            if (token == null && assignments.Count > 0) throw new ArgumentException("can't set " + assignments[0] + ": the effect has no settings");
-            EffectHost.SetValues(token, assignments);
-
-            // Where there is a display, the host's main window stays open while the effect renders, as the
-            // host's does: parts find it through Application.OpenForms.
-            Surface dst;
-            using (Form main = Environment.GetEnvironmentVariable("DISPLAY") != null ? new Form { Text = "PdnHost" } : null)
-            {
-                main?.Show();
-                dst = EffectHost.Render(effect, token, source);
-            }
+                if (token == null && assignments.Count > 0) throw new ArgumentException("can't set " + assignments[0] + ": the effect has no settings");
+                EffectHost.SetValues(token, assignments);
+                // The OK token (or the given settings) renders last.
+                EffectHost.Render(effect, token, source, dst);
+                return 0;
+            });
+            if (result != 0) return result;
             EffectHost.SavePng(dst, outPath);
             Console.WriteLine("wrote " + outPath);
             return 0;

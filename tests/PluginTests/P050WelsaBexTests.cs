@@ -66,5 +66,14 @@ namespace PluginTests
         }
 
         private static object Field(object token, string name) => token.GetType().GetField(name).GetValue(token);
+
+        [Fact]
+        public void ShiftMovesTheMirrorCentre()
+        {
+            // Shift X -0.5 moves the mirror by a quarter of the width: black x samples 6 - x, so x = 3 samples black.
+            Surface shifted = TestHost.Run(Name, HalfBlack(), "DtailAmnt=0", "Shift=-0.5,0");
+            Assert.Equal(ColorBgra.Black, shifted[3, 3]);
+            Assert.Equal(ColorBgra.White, shifted[2, 3]);
+        }
     }
 }

@@ -112,5 +112,21 @@ namespace PluginTests
         {
             Assert.Throws<OperationCanceledException>(() => Open(".emf", Emf(), d => d.CancelButton.PerformClick()));
         }
+
+        [Fact]
+        public void TheMainWindowIsPaintedWhileAFileOpens()
+        {
+            int seen = MainWindow.Run(() =>
+            {
+                Form main = Application.OpenForms["MainForm"];
+                using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(1, 1))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
+                {
+                    g.CopyFromScreen(main.PointToScreen(new System.Drawing.Point(20, 20)), System.Drawing.Point.Empty, new System.Drawing.Size(1, 1));
+                    return b.GetPixel(0, 0).ToArgb();
+                }
+            });
+            Assert.Equal(System.Drawing.SystemColors.Control.ToArgb(), seen);
+        }
     }
 }

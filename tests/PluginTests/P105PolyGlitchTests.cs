@@ -212,5 +212,17 @@ namespace PluginTests
             Surface d = TestHost.Run("True Glitch", Flat(16, 4));
             Assert.All(new[] { d[0, 0], d[15, 3] }, c => Assert.True(Math.Abs(c.B - 200) <= 3 && Math.Abs(c.G - 150) <= 3 && Math.Abs(c.R - 100) <= 3 && c.A == 255));
         }
+
+        [Fact]
+        public void CodebookKeepsToTheSelection()
+        {
+            // Codebook writes the whole destination; the host keeps only the selection of it.
+            Surface src = TestHost.Gradient(12, 12);
+            Surface d = TestHost.Run("Codebook", src, new System.Drawing.Rectangle(4, 4, 4, 4), ColorBgra.Black, ColorBgra.White);
+            for (int y = 0; y < 12; y++)
+                for (int x = 0; x < 12; x++)
+                    if (x < 4 || y < 4 || x >= 8 || y >= 8) Assert.Equal(src[x, y], d[x, y]);
+            Assert.NotEqual(src[5, 5], d[5, 5]);
+        }
     }
 }

@@ -51,5 +51,34 @@ namespace PluginTests
             Assert.Equal(dst[1, 2], dst[2, 1]);
             Assert.True(dst[1, 2].R < 128);
         }
+
+        [Fact]
+        public void ALightFromTheSideShadesOneFlankOfAPeakBrighter()
+        {
+            Surface src = TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra(0, 0, (byte)(x == 2 && y == 2 ? 200 : 0), 255));
+            Surface dst = TestHost.Run("Texture Smoother", src, "ShowShading=true", "DirectionalLightDirection=0,0,60");
+            // Longitude 0, 60 degrees from the vertical: the +x flank faces the light, the -x flank turns away.
+            Assert.True(dst[3, 2].R > dst[1, 2].R + 100);
+            Assert.Equal(dst[2, 1], dst[2, 3]);
+        }
+
+        [Fact]
+        public void ChangingTheSmoothValueInTheDialogSmooths()
+        {
+            // The host renders when the dialog opens (the button's value is recorded) and again on the change (a press).
+            Effect effect = TestHost.Loader.CreateEffect("Texture Smoother");
+            Surface src = Peak(), dst = src.Clone();
+            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                EffectHost.LivePreview(dialog, src, dst);
+                dialog.Show();
+                System.Windows.Forms.Application.DoEvents();
+                ((System.Windows.Forms.NumericUpDown)dialog.Controls.Find("SmoothTexture", true)[0]).Value = 1;
+                dialog.Close();
+                EffectHost.Render(effect, dialog.EffectToken, src, dst);
+            }
+            Assert.Equal(ColorBgra.FromBgra(40, 0, 0, 255), dst[2, 2]);
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using PaintDotNet;
 using PaintDotNet.Effects;
+using PdnHost;
 using Xunit;
 
 namespace PluginTests
@@ -54,6 +55,29 @@ namespace PluginTests
                 Assert.False(back.LMouse || back.Save || back.CancelUI);
                 Assert.Equal(120.0, (double)back.MinWarp);
             }
+        }
+
+        [Fact]
+        public void ADragInTheDialogThenOkWarpsThePicture()
+        {
+            // The host's live preview renders each token the dialog finishes into one destination; OK renders last.
+            Effect effect = TestHost.Loader.CreateEffect("FreeWarp");
+            Surface src = Ramp(), dst = src.Clone();
+            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                dialog.Effect = effect;
+                dialog.EffectSourceSurface = src;
+                EffectHost.LivePreview(dialog, src, dst);
+                Action<string, object> call = (handler, e) => dialog.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new[] { null, e });
+                call("PreViewBMP_MouseDown", new MouseEventArgs(MouseButtons.Left, 1, 102, 167, 0));
+                call("PreViewBMP_MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 204, 167, 0));
+                call("buttonOK_Click", EventArgs.Empty);
+                EffectHost.Render(effect, dialog.EffectToken, src, dst);
+            }
+            // The drag end (x 21) samples near the drag start (x 11): red 6x falls from 126 to about 66.
+            Assert.InRange(dst[21, 21].R, 60, 72);
+            Assert.Equal(src[21, 21].G, dst[21, 21].G);
         }
     }
 }

@@ -70,5 +70,13 @@ namespace PluginTests
                 Assert.Equal(false, token.GetType().GetProperty("Save").GetValue(dialog.EffectToken));
             }
         }
+
+        [Fact]
+        public void WithNoCaptureDriverTheDialogListsNoDevices()
+        {
+            // The dialog reads the device list through avicap32 when it shows; here there is no driver.
+            System.Type selfeez = TestHost.Loader.CreateEffect(Name).GetType().Assembly.GetType("ElraNix.Selfeez");
+            Assert.Empty((string[])selfeez.GetMethod("GetVideoDevices").Invoke(null, new object[] { System.IntPtr.Zero }));
+        }
     }
 }

@@ -37,5 +37,19 @@ namespace PluginTests
             Assert.True(Same(first, Arc("Amount1=-0.8,0.5", "Amount2=0.8,0.5")));
             Assert.False(Same(first, Arc("Amount1=-0.8,0.5", "Amount2=0.8,0.5", "Amount6=1")));
         }
+
+        [Fact]
+        public void ThePlainDialogShowsTheNextShapeBoxesAsCheckBoxes()
+        {
+            PaintDotNet.Effects.Effect effect = TestHost.Loader.CreateEffect(Name);
+            PdnHost.EffectHost.SetEnvironment(effect, TestHost.Gradient(), null, ColorBgra.Black, ColorBgra.White);
+            using (PaintDotNet.Effects.EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                System.Windows.Forms.CheckBox next = (System.Windows.Forms.CheckBox)dialog.Controls.Find("Amount6", true)[0];
+                Assert.Equal("Next Shape", next.Text);
+                next.Checked = true;
+                Assert.Equal(1, ((PaintDotNet.Effects.PropertyBasedEffectConfigToken)dialog.EffectToken).GetProperty<PaintDotNet.PropertySystem.Int32Property>("Amount6").Value);
+            }
+        }
     }
 }

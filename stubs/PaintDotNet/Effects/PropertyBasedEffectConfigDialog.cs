@@ -71,11 +71,13 @@ namespace PaintDotNet.Effects
             EventHandler changed = (s, e) => FinishTokenUpdate();
             switch (p)
             {
-                case BooleanProperty b:
+                case BooleanProperty _:
+                case Int32Property _ when info.ControlType == PropertyControlType.CheckBox:
                     {
+                        // A check box is captioned with its Description; an integer one holds 1 when checked, 0 when not.
                         info.ControlProperties.TryGetValue(ControlInfoPropertyNames.Description.ToString(), out object desc);
-                        CheckBox cb = new CheckBox { Text = desc as string ?? string.Empty, Checked = b.Value, AutoSize = true, Name = p.Name };
-                        cb.CheckedChanged += (s, e) => { b.Value = cb.Checked; changed(s, e); };
+                        CheckBox cb = new CheckBox { Text = desc as string ?? string.Empty, Checked = Convert.ToInt32(p.Value) != 0, AutoSize = true, Name = p.Name };
+                        cb.CheckedChanged += (s, e) => { p.Value = p is BooleanProperty ? (object)cb.Checked : cb.Checked ? 1 : 0; changed(s, e); };
                         return cb;
                     }
                 case StaticListChoiceProperty choice:
