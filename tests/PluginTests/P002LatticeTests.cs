@@ -6,13 +6,15 @@ namespace PluginTests
     public class P002LatticeTests
     {
         [Fact]
-        public void RemapOfAUniformImageKeepsItsColour()
+        public void ThePointsBesideTheCentreReadTheTriangleTurnedBy60Degrees()
         {
-            // Every output pixel is a (box-averaged) sample of the source, so a uniform source stays uniform.
-            ColorBgra c = ColorBgra.FromBgra(30, 20, 10, 255);
-            Surface dst = TestHost.Run("Lattice Transform", TestHost.Image(12, 10, (x, y) => c), "Amount8=3");
-            for (int y = 0; y < 10; y++)
-                for (int x = 0; x < 12; x++) Assert.Equal(c, dst[x, y]);
+            // 40x40: centre (20, 20), radius 0.25 * 39 = 9. (±3, 0) from the centre folds to (3, 0), at 180 degrees
+            // around the vertex (0, 0); the 60-degree mirror makes it 60: source (20 + (int)1.5, 20 + (int)2.6).
+            // On a linear gradient the 3x3 box average of quality 2 is the centre pixel.
+            Surface src = TestHost.Image(40, 40, (x, y) => ColorBgra.FromBgra(0, (byte)(5 * y), (byte)(5 * x), 255));
+            Surface dst = TestHost.Run("Lattice Transform", src);
+            Assert.Equal(src[21, 22], dst[23, 20]);
+            Assert.Equal(src[21, 22], dst[17, 20]);
         }
     }
 }
