@@ -6,13 +6,15 @@ namespace PluginTests
     public class P003PolarTunnelTests
     {
         [Fact]
-        public void RemapOfAUniformImageKeepsItsColour()
+        public void TheCentreRowReadsColumnZeroAtARowThatFallsWithDistance()
         {
-            // Every output pixel is a sample of the source taken through the polar remap.
-            ColorBgra c = ColorBgra.FromBgra(30, 20, 10, 255);
-            Surface dst = TestHost.Run("Polar Singularity", TestHost.Image(12, 10, (x, y) => c));
-            for (int y = 0; y < 10; y++)
-                for (int x = 0; x < 12; x++) Assert.Equal(c, dst[x, y]);
+            // 20x20: centre (10, 10), span 19. On the centre row the angle is 180 (right) or 0 (left): column
+            // 19 * 180 / 360 * 4 = 38, mirrored to 0. At distance 5 the tunnel gives 19 * 2 / 5 = 7.6, times
+            // 0.33 * 19 is row 47, mirrored to 9.
+            Surface src = TestHost.Image(20, 20, (x, y) => ColorBgra.FromBgra(0, (byte)(10 * y), (byte)(10 * x), 255));
+            Surface dst = TestHost.Run("Polar Singularity", src, "Amount7=1");
+            Assert.Equal(src[0, 9], dst[15, 10]);
+            Assert.Equal(src[0, 9], dst[5, 10]);
         }
     }
 }
