@@ -6,13 +6,14 @@ namespace PluginTests
     public class P007APolarTestTests
     {
         [Fact]
-        public void RemapOfAUniformImageKeepsItsColour()
+        public void TheAngleGivesTheColumnAndTheZoomedRadiusTheRow()
         {
-            // Each column is an angle and each row a radius, both read from the source.
-            ColorBgra c = ColorBgra.FromBgra(30, 20, 10, 255);
-            Surface dst = TestHost.Run("Polar Kaleidoscope", TestHost.Image(12, 10, (x, y) => c));
-            for (int y = 0; y < 10; y++)
-                for (int x = 0; x < 12; x++) Assert.Equal(c, dst[x, y]);
+            // 20x20: centre (10, 10). Two pixels left the angle is 0: column 0, row 2 * 4 = 8. Two pixels right
+            // it is 180: column 20 * 180 / 360 * 6 = 60, mirrored within 19 to 16.
+            Surface src = TestHost.Image(20, 20, (x, y) => ColorBgra.FromBgra(0, (byte)(10 * y), (byte)(10 * x), 255));
+            Surface dst = TestHost.Run("Polar Kaleidoscope", src, "Amount7=1");
+            Assert.Equal(src[0, 8], dst[8, 10]);
+            Assert.Equal(src[16, 8], dst[12, 10]);
         }
     }
 }
