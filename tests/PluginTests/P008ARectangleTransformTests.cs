@@ -6,13 +6,15 @@ namespace PluginTests
     public class P008ARectangleTransformTests
     {
         [Fact]
-        public void RemapOfAUniformImageKeepsItsColour()
+        public void TheCentreRowIsMirroredAndHalvedByThePyramid()
         {
-            // The radial warp (convex here) only moves where pixels are read from.
-            ColorBgra c = ColorBgra.FromBgra(30, 20, 10, 255);
-            Surface dst = TestHost.Run("Cubic Transformation", TestHost.Image(12, 10, (x, y) => c), "Amount2=1");
-            for (int y = 0; y < 10; y++)
-                for (int x = 0; x < 12; x++) Assert.Equal(c, dst[x, y]);
+            // 20x20, concave pyramid, intensity 2: on the centre row p = 10 and r = 10 * sqrt 2, so the radius
+            // 5 becomes 5 / 2 = 2.5, cut to 2, on the other side of the centre.
+            // On a linear gradient the 3x3 box average of quality 2 is the centre pixel.
+            Surface src = TestHost.Image(20, 20, (x, y) => ColorBgra.FromBgra(0, (byte)(10 * y), (byte)(10 * x), 255));
+            Surface dst = TestHost.Run("Cubic Transformation", src);
+            Assert.Equal(src[8, 10], dst[15, 10]);
+            Assert.Equal(src[12, 10], dst[5, 10]);
         }
     }
 }
