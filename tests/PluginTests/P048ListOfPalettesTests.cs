@@ -1,7 +1,6 @@
-using System.Drawing;
+using System.Diagnostics;
 using System.IO;
 using PaintDotNet;
-using PaintDotNet.Effects;
 using PdnHost;
 using Xunit;
 
@@ -21,34 +20,35 @@ namespace PluginTests
         }
 
         [Fact]
-        public void APaletteFileGivesA16By6GridOfItsAarrggbbColoursInABorderedBox()
+        public void TheHostDrawsEachPaletteOfTheUserFolderInABorderedBox()
         {
-            string file = Path.Combine(Path.GetTempPath(), "p048-" + Path.GetRandomFileName() + ".txt");
-            File.WriteAllLines(file, new[] { "; comment", "FFFF0000", "FF00FF00", "not-hex!" });
+            // The part reads <Personal>\paint.net User Files\Palettes\ (Personal is HOME under Mono): the host is
+            // started on a HOME that holds two palettes. 400x250: two boxes a row, at x 15 and 205, y 30,
+            // 10 px cells from 10 px in; the border in the primary colour, the rest in the back colour.
+            string home = Path.Combine(Path.GetTempPath(), "p048-" + Path.GetRandomFileName());
+            string folder = Path.Combine(home, "paint.net User Files", "Palettes");
+            string input = Path.Combine(home, "in.png"), output = Path.Combine(home, "out.png");
+            Directory.CreateDirectory(folder);
             try
             {
-                Surface src = TestHost.Image(200, 120, (x, y) => ColorBgra.White), dst = src.Clone();
-                Effect e = TestHost.Loader.CreateEffect("List of Palettes");
-                EffectHost.SetEnvironment(e, src, null, ColorBgra.Black, Back);
-                EffectConfigToken token = EffectHost.CreateDefaultToken(e);
-                using (RenderArgs dstArgs = new RenderArgs(dst))
-                using (RenderArgs srcArgs = new RenderArgs(src))
-                {
-                    e.SetRenderInfo(token, dstArgs, srcArgs);
-                    e.GetType().GetMethod("ProcessFile").Invoke(e, new object[] { file });
-                    e.Render(token, dstArgs, srcArgs, new[] { src.Bounds }, 0, 1);
-                }
-                // Box at (0, 0) with 10 px cells from (10, 10); border in the primary colour.
-                Assert.Equal(ColorBgra.Black, dst[0, 50]);
-                Assert.Equal(ColorBgra.Black, dst[9, 50]);
-                Assert.Equal(ColorBgra.FromBgr(0, 0, 255), dst[15, 15]);
-                Assert.Equal(ColorBgra.FromBgr(0, 255, 0), dst[25, 15]);
-                Assert.Equal(ColorBgra.FromBgr(0, 0, 255), dst[31, 11]);
-                Assert.Equal(Back, dst[39, 15]);
-                Assert.Equal(Color.LightGray.ToArgb(), dst[41, 11].ToColor().ToArgb());
-                Assert.Equal(Back, dst[195, 115]);
+                File.WriteAllLines(Path.Combine(folder, "Warm.txt"), new[] { "; comment", "FFFF0000", "FF00FF00" });
+                File.WriteAllLines(Path.Combine(folder, "Cool.txt"), new[] { "FF0000FF" });
+                EffectHost.SavePng(TestHost.Gradient(400, 250), input);
+                string exe = Path.Combine(Path.GetDirectoryName(typeof(EffectHost).Assembly.Location), "PdnHost.exe");
+                ProcessStartInfo start = new ProcessStartInfo("mono", $"\"{exe}\" run \"List of Palettes\" \"{input}\" \"{output}\" --secondary #1E140A") { UseShellExecute = false };
+                start.EnvironmentVariables["HOME"] = home;
+                start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                using (Process host = Process.Start(start)) { host.WaitForExit(); Assert.Equal(0, host.ExitCode); }
+                Surface dst = EffectHost.LoadImage(output);
+                int warm = dst[30, 41] == ColorBgra.FromBgr(0, 0, 255) ? 0 : 190; // the folder's order is the file system's
+                Assert.Equal(ColorBgra.FromBgr(0, 0, 255), dst[30 + warm, 41]);
+                Assert.Equal(ColorBgra.FromBgr(0, 255, 0), dst[40 + warm, 41]);
+                Assert.Equal(ColorBgra.FromBgr(255, 0, 0), dst[220 - warm, 41]);
+                Assert.Equal(ColorBgra.Black, dst[15, 60]);
+                Assert.Equal(ColorBgra.Black, dst[205, 60]);
+                Assert.Equal(Back, dst[200, 60]);
             }
-            finally { File.Delete(file); }
+            finally { Directory.Delete(home, true); }
         }
     }
 }
