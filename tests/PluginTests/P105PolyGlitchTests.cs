@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using PaintDotNet;
@@ -206,11 +208,24 @@ namespace PluginTests
         }
 
         [Fact]
-        public void TrueGlitchLeavesASmallJpegUnbroken()
+        public void TrueGlitchXorsEvery2000thByteOfItsJpegWithItsPlace()
         {
-            // A file under 2000 bytes has no byte that the glitch flips: only JPEG's loss remains.
-            Surface d = TestHost.Run("True Glitch", Flat(16, 4));
-            Assert.All(new[] { d[0, 0], d[15, 3] }, c => Assert.True(Math.Abs(c.B - 200) <= 3 && Math.Abs(c.G - 150) <= 3 && Math.Abs(c.R - 100) <= 3 && c.A == 255));
+            // The source is written as JPEG; past byte 400 each byte i with i % 2000 == 0 is XORed with i % 256
+            // (2000 with 208, 4000 with 160, ...), and the stream is read back. This checkerboard's JPEG is over 2000 bytes.
+            Surface s = TestHost.Image(64, 64, (x, y) => (x / 4 + y / 4) % 2 == 0 ? ColorBgra.White : ColorBgra.Black);
+            Surface d = TestHost.Run("True Glitch", s);
+            Func<bool, Surface> jpeg = flip =>
+            {
+                MemoryStream m = new MemoryStream();
+                using (Bitmap b = s.CreateAliasedBitmap()) b.Save(m, ImageFormat.Jpeg);
+                byte[] data = m.ToArray();
+                for (int i = 2000; flip && i < data.Length; i += 2000) data[i] ^= (byte)(i % 256);
+                using (Bitmap b = new Bitmap(new MemoryStream(data))) return Surface.CopyFromBitmap(b);
+            };
+            Surface clean = jpeg(false), glitched = jpeg(true);
+            int[] all = Enumerable.Range(0, 64 * 64).ToArray();
+            Assert.Contains(all, i => Math.Abs(glitched[i % 64, i / 64].G - clean[i % 64, i / 64].G) > 60); // the flips show
+            Assert.All(all, i => Assert.Equal(glitched[i % 64, i / 64], d[i % 64, i / 64]));
         }
     }
 }
