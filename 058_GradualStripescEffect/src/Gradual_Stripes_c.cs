@@ -236,14 +236,14 @@ namespace Gradual_Stripes_cEffect
                     int offsetX = 0;
                     if (Amount6 == true)
                     {
-                        offsetX = x + rect.Width / 2;
-                        // x is an absolute surface coordinate. Adding half of rect.Width moves the
-                        // stripe boundaries sideways by that many pixels before the stripe index
-                        // is taken.
+                        offsetX = x - rect.Left + rect.Width / 2;
+                        // x is counted from the selection's left edge. Adding half of rect.Width
+                        // moves the stripe boundaries sideways by that many pixels before the
+                        // stripe index is taken.
                         colorCode = (int)(offsetX / width);
                     }
                     else
-                        colorCode = (int)(x / width);
+                        colorCode = (int)((x - rect.Left) / width);
                     // This keeps colorCode in 0..Amount1-1. Because |dR * n| is never more than
                     // the full channel difference, color1.R + dR * colorCode stays within 0..255
                     // and the byte casts below never wrap.

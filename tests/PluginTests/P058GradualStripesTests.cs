@@ -30,5 +30,17 @@ namespace PluginTests
             Assert.Equal(Grey(129), dst[10, 0]);
             Assert.Equal(Grey(3), dst[49, 3]);
         }
+
+        [Fact]
+        public void StripesCountFromTheSelectionsLeftEdge()
+        {
+            // Selection 100 px wide from x = 40: stripes of 20 px, the first (0) starting at x = 40.
+            Surface dst = TestHost.Run("Gradual Stripes", TestHost.Gradient(140, 4), new System.Drawing.Rectangle(40, 0, 100, 4), ColorBgra.Black, ColorBgra.White);
+            Assert.Equal(Grey(0), dst[40, 0]);
+            Assert.Equal(Grey(63), dst[60, 0]);
+            Assert.Equal(Grey(252), dst[139, 3]);
+            Surface centred = TestHost.Run("Gradual Stripes", TestHost.Gradient(140, 4), new System.Drawing.Rectangle(40, 0, 100, 4), ColorBgra.Black, ColorBgra.White, "Amount6=true");
+            Assert.Equal(Grey(126), centred[40, 0]);
+        }
     }
 }
