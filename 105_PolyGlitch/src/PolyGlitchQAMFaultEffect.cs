@@ -96,7 +96,7 @@ namespace PolyGlitch
                             int chanIdx = chanIdxA[cIdx];
                             // Four samples averaging 0.5 give floor(127.5) = 127.
                             double average = new double[4] { outChannels[cIdx][sampleIdx], outChannels[cIdx][sampleIdx+1], outChannels[cIdx][sampleIdx + 2], outChannels[cIdx][sampleIdx + 3] }.Average();
-                            pixel = channelSetters[chanIdx](pixel, (byte)System.Math.Floor(average * 255));
+                            pixel = channelSetters[chanIdx](pixel, (byte)System.Math.Floor(average * 255).Clamp(0, 255));
                         }
                         dSurface[x, j] = pixel;
                         sampleIdx += 4;

@@ -140,6 +140,14 @@ namespace PluginTests
         }
 
         [Fact]
+        public void QAMFaultClampsWhiteInsteadOfWrapping()
+        {
+            // Demodulated white overshoots 1.0 in places: it must clamp to 255, not wrap to near 0.
+            Surface d = TestHost.Run("QAM Fault", TestHost.Image(16, 2, (x, y) => ColorBgra.White));
+            Assert.All(Enumerable.Range(0, 32), i => Assert.True(d[i % 16, i / 16].G > 100 && d[i % 16, i / 16].B > 100));
+        }
+
+        [Fact]
         public void QAMFaultDialogGivesItsTokenBack()
         {
             using (EffectConfigDialog dialog = TestHost.Loader.CreateEffect("QAM Fault").CreateConfigDialog())
