@@ -125,10 +125,10 @@ namespace PolyGlitch
                         y = ring - (orientationIndex % ringSize);
                         break;
                 }
-                x += centerX2 + rect.Width / 2;
-                y += centerY2 + rect.Height / 2;
+                x += centerX2 + centerX;
+                y += centerY2 + centerY;
 
-                if (x >= 0 && x < rect.Width && y >= 0 && y < rect.Height)
+                if (x >= selection.Left && x < selection.Right && y >= selection.Top && y < selection.Bottom)
                 {
                     // currentPixel counts only the positions actually written, turned into
                     // row-major coordinates. For width 200, pixel 450 gives (50, 2).

@@ -184,6 +184,16 @@ namespace PluginTests
         }
 
         [Fact]
+        public void SpiralTransformCentresOnASelectionAwayFromTheOrigin()
+        {
+            Surface s = TestHost.Image(5, 5, (x, y) => Bgr(0, 10 * y, 10 * x));
+            Surface d = TestHost.Run("Spiral Transform", s, new System.Drawing.Rectangle(2, 2, 3, 3), ColorBgra.Black, ColorBgra.White);
+            Assert.Equal(s[2, 2], d[3, 2]);
+            Assert.Equal(s[3, 2], d[4, 2]);
+            Assert.Equal(s[3, 4], d[2, 2]);
+        }
+
+        [Fact]
         public void StepSliceDragsTheTopRightAndTheBottomLeft()
         {
             Surface s = TestHost.Image(20, 4, (x, y) => Bgr(0, 50 * y, 10 * x));
