@@ -35,6 +35,14 @@ namespace PluginTests
         }
 
         [Fact]
+        public void AddPastTheTopOfTheRangeKeepsTheTopHeightAndAlpha()
+        {
+            PutOnClipboard(TestHost.Image(4, 3, (x, y) => ColorBgra.FromBgra(0, 1, 0, 255)));
+            Surface dst = TestHost.Run("Texture Merger", TestHost.Image(4, 3, (x, y) => ColorBgra.FromBgra(240, 255, 255, 255)));
+            Assert.Equal(ColorBgra.White, dst[1, 1]); // 0xFFFFF0 + 0x100 clamps to 0xFFFFFF, opaque
+        }
+
+        [Fact]
         public void ControlRulesFollowCheckBoxAndListValues()
         {
             // Properties are named by control ID: 23 Antialias, 24 its quality, 12 merge method, 5 mapping method.

@@ -762,7 +762,7 @@ namespace TextureMergerEffect
 						// High precision packs alpha into the top byte and the rounded height into
 						// the low 24 bits of the BGRA value, so the height ends up in the colour
 						// channels.
-						pix = ColorBgra.FromUInt32((a << 24) | (uint)(z + 0.5f));
+						pix = ColorBgra.FromUInt32((a << 24) | Math.Min((uint)(z + 0.5f), (uint)zRange));
 					}
 
 					dst[x, y] = pix;
