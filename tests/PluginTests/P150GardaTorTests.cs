@@ -1,6 +1,7 @@
 using System.Drawing;
 using PaintDotNet;
 using PaintDotNet.Effects;
+using PdnHost;
 using Xunit;
 
 namespace PluginTests
@@ -40,6 +41,23 @@ namespace PluginTests
             Surface bordered = TestHost.Run(Name, Square(), "Magnitude=100", "Frequency=95", "Hue=-0.3333", "Smooth=false", "BGColor=#102030");
             Assert.Equal(ColorBgra.FromBgra(0, 0, 255, 255), bordered[5, 3]);
             Assert.Equal(ColorBgra.FromBgra(48, 32, 16, 255), bordered[0, 0]);
+        }
+
+        [Fact]
+        public void DialogEpicenterReachesPastTheCentre()
+        {
+            // The effect places the epicentre at (W/2)X, (H/2)Y: 1.75,1.75 is (14,14), in the blue.
+            Effect effect = TestHost.Loader.CreateEffect(Name);
+            EffectHost.SetEnvironment(effect, Square(), null, ColorBgra.Black, ColorBgra.White);
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                dynamic token = dialog.EffectToken;
+                token.Epicenter = new PointF(1.75f, 1.75f); token.Magnitude = 100; token.Frequency = 50; token.RealColor = false; token.Smooth = false;
+                dialog.EffectToken = token;
+                dialog.FinishTokenUpdate();
+                Surface dst = EffectHost.Render(effect, dialog.EffectToken, Square());
+                Assert.Equal(ColorBgra.FromBgra(0, 255, 255, 255), dst[14, 14]);   // the start colour
+            }
         }
 
         [Fact]

@@ -78,10 +78,11 @@ namespace GardaTor
 		{
 			this.SuspendLayout();
 			int y = 8;
-			// Epicenter as a fraction of the image; 441 is the largest RGB distance, so the
-			// tolerance settings stop there and the progress stays within 0..100.
-			epiX = AddNumber("Epicenter X", 0, 1, 2, ref y);
-			epiY = AddNumber("Epicenter Y", 0, 1, 2, ref y);
+			// Epicenter in halves of the image (the effect reads W/2*X, H/2*Y): 0..2, 1 is the
+			// centre; 441 is the largest RGB distance, so the tolerance settings stop there and
+			// the progress stays within 0..100.
+			epiX = AddNumber("Epicenter X", 0, 2, 2, ref y);
+			epiY = AddNumber("Epicenter Y", 0, 2, 2, ref y);
 			magnitude = AddNumber("Magnitude", 1, 441, 0, ref y);
 			offset = AddNumber("Offset", 0, 440, 0, ref y);
 			frequency = AddNumber("Frequency", 1, 441, 0, ref y);
