@@ -35,5 +35,15 @@ namespace PluginTests
             Assert.Equal(ColorBgra.FromBgra(0, 200, 200, 127), dst[1, 0]);
             Assert.Equal(ColorBgra.FromBgra(255, 0, 0, 255), dst[2, 0]);
         }
+
+        [Fact]
+        public void RemoveColourMeetsThePictureAtTheRangeEdge()
+        {
+            // White to red keyed on white: G = B = 127 is just inside the range (61 * 128² <= 25 * 40000), 126 just outside.
+            Surface src = TestHost.Image(2, 1, (x, y) => ColorBgra.FromBgra((byte)(127 - x), (byte)(127 - x), 255, 255));
+            Surface dst = TestHost.Run("Вырезать цвет (PrivaVex)", src, "Amount1=#FFFFFF", "Amount3=Amount3Option3");
+            Assert.Equal(ColorBgra.FromBgra(126, 126, 255, 254), dst[0, 0]); // (127 - 255 * (1 - a)) / a, a = 0.99942
+            Assert.Equal(src[1, 0], dst[1, 0]);
+        }
     }
 }

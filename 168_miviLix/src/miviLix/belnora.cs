@@ -154,7 +154,8 @@ namespace miviLix
 
     private byte GetNewColor(int gnc_color, int gnc_key, double gnc_alpha)
     {
-      double num = ((double) gnc_color - (double) gnc_key * gnc_alpha) / (1.0 - gnc_alpha);
+      // Un-blends for the alpha Render writes: c = key * (1 - a) + new * a.
+      double num = gnc_alpha > 0.0 ? ((double) gnc_color - (double) gnc_key * (1.0 - gnc_alpha)) / gnc_alpha : (double) gnc_color;
       if (num < 0.0)
         num = 0.0;
       if (num > (double) byte.MaxValue)
