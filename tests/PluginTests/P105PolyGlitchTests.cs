@@ -142,6 +142,14 @@ namespace PluginTests
         }
 
         [Fact]
+        public void QAMFaultClampsWhiteInsteadOfWrapping()
+        {
+            // Demodulated white overshoots 1.0 in places: it must clamp to 255, not wrap to near 0.
+            Surface d = TestHost.Run("QAM Fault", TestHost.Image(16, 2, (x, y) => ColorBgra.White));
+            Assert.All(Enumerable.Range(0, 32), i => Assert.True(d[i % 16, i / 16].G > 100 && d[i % 16, i / 16].B > 100));
+        }
+
+        [Fact]
         public void QAMFaultDialogGivesItsTokenBack()
         {
             using (EffectConfigDialog dialog = TestHost.Loader.CreateEffect("QAM Fault").CreateConfigDialog())
@@ -175,6 +183,16 @@ namespace PluginTests
             Assert.Equal(s[0, 0], d[1, 0]);
             Assert.Equal(s[1, 0], d[2, 0]);
             Assert.Equal(s[1, 2], d[0, 0]);
+        }
+
+        [Fact]
+        public void SpiralTransformCentresOnASelectionAwayFromTheOrigin()
+        {
+            Surface s = TestHost.Image(5, 5, (x, y) => Bgr(0, 10 * y, 10 * x));
+            Surface d = TestHost.Run("Spiral Transform", s, new System.Drawing.Rectangle(2, 2, 3, 3), ColorBgra.Black, ColorBgra.White);
+            Assert.Equal(s[2, 2], d[3, 2]);
+            Assert.Equal(s[3, 2], d[4, 2]);
+            Assert.Equal(s[3, 4], d[2, 2]);
         }
 
         [Fact]
