@@ -1,5 +1,8 @@
 using System;
 using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PdnHost;
@@ -13,7 +16,7 @@ namespace PluginTests
 
         // Renders with the dialog's default token, its text tool reset (the dialog restores the last
         // settings) and given the values; " " draws no glyph.
-        private static Surface Render(Surface src, bool render, bool watermark, params object[] tool)
+        private static Surface Render(Surface src, bool render, params object[] tool)
         {
             Effect effect = TestHost.Loader.CreateEffect("Text Pro");
             EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
@@ -23,7 +26,6 @@ namespace PluginTests
             Set(textTool, "Text", " ");
             for (int i = 0; i < tool.Length; i += 2) Set(textTool, (string)tool[i], tool[i + 1]);
             Set(token, "Render", render);
-            Set(token, "Watermark", watermark);
             Set(token, "TextRect", Box);
             return EffectHost.Render(effect, token, src);
         }
@@ -32,7 +34,7 @@ namespace PluginTests
         public void OpaqueTextReplacesColourInsideTheBoxOnly()
         {
             Surface src = TestHost.Gradient();
-            Surface dst = Render(src, true, false, "Background", true, "BackgroundColor", Color.FromArgb(200, 10, 0));
+            Surface dst = Render(src, true, "Background", true, "BackgroundColor", Color.FromArgb(200, 10, 0));
             Assert.Equal(ColorBgra.FromBgra(0, 10, 200, 255), dst[3, 3]);
             Assert.Equal(src[1, 1], dst[1, 1]);
             Assert.Equal(src[6, 6], dst[6, 6]);
@@ -42,7 +44,7 @@ namespace PluginTests
         public void HalfOpacityBlendsByTextAlpha()
         {
             Surface src = TestHost.Gradient();
-            ColorBgra d = Render(src, true, false, "Background", true, "BackgroundColor", Color.FromArgb(200, 10, 0), "Opacity", 50)[3, 3];
+            ColorBgra d = Render(src, true, "Background", true, "BackgroundColor", Color.FromArgb(200, 10, 0), "Opacity", 50)[3, 3];
             Assert.InRange(d.R, (127.5 * src[3, 3].R + 127.5 * 200) / 255 - 1, (127.5 * src[3, 3].R + 127.5 * 200) / 255 + 1);
             Assert.InRange(d.G, (127.5 * src[3, 3].G + 127.5 * 10) / 255 - 1, (127.5 * src[3, 3].G + 127.5 * 10) / 255 + 1);
             Assert.Equal(255, d.A);
@@ -52,27 +54,51 @@ namespace PluginTests
         public void NothingIsDrawnUntilOkSetsRender()
         {
             Surface src = TestHost.Gradient();
-            Surface dst = Render(src, false, true, "Background", true);
+            Surface dst = Render(src, false, "Background", true);
             Assert.Equal(src[3, 3], dst[3, 3]);
             Assert.Equal(src[0, 0], dst[0, 0]);
         }
 
+        // The dialog as the host shows it (its Load), text " " (no glyph), then what OK runs. With no
+        // key OK writes Watermark = regCode < 2, and the render draws the faint black mark, its first
+        // row 20 px down. OK stores the text and tool in the part's settings: they are put back after.
         [Fact]
-        public void UnregisteredDialogKeepsTheWatermark()
+        public void OkWithNoKeyMarksTheRender()
         {
-            using (EffectConfigDialog dialog = TestHost.Loader.CreateEffect("Text Pro").CreateConfigDialog())
-                Assert.Equal(0, (int)Get(dialog, "regCode"));
             Surface white = TestHost.Image(64, 32, (x, y) => ColorBgra.White);
-            Surface marked = Render(white, true, true);
-            Surface plain = Render(white, true, false);
-            bool any = false;
+            Effect effect = TestHost.Loader.CreateEffect("Text Pro");
+            EffectHost.SetEnvironment(effect, white, null, ColorBgra.Black, ColorBgra.White);
+            const string key = @"HKEY_CURRENT_USER\SOFTWARE\Pribero\Text Pro 2.0";
+            object[] kept = { Registry.GetValue(key, "Text", null), Registry.GetValue(key, "TextTool", null) };
+            EffectConfigToken token;
+            int regCode;
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                dialog.Effect = effect;
+                object tool = Get(dialog, "textTool");
+                tool.GetType().GetMethod("Init").Invoke(tool, null);
+                Call(dialog, "TextForm_Load", dialog, EventArgs.Empty);
+                ((TextBox)dialog.GetType().GetField("txtText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = " ";
+                Call(dialog, "okButton_Click", dialog, EventArgs.Empty);
+                token = dialog.EffectToken;
+                regCode = (int)Get(dialog, "regCode");
+            }
+            using (RegistryKey settings = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Pribero\Text Pro 2.0", true))
+                for (int i = 0; i < 2; i++)
+                    if (kept[i] == null) settings.DeleteValue(i == 0 ? "Text" : "TextTool", false);
+                    else settings.SetValue(i == 0 ? "Text" : "TextTool", kept[i]);
+            Assert.Equal(0, regCode);
+            Assert.True((bool)Get(token, "Watermark"));
+            Surface dst = EffectHost.Render(effect, token, white);
+            int marked = 0;
             for (int y = 0; y < 32; y++)
                 for (int x = 0; x < 64; x++)
                 {
-                    any |= marked[x, y] != ColorBgra.White;
-                    Assert.Equal(ColorBgra.White, plain[x, y]);
+                    ColorBgra c = dst[x, y];
+                    if (y < 20) Assert.Equal(ColorBgra.White, c);
+                    else if (c != ColorBgra.White) { marked++; Assert.True(c.R == c.G && c.G == c.B && c.R >= 255 - 25, c.ToString()); }
                 }
-            Assert.True(any);
+            Assert.True(marked > 10);
         }
 
         [Fact]
@@ -110,6 +136,8 @@ namespace PluginTests
         }
 
         private static object Get(object o, string name) => o.GetType().GetField(name).GetValue(o);
+        private static void Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
         private static void Set(object o, string name, object value) => o.GetType().GetField(name).SetValue(o, value);
     }
 }
