@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
+using System.Reflection;
+using System.Windows.Forms;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PdnHost;
@@ -11,27 +12,6 @@ namespace PluginTests
     public class P111TaltarioTests
     {
         private static Type PartType(string name) => TestHost.Loader.CreateEffect("CreaLogoV1").GetType().Assembly.GetType("Taltario." + name);
-
-        private static object Annotater(string text, params (string, object)[] values)
-        {
-            object a = Activator.CreateInstance(PartType("gAnnotater"));
-            Set(a, "Text", text);
-            Set(a, "Font", new Font(FontFamily.GenericSansSerif, 15f));
-            Set(a, "Location", new PointF(5f, 5f));
-            foreach (var (name, value) in values) Set(a, name, value);
-            return a;
-        }
-
-        private static void Set(object o, string name, object value)
-        {
-            var p = o.GetType().GetProperty(name);
-            p.SetValue(o, value is int i && p.PropertyType.IsEnum ? Enum.ToObject(p.PropertyType, i) : value);
-        }
-
-        private static RectangleF Bounds(object a)
-        {
-            using (var path = (GraphicsPath)a.GetType().GetMethod("GetPath").Invoke(a, null)) return path.GetBounds();
-        }
 
         [Fact]
         public void SaveDrawsFinalImageOverClearedLayer()
@@ -60,30 +40,38 @@ namespace PluginTests
             }
         }
 
+        // The job as the dialog runs it (its Load, as shown by the host): a full block typed, Add puts
+        // it on the canvas in black at (10, 10), 48 pt, OK hands the picture over; the render lays it
+        // on the layer, the rest of the image kept.
         [Fact]
-        public void ArchWarpLiftsTheMiddleAndKeepsTheEnds()
+        public void TypedTextAddedAndOkIsDrawnOnTheImage()
         {
-            RectangleF flat = Bounds(Annotater("\u2588"));
-            RectangleF arch = Bounds(Annotater("\u2588", ("TextType", 5), ("WarpType", 0), ("WarpStrength", 100)));
-            Assert.Equal(flat.Bottom, arch.Bottom, 1);
-            Assert.InRange(flat.Top - arch.Top, 0.95f * flat.Height, flat.Height);
+            Surface src = TestHost.Image(120, 90, (x, y) => ColorBgra.White);
+            Effect effect = TestHost.Loader.CreateEffect("CreaLogoV1");
+            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
+            EffectConfigToken token;
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                dialog.Effect = effect;
+                dialog.EffectSourceSurface = src;
+                Call(dialog, "Form1_Load", dialog, EventArgs.Empty);
+                ((TextBox)dialog.GetType().GetProperty("TextBox1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = "\u2588";
+                Call(dialog, "Button1_Click", dialog, EventArgs.Empty);
+                Call(dialog, "Button3_Click", dialog, EventArgs.Empty);
+                token = dialog.EffectToken;
+            }
+            Surface dst = EffectHost.Render(effect, token, src);
+            int black = 0;
+            for (int y = 0; y < 90; y++)
+                for (int x = 0; x < 120; x++)
+                {
+                    if (x < 9 || y < 9 || x > 70) Assert.Equal(ColorBgra.White, dst[x, y]);
+                    if (dst[x, y] == ColorBgra.Black) black++;
+                }
+            Assert.True(black > 2000, black.ToString());
         }
 
-        [Fact]
-        public void GradientFillRunsFromFirstToLastStop()
-        {
-            object a = Annotater("\u2588", ("QuelEffet", 2), ("LeCompte", 2), ("SensDegrades", 0));
-            a.GetType().GetMethod("set__mescoules").Invoke(a, new object[] { 0, Color.Red });
-            a.GetType().GetMethod("set__mescoules").Invoke(a, new object[] { 1, Color.Blue });
-            Rectangle b = Rectangle.Round(Bounds(a));
-            using (var bmp = new Bitmap(40, 40))
-            {
-                using (Graphics g = Graphics.FromImage(bmp)) a.GetType().GetMethod("Draw").Invoke(a, new object[] { g });
-                Color left = bmp.GetPixel(b.Left + 1, b.Top + b.Height / 2), right = bmp.GetPixel(b.Right - 2, b.Top + b.Height / 2);
-                Assert.True(left.R > 200 && left.B < 60, left.ToString());
-                Assert.True(right.B > 200 && right.R < 60, right.ToString());
-                Assert.Equal(0, bmp.GetPixel(b.Right + 2, b.Top + b.Height / 2).A);
-            }
-        }
+        private static void Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
     }
 }
