@@ -1,4 +1,10 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using PaintDotNet;
+using PdnHost;
 using Xunit;
 
 namespace PluginTests
@@ -35,5 +41,51 @@ namespace PluginTests
             Assert.Equal(Red, dst[12, 12]);    // on the straight path from (10,10) to (15,15)
             Assert.Equal(Blue, dst[12, 11]);
         }
+
+        // Export Frames (the button's count changed) asks for a file name in the save dialog, answered
+        // here with walk.png in a new temporary folder; Export count 4 writes walk0..walk3.png, frame k
+        // the layer alone where Time k/4 puts it on the path.
+        [Fact]
+        public void ExportFramesWritesOneNumberedPngATimeStep()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Thread answer = new Thread(() =>
+                {
+                    for (int i = 0; i < 250; i++, Thread.Sleep(20))
+                    {
+                        Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Save As");
+                        if (dialog == null) continue;
+                        dialog.Invoke((Action)(() =>
+                        {
+                            Find(dialog, c => c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(dir, "walk.png");
+                            ((Button)dialog.AcceptButton).PerformClick();
+                        }));
+                        return;
+                    }
+                });
+                answer.Start();
+                Surface src = Corner();
+                TestHost.Run(Name, src, "Amount2=0.5,0", "Amount3=0.5,0.5", "Amount7=4", "Amount8=1");
+                answer.Join();
+                Assert.Equal(new[] { "walk0.png", "walk1.png", "walk2.png", "walk3.png" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
+                for (int k = 0; k < 4; k++)
+                {
+                    Surface frame = EffectHost.LoadImage(Path.Combine(dir, "walk" + k + ".png"));
+                    Surface atTime = TestHost.Run(Name, src, "Amount2=0.5,0", "Amount3=0.5,0.5", "Amount4=" + k / 4.0);
+                    for (int y = 0; y < 20; y++)
+                        for (int x = 0; x < 20; x++)
+                            Assert.Equal(atTime[x, y].A == 0 ? 0 : atTime[x, y].Bgra, frame[x, y].A == 0 ? 0 : frame[x, y].Bgra);
+                    if (k == 0) Assert.Equal(src[3, 3], frame[3, 3]);
+                    if (k == 3) Assert.Equal(0, frame[0, 0].A);
+                }
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        private static Control Find(Control c, Func<Control, bool> match) =>
+            match(c) ? c : c.Controls.Cast<Control>().Select(k => Find(k, match)).FirstOrDefault(k => k != null);
     }
 }
