@@ -1,4 +1,8 @@
 using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Microsoft.Win32;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PdnHost;
@@ -74,6 +78,50 @@ namespace PluginTests
             }
         }
 
+        // The dialog as the host shows it (its Load), a guide dragged along a line that falls one pixel
+        // in four through the centre, then OK: the token takes the line's angle, atan(1/4), and the
+        // render turns the picture by it about the centre, so the line lies level along row 32.
+        [Fact]
+        public void ALineDrawnAlongATiltGivesItsAngleAndTheRenderLevelsIt()
+        {
+            Surface src = TestHost.Image(64, 64, (x, y) => Math.Abs(y + 0.5 - (32 + (x + 0.5 - 32) / 4)) < 1.5 ? ColorBgra.Black : ColorBgra.White);
+            Effect effect = TestHost.Loader.CreateEffect("Spirit Level");
+            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
+            const string options = @"Software\Paint.NET\OptionBasedEffects\SpiritLevelEffect"; // the view options closing saves
+            bool hadOptions;
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(options)) hadOptions = key != null;
+            EffectConfigToken token;
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            {
+                dialog.Effect = effect;
+                dialog.EffectSourceSurface = src;
+                Call(dialog, "OnLoad", EventArgs.Empty);
+                object viewer = Private(dialog, "_viewer");
+                Func<float, float, MouseEventArgs> at = (x, y) =>
+                {
+                    PointF p = (PointF)viewer.GetType().GetMethod("DocPointToView").Invoke(viewer, new object[] { new PointF(x, y) });
+                    return new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(p.X), (int)Math.Round(p.Y), 0);
+                };
+                Call(dialog, "viewer_MouseDown", viewer, at(8, 26));
+                Call(dialog, "viewer_MouseUp", viewer, at(56, 38));
+                Call(Private(dialog, "_AppCommands"), "HandleClick", Private(dialog, "okButton"), EventArgs.Empty);
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                token = dialog.EffectToken;
+            }
+            if (!hadOptions) Registry.CurrentUser.DeleteSubKeyTree(options, false);
+            Assert.Equal(Math.Atan(0.25) * 180 / Math.PI, (double)Field(token, "Angle"), 1);
+            Surface dst = EffectHost.Render(effect, token, src);
+            foreach (int x in new[] { 12, 22, 42, 52 })
+            {
+                Assert.True(dst[x, 32].R < 100, x + ": " + dst[x, 32]);
+                Assert.True(dst[x, 27].R > 200 && dst[x, 37].R > 200, x + ": " + dst[x, 27] + dst[x, 37]);
+            }
+            Assert.True(src[52, 32].R > 200);
+        }
+
+        private static object Private(object o, string name) => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        private static void Call(object o, string name, params object[] args) =>
+            o.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
         private static object Field(object token, string name) => token.GetType().GetField(name).GetValue(token);
     }
 }
