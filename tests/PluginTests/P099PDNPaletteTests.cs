@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using PdnHost;
 using Xunit;
 
 namespace PluginTests
@@ -11,27 +12,47 @@ namespace PluginTests
     {
         private const string Current = "PDN Current Image";
 
-        // A PaletteHandler whose settings (beside its DLL, removed afterwards) name a fresh folder.
-        private static void WithHandler(Action<object, string> body)
+        // The part loaded by the host's loader from a copy in a temporary folder, in an application domain
+        // of its own (this one holds it from bin/ already), so the settings file it keeps beside itself
+        // (PDNPalette.xml, naming the palette folder) is written there; the palette folder is new too.
+        private static void WithHandler(Action<Handler, string> body)
         {
-            Type t = TestHost.Loader.Assemblies.First(a => a.GetName().Name == "099_PDNPalette").GetType("PDNPalette.PaletteHandler");
-            string folder = Path.Combine(Path.GetTempPath(), "p099-" + Guid.NewGuid().ToString("N"));
+            string temp = Path.Combine(Path.GetTempPath(), "p099-" + Guid.NewGuid().ToString("N")), part = Path.Combine(temp, "part"), folder = Path.Combine(temp, "palettes");
+            Directory.CreateDirectory(part);
             Directory.CreateDirectory(folder);
-            object h = Activator.CreateInstance(t);
+            File.Copy(Path.Combine(PluginLoader.DefaultDirectory, "099_PDNPalette.dll"), Path.Combine(part, "099_PDNPalette.dll"));
+            AppDomain domain = AppDomain.CreateDomain("p099", null, new AppDomainSetup { ApplicationBase = PluginLoader.DefaultDirectory });
             try
             {
-                t.GetProperty("PaletteFolder").SetValue(h, folder);
+                Handler h = (Handler)domain.CreateInstanceFromAndUnwrap(new Uri(typeof(Handler).Assembly.CodeBase).LocalPath, typeof(Handler).FullName);
+                h.Open(part, folder);
                 body(h, folder);
             }
             finally
             {
-                File.Delete(Path.Combine(Path.GetDirectoryName(t.Assembly.Location), "PDNPalette.xml"));
-                Directory.Delete(folder, true);
+                AppDomain.Unload(domain);
+                Directory.Delete(temp, true);
             }
         }
 
-        private static object Call(object h, string name, params object[] args) =>
-            h.GetType().GetMethod(name, args.Select(a => a.GetType()).ToArray()).Invoke(h, args);
+        /// <summary>The part's PaletteHandler in the other domain; palettes cross as colours.</summary>
+        public class Handler : MarshalByRefObject
+        {
+            private object h;
+
+            public void Open(string part, string folder)
+            {
+                h = Activator.CreateInstance(new PluginLoader(part).Assemblies.Single().GetType("PDNPalette.PaletteHandler"));
+                h.GetType().GetProperty("PaletteFolder").SetValue(h, folder);
+            }
+
+            public void Save(string name, params Color[] colors) => Call("SavePalette", Palette(colors), name);
+            public int[] Load(string name) => ((ColorPalette)Call("LoadPalette", name)).Entries.Select(c => c.ToArgb()).ToArray();
+            public string[] Files() => (string[])Call("PaletteFiles");
+
+            private object Call(string name, params object[] args) =>
+                h.GetType().GetMethod(name, args.Select(a => a.GetType()).ToArray()).Invoke(h, args);
+        }
 
         // A 256-entry palette: the given colours, then the first one repeated.
         private static ColorPalette Palette(params Color[] colors)
@@ -49,13 +70,13 @@ namespace PluginTests
         {
             WithHandler((h, folder) =>
             {
-                Call(h, "SavePalette", Palette(Color.Blue, Color.Red, Color.FromArgb(0, 0, 255, 0), Color.Lime, Color.Red), "Mine");
+                h.Save("Mine", Color.Blue, Color.Red, Color.FromArgb(0, 0, 255, 0), Color.Lime, Color.Red);
                 Assert.Equal(new[] { "FFFF0000", "0000FF00", "FF00FF00", "FF0000FF" }, Lines(folder, "Mine"));
-                Assert.Equal(new[] { "Mine" }, (string[])Call(h, "PaletteFiles"));
-                ColorPalette p = (ColorPalette)Call(h, "LoadPalette", "Mine");
-                Assert.Equal(Color.FromArgb(0, 0, 255, 0).ToArgb(), p.Entries[1].ToArgb());
-                Assert.Equal(Color.Blue.ToArgb(), p.Entries[3].ToArgb());
-                Assert.Equal(Color.Black.ToArgb(), p.Entries[4].ToArgb());
+                Assert.Equal(new[] { "Mine" }, h.Files());
+                int[] p = h.Load("Mine");
+                Assert.Equal(Color.FromArgb(0, 0, 255, 0).ToArgb(), p[1]);
+                Assert.Equal(Color.Blue.ToArgb(), p[3]);
+                Assert.Equal(Color.Black.ToArgb(), p[4]);
             });
         }
 
@@ -65,7 +86,7 @@ namespace PluginTests
             // Grey 128 has value 50, grey 130 value 51: with a key step of 255 their keys met.
             WithHandler((h, folder) =>
             {
-                Call(h, "SavePalette", Palette(Color.FromArgb(255, 128, 128, 128), Color.FromArgb(0, 130, 130, 130)), "Greys");
+                h.Save("Greys", Color.FromArgb(255, 128, 128, 128), Color.FromArgb(0, 130, 130, 130));
                 Assert.Equal(new[] { "FF808080", "00828282" }, Lines(folder, "Greys"));
             });
         }
@@ -76,11 +97,11 @@ namespace PluginTests
             WithHandler((h, folder) =>
             {
                 File.WriteAllLines(Path.Combine(folder, "Hand.txt"), new[] { "; note", "zz", "123456789", "ff102030", "80FFFFFF" }.Concat(Enumerable.Repeat("FF0000FF", 100)));
-                ColorPalette p = (ColorPalette)Call(h, "LoadPalette", "Hand");
-                Assert.Equal(unchecked((int)0xFF102030), p.Entries[0].ToArgb());
-                Assert.Equal(unchecked((int)0x80FFFFFF), p.Entries[1].ToArgb());
-                Assert.Equal(unchecked((int)0xFF0000FF), p.Entries[95].ToArgb());
-                Assert.Equal(Color.Black.ToArgb(), p.Entries[96].ToArgb());
+                int[] p = h.Load("Hand");
+                Assert.Equal(unchecked((int)0xFF102030), p[0]);
+                Assert.Equal(unchecked((int)0x80FFFFFF), p[1]);
+                Assert.Equal(unchecked((int)0xFF0000FF), p[95]);
+                Assert.Equal(Color.Black.ToArgb(), p[96]);
             });
         }
 
@@ -89,8 +110,8 @@ namespace PluginTests
         {
             WithHandler((h, folder) =>
             {
-                Call(h, "SavePalette", Palette(Color.Red), Current);
-                Call(h, "SavePalette", Palette(Color.Blue), Current);
+                h.Save(Current, Color.Red);
+                h.Save(Current, Color.Blue);
                 Assert.Equal(new[] { "FF0000FF" }, Lines(folder, Current));
             });
         }
