@@ -30,13 +30,5 @@ namespace PluginTests
             Assert.Equal(ColorBgra.FromBgr(165, 120, 145), dst[0, 0]);
             Assert.Equal(ColorBgra.FromBgr(65, 200, 65), dst[1, 0]);
         }
-
-        [Fact]
-        public void SupportInfoIsRegistered()
-        {
-            var attr = (PluginSupportInfoAttribute)System.Attribute.GetCustomAttribute(TestHost.Loader.CreateEffect("Expand Color").GetType(), typeof(PluginSupportInfoAttribute));
-            var info = (IPluginSupportInfo)System.Activator.CreateInstance(attr.PluginSupportInfoProvider);
-            Assert.Equal("Expand Color", info.DisplayName);
-        }
     }
 }

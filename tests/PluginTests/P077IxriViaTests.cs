@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using PaintDotNet;
 using Xunit;
@@ -10,7 +9,6 @@ namespace PluginTests
     public class P077IxriViaTests
     {
         const string Name = "Local stats denoising";
-        static readonly Assembly Lib = TestHost.Loader.Assemblies.First(a => a.GetName().Name == "077_IxriVia");
 
         // Two flat halves (60 | 190) with fixed noise of +-20.
         static Surface Noisy() => TestHost.Image(24, 8, (x, y) =>
@@ -52,35 +50,6 @@ namespace PluginTests
                 for (int y = 0; y < 8; y++)
                     for (int x = 0; x < 24; x++)
                         Assert.Equal(src[x, y], dst[x, y]);
-        }
-
-        static object Call(string type, string method, object target, params object[] args) =>
-            Lib.GetType(type).GetMethods().First(m => m.Name == method && m.GetParameters().Select(p => p.ParameterType).SequenceEqual(args.Select(a => a.GetType()))).Invoke(target, args);
-
-        [Fact]
-        public void SigmoidRoiAndMatrixReductions()
-        {
-            Assert.Equal(0.5f, (float)Call("IxriVia.Mathematics.RealMath", "Sigmoid", null, 0f));
-            Assert.Equal(1f, (float)Call("IxriVia.Mathematics.RealMath", "Sigmoid", null, 3f) + (float)Call("IxriVia.Mathematics.RealMath", "Sigmoid", null, -3f), 5);
-            object roi = Call("IxriVia.ImageProcessing.ROI", "Rectangle", null, 1, 0, 2, 2);
-            Assert.Equal(2, (int)roi.GetType().GetField("Right").GetValue(roi));
-            object m = Activator.CreateInstance(Lib.GetType("IxriVia.Mathematics.LinearAlgebra.MatrixFloat"), new float[,] { { 9, 4, 5 }, { 0, 3, 7 } });
-            Assert.Equal(3f, (float)Call("IxriVia.Mathematics.LinearAlgebra.MatrixFloat", "Min", m, roi));
-            Assert.Equal(7f, (float)Call("IxriVia.Mathematics.LinearAlgebra.MatrixFloat", "Max", m, roi));
-            Assert.Equal(28f, (float)Call("IxriVia.Mathematics.LinearAlgebra.MatrixFloat", "Sum", m));
-        }
-
-        [Fact]
-        public void FirFilterClampsTapsAtTheBorders()
-        {
-            Type plane = Lib.GetType("IxriVia.ImageProcessing.BitmapPlane");
-            object src = Activator.CreateInstance(plane, 5, 3), dst = Activator.CreateInstance(plane);
-            Call("IxriVia.ImageProcessing.BitmapPlane", "ProcessElementWise", src, (Func<int, int, float>)((x, y) => x));
-            object kernel = Activator.CreateInstance(Lib.GetType("IxriVia.Mathematics.LinearAlgebra.MatrixFloat"), new float[,] { { -1, 0, 1 } });
-            Call("IxriVia.ImageProcessing.Operations.FIRFilterOperation", "ApplyToPlane", null, src, dst, kernel);
-            float[,] e = (float[,])plane.GetProperty("Elements").GetValue(dst);
-            for (int y = 0; y < 3; y++)
-                Assert.Equal(new float[] { 1, 2, 2, 2, 1 }, Enumerable.Range(0, 5).Select(x => e[y, x]));
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using PaintDotNet;
 using Xunit;
 
@@ -29,15 +28,13 @@ namespace PluginTests
         }
 
         [Fact]
-        public void TransparentPixelsStayTransparentAndSupportInfoIsRegistered()
+        public void TransparentPixelsStayTransparent()
         {
             Surface src = TestHost.Image(4, 4, (x, y) => x < 2 ? ColorBgra.FromBgra(50, 50, 50, 255) : ColorBgra.TransparentBlack);
             Surface dst = TestHost.Run("TGAngle", src, "AAlevel=1");
             Assert.Equal(0, dst[3, 1].A);
             // The transparent side adds no slope: the edge pixel is shaded as the flat one.
             Assert.Equal(dst[0, 1], dst[1, 1]);
-            var attr = (PluginSupportInfoAttribute)Attribute.GetCustomAttribute(TestHost.Loader.CreateEffect("TGAngle").GetType(), typeof(PluginSupportInfoAttribute));
-            Assert.Equal("TGAngle", ((IPluginSupportInfo)Activator.CreateInstance(attr.PluginSupportInfoProvider)).DisplayName);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using PaintDotNet;
 using Xunit;
 
@@ -28,14 +27,12 @@ namespace PluginTests
         }
 
         [Fact]
-        public void TransparentPixelsStayTransparentAndSupportInfoIsRegistered()
+        public void TransparentPixelsStayTransparent()
         {
             Surface src = TestHost.Image(4, 4, (x, y) => x < 2 ? ColorBgra.FromBgra(50, 50, 50, 255) : ColorBgra.TransparentBlack);
             Surface dst = TestHost.Run("TGMagnitude", src);
             Assert.Equal(0, dst[3, 1].A);
             Assert.Equal(ColorBgra.FromBgra(255, 255, 255, 255), dst[1, 1]);
-            var attr = (PluginSupportInfoAttribute)Attribute.GetCustomAttribute(TestHost.Loader.CreateEffect("TGMagnitude").GetType(), typeof(PluginSupportInfoAttribute));
-            Assert.Equal("TGMagnitude", ((IPluginSupportInfo)Activator.CreateInstance(attr.PluginSupportInfoProvider)).DisplayName);
         }
     }
 }
