@@ -135,6 +135,18 @@ namespace PluginTests
             }
         }
 
+        [Fact]
+        public void RunCannotTurnTheWatermarkOff()
+        {
+            // Only the part's registration check decides the watermark: the host's setter refuses it.
+            Effect effect = TestHost.Loader.CreateEffect("Text Pro");
+            EffectHost.SetEnvironment(effect, TestHost.Gradient(), null, ColorBgra.Black, ColorBgra.White);
+            EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
+            ArgumentException e = Assert.Throws<ArgumentException>(() => EffectHost.SetValues(token, new[] { "Render=true", "Watermark=false" }));
+            Assert.Contains("registration check", e.Message);
+            Assert.True((bool)Get(token, "Watermark"));
+        }
+
         private static object Get(object o, string name) => o.GetType().GetField(name).GetValue(o);
         private static void Call(object o, string name, params object[] args) =>
             o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
