@@ -16,7 +16,7 @@ namespace PluginTests
         public void GuideModeMarksBothEndsOverTheUnturnedPicture()
         {
             Surface src = Tilted(), dst = TestHost.Run(Name, src, "Amount1=-1,-0.5", "Amount2=1,0.5");
-            Assert.Equal(ColorBgra.Red, dst[8, 16]);   // red cross at the start point
+            Assert.Equal(ColorBgra.Red, dst[0, 24]);   // red cross at the start point (its lower arm, clear of the label)
             Assert.Equal(ColorBgra.Red, dst[56, 48]);  // and at the end point
             Assert.Equal(src[40, 60], dst[40, 60]);
         }
