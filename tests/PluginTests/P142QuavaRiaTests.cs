@@ -21,6 +21,8 @@ namespace PluginTests
             EffectHost.SavePng(TestHost.Image(8, 4, (x, y) => x < 4 ? Green : Red), sheet);
             Surface src = TestHost.Image(size, size, (x, y) => ColorBgra.White);
             Effect effect = TestHost.Loader.CreateEffect(Name);
+            // Its seed is drawn anew for each instance: fixed here, so that the layout checked is the same each run.
+            effect.GetType().GetField("rndm", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(effect, 0);
             EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
             EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
             foreach (var (name, value) in values.Concat(new[] { ("GetImage", (object)true), ("CBoardName", sheet), ("RotRange", 0.0) }))
