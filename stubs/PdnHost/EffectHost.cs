@@ -167,13 +167,20 @@ namespace PdnHost
             return dst;
         }
 
-        /// <summary>The host's live preview: it renders the dialog's token when the dialog opens and each time the token
-        /// changes, into the one destination kept for the whole dialog.</summary>
-        public static void LivePreview(EffectConfigDialog dialog, Surface source, Surface dst)
+        /// <summary>The effect's own dialog, as the host shows it: for the effect and its source, with the live preview (it
+        /// renders the dialog's token when the dialog opens and each time the token changes, into the one destination
+        /// kept for the whole dialog). `show` shows it and tells whether it ended with OK; gives the OK token, else null.</summary>
+        public static EffectConfigToken ShowDialog(Effect effect, Surface source, Surface dst, Func<EffectConfigDialog, bool> show)
         {
-            EventHandler preview = (s, e) => { if (dialog.EffectToken != null) Render(dialog.Effect, (EffectConfigToken)dialog.EffectToken.Clone(), source, dst); };
-            dialog.Shown += preview;
-            dialog.EffectTokenChanged += preview;
+            using (EffectConfigDialog dialog = effect.CreateConfigDialog() ?? throw new ArgumentException(effect.Name + " has no dialog"))
+            {
+                dialog.Effect = effect;
+                dialog.EffectSourceSurface = source;
+                EventHandler preview = (s, e) => { if (dialog.EffectToken != null) Render(effect, (EffectConfigToken)dialog.EffectToken.Clone(), source, dst); };
+                dialog.Shown += preview;
+                dialog.EffectTokenChanged += preview;
+                return show(dialog) ? dialog.EffectToken : null;
+            }
         }
 
         /// <summary>The selection's rectangles cut into bands of at most 16 rows.</summary>

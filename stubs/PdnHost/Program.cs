@@ -96,13 +96,8 @@ namespace PdnHost
                 EffectConfigToken token;
                 if (showDialog)
                 {
-                    EffectConfigDialog dialog = effect.CreateConfigDialog();
-                    if (dialog == null) { Console.Error.WriteLine(effect.Name + " has no dialog"); return 1; }
-                    dialog.Effect = effect;
-                    dialog.EffectSourceSurface = source;
-                    EffectHost.LivePreview(dialog, source, dst);
-                    if (dialog.ShowDialog() != DialogResult.OK) { Console.Error.WriteLine("cancelled"); return 3; }
-                    token = dialog.EffectToken;
+                    token = EffectHost.ShowDialog(effect, source, dst, dialog => dialog.ShowDialog() == DialogResult.OK);
+                    if (token == null) { Console.Error.WriteLine("cancelled"); return 3; }
                 }
                 else token = EffectHost.CreateDefaultToken(effect);
 

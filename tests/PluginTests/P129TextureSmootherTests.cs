@@ -69,15 +69,15 @@ namespace PluginTests
             Effect effect = TestHost.Loader.CreateEffect("Texture Smoother");
             Surface src = Peak(), dst = src.Clone();
             EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
-            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            EffectConfigToken token = EffectHost.ShowDialog(effect, src, dst, dialog =>
             {
-                EffectHost.LivePreview(dialog, src, dst);
                 dialog.Show();
                 System.Windows.Forms.Application.DoEvents();
                 ((System.Windows.Forms.NumericUpDown)dialog.Controls.Find("SmoothTexture", true)[0]).Value = 1;
                 dialog.Close();
-                EffectHost.Render(effect, dialog.EffectToken, src, dst);
-            }
+                return true;
+            });
+            EffectHost.Render(effect, token, src, dst);
             Assert.Equal(ColorBgra.FromBgra(40, 0, 0, 255), dst[2, 2]);
         }
     }

@@ -64,17 +64,15 @@ namespace PluginTests
             Effect effect = TestHost.Loader.CreateEffect("FreeWarp");
             Surface src = Ramp(), dst = src.Clone();
             EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
-            using (EffectConfigDialog dialog = effect.CreateConfigDialog())
+            EffectConfigToken token = EffectHost.ShowDialog(effect, src, dst, dialog =>
             {
-                dialog.Effect = effect;
-                dialog.EffectSourceSurface = src;
-                EffectHost.LivePreview(dialog, src, dst);
                 Action<string, object> call = (handler, e) => dialog.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new[] { null, e });
                 call("PreViewBMP_MouseDown", new MouseEventArgs(MouseButtons.Left, 1, 102, 167, 0));
                 call("PreViewBMP_MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 204, 167, 0));
                 call("buttonOK_Click", EventArgs.Empty);
-                EffectHost.Render(effect, dialog.EffectToken, src, dst);
-            }
+                return dialog.DialogResult == DialogResult.OK;
+            });
+            EffectHost.Render(effect, token, src, dst);
             // The drag end (x 21) samples near the drag start (x 11): red 6x falls from 126 to about 66.
             Assert.InRange(dst[21, 21].R, 60, 72);
             Assert.Equal(src[21, 21].G, dst[21, 21].G);
