@@ -66,10 +66,7 @@ namespace PluginTests
         public void ChangingTheSmoothValueInTheDialogSmooths()
         {
             // The host renders when the dialog opens (the button's value is recorded) and again on the change (a press).
-            Effect effect = TestHost.Loader.CreateEffect("Texture Smoother");
-            Surface src = Peak(), dst = src.Clone();
-            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
-            EffectConfigToken token = EffectHost.ShowDialog(effect, src, dst, dialog =>
+            Surface dst = TestHost.Dialog("Texture Smoother", Peak(), dialog =>
             {
                 dialog.Show();
                 System.Windows.Forms.Application.DoEvents();
@@ -77,7 +74,6 @@ namespace PluginTests
                 dialog.Close();
                 return true;
             });
-            EffectHost.Render(effect, token, src, dst);
             Assert.Equal(ColorBgra.FromBgra(40, 0, 0, 255), dst[2, 2]);
         }
     }

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using PaintDotNet;
 using PaintDotNet.Effects;
-using PdnHost;
 using Xunit;
 
 namespace PluginTests
@@ -61,10 +60,8 @@ namespace PluginTests
         public void ADragInTheDialogThenOkWarpsThePicture()
         {
             // The host's live preview renders each token the dialog finishes into one destination; OK renders last.
-            Effect effect = TestHost.Loader.CreateEffect("FreeWarp");
-            Surface src = Ramp(), dst = src.Clone();
-            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
-            EffectConfigToken token = EffectHost.ShowDialog(effect, src, dst, dialog =>
+            Surface src = Ramp();
+            Surface dst = TestHost.Dialog("FreeWarp", src, dialog =>
             {
                 Action<string, object> call = (handler, e) => dialog.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new[] { null, e });
                 call("PreViewBMP_MouseDown", new MouseEventArgs(MouseButtons.Left, 1, 102, 167, 0));
@@ -72,7 +69,6 @@ namespace PluginTests
                 call("buttonOK_Click", EventArgs.Empty);
                 return dialog.DialogResult == DialogResult.OK;
             });
-            EffectHost.Render(effect, token, src, dst);
             // The drag end (x 21) samples near the drag start (x 11): red 6x falls from 126 to about 66.
             Assert.InRange(dst[21, 21].R, 60, 72);
             Assert.Equal(src[21, 21].G, dst[21, 21].G);

@@ -44,6 +44,16 @@ namespace PluginTests
             return EffectHost.Render(effect, token, source);
         }
 
+        /// <summary>Runs the effect's own dialog as the host's `dialog` does, `drive` standing in for the user (true for OK),
+        /// then renders the OK token last into the picture the live preview kept.</summary>
+        public static Surface Dialog(string effectName, Surface source, Func<EffectConfigDialog, bool> drive)
+        {
+            Effect effect = Loader.CreateEffect(effectName);
+            EffectHost.SetEnvironment(effect, source, null, ColorBgra.Black, ColorBgra.White);
+            Surface dst = source.Clone();
+            return EffectHost.Render(effect, EffectHost.ShowDialog(effect, source, dst, drive), source, dst);
+        }
+
         /// <summary>The effect's help: its embedded resource run through the effect's own DecompressString.</summary>
         public static string HelpRtf(Effect effect, string resourceName)
         {
