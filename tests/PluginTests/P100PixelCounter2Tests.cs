@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
 using PaintDotNet;
 using Xunit;
 
@@ -18,31 +16,12 @@ namespace PluginTests
         private static string[] Save(params string[] values)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv"); // a new file: no overwrite question
-            Thread answer = new Thread(() =>
-            {
-                for (int i = 0; i < 250; i++, Thread.Sleep(20))
-                {
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Save As");
-                    if (dialog == null) continue;
-                    dialog.Invoke((Action)(() =>
-                    {
-                        Find(dialog, c => c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path; // the file name box
-                        ((Button)dialog.AcceptButton).PerformClick();
-                    }));
-                    return;
-                }
-            });
-            answer.Start();
-            Surface dst = TestHost.Run("PixelCounter 2", Pages, new[] { "Amount3=1" }.Concat(values).ToArray());
-            answer.Join();
+            Surface dst = TestHost.AnswerSaveDialog(path, () => TestHost.Run("PixelCounter 2", Pages, new[] { "Amount3=1" }.Concat(values).ToArray()));
             Assert.Equal(ColorBgra.Black, dst[1, 12]);
             string[] lines = File.ReadAllLines(path);
             File.Delete(path);
             return lines;
         }
-
-        private static Control Find(Control c, Func<Control, bool> match) =>
-            match(c) ? c : c.Controls.Cast<Control>().Select(k => Find(k, match)).FirstOrDefault(k => k != null);
 
         [Fact]
         public void SaveFileListsEachDarkRunInPixelsWithPageTwiceTheColumnPlusOne()

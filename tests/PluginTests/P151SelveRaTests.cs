@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
 using PaintDotNet;
 using PdnHost;
 using Xunit;
@@ -52,24 +50,8 @@ namespace PluginTests
             Directory.CreateDirectory(dir);
             try
             {
-                Thread answer = new Thread(() =>
-                {
-                    for (int i = 0; i < 250; i++, Thread.Sleep(20))
-                    {
-                        Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Save As");
-                        if (dialog == null) continue;
-                        dialog.Invoke((Action)(() =>
-                        {
-                            Find(dialog, c => c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(dir, "walk.png");
-                            ((Button)dialog.AcceptButton).PerformClick();
-                        }));
-                        return;
-                    }
-                });
-                answer.Start();
                 Surface src = Corner();
-                TestHost.Run(Name, src, "Amount2=0.5,0", "Amount3=0.5,0.5", "Amount7=4", "Amount8=1");
-                answer.Join();
+                TestHost.AnswerSaveDialog(Path.Combine(dir, "walk.png"), () => TestHost.Run(Name, src, "Amount2=0.5,0", "Amount3=0.5,0.5", "Amount7=4", "Amount8=1"));
                 Assert.Equal(new[] { "walk0.png", "walk1.png", "walk2.png", "walk3.png" }, Directory.GetFiles(dir).Select(Path.GetFileName).OrderBy(n => n));
                 for (int k = 0; k < 4; k++)
                 {
@@ -84,8 +66,5 @@ namespace PluginTests
             }
             finally { Directory.Delete(dir, true); }
         }
-
-        private static Control Find(Control c, Func<Control, bool> match) =>
-            match(c) ? c : c.Controls.Cast<Control>().Select(k => Find(k, match)).FirstOrDefault(k => k != null);
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PdnHost;
@@ -53,6 +55,32 @@ namespace PluginTests
             Surface dst = source.Clone();
             return EffectHost.Render(effect, EffectHost.ShowDialog(effect, source, dst, drive), source, dst);
         }
+
+        /// <summary>Runs the job while a helper thread answers the save dialog it opens ("Save As") with the path.</summary>
+        public static T AnswerSaveDialog<T>(string path, Func<T> job)
+        {
+            Thread answer = new Thread(() =>
+            {
+                for (int i = 0; i < 250; i++, Thread.Sleep(20))
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == "Save As");
+                    if (dialog == null) continue;
+                    dialog.Invoke((Action)(() =>
+                    {
+                        Find(dialog, c => c is ComboBox box && box.DropDownStyle == ComboBoxStyle.DropDown).Text = path; // the file name box
+                        ((Button)dialog.AcceptButton).PerformClick();
+                    }));
+                    return;
+                }
+            });
+            answer.Start();
+            T result = job();
+            answer.Join();
+            return result;
+        }
+
+        private static Control Find(Control c, Func<Control, bool> match) =>
+            match(c) ? c : c.Controls.Cast<Control>().Select(k => Find(k, match)).FirstOrDefault(k => k != null);
 
         /// <summary>The effect's help: its embedded resource run through the effect's own DecompressString.</summary>
         public static string HelpRtf(Effect effect, string resourceName)
