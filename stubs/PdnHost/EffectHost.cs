@@ -103,11 +103,10 @@ namespace PdnHost
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text, true);
             if (type == typeof(ColorBgra)) return ColorBgra.FromColor(ParseColor(text));
-            double[] v = type == typeof(Pair<double, double>) || type == typeof(PointF) || type == typeof(Tuple<double, double, double>)
-                ? text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray() : null;
-            if (type == typeof(Pair<double, double>)) return Pair.Create(v[0], v[1]);
-            if (type == typeof(PointF)) return new PointF((float)v[0], (float)v[1]);
-            if (type == typeof(Tuple<double, double, double>)) return Tuple.Create(v[0], v[1], v[2]);
+            double[] Numbers() => text.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            if (type == typeof(Pair<double, double>)) { double[] v = Numbers(); return Pair.Create(v[0], v[1]); }
+            if (type == typeof(PointF)) { double[] v = Numbers(); return new PointF((float)v[0], (float)v[1]); }
+            if (type == typeof(Tuple<double, double, double>)) { double[] v = Numbers(); return Tuple.Create(v[0], v[1], v[2]); }
             if (type == typeof(Color)) return ParseColor(text);
             if (type == typeof(bool) && (text == "0" || text == "1")) return text == "1";
             if (typeof(IConvertible).IsAssignableFrom(type)) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
