@@ -147,21 +147,24 @@ namespace PdnHost
         public static Surface Render(Effect effect, EffectConfigToken token, Surface source) => Render(effect, token, source, source.Clone());
 
         /// <summary>Renders into the given destination (the dialog's live preview keeps one for the whole dialog);
-        /// of what the effect writes, only the selection is kept: outside it the pixels are the source's.</summary>
+        /// of what the effect writes, each band keeps what its own call rendered, and outside the selection the pixels are the source's.</summary>
         public static Surface Render(Effect effect, EffectConfigToken token, Surface source, Surface dst)
         {
             PdnRegion selection = effect.EnvironmentParameters.GetSelection(source.Bounds);
-            using (RenderArgs dstArgs = new RenderArgs(dst))
-            using (RenderArgs srcArgs = new RenderArgs(source))
+            using (Surface result = source.Clone())
             {
-                effect.SetRenderInfo(token, dstArgs, srcArgs);
-                Rectangle[] bands = Bands(selection);
-                for (int i = 0; i < bands.Length; i++) effect.Render(token, dstArgs, srcArgs, bands, i, 1);
-            }
-            using (Surface rendered = dst.Clone())
-            {
-                dst.CopySurface(source);
-                dst.CopySurface(rendered, selection);
+                using (RenderArgs dstArgs = new RenderArgs(dst))
+                using (RenderArgs srcArgs = new RenderArgs(source))
+                {
+                    effect.SetRenderInfo(token, dstArgs, srcArgs);
+                    Rectangle[] bands = Bands(selection);
+                    for (int i = 0; i < bands.Length; i++)
+                    {
+                        effect.Render(token, dstArgs, srcArgs, bands, i, 1);
+                        result.CopySurface(dst, bands[i]);
+                    }
+                }
+                dst.CopySurface(result);
             }
             return dst;
         }

@@ -66,6 +66,18 @@ namespace PluginTests
         }
 
         [Fact]
+        public void CodebookKeepsEachBandsOwnEncryptionAndAlpha()
+        {
+            // Each call encrypts the whole surface with a fresh key; the host keeps of each the 16-row band it rendered.
+            Surface d = TestHost.Run("Codebook", Flat(64, 48, 255));
+            for (int y = 0; y < 48; y++)
+                for (int x = 0; x < 64; x++) Assert.Equal(255, d[x, y].A);
+            Assert.Equal(d[0, 0], d[60, 15]); // one 16-byte block holds four pixels
+            Assert.NotEqual(d[0, 15], d[0, 16]);
+            Assert.NotEqual(d[0, 16], d[0, 32]);
+        }
+
+        [Fact]
         public void CumulativeMathAddsOrXorsPixelsBackAlongTheLine()
         {
             Surface d = TestHost.Run("Cumulative Math", G);
