@@ -63,18 +63,36 @@ namespace PluginTests
         }
 
         [Fact]
-        public void ChangingTheSmoothValueInTheDialogSmooths()
+        public void ClickingSmoothTextureInTheDialogSmooths()
         {
-            // The host renders when the dialog opens (the button's value is recorded) and again on the change (a press).
+            // The host renders when the dialog opens (the button's value is recorded) and again on the click (a press).
             Surface dst = TestHost.Dialog("Texture Smoother", Peak(), dialog =>
             {
                 dialog.Show();
                 System.Windows.Forms.Application.DoEvents();
-                ((System.Windows.Forms.NumericUpDown)dialog.Controls.Find("SmoothTexture", true)[0]).Value = 1;
+                System.Windows.Forms.Button smooth = (System.Windows.Forms.Button)dialog.Controls.Find("SmoothTexture", true)[0];
+                Assert.Equal("Smooth Texture", smooth.Text);
+                smooth.PerformClick();
                 dialog.Close();
                 return true;
             });
             Assert.Equal(ColorBgra.FromBgra(40, 0, 0, 255), dst[2, 2]);
+        }
+
+        [Fact]
+        public void TheLightDirectionSetInTheDialogShadesAsRunDoes()
+        {
+            Surface src = TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra(0, 0, (byte)(x == 2 && y == 2 ? 200 : 0), 255));
+            Surface dst = TestHost.Dialog("Texture Smoother", src, dialog =>
+            {
+                ((System.Windows.Forms.CheckBox)dialog.Controls.Find("ShowShading", true)[0]).Checked = true;
+                ((System.Windows.Forms.NumericUpDown)dialog.Controls.Find("DirectionalLightDirection.Z", true)[0]).Value = 60;
+                return true;
+            });
+            Surface run = TestHost.Run("Texture Smoother", src, "ShowShading=true", "DirectionalLightDirection=0,0,60");
+            for (int y = 0; y < 5; y++)
+                for (int x = 0; x < 5; x++) Assert.Equal(run[x, y], dst[x, y]);
+            Assert.True(dst[3, 2].R > dst[1, 2].R + 100);
         }
     }
 }

@@ -95,6 +95,15 @@ namespace PaintDotNet.Effects
                         tb.TextChanged += (s, e) => { str.Value = tb.Text; changed(s, e); };
                         return tb;
                     }
+                case Int32Property i when info.ControlType == PropertyControlType.Button || info.ControlType == PropertyControlType.IncrementButton:
+                    {
+                        // A button captioned with its ButtonText: each click changes the value by one (back to the minimum past
+                        // the maximum), which the parts read as one press.
+                        info.ControlProperties.TryGetValue(ControlInfoPropertyNames.ButtonText.ToString(), out object text);
+                        Button b = new Button { Text = text as string ?? p.Name, AutoSize = true, Name = p.Name };
+                        b.Click += (s, e) => { i.Value = i.Value >= i.MaxValue ? i.MinValue : i.Value + 1; changed(s, e); };
+                        return b;
+                    }
                 case Int32Property i:
                     return Number(p.Name, i.Value, i.MinValue, i.MaxValue, 0, v => { i.Value = (int)v; changed(null, EventArgs.Empty); });
                 case DoubleProperty d:
@@ -105,6 +114,14 @@ namespace PaintDotNet.Effects
                         xy.Controls.Add(Number(p.Name + ".X", dv.ValueX, dv.MinValueX, dv.MaxValueX, 4, v => { dv.ValueX = (double)v; changed(null, EventArgs.Empty); }));
                         xy.Controls.Add(Number(p.Name + ".Y", dv.ValueY, dv.MinValueY, dv.MaxValueY, 4, v => { dv.ValueY = (double)v; changed(null, EventArgs.Empty); }));
                         return xy;
+                    }
+                case DoubleVector3Property v3:
+                    {
+                        FlowLayoutPanel xyz = new FlowLayoutPanel { AutoSize = true, Name = p.Name };
+                        xyz.Controls.Add(Number(p.Name + ".X", v3.Value.Item1, v3.MinValues.Item1, v3.MaxValues.Item1, 4, v => { v3.Value = Tuple.Create((double)v, v3.Value.Item2, v3.Value.Item3); changed(null, EventArgs.Empty); }));
+                        xyz.Controls.Add(Number(p.Name + ".Y", v3.Value.Item2, v3.MinValues.Item2, v3.MaxValues.Item2, 4, v => { v3.Value = Tuple.Create(v3.Value.Item1, (double)v, v3.Value.Item3); changed(null, EventArgs.Empty); }));
+                        xyz.Controls.Add(Number(p.Name + ".Z", v3.Value.Item3, v3.MinValues.Item3, v3.MaxValues.Item3, 4, v => { v3.Value = Tuple.Create(v3.Value.Item1, v3.Value.Item2, (double)v); changed(null, EventArgs.Empty); }));
+                        return xyz;
                     }
                 case Int32VectorProperty iv:
                     {
