@@ -10,6 +10,9 @@ namespace PluginTests
         // One height-80 peak in the middle of a flat height-0 map.
         private static Surface Peak() => TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra((byte)(x == 2 && y == 2 ? 80 : 0), 0, 0, 255));
 
+        // One red pixel of 200 in the middle of a black picture.
+        private static Surface RedPeak() => TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra(0, 0, (byte)(x == 2 && y == 2 ? 200 : 0), 255));
+
         // Renders twice on one instance, as the host's preview does: the button's value before and after a press.
         private static Surface Press(params string[] values)
         {
@@ -44,7 +47,7 @@ namespace PluginTests
         [Fact]
         public void ShadingIsSymmetricAboutAPeak()
         {
-            Surface src = TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra(0, 0, (byte)(x == 2 && y == 2 ? 200 : 0), 255));
+            Surface src = RedPeak();
             Surface dst = TestHost.Run("Texture Smoother", src, "ShowShading=true");
             Assert.Equal(ColorBgra.White, dst[2, 2]);
             Assert.Equal(dst[1, 2], dst[3, 2]);
@@ -55,7 +58,7 @@ namespace PluginTests
         [Fact]
         public void ALightFromTheSideShadesOneFlankOfAPeakBrighter()
         {
-            Surface src = TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra(0, 0, (byte)(x == 2 && y == 2 ? 200 : 0), 255));
+            Surface src = RedPeak();
             Surface dst = TestHost.Run("Texture Smoother", src, "ShowShading=true", "DirectionalLightDirection=0,0,60");
             // Longitude 0, 60 degrees from the vertical: the +x flank faces the light, the -x flank turns away.
             Assert.True(dst[3, 2].R > dst[1, 2].R + 100);
@@ -82,7 +85,7 @@ namespace PluginTests
         [Fact]
         public void TheLightDirectionSetInTheDialogShadesAsRunDoes()
         {
-            Surface src = TestHost.Image(5, 5, (x, y) => ColorBgra.FromBgra(0, 0, (byte)(x == 2 && y == 2 ? 200 : 0), 255));
+            Surface src = RedPeak();
             Surface dst = TestHost.Dialog("Texture Smoother", src, dialog =>
             {
                 ((System.Windows.Forms.CheckBox)dialog.Controls.Find("ShowShading", true)[0]).Checked = true;
