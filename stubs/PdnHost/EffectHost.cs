@@ -142,7 +142,7 @@ namespace PdnHost
             sta.Join();
         }
 
-        /// <summary>Does what the host does: the destination starts as a copy of the source, SetRenderInfo,
+        /// <summary>Does what the host does: the destination starts as a copy of the source, the cancel request is cleared, SetRenderInfo,
         /// then Render over the selection cut into bands, one after another.</summary>
         public static Surface Render(Effect effect, EffectConfigToken token, Surface source) => Render(effect, token, source, source.Clone());
 
@@ -156,6 +156,7 @@ namespace PdnHost
                 using (RenderArgs dstArgs = new RenderArgs(dst))
                 using (RenderArgs srcArgs = new RenderArgs(source))
                 {
+                    effect.IsCancelRequested = false; // each render starts uncancelled; a cancel signalled from here on stops its bands
                     effect.SetRenderInfo(token, dstArgs, srcArgs);
                     Rectangle[] bands = Bands(selection);
                     for (int i = 0; i < bands.Length; i++)

@@ -32,6 +32,25 @@ namespace PluginTests
         }
 
         [Fact]
+        public void SaveFileInTheDialogSavesTheCsvAndOkAsksNoMore()
+        {
+            // The host's preview renders when the dialog opens and again on the click; the save dialog is answered once.
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            Surface dst = TestHost.AnswerSaveDialog(path, () => TestHost.Dialog("PixelCounter 2", Pages, dialog =>
+            {
+                dialog.Show();
+                System.Windows.Forms.Application.DoEvents();
+                ((System.Windows.Forms.Button)dialog.Controls.Find("Amount3", true)[0]).PerformClick();
+                dialog.Close();
+                return true;
+            }));
+            Assert.Equal(ColorBgra.Black, dst[1, 12]);
+            string[] lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Equal(Save(), lines); // the same lines as run with Amount3=1
+        }
+
+        [Fact]
         public void CentimetresScaleTheRowsByHeightOverTheSelectionHeight()
         {
             // Height 10 over 20 rows: half a centimetre a row.

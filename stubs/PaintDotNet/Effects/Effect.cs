@@ -50,7 +50,7 @@ namespace PaintDotNet.Effects
         /// <summary>Set by the host to stop a render that is under way.</summary>
         public bool IsCancelRequested { get; set; }
 
-        /// <summary>The effect asks the host to stop the render under way (later render calls see IsCancelRequested).</summary>
+        /// <summary>The effect asks the host to stop the render under way (its later band calls see IsCancelRequested; the host clears it when the next render starts).</summary>
         protected void SignalCancelRequest() { IsCancelRequested = true; }
 
         public virtual EffectConfigDialog CreateConfigDialog() => null;
