@@ -12,16 +12,20 @@ namespace PluginTests
         private static readonly Surface Pages = TestHost.Image(3, 20, (x, y) =>
             (x == 0 && y >= 2 && y <= 4) || (x == 1 && ((y >= 5 && y <= 9) || y == 12 || y == 13)) ? ColorBgra.Black : ColorBgra.White);
 
-        /// <summary>Presses "Save File" and answers the save dialog with a temporary path; returns the CSV's lines.</summary>
-        private static string[] Save(params string[] values)
+        /// <summary>Runs the job, answering the save dialog it opens with a temporary path; returns the CSV's lines.</summary>
+        private static string[] SaveThrough(Func<Surface> job)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv"); // a new file: no overwrite question
-            Surface dst = TestHost.AnswerSaveDialog(path, () => TestHost.Run("PixelCounter 2", Pages, new[] { "Amount3=1" }.Concat(values).ToArray()));
+            Surface dst = TestHost.AnswerSaveDialog(path, job);
             Assert.Equal(ColorBgra.Black, dst[1, 12]);
             string[] lines = File.ReadAllLines(path);
             File.Delete(path);
             return lines;
         }
+
+        /// <summary>Presses "Save File" (Amount3=1) with `run`'s values; returns the CSV's lines.</summary>
+        private static string[] Save(params string[] values) =>
+            SaveThrough(() => TestHost.Run("PixelCounter 2", Pages, new[] { "Amount3=1" }.Concat(values).ToArray()));
 
         [Fact]
         public void SaveFileListsEachDarkRunInPixelsWithPageTwiceTheColumnPlusOne()
@@ -35,8 +39,7 @@ namespace PluginTests
         public void SaveFileInTheDialogSavesTheCsvAndOkAsksNoMore()
         {
             // The host's preview renders when the dialog opens and again on the click; the save dialog is answered once.
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
-            Surface dst = TestHost.AnswerSaveDialog(path, () => TestHost.Dialog("PixelCounter 2", Pages, dialog =>
+            string[] lines = SaveThrough(() => TestHost.Dialog("PixelCounter 2", Pages, dialog =>
             {
                 dialog.Show();
                 System.Windows.Forms.Application.DoEvents();
@@ -44,9 +47,6 @@ namespace PluginTests
                 dialog.Close();
                 return true;
             }));
-            Assert.Equal(ColorBgra.Black, dst[1, 12]);
-            string[] lines = File.ReadAllLines(path);
-            File.Delete(path);
             Assert.Equal(Save(), lines); // the same lines as run with Amount3=1
         }
 
