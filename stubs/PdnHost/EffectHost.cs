@@ -146,6 +146,9 @@ namespace PdnHost
         /// then Render over the selection cut into bands, one after another.</summary>
         public static Surface Render(Effect effect, EffectConfigToken token, Surface source) => Render(effect, token, source, source.Clone());
 
+        // Each surface keeps its RenderArgs, as the host gives an effect the same source and destination for its whole session.
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Surface, RenderArgs> renderArgs = new System.Runtime.CompilerServices.ConditionalWeakTable<Surface, RenderArgs>();
+
         /// <summary>Renders into the given destination (the dialog's live preview keeps one for the whole dialog);
         /// of what the effect writes, each band keeps what its own call rendered, and outside the selection the pixels are the source's.</summary>
         public static Surface Render(Effect effect, EffectConfigToken token, Surface source, Surface dst)
@@ -153,17 +156,14 @@ namespace PdnHost
             PdnRegion selection = effect.EnvironmentParameters.GetSelection(source.Bounds);
             using (Surface result = source.Clone())
             {
-                using (RenderArgs dstArgs = new RenderArgs(dst))
-                using (RenderArgs srcArgs = new RenderArgs(source))
+                RenderArgs dstArgs = renderArgs.GetValue(dst, s => new RenderArgs(s)), srcArgs = renderArgs.GetValue(source, s => new RenderArgs(s));
+                effect.IsCancelRequested = false; // each render starts uncancelled; a cancel signalled from here on stops its bands
+                effect.SetRenderInfo(token, dstArgs, srcArgs);
+                Rectangle[] bands = Bands(selection);
+                for (int i = 0; i < bands.Length; i++)
                 {
-                    effect.IsCancelRequested = false; // each render starts uncancelled; a cancel signalled from here on stops its bands
-                    effect.SetRenderInfo(token, dstArgs, srcArgs);
-                    Rectangle[] bands = Bands(selection);
-                    for (int i = 0; i < bands.Length; i++)
-                    {
-                        effect.Render(token, dstArgs, srcArgs, bands, i, 1);
-                        result.CopySurface(dst, bands[i]);
-                    }
+                    effect.Render(token, dstArgs, srcArgs, bands, i, 1);
+                    result.CopySurface(dst, bands[i]);
                 }
                 dst.CopySurface(result);
             }

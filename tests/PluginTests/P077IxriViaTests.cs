@@ -42,6 +42,23 @@ namespace PluginTests
             }
         }
 
+        // The previews and the render after OK share one source, so OK reuses what the last preview computed.
+        [Fact]
+        public void SigmaZeroSetInTheDialogGivesWhatRunGives()
+        {
+            Surface src = Noisy(), run = Run(src, "Sigma=0");
+            Surface dst = TestHost.Dialog(Name, src, dialog =>
+            {
+                dialog.Show();
+                Application.DoEvents();
+                ((NumericUpDown)dialog.Controls.Find("Sigma", true)[0]).Value = 0;
+                dialog.Close();
+                return true;
+            });
+            for (int y = 0; y < 8; y++)
+                for (int x = 0; x < 24; x++) Assert.Equal(run[x, y], dst[x, y]);
+        }
+
         [Fact]
         public void ZeroWeightAndShowOriginalCopyTheSource()
         {
