@@ -111,7 +111,7 @@ namespace __invert_anythingEffect
         protected override PropertyCollection OnCreatePropertyCollection()
         {
             // Every option defaults to unticked, so opening the effect with no change leaves the
-            // image as it is, apart from the HSV round trip.
+            // image as it is.
             List<Property> props = new List<Property>();
             props.Add(new BooleanProperty(PropertyNames.Amount1, false));
             props.Add(new BooleanProperty(PropertyNames.Amount2, false));
@@ -401,7 +401,10 @@ namespace __invert_anythingEffect
                     HsvColor HSVConvertBack = new HsvColor(BinaryPixelH, BinaryPixelS, BinaryPixelV);
                     // The HSV round trip carries no alpha, so alpha is restored from the value
                     // read at the start, after its own options below.
-                    pixel = ColorBgra.FromColor(HSVConvertBack.ToColor());
+                    if (ia7 || ia8 || ia9 || ia10 || ia11 || ia12)
+                    {
+                        pixel = ColorBgra.FromColor(HSVConvertBack.ToColor());
+                    }
 
                     // Normal Invert (Alpha)
                     if (ia13 == true)
