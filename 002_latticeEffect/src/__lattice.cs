@@ -193,13 +193,13 @@ int height;
 			
 			// The working extent is twice the center minus one. For a selection spanning 0..100,
 			// cx is 50 and sw is 99. With an offset selection this can reach past the selection's
-			// right edge, so every sampled coordinate is reflected against this extent rather than
-			// the image size.
+			// right edge, so every sampled coordinate is reflected against this extent, capped at
+			// the last pixel of the image.
 			int sw = cx * 2 - 1;
 			int sh = cy * 2 - 1;
 			
-			width = sw;
-			height = sh;
+			width = Math.Min(sw, src.Width - 1);
+			height = Math.Min(sh, src.Height - 1);
 			
 			double angle = 0.0; 
 			double D = 0.0;
@@ -273,11 +273,11 @@ int height;
 					sx = cx + (int)(newD * Math.Cos(newangle));
 					sy = cy + (int)(newD * Math.Sin(newangle));
 					// Out-of-range source coordinates are reflected back in: first across 0, then
-					// across sw-1 and sh-1.
+					// across width-1 and height-1.
 					if (sx < 0) sx = Math.Abs(sx);
 					if (sy < 0) sy = Math.Abs(sy);
-					if (sx >= sw) sx = mirror(sx, sw - 1);
-					if (sy >= sh) sy = mirror(sy, sh - 1);
+					if (sx >= width) sx = mirror(sx, width - 1);
+					if (sy >= height) sy = mirror(sy, height - 1);
 					
 					// Preview mode draws the source at alpha 125 and then writes each sampled
 					// source pixel at its own location, so the triangle being read shows up
