@@ -231,11 +231,11 @@ namespace __polar_tunnelEffect
             int destX = 0;
             int destY = 0;
 
-            // Twice the centre distance minus one is the last pixel index of the span from 0 to
-            // the selection's far edge; for a selection at 0 that is 800 wide, centerX is 400 and
+            // Twice the centre distance, capped at the image size, minus one is the last pixel
+            // index of the span from 0 toward the selection's far edge; for a selection at 0 that is 800 wide, centerX is 400 and
             // this is 799.
-            int sourceOffsetX = centerX * 2 - 1;
-            int sourceOffsetY = centerY * 2 - 1;
+            int sourceOffsetX = Math.Min(centerX * 2, src.Width) - 1;
+            int sourceOffsetY = Math.Min(centerY * 2, src.Height) - 1;
 
 
 
