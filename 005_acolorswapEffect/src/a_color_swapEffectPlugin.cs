@@ -274,9 +274,11 @@ namespace a_color_swapEffect
                     // Folding back and forth: taking the remainder modulo twice the filter and
                     // mirroring values above the filter makes the hue rise to the filter and then
                     // fall, with no jump. For example, filter 100 and hue 150 give 150 % 200 =
-                    // 150, then 200 - 150 = 50. A filter of 0 makes this a modulo by zero; on a
-                    // double that produces NaN.
-                    theHue %= (Amount3 * 2);
+                    // 150, then 200 - 150 = 50. A filter of 0 folds every hue to 0.
+                    if (Amount3 > 0)
+                        theHue %= (Amount3 * 2);
+                    else
+                        theHue = 0;
                     
                     if (theHue > Amount3)
                     {
@@ -309,8 +311,9 @@ namespace a_color_swapEffect
                                                         theTransformedColor.Value
                                                         );
 
-                    // The source alpha is not carried through this HSV conversion.
-                    pix = ColorBgra.FromColor(theTransformedColor.ToColor());
+                    // The source alpha is not carried through this HSV conversion, so it is
+                    // restored afterwards.
+                    pix = ColorBgra.FromColor(theTransformedColor.ToColor()).NewAlpha(pix.A);
                     dst[x, y] = pix;
                 }
             }
