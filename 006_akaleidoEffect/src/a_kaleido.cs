@@ -262,9 +262,10 @@ namespace a_kaleidoEffect
             int X = 0;
             int Y = 0;
             // The working size is twice the centre coordinate, measured from the image origin, not
-            // the selection's own width. A selection spanning 100..300 gives cx 200 and width 400.
-            int width = cx * 2;
-            int height = cy * 2;
+            // the selection's own width, and never more than the image size. A selection spanning
+            // 100..300 gives cx 200 and width 400.
+            int width = Math.Min(cx * 2, src.Width);
+            int height = Math.Min(cy * 2, src.Height);
             // The fields hold the largest usable index; quality clamps its neighbour samples to
             // these values.
             this.width = width - 1;
@@ -367,8 +368,8 @@ namespace a_kaleidoEffect
                     // The reflect sizes, in [0.01, 1], set the fraction of the working size that
                     // the coordinates are mirrored or wrapped within. With width 800 and
                     // XReflectSize 0.5: 799 * 0.5 = 399.5, truncated to 399.
-                    xr = (int)((width - 1) * XReflectSize);
-                    yr = (int)((height - 1) * YReflectSize);
+                    xr = Math.Max(1, (int)((width - 1) * XReflectSize));
+                    yr = Math.Max(1, (int)((height - 1) * YReflectSize));
                     if (!WrapXR)
                     {
                         X = mirror(X, xr) + YReflectXOffset;
