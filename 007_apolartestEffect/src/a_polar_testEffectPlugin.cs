@@ -175,10 +175,10 @@ namespace a_polar_testEffect
 				 ymode = Amount5;
 			bool full = Amount6;
 			int qual = Amount7;
-			// The sampled area spans twice the centre coordinate from the origin. With w = 60, len
-			// is 120, and both wrap and reflect use 119.
+			// The sampled area spans twice the centre coordinate from the origin, capped at the
+			// surface size. With w = 60, len is 120, and both wrap and reflect use 119.
 			int xdif = 0, ydif = 0,
-				len = w*2, len2 = h*2;
+				len = Math.Min(w*2, src.Width), len2 = Math.Min(h*2, src.Height);
 			// These are the last indices quality may sample. Its clamps use them as upper bounds.
 			width = len - 1;
 			height = len2 - 1;
