@@ -182,10 +182,10 @@ namespace a_rectangle_transformEffect
             double amt5 = Amount5;
             int amt6 = Amount6;
 
-            // Upper clamp bounds for quality(); they come from the selection center, so they match
-            // the surface only when the selection spans it.
-            width = full_x - 1;
-            height = full_y - 1;
+            // Upper clamp bounds for quality(); they come from the selection center, limited to
+            // the surface size.
+            width = Math.Min(full_x, src.Width) - 1;
+            height = Math.Min(full_y, src.Height) - 1;
 
             double radius = 0;
             double radians = 0;
@@ -288,9 +288,11 @@ namespace a_rectangle_transformEffect
                     if (new_y < 0) new_y = Math.Abs(new_y);
 
                     // Coordinates past the far edge fold back through mirror(); the limit is full
-                    // - 1, derived from the selection center, not from the surface size.
+                    // - 1, derived from the selection center; past the surface they stop at its edge.
                     if (new_x >= full_x) new_x = mirror(new_x, full_x - 1);
                     if (new_y >= full_y) new_y = mirror(new_y, full_y - 1);
+                    if (new_x > src.Width - 1) new_x = src.Width - 1;
+                    if (new_y > src.Height - 1) new_y = src.Height - 1;
 
                     dst[x, y] = quality(new_x, new_y, amt6);
                 }

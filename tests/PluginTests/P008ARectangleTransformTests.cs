@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using Xunit;
 
@@ -15,6 +16,15 @@ namespace PluginTests
             Surface dst = TestHost.Run("Cubic Transformation", src);
             Assert.Equal(src[8, 10], dst[15, 10]);
             Assert.Equal(src[12, 10], dst[5, 10]);
+        }
+
+        [Fact]
+        public void ARightHandSelectionZoomedOutSamplesInsideTheImage()
+        {
+            // Selection 10..20 of 20: centre (15, 10), bounds 30 x 20; zoom 5 maps far past the image's right edge.
+            Surface src = TestHost.Image(20, 20, (x, y) => ColorBgra.FromBgra(0, (byte)(10 * y), (byte)(10 * x), 255));
+            Surface dst = TestHost.Run("Cubic Transformation", src, new Rectangle(10, 0, 10, 20), ColorBgra.Black, ColorBgra.White, "Amount5=5");
+            Assert.Equal(src[15, 10], dst[15, 10]);
         }
     }
 }
