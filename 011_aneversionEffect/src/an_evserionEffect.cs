@@ -167,9 +167,9 @@ namespace an_eversionEffect
             int sizeX = (selectionRect.Right - selectionRect.Left) / 2 + selectionRect.Left;
             int sizeY = (selectionRect.Bottom - selectionRect.Top) / 2 + selectionRect.Top;
             int offsetX = 0; int offsetY = 0;
-            // tx and ty are twice the centre, so width = tx - 1 is the largest column used when
-            // clamping samples. With the centre at 100, width is 199.
-            int tx = sizeX * 2; int ty = sizeY * 2;
+            // tx and ty are twice the centre, capped at the image size, so width = tx - 1 is the
+            // largest column used when clamping samples. With the centre at 100, width is 199.
+            int tx = Math.Min(sizeX * 2, src.Width); int ty = Math.Min(sizeY * 2, src.Height);
 
             // how much to move it
             int moveX = (int)((tx - 1) * Amount1.First / 2.0);

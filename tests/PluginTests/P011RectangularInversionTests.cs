@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using Xunit;
 
@@ -34,6 +35,16 @@ namespace PluginTests
             Surface dot = TestHost.Image(8, 8, (x, y) => x == 6 && y == 4 ? ColorBgra.White : ColorBgra.Black);
             Assert.Equal(255 / 9, TestHost.Run("Rectangular Inversion", dot, "Amount4=2")[2, 4].R);
             Assert.Equal(255, TestHost.Run("Rectangular Inversion", dot, "Amount4=1")[2, 4].R);
+        }
+
+        [Fact]
+        public void ARightHandSelectionSamplesInsideTheImage()
+        {
+            // Selection 4..8: centre (6, 4), ratio 1.5, edge 4 * 1.5 = 6. (6, 0): radius 6 - 4 = 2 upwards -> (6, 2);
+            // (6, 6): radius 4 downwards -> row 8, mirrored about 7 -> 6.
+            Surface dst = TestHost.Run("Rectangular Inversion", Ramp, new Rectangle(4, 0, 4, 8), ColorBgra.Black, ColorBgra.White);
+            Assert.Equal(Ramp[6, 2], dst[6, 0]);
+            Assert.Equal(Ramp[6, 6], dst[6, 6]);
         }
     }
 }
