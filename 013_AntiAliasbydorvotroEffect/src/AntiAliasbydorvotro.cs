@@ -276,7 +276,7 @@ namespace AntiAliasbydorvotroEffect
                             tempY = selection.Bottom - (i + 2);
                         }
 
-                        Pixel[c] = src[tempX, tempY];
+                        Pixel[c] = src[Math.Max(selection.Left, Math.Min(tempX, selection.Right - 1)), Math.Max(selection.Top, Math.Min(tempY, selection.Bottom - 1))];
                         c++;
                     }
                 }

@@ -27,5 +27,14 @@ namespace PluginTests
             // Strength 0: alpha (4 - 2) / 200 * 255.
             Assert.Equal(2, TestHost.Run("Anti-Alias by dorvotro", Square, "Amount2=0")[2, 2].A);
         }
+
+        [Fact]
+        public void AWindowWiderThanTheImageSamplesInsideIt()
+        {
+            // Amount 50 gives a 49-pixel window on the 8x8 canvas; its samples stay inside the selection.
+            Surface dst = TestHost.Run("Anti-Alias by dorvotro", Square, "Amount1=50");
+            Assert.Equal(Square[3, 3], dst[3, 3]);
+            Assert.Equal(Square[0, 0], dst[0, 0]);
+        }
     }
 }
