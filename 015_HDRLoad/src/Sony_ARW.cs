@@ -15,7 +15,7 @@ namespace HDRLoad
     public class MyFileType: FileType
     {
         public MyFileType()
-            : base("HDR Load", FileTypeFlags.SupportsLoading, new string[] { ".arw", ".srf", ".sr2", ".new", ".nrw", ".cr2", ".crw", ".orf" }) // need to specify default file extension
+            : base("HDR Load", FileTypeFlags.SupportsLoading, new string[] { ".arw", ".srf", ".sr2", ".nef", ".nrw", ".cr2", ".crw", ".orf" }) // need to specify default file extension
         {
         }
 
