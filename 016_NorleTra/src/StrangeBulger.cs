@@ -138,10 +138,10 @@ namespace NorleTra
 					// Squares the horizontal distance from the centre and scales it by the centre
 					// coordinate with integer division, so for xx = 150 and i = 100 this gives
 					// 2500 / 100 = 25.
-					X = X * X / i;
+					X = X * X / Math.Max(i, 1);
 					// Uses the absolute row, not its distance from the centre, divided by the
 					// vertical centre j.
-					Y = Y * Y / j;					
+					Y = Y * Y / Math.Max(j, 1);					
 					X = (int)(xx + (xx - X) * Math.Cos(fx) + (yy - Y) * Math.Sin(fx));					
 					Y = (int)(yy + (xx - X) * Math.Sin(fx) + (yy - Y) * Math.Cos(fx));	
 					// With px and py at 0 and iterations at 1000, these two lines leave X and Y

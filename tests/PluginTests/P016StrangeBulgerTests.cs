@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using Xunit;
 
@@ -24,6 +25,15 @@ namespace PluginTests
             Surface dst = TestHost.Run("Strange Bulger", Src, "Amount1=90");
             Assert.Equal(Src[9, 0], dst[7, 2]);
             Assert.Equal(Src[5, 5], dst[5, 5]);
+        }
+
+        [Fact]
+        public void AOnePixelWideSelectionAtTheLeftEdgeReadsItsOwnColumn()
+        {
+            // Centre x 0: every sample wraps into column 0.
+            Surface dst = TestHost.Run("Strange Bulger", Src, new Rectangle(0, 0, 1, 10), ColorBgra.Black, ColorBgra.White);
+            for (int y = 0; y < 10; y++)
+                Assert.Equal(0, dst[0, y].R);
         }
     }
 }
