@@ -75,6 +75,7 @@ namespace AutoChromeEffect
             public int cc;
         }
         public static Circle[] Grain = new Circle[MaxPoints + 1];
+        private static readonly object GrainLock = new object();
 
         public static int Squantity = -1;
         public static int Sdistance = -1;
@@ -434,6 +435,8 @@ namespace AutoChromeEffect
             // changed since the last build; the colour values alone do not trigger a rebuild, so
             // changing only a colour repaints the same grains. Grain and the S fields are static,
             // so the cached layout is shared across instances.
+            lock (GrainLock)
+            {
             if (boucle == 0 || Tquantity != Squantity || Tdistance != Sdistance || TGdist != Sgdist || Tradiusmin != Sradiusmin || Tradiusmax != Sradiusmax || Ttotal != Stotal || Treseed != Sreseed || Tfillin != Sfillin || Tkeepin != Skeepin || Tsquare != Ssquare)
             {
                 boucle = 0;
@@ -673,6 +676,7 @@ namespace AutoChromeEffect
                     { g.DrawLine(pen00, cx + sr - 0.1f, cy + sr, cx + sr, cy + sr); }
                 } // end if sr
             } //i for
+            }
            
         } //end fonction
 
