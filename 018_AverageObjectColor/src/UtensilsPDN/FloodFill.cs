@@ -353,14 +353,15 @@ namespace UtensilsPDN
 
             // Find left endpoint of initial scanline
             xLeft = x;
-            // The delegate is called before the range check, and the loop stops at xMin after
-            // testing it.
-            while (testAndModifyPixel(xLeft, y) && xLeft > xMin)
-                xLeft--;
-
             // If this seed-pixel was unmarkable, don't even bother continuing (saves time.)
-            if (xLeft == x)
+            if (!testAndModifyPixel(xLeft, y))
                 return;
+
+            // The range check comes before each further call, and the loop stops at xMin after
+            // testing it.
+            while (xLeft > xMin && testAndModifyPixel(--xLeft, y))
+            {
+            }
 
             // Find right endpoint of initial scanline
             do
@@ -434,7 +435,7 @@ namespace UtensilsPDN
                         xRight = x;
 
                         // Extend the stored span if it nearly touches the previous one
-                        if (xLeft - previousRight < 2)
+                        if (xLeft - previousRight < 2 && yNext >= yMin && yNext <= yMax)
                             stack.Extend(xRight);
                         else
                             stack.Push(yNext, y, xLeft, xRight);
@@ -442,8 +443,8 @@ namespace UtensilsPDN
                 }
 
                 // The span leaks to the right: go back towards the parent
-                if (xRight >= spanRight + 2)
-                    stack.PushParent(yParent, y, spanRight + 2, xRight);
+                if (xRight >= spanRight + 1)
+                    stack.PushParent(yParent, y, spanRight + 1, xRight);
             }	// End while (!stack.Empty)
         }
 
