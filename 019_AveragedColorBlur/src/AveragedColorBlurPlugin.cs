@@ -407,6 +407,8 @@ namespace AveragedColorBlur
 
                 points[i++] = GetPoint(xC, yC + Radius, src);
                 points[i++] = GetPoint(xC + Radius, yC, src);
+                points[i++] = GetPoint(xC, yC - Radius, src);
+                points[i++] = GetPoint(xC - Radius, yC, src);
 
                 int dx = 1;
                 // Rounding picks the integer dy nearest the true circle; for radius 5 and dx 1,
@@ -414,7 +416,7 @@ namespace AveragedColorBlur
                 int dy = (int)(Math.Sqrt(radiusSqr - 1) + 0.5);
                 // Points are generated for one octant and mirrored eight ways; the loop stops
                 // where the octant meets the diagonal. For radius 5 it runs for dx 1, 2, 3 (dy 5,
-                // 5, 4), adding 24 points to the first 2, so 26 in all.
+                // 5, 4), adding 24 points to the first 4, so 28 in all.
                 while (dx < dy)
                 {
                     points[i++] = GetPoint(xC + dx, yC + dy, src);
@@ -442,7 +444,7 @@ namespace AveragedColorBlur
                     points[i++] = GetPoint(xC - dx, yC - dy, src); // - - S
                 }
 
-                // Averages the i gathered samples; i is at least 2 because the two axis points are
+                // Averages the i gathered samples; i is at least 4 because the four axis points are
                 // always added.
                 ColorBgra avg = ColorBgra.Blend(points, i);
                 ColorBgra center = GetPoint(xC, yC, src);
