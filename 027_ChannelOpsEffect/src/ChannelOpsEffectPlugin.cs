@@ -204,8 +204,8 @@ namespace ChannelOpsEffect
 
         /// <summary>
         /// Inputs are 0..255 channel values, so v is on that scale and s is delta/max in 0..1.
-        /// Black (max 0) returns h = s = 0 early. Grey (delta 0, max &gt; 0) divides 0 by 0 below,
-        /// which gives NaN for h under float rules.
+        /// Black (max 0) returns h = s = 0 early. Grey (delta 0, max &gt; 0) returns h = 0 early as
+        /// well.
         /// </summary>
         private void RgbToHsv(float r, float g, float b, out float h, out float s, out float v)
         {
@@ -220,6 +220,12 @@ namespace ChannelOpsEffect
             else
             {
                 s = 0;
+                h = 0;
+                return;
+            }
+
+            if (delta == 0)
+            {
                 h = 0;
                 return;
             }
@@ -267,9 +273,9 @@ namespace ChannelOpsEffect
             }
             else
             {
-                h /= 60;
-                // Sector index 0..5. h = 360 gives 6, and NaN or out-of-range hues also fall to
-                // the default branch.
+                h = (h % 360) / 60;
+                // Sector index 0..5. h = 360 wraps to 0, and NaN or negative hues fall to the
+                // default branch.
                 int i = (int)Math.Floor(h);
                 float f = h - i;
                 float p = v * (1 - s);
@@ -493,8 +499,8 @@ namespace ChannelOpsEffect
                                 CurrentPixel.A = (byte)(255 - CurrentPixel.A);
                                 break;
                             case (byte)Amount2Options.Amount2Option5: //Hue
-                                // 360 - H maps hue 0 to 360, which HsvToRgb treats as sector 6 and
-                                // handles in its default branch.
+                                // 360 - H maps hue 0 to 360, which HsvToRgb wraps back to sector
+                                // 0.
                                 ColorHSV.H = 360 - ColorHSV.H;
                                 break;
                             case (byte)Amount2Options.Amount2Option6: //Saturation
@@ -860,10 +866,10 @@ namespace ChannelOpsEffect
                                 NewValue = CurrentPixel.A;
                                 break;
                             case (byte)Amount2Options.Amount2Option5: //Hue
-                                NewValue = ColorHSV.H;
+                                NewValue = ColorHSV.H * 0.7083f;
                                 break;
                             case (byte)Amount2Options.Amount2Option6: //Saturation
-                                NewValue = ColorHSV.S;
+                                NewValue = ColorHSV.S * 255;
                                 break;
                             case (byte)Amount2Options.Amount2Option7: //Value
                                 NewValue = ColorHSV.V;
@@ -911,10 +917,10 @@ namespace ChannelOpsEffect
                                 CurrentPixel.A = (byte)NewValue;
                                 break;
                             case (byte)Amount2Options.Amount2Option5: //Hue
-                                ColorHSV.H = NewValue;
+                                ColorHSV.H = NewValue * 1.4117f;
                                 break;
                             case (byte)Amount2Options.Amount2Option6: //Saturation
-                                ColorHSV.S = NewValue;
+                                ColorHSV.S = NewValue / 255f;
                                 break;
                             case (byte)Amount2Options.Amount2Option7: //Value
                                 ColorHSV.V = NewValue;
@@ -1082,13 +1088,11 @@ namespace ChannelOpsEffect
                                 CurrentPixel.A = Int32Util.ClampToByte((int)Round(Amount4, CurrentPixel.A));
                                 break;
                             case (byte)Amount2Options.Amount2Option5: //Hue
-                                // The hue result passes through ClampToByte, which caps it at 255,
-                                // and saturation is clamped as an integer, so it can only end as 0
-                                // or 1.
-                                ColorHSV.H = Int32Util.ClampToByte((int)Round(Amount4 * 1.4117f, ColorHSV.H));
+                                // The hue result is capped at 360 and the saturation result at 1.
+                                ColorHSV.H = Math.Min(360f, Round(Amount4 * 1.4117f, ColorHSV.H));
                                 break;
                             case (byte)Amount2Options.Amount2Option6: //Saturation
-                                ColorHSV.S = Int32Util.ClampToByte((int)Round(Amount4 / 255f, ColorHSV.S));
+                                ColorHSV.S = Math.Min(1f, Round(Amount4 / 255f, ColorHSV.S));
                                 break;
                             case (byte)Amount2Options.Amount2Option7: //Value
                                 ColorHSV.V = Int32Util.ClampToByte((int)Round(Amount4, ColorHSV.V));
@@ -1099,8 +1103,8 @@ namespace ChannelOpsEffect
                                 CurrentPixel.B = Int32Util.ClampToByte((int)Round(Amount4, CurrentPixel.B));
                                 break;
                             case (byte)Amount2Options.Amount2Option9: //HSV
-                                ColorHSV.H = Int32Util.ClampToByte((int)Round(Amount4 * 1.4117f, ColorHSV.H));
-                                ColorHSV.S = Int32Util.ClampToByte((int)Round(Amount4 / 255f, ColorHSV.S));
+                                ColorHSV.H = Math.Min(360f, Round(Amount4 * 1.4117f, ColorHSV.H));
+                                ColorHSV.S = Math.Min(1f, Round(Amount4 / 255f, ColorHSV.S));
                                 ColorHSV.V = Int32Util.ClampToByte((int)Round(Amount4, ColorHSV.V));
                                 break;
                         }

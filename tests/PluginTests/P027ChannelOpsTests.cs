@@ -49,5 +49,21 @@ namespace PluginTests
             Assert.Equal(165, dst[0, 0].G); // brightest channel 90 -> 165, hue kept
             Assert.True(dst[0, 0].G > dst[0, 0].B && dst[0, 0].B > dst[0, 0].R);
         }
+
+        [Fact]
+        public void InvertHueOfPureRedStaysRed()
+        {
+            // 360 - 0 = 360 is hue 0 again.
+            Surface src = TestHost.Image(1, 1, (x, y) => ColorBgra.FromBgr(0, 0, 255));
+            Assert.Equal(ColorBgra.FromBgr(0, 0, 255), TestHost.Run("Channel Ops", src, "Amount2=Amount2Option5")[0, 0]);
+        }
+
+        [Fact]
+        public void TruncateSaturationKeepsTheColour()
+        {
+            // S 60/90 = 0.67 in steps of 100/255: 2 steps, 0.78, so min 90 * 0.22 = 19.
+            Surface dst = Ops("Amount1=Amount1Option11", "Amount2=Amount2Option6", "Amount4=100");
+            Assert.Equal(ColorBgra.FromBgr(54, 90, 19), dst[0, 0]);
+        }
     }
 }
