@@ -546,7 +546,7 @@ namespace CircularTextEffect
                     // downward, and customTextPos shifts it. The start angle is then moved back by
                     // half the string's total arc, so the string is centred on that angle.
                     for (i = 0; i < top_text.Length; i++)
-                        startRad -= (positions[i].Width / 2) * scaleFactor;
+                        startRad -= (positions[i].Width / 2) * scaleFactor * Amount9;
 
                     currentRad = startRad;
 
@@ -587,7 +587,7 @@ namespace CircularTextEffect
                     startRad = (Math.PI / 2) - customTextPos;
 
                     for (i = 0; i < bottom_text.Length; i++)
-                        startRad += (positions[i].Width / 2f) * scaleFactor;
+                        startRad += (positions[i].Width / 2f) * scaleFactor * Amount9;
 
                     currentRad = startRad;
 
