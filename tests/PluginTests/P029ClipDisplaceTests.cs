@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using PaintDotNet;
@@ -52,6 +53,15 @@ namespace PluginTests
             EffectHost.CopyToClipboard(Flat(ColorBgra.TransparentBlack));
             Surface dst = TestHost.Run("ClipDisplace", Source(), "Amount1=50", "Amount7=Amount7Option7");
             Assert.Equal(ColorBgra.FromBgra(100, 100, 100, 0), dst[3, 10]);
+        }
+
+        [Fact]
+        public void ReflectFoldsAtTheCanvasEdgesNotAtTheSelectionSize()
+        {
+            // Bottom half selected: white moves 5 px up, so (3,15) samples row 10, inside the canvas.
+            EffectHost.CopyToClipboard(Flat(ColorBgra.White));
+            Surface dst = TestHost.Run("ClipDisplace", Source(), new Rectangle(0, 10, 20, 10), ColorBgra.Black, ColorBgra.White, "Amount1=50", "Amount8=true");
+            Assert.Equal(Grey(100), dst[3, 15]);
         }
     }
 }

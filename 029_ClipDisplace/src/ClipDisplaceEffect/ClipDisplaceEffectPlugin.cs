@@ -238,19 +238,23 @@ namespace ClipDisplaceEffect {
         /// One clipboard surface is shared by every Render call of this effect instance.
         /// </summary>
         Surface _img = null; // hang on to clipboard img for render
+        private readonly object _imgLock = new object();
         protected Surface img {
             get {
                 // Only a non-null surface is cached, so while nothing usable is on the clipboard,
                 // every access starts another thread and reads the clipboard again.
                 if (_img != null) return _img;
-                // Windows Forms clipboard calls need an STA thread, and render threads are not
-                // started that way, so the read runs on its own STA thread and the caller blocks
-                // until it ends.
-                Thread staThread = new Thread(new ThreadStart(GetImageFromClipboard));
-                staThread.SetApartmentState(ApartmentState.STA);
-                staThread.Start();
-                staThread.Join();
-                return _img;
+                lock (_imgLock) {
+                    if (_img != null) return _img;
+                    // Windows Forms clipboard calls need an STA thread, and render threads are not
+                    // started that way, so the read runs on its own STA thread and the caller blocks
+                    // until it ends.
+                    Thread staThread = new Thread(new ThreadStart(GetImageFromClipboard));
+                    staThread.SetApartmentState(ApartmentState.STA);
+                    staThread.Start();
+                    staThread.Join();
+                    return _img;
+                }
             }
         }
         private void GetImageFromClipboard()
@@ -297,8 +301,8 @@ namespace ClipDisplaceEffect {
         }
 
         private void Render(Surface dst, Surface src, Rectangle rect) {
-            // Scale and reflection limits come from the whole selection's bounds, not from rect,
-            // so every tile of one render uses the same numbers.
+            // The scale comes from the whole selection's bounds, not from rect, so every tile of
+            // one render uses the same numbers.
             Rectangle Rectangle1 = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
 
             double PI = Math.PI;
@@ -394,9 +398,9 @@ namespace ClipDisplaceEffect {
                     float sampleX = x + dx;
                     float sampleY = y + dy;
                     // With Reflect on, a coordinate below 0 is mirrored about 0. Past the last
-                    // index, mod counts how many spans of (Width1 - 1) were crossed: odd counts
+                    // index, mod counts how many spans of (src.Width - 1) were crossed: odd counts
                     // run back from the far edge, even counts restart from 0. For example, with
-                    // Width1 = 101, 130 becomes 100 - 30 = 70 and 230 becomes 30. A mirrored
+                    // src.Width = 101, 130 becomes 100 - 30 = 70 and 230 becomes 30. A mirrored
                     // negative value that lands past the far edge is folded again by the next
                     // check.
                     if (Amount8) {
@@ -404,23 +408,23 @@ namespace ClipDisplaceEffect {
                         if (sampleX < 0) {
                             sampleX = -sampleX;
                         };
-                        if (sampleX >= Width1 - 1) {
-                            int mod = (int)(sampleX / (Width1 - 1));
+                        if (sampleX >= src.Width - 1) {
+                            int mod = (int)(sampleX / (src.Width - 1));
                             if (mod % 2 >= 1) {
-                                sampleX = (Width1 - 1) - sampleX % (Width1 - 1);
+                                sampleX = (src.Width - 1) - sampleX % (src.Width - 1);
                             } else if (mod % 2 < 1) {
-                                sampleX = sampleX % (Width1 - 1);
+                                sampleX = sampleX % (src.Width - 1);
                             }
                         }
                         if (sampleY < 0) {
                             sampleY = -sampleY;
                         };
-                        if (sampleY >= Height1 - 1) {
-                            int mod = (int)(sampleY / (Height1 - 1));
+                        if (sampleY >= src.Height - 1) {
+                            int mod = (int)(sampleY / (src.Height - 1));
                             if (mod % 2 >= 1) {
-                                sampleY = (Height1 - 1) - sampleY % (Height1 - 1);
+                                sampleY = (src.Height - 1) - sampleY % (src.Height - 1);
                             } else if (mod % 2 < 1) {
-                                sampleY = sampleY % (Height1 - 1);
+                                sampleY = sampleY % (src.Height - 1);
                             }
                         }
                     }
