@@ -445,7 +445,7 @@ namespace ColorModuloEffect
                         // 128 fully transparent.
                         if (Alpha == 1 || Alpha == 2)
                         {
-                            aLvl = (768 - bValue - gValue - rValue) / 3;
+                            aLvl = Math.Min(255, (768 - bValue - gValue - rValue) / 3);
                             if (Alpha == 2 && aLvl < 128) aLvl = 0;
                         }
                         else

@@ -32,5 +32,12 @@ namespace PluginTests
             Assert.Equal(dst[13, 2], dst[2, 13]);
             Assert.Equal(dst[13, 2], dst[2, 2]);
         }
+
+        [Fact]
+        public void DarkenKeepsABlackPixelOpaque()
+        {
+            // At the origin all three channels are 0: (768 - 0) / 3 = 256 is held at 255 instead of wrapping to 0.
+            Assert.Equal(255, TestHost.Run("Color Modulo", TestHost.Gradient(16, 16), "Alpha=AlphaOptionsDark1")[0, 0].A);
+        }
     }
 }
