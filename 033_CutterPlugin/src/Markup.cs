@@ -469,7 +469,8 @@ namespace CutterPlugin
                             Piece p = new Piece(pieces.Count + 1, up.UserID, up.MarkupBounds, up.ImageBounds, up.Selected);
                             if (up.Selected)
                             {
-                                lastSelected = p;
+                                if (lastSelected == null || _lastSelected == null || lastSelected.UserID != _lastSelected.UserID)
+                                    lastSelected = p;
                                 selection.Add(p);
                             }
 
