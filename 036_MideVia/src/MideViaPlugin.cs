@@ -362,10 +362,10 @@ namespace MideVia
 		        int  XRel = (int)(XRelative * srcLongerRatio);
 		        int  YRel = (int)(YRelative * srcLongerRatio);
 		        double polarSquare = XRel * XRel + YRel * YRel;
-		        // The coordinates were already scaled by srcLongerRatio, and the ratio is applied
-		        // a second time here. Zoom above 1 shrinks the radius, so a smaller source area
+		        // The coordinates were already scaled by srcLongerRatio, so the ratio is not applied
+		        // again here. Zoom above 1 shrinks the radius, so a smaller source area
 		        // fills the pattern.
-		        double polarRadius = Math.Sqrt(polarSquare) / zoom * srcLongerRatio;
+		        double polarRadius = Math.Sqrt(polarSquare) / zoom;
 			    
 		        iSrcX = (int)(XSource + polarRadius * deltaX);
 		        iSrcY = (int)(YSource + polarRadius * deltaY);
