@@ -212,10 +212,10 @@ namespace FibonacciFillEffect
             double iPosY = Amount2.Second + 1;
 
             // The centre vector (-1..1 on each axis) is mapped to 0..selection width. Example: 0
-            // on a 200-wide selection gives 100. The result is measured from the surface origin,
-            // not from selection.Left.
-            int diffX = (int)Math.Round(iPosX * (selection.Right - selection.Left) / 2);
-            int diffY = (int)Math.Round(iPosY * (selection.Bottom - selection.Top) / 2);
+            // on a 200-wide selection gives 100. The result is then offset by selection.Left and
+            // selection.Top so it is measured from the selection's corner.
+            int diffX = selection.Left + (int)Math.Round(iPosX * (selection.Right - selection.Left) / 2);
+            int diffY = selection.Top + (int)Math.Round(iPosY * (selection.Bottom - selection.Top) / 2);
 
             for (int y = rect.Top; y < rect.Bottom; y++)
             {

@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using Xunit;
 
@@ -21,6 +22,14 @@ namespace PluginTests
             // R,G,B = 0,128,192 contrasted to 63,159,207, then replaced by their luma 135.
             Surface dst = TestHost.Run("Fibonacci Fill", TestHost.Gradient(), "Amount8=true", "Amount5=Amount5Option4", "Amount7=1");
             Assert.Equal(ColorBgra.FromBgr(135, 135, 135), dst[4, 4]);
+        }
+
+        [Fact]
+        public void TheCentreIsMeasuredFromTheSelectionsCorner()
+        {
+            // An 8x8 selection at (8,8) of 16x16 puts the default centre at (12,12).
+            Surface dst = TestHost.Run("Fibonacci Fill", TestHost.Gradient(16, 16), new Rectangle(8, 8, 8, 8), ColorBgra.Black, ColorBgra.White);
+            Assert.Equal(ColorBgra.FromBgr(158, 158, 158), dst[12, 12]);
         }
     }
 }
