@@ -302,6 +302,9 @@ namespace GradientsgaloreEffect
                 {
                     // Only RGB is copied. The two opacities stay separate, so the sliders shape
                     // the vignette.
+                    col1B = colour1.B;
+                    col1G = colour1.G;
+                    col1R = colour1.R;
                     col2B = colour1.B;
                     col2G = colour1.G;
                     col2R = colour1.R;
@@ -471,6 +474,12 @@ namespace GradientsgaloreEffect
                                 col2B = colB;
                                 col2G = colG;
                                 col2R = colR;
+                            }
+                            else
+                            {
+                                col1B = colB;
+                                col1G = colG;
+                                col1R = colR;
                             }
                         }
 
@@ -817,8 +826,8 @@ namespace GradientsgaloreEffect
                             huer = 100;
                             int satl = 50;
                             System.Drawing.Color y, z;
-                            y = colour1.ToColor();
-                            z = colour2.ToColor();
+                            y = System.Drawing.Color.FromArgb(col1R, col1G, col1B);
+                            z = System.Drawing.Color.FromArgb(col2R, col2G, col2B);
 
                             hsvc = HsvColor.FromColor(y);
                             hsvch = hsvc.Hue;
