@@ -75,6 +75,7 @@ namespace RAWFile
 			process.StartInfo.RedirectStandardOutput = true;
 			process.StartInfo.RedirectStandardError = true;
 			process.Start();
+			process.BeginErrorReadLine();
 			// The bitmap is read before waiting for exit, so the tool never blocks on a full
 			// output pipe.
 			Bitmap image = new Bitmap(process.StandardOutput.BaseStream);
@@ -92,8 +93,17 @@ namespace RAWFile
 			{
 				int count = (int)input.Length;
 				byte[] value = new byte[count];
-				input.Read(value, 0, count);
-				binaryWriter.Write(value, 0, count);
+				int read = 0;
+				while (read < count)
+				{
+					int n = input.Read(value, read, count - read);
+					if (n <= 0)
+					{
+						break;
+					}
+					read += n;
+				}
+				binaryWriter.Write(value, 0, read);
 			}
 			return LoadRAW(text);
 		}
