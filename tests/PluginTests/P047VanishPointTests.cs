@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using Xunit;
 
@@ -29,6 +30,14 @@ namespace PluginTests
             Assert.Equal(White, dst[16, 20]);
             Assert.Equal(White, dst[23, 20]);
             Assert.Equal(White, dst[30, 39]);
+        }
+
+        [Fact]
+        public void PointsAreMeasuredFromTheSelectionsCorner()
+        {
+            // Right half selected: the stroke from (0, -1) to (0, 1) runs down its middle, x = 30.
+            Surface dst = TestHost.Run("Vanishing Point", TestHost.Image(40, 40, (x, y) => White), new Rectangle(20, 0, 20, 40), Blue, White, "Linesthin=false", "End1=0,1", "End2bool=false");
+            Assert.Equal(Blue, dst[30, 20]);
         }
     }
 }

@@ -207,9 +207,9 @@ namespace VanishPointEffect {
             // get the selected rectangle
             var selection = EnvironmentParameters.GetSelection(src.Bounds);
             var rectsel = selection.GetBoundsInt();
-            // A control value v maps to the pixel v*half + half, so -1 gives 0 and 1 gives the
-            // full selection size. Example: a selection 400 pixels wide gives halfw 200, and x =
-            // 0.5 lands at 300.
+            // A control value v maps to the pixel v*half + half past the selection's top-left
+            // corner, so -1 gives 0 and 1 gives the full selection size. Example: a selection 400
+            // pixels wide gives halfw 200, and x = 0.5 lands 300 past its left edge.
             float halfw = (float)0.5 * rectsel.Width;
             float halfh = (float)0.5 * rectsel.Height;
 
@@ -217,12 +217,12 @@ namespace VanishPointEffect {
             dst.CopySurface(src, rect.Location, rect);
 
             // vanishing control point and end control points passed in from ui
-            PointF vanpt = new PointF((float)((vanp.First * halfw) + halfw), (float)((vanp.Second * halfh) + halfh));
+            PointF vanpt = new PointF((float)((vanp.First * halfw) + halfw + rectsel.Left), (float)((vanp.Second * halfh) + halfh + rectsel.Top));
 
             // The end points use the same mapping as the vanishing point.
-            PointF end1pt = new PointF((float)((end1.First * halfw) + halfw), (float)((end1.Second * halfh) + halfh));
+            PointF end1pt = new PointF((float)((end1.First * halfw) + halfw + rectsel.Left), (float)((end1.Second * halfh) + halfh + rectsel.Top));
 
-            PointF end2pt = new PointF((float)((end2.First * halfw) + halfw), (float)((end2.Second * halfh) + halfh));
+            PointF end2pt = new PointF((float)((end2.First * halfw) + halfw + rectsel.Left), (float)((end2.Second * halfh) + halfh + rectsel.Top));
 
             // Drawing has to follow the copy of src into dst, or that copy would overwrite the
             // lines.
