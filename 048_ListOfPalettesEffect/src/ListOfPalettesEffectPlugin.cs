@@ -232,6 +232,7 @@ namespace ListOfPalettesEffect
             // Example: 800/190 = 4 palettes per row. palx = (800 - 760 + 10)/2 = 25 centres the
             // rows, and paly = (600 - 300 + 10)/2 = 155 for 3 rows.
             paletteperline = wrk.Width / palw;
+            if (paletteperline == 0) linesneeded = 0;
             paldraw = 0;
 
             palx = (wrk.Width - (palw * paletteperline) + celsz) / 2;

@@ -50,5 +50,27 @@ namespace PluginTests
             }
             finally { Directory.Delete(home, true); }
         }
+
+        [Fact]
+        public void AnImageNarrowerThanOnePaletteSlotDrawsNoBoxAndTheRunEnds()
+        {
+            // 150 px is under one 190 px slot: no palette fits a row, so none is drawn (the status line asks for a larger canvas).
+            string home = Path.Combine(Path.GetTempPath(), "p048-" + Path.GetRandomFileName());
+            string folder = Path.Combine(home, "paint.net User Files", "Palettes");
+            string input = Path.Combine(home, "in.png"), output = Path.Combine(home, "out.png");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllLines(Path.Combine(folder, "Warm.txt"), new[] { "FFFF0000" });
+                EffectHost.SavePng(TestHost.Gradient(150, 250), input);
+                string exe = Path.Combine(Path.GetDirectoryName(typeof(EffectHost).Assembly.Location), "PdnHost.exe");
+                ProcessStartInfo start = new ProcessStartInfo("mono", $"\"{exe}\" run \"List of Palettes\" \"{input}\" \"{output}\" --secondary #1E140A") { UseShellExecute = false };
+                start.EnvironmentVariables["HOME"] = home;
+                start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                using (Process host = Process.Start(start)) { host.WaitForExit(); Assert.Equal(0, host.ExitCode); }
+                Assert.Equal(Back, EffectHost.LoadImage(output)[75, 41]);
+            }
+            finally { Directory.Delete(home, true); }
+        }
     }
 }
