@@ -164,9 +164,11 @@ namespace FillFromClipboardEffect
                 var buffer = new byte[dataLength];
                 memoryStream.Position = 0;
                 using (var gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress)) {
-                    // A single Read call is relied on to fill the whole buffer. If it returns
-                    // fewer bytes, the tail stays zero and decodes as NUL characters.
-                    gZipStream.Read(buffer, 0, buffer.Length);
+                    // One Read call may return fewer bytes than asked, so it is repeated until
+                    // the buffer is full or the stream ends.
+                    int total = 0, n;
+                    while (total < buffer.Length && (n = gZipStream.Read(buffer, total, buffer.Length - total)) > 0)
+                        total += n;
                 }
                 return Encoding.UTF8.GetString(buffer);
             }
@@ -260,6 +262,7 @@ namespace FillFromClipboardEffect
 
 
         Surface _img;
+        private readonly object _imgLock = new object();
 
         protected Surface img {
           get {
@@ -267,13 +270,16 @@ namespace FillFromClipboardEffect
             // stays null and every call starts a new thread, which happens once per pixel from
             // Render.
             if (_img != null) { return _img; }
-            // The clipboard API needs a single-threaded apartment, and render threads are not STA,
-            // so a dedicated STA thread is started and joined.
-            Thread thread = new Thread(GetImageFromClipboard);
-            thread.SetApartmentState(ApartmentState.STA); //Set the thread to STA
-            thread.Start();
-            thread.Join();
-            return _img;
+            lock (_imgLock) {
+              if (_img != null) { return _img; }
+              // The clipboard API needs a single-threaded apartment, and render threads are not STA,
+              // so a dedicated STA thread is started and joined.
+              Thread thread = new Thread(GetImageFromClipboard);
+              thread.SetApartmentState(ApartmentState.STA); //Set the thread to STA
+              thread.Start();
+              thread.Join();
+              return _img;
+            }
           }
         }
 
@@ -369,8 +375,8 @@ namespace FillFromClipboardEffect
                     // ±2 limit, push the offset past the selection.
                     float normaly0 = (float)(Amount1.First + 1) / 2;
                     float normaly1 = (float)(Amount1.Second + 1) / 2;
-                    x = fillX - normaly0 * (selectionWidth);
-                    y = fillY - normaly1 * (selectionHeight);
+                    x = fillX - selectionBounds.Left - normaly0 * (selectionWidth);
+                    y = fillY - selectionBounds.Top - normaly1 * (selectionHeight);
 
                     // The offset is applied before scaling, so zoom pivots around the placement
                     // point. A factor above 1 samples farther into the image and makes it look

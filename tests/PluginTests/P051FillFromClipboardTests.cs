@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using PdnHost;
 using Xunit;
@@ -42,6 +43,15 @@ namespace PluginTests
             string rtf = TestHost.HelpRtf(TestHost.Loader.CreateEffect("From Clipboard"), "FillFromClipboardEffect.FillFromClipboardHelp.rtz");
             Assert.StartsWith(@"{\rtf1", rtf);
             Assert.EndsWith("}", rtf);
+        }
+
+        [Fact]
+        public void ASelectionAwayFromTheOriginGetsTheImageAtItsCorner()
+        {
+            EffectHost.CopyToClipboard(TestHost.Image(2, 2, (x, y) => new[] { R, G, B, Y }[x + 2 * y]));
+            Surface dst = TestHost.Run("From Clipboard", TestHost.Image(6, 4, (x, y) => ColorBgra.Black), new Rectangle(3, 1, 3, 3), ColorBgra.Black, ColorBgra.White, "Amount3=true");
+            Assert.Equal(R, dst[3, 1]);
+            Assert.Equal(Y, dst[4, 2]);
         }
     }
 }
