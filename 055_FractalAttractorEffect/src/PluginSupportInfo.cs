@@ -472,9 +472,8 @@ namespace FractalAttractorEffect
             double xnew, ynew;
             double sigox, sigoy;
             double ax, by;
-            // ff is declared outside the pixel loops and is never reset per pixel. In Chaos modes
-            // the formula a pixel starts with therefore depends on how many iterations earlier
-            // pixels in the same call used.
+            // ff is declared outside the pixel loops and is reset to 0 at the start of each pixel.
+            // In Chaos modes every pixel therefore starts its formula cycle at the first formula.
             int ff = 0;
 
             ax = 0;
@@ -503,6 +502,7 @@ namespace FractalAttractorEffect
 
                     xnew = cx;
                     ynew = cy;
+                    ff = 0;
                     // The loop runs for i = 0..256. Breaking out leaves i as the escape count. A
                     // pixel that never escapes leaves i at 256.
                     for (i = 0; i <= max; ++i)
