@@ -402,7 +402,7 @@ namespace Gen96ColorsEffect
 		/// </summary>
 		private int Rand(int rmin, int rmax)
 		{
-			// One generator is kept per thread and seeded only when that thread first uses it.
+			// One generator is kept per thread. PreRender seeds it again for each run.
 			if (rnd == null)
 				rnd = new Random(GetSeed());
 
@@ -421,6 +421,7 @@ namespace Gen96ColorsEffect
 		private void PreRender(Surface dst, Surface src)
 		{
 			reseed = Reseed;
+			rnd = new Random(GetSeed());
 			
 			//Gradient Colors
 			minR = Math.Min(StrColor.R, EndColor.R);
@@ -486,6 +487,8 @@ namespace Gen96ColorsEffect
 						// truncation.
 						EvanRGBtoHSV(StrColor.R, StrColor.G, StrColor.B, ref iH, ref iS, ref iV);
 						EvanRGBtoHSV(EndColor.R, EndColor.G, EndColor.B, ref oH, ref oS, ref oV);
+						if (iH == -999) iH = oH;
+						if (oH == -999) oH = iH;
 						var EvanHSVColor = EvanHSVtoRGB(iH, iS, iV, a);
 						r = EvanHSVColor.R;
 						g = EvanHSVColor.G;
@@ -587,6 +590,7 @@ namespace Gen96ColorsEffect
 				// pair overwrites that file.
 				string fullpath = pth + "\\Gen96_" + string.Format("{0:00000}" , Reseed)+string.Format("_{0:00}" , Step)+".txt" ;
 				
+				Directory.CreateDirectory(pth);
 				System.IO.File.WriteAllText(fullpath,txtPalette);
 			}
 

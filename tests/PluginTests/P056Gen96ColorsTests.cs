@@ -36,5 +36,13 @@ namespace PluginTests
                     Assert.Equal(255, c.A);
                 }
         }
+
+        [Fact]
+        public void HsvRampFromBlackTakesTheHueOfTheOtherEnd()
+        {
+            // Black has no hue: the ramp keeps red's hue, so entry 48 is half saturated, half bright red.
+            Surface dst = TestHost.Run("Generate 96 distinct colors", TestHost.Gradient(32, 12), "GenMode=GenModeHSV", "StrColor=#000000", "EndColor=#FF0000");
+            Assert.Equal(ColorBgra.FromBgr(63, 63, 127), dst[0, 6]);
+        }
     }
 }
