@@ -417,7 +417,7 @@ namespace HisFileType
                         var grayscalePixel = (bgra.R + bgra.G + bgra.B) / 3;
 
                         //convert into original range
-                        imageDataPtr[tempIdx++] = (ushort)Math.Round((double)windowWidth * grayscalePixel / 255 + levelLow);
+                        imageDataPtr[tempIdx++] = (ushort)Math.Max(0.0, Math.Min(Math.Round((double)windowWidth * grayscalePixel / 255 + levelLow), UInt16.MaxValue));
                     }
                 }
             }

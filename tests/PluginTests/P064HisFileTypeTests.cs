@@ -63,5 +63,20 @@ namespace PluginTests
         {
             Assert.Throws<EndOfStreamException>(() => Load(Header(3, 4).Concat(new byte[4]).ToArray()));
         }
+
+        [Fact]
+        public void AWindowPastSixteenBitsSavesWhiteAsTheTopValue()
+        {
+            // Window 65536 wide about 32768 runs 0..65536: white is held at 65535 instead of wrapping to 0.
+            string path = Path.GetTempFileName() + ".his";
+            EffectHost.Save(His, Greys(0, 255), path);
+            Document doc = Load(File.ReadAllBytes(path));
+            File.Delete(path);
+            doc.Metadata.SetUserValue("WindowWidth", "65536");
+            doc.Metadata.SetUserValue("WindowLevel", "32768");
+            MemoryStream again = new MemoryStream();
+            His.Save(doc, again, null, new Surface(2, 1), null, false);
+            Assert.Equal(65535, Data(again.ToArray())[1]);
+        }
     }
 }
