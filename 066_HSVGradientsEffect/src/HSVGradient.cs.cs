@@ -71,7 +71,11 @@ namespace HSVGradientsEffect
 				// find no data.
 				input.Position = 0; //Rewind!!
 				using (var gzip = new GZipStream(input, CompressionMode.Decompress))
-				   gzip.Read(binary, 0, binary.Length);
+				{
+					int total = 0, n;
+					while (total < binary.Length && (n = gzip.Read(binary, total, binary.Length - total)) > 0)
+						total += n;
+				}
 
 				return System.Text.Encoding.UTF8.GetString(binary);
 			}
