@@ -344,12 +344,12 @@ namespace ImageDistortionEffect
                     float y2 = y - middley;
 
                     //Controles de la Anchura y la Altura
-                    x2 /= middlex * Amount2 / 50f;
-                    y2 /= middley * Amount3 / 50f;
+                    x2 /= width * Amount2 / 50f;
+                    y2 /= height * Amount3 / 50f;
 
                     //Posiciones con Anchura y Altura
-                    samplex = x2 / 1f * middlex + middlex;
-                    sampley = y2 / 1f * middley + middley;
+                    samplex = x2 / 1f * width + middlex;
+                    sampley = y2 / 1f * height + middley;
 
                     switch (Amount5)
                     {
@@ -397,13 +397,13 @@ namespace ImageDistortionEffect
                                 case 0:
                                     // The sample position is rebuilt from the rescaled y2, so the
                                     // wiggle changes the scale as well as the offset.
-                                    sampley = y2 * 1f * middley + middley;
+                                    sampley = y2 * 1f * height + middley;
                                     sampledPixel = src.GetBilinearSample(samplex, (float)(sampley - (Amount1 * 0.25 * height * y2)));
                                     dst[(int)x, (int)y] = sampledPixel;
                                     break;
 
                                 case 1:
-                                    samplex = x2 * 1f * middlex + middlex;
+                                    samplex = x2 * 1f * width + middlex;
                                     sampledPixel = src.GetBilinearSample((float)(samplex - (Amount1 * 0.25 * width * x2)), sampley);
                                     dst[(int)x, (int)y] = sampledPixel;
                                     break;
@@ -452,8 +452,8 @@ namespace ImageDistortionEffect
                             // Negative intensity makes the root at least 1 and pulls samples
                             // toward the center; positive intensity pushes them out. When
                             // intensity times y2 squared exceeds 1, Math.Sqrt returns NaN.
-                            samplex = x2 / (float)(Math.Sqrt(1 - (Amount1 * (y2 * y2)))) * (middlex) + middlex;
-                            sampley = y2 / (float)(Math.Sqrt(1 - (Amount1 * (x2 * x2)))) * (middley) + middley;
+                            samplex = x2 / (float)(Math.Sqrt(1 - (Amount1 * (y2 * y2)))) * (width) + middlex;
+                            sampley = y2 / (float)(Math.Sqrt(1 - (Amount1 * (x2 * x2)))) * (height) + middley;
                             sampledPixel = src.GetBilinearSample(samplex, sampley);
                             dst[(int)x, (int)y] = sampledPixel;
                             break;

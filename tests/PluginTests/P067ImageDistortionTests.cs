@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using PaintDotNet;
 using PaintDotNet.Effects;
 using PdnHost;
@@ -80,6 +81,16 @@ namespace PluginTests
                 Assert.Equal("Wave", items["DistortionList"].ToString());
                 Assert.Equal(7.5, items["CurvatureSlider"]);
             }
+        }
+
+        [Fact]
+        public void ZoomIsScaledToASelectionAwayFromTheOrigin()
+        {
+            // Selection x 32..95: centre 64, half width 32, so column 32 samples (32 + 64) / 2 = 48.
+            Surface src = TestHost.Gradient(96, 64);
+            Surface dst = TestHost.Run("Image Distortion", src, new Rectangle(32, 0, 64, 64), ColorBgra.Black, ColorBgra.White,
+                "WidthSlider=50", "HeightSlider=50", "DistortionList=Zoom", "IntensitySlider=0.5");
+            Assert.Equal(src[48, 16], dst[32, 0]);
         }
     }
 }
