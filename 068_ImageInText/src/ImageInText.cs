@@ -258,7 +258,7 @@ namespace ImageInText
                     {
                         ColorBgra pixelSrc = src[x, y];
                         pixel = textSurface[x, y];
-                        pixelSrc.A = Int32Util.ClampToByte((byte)ColorBgra.Transparent - (byte)pixel.Bgra);
+                        pixelSrc.A = pixel.A;
                         dst[x, y] = pixelSrc;
                     }
                 }
