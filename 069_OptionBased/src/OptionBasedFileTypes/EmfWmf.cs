@@ -276,11 +276,11 @@ namespace OptionBasedFileTypes
 			image.SetResolution(dpix, dpiy);
 			
 			try {
-				// Save errors are only logged, so a failed write leaves the output without raising
-				// an error to the host.
+				// Save errors are logged and then passed on to the host.
 				MetafileExtensions.ImageToMetafileStream(image, output);
 			} catch (Exception ex) {
 				("ImageToMetafileStream exception: " + ex.Message).Test();
+				throw;
 			}
 		}
 		#endregion
