@@ -17,6 +17,7 @@ namespace PaintDotNet.Effects
     public class LensConfigDialog : PaintDotNet.Effects.EffectConfigDialog
     {
         private string lastfilename;
+        private bool loadFailed;
         public static Surface surface00;
         private TextBox FileNameBox;
         private Button buttonCancel;
@@ -111,7 +112,11 @@ namespace PaintDotNet.Effects
               // Resized to the source surface size so both token surfaces match the canvas
               // dimensions. surface1 and surface2 are separate copies, so Image and Image2 do not
               // share a surface.
-              Bitmap bitmap1 = new Bitmap(Image.FromFile(FileNameBox.Text), base.EffectSourceSurface.Size);
+              Bitmap bitmap1;
+              using (Image source = Image.FromFile(FileNameBox.Text))
+              {
+                  bitmap1 = new Bitmap(source, base.EffectSourceSurface.Size);
+              }
 
             Surface surface1 = Surface.CopyFromBitmap(bitmap1);
             Surface surface2 = Surface.CopyFromBitmap(bitmap1);
@@ -140,6 +145,7 @@ namespace PaintDotNet.Effects
                     }
             }
                   
+            bitmap1.Dispose();
             Surface surface22 = new Surface(base.EffectSourceSurface.Size);
             surface22.CopySurface(base.EffectSourceSurface);
        
@@ -1186,6 +1192,12 @@ namespace PaintDotNet.Effects
                 this.lastfilename = ofd.FileName;
             
                 loadFile(ofd.FileName);
+                if (loadFailed)
+                {
+                    ofd.Dispose();
+                    this.FinishTokenUpdate();
+                    return;
+                }
           
                 // image1 is what Make1, Model1 and the other Exif getters read; they never look at
                 // FileNameBox.
@@ -1303,6 +1315,7 @@ namespace PaintDotNet.Effects
         /// </summary>
         private void loadFile(string filename)
         {
+            loadFailed = false;
             try
             {
                 Bitmap thumb = new Bitmap(Image.FromFile(filename), pictureBox5.Size);
@@ -1313,6 +1326,7 @@ namespace PaintDotNet.Effects
             catch (Exception exception1)
             {
                 Exception exception = exception1;
+                loadFailed = true;
                 MessageBox.Show("Error: Could not open image." + "\r\n\r\n" + exception.Message);
             }
         }
