@@ -277,8 +277,10 @@ namespace LevelHorizonEffect
                 memoryStream.Position = 0;
                 using (GZipStream gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
-                    // A single Read call is made, and its return value is not checked.
-                    gZipStream.Read(buffer, 0, buffer.Length);
+                    // Read is repeated until the buffer is full or the stream ends.
+                    int total = 0, read;
+                    while (total < buffer.Length && (read = gZipStream.Read(buffer, total, buffer.Length - total)) > 0)
+                        total += read;
                 }
 
                 return Encoding.UTF8.GetString(buffer);
