@@ -535,10 +535,9 @@ namespace IxriVia.ImageProcessing
             int dstHeight = srcRect.Height / reduceFactor;
 
             int lineInc = this.Width - reduceFactor;
-            // The sum of k*k samples of up to 65535 each is scaled by 100000/(k*k), so the LUT
-            // must cover indices up to about 100000 * 65535 / 65535 scale, i.e. its index range is
-            // 0..100000-ish times the mean fraction.
-            var srcScaling = 100000f / (reduceFactor * reduceFactor);
+            // The sum of k*k samples of up to 65535 each is scaled by 1/(k*k), so the LUT
+            // index is the block mean in 0..65535 and the LUT needs 65536 entries.
+            var srcScaling = 1f / (reduceFactor * reduceFactor);
             System.Threading.Tasks.Parallel.For(0, dstHeight,l =>
             {
                 int offset = dstOffset + l * dstBytesPerLine;
