@@ -66,10 +66,11 @@ namespace IxriVia.ImageProcessing
             if (_autoCleanupCandidates != null)
             {
                 // cleanup
+                lock (_autoCleanupCandidates)
                 lock (_pool)
                 {
-                    // _pool is locked before _autoCleanupCandidates here; taking them in the
-                    // opposite order elsewhere could deadlock.
+                    // _autoCleanupCandidates is locked before _pool here, as in FreeAll; taking
+                    // them in the opposite order elsewhere could deadlock.
                     Action myCleanupAction = null;
                     lock (_autoCleanupCandidates)
                     {
@@ -108,11 +109,6 @@ namespace IxriVia.ImageProcessing
 
         public void FreeAll()
         {
-            lock (_pool)
-            {
-                _pool.Clear();
-            }
-
             if (_autoCleanupCandidates != null)
             {
                 lock (_autoCleanupCandidates)
@@ -124,6 +120,11 @@ namespace IxriVia.ImageProcessing
                         _autoCleanupCandidates.First().Value();
                     }
                 }
+            }
+
+            lock (_pool)
+            {
+                _pool.Clear();
             }
 
             System.Runtime.GCSettings.LargeObjectHeapCompactionMode =
