@@ -83,7 +83,7 @@ namespace IxriVia.ImageProcessing.Operations
 	{
 		public override void Apply()
 		{
-			var src = this.GetSource();
+			var src = this.SrcBitmap != null ? this.SrcBitmap : new PlanarBitmap(this.DstBitmap);
 			this.DstBitmap.New(src.Planes.Count(), src.Gamma);
 			Parallel.For(0, src.PlaneCount, i =>
 			{
