@@ -21,7 +21,7 @@ namespace IxriVia.ImageProcessing.Operations
             var op = new FIRFilterOperation();
             op.Kernel = kernel;
 
-            var temp = new BitmapPlane(plane.Width, plane.Width);
+            var temp = new BitmapPlane(plane.Width, plane.Height);
 
             op.Apply(plane, temp);
 
