@@ -381,7 +381,7 @@ namespace IxriVia.ImageProcessing.Operations
 				// Horizontal
 				Parallel.For(0, plane.Height, y =>
 				{
-					float accValue = plane[0, y];
+					float accValue = plane[0, y] * edgePlane[0, y];
 					float accEdge = edgePlane[0, y];
 					for (int x = 1; x < plane.Width; x++)
 					{
@@ -420,7 +420,7 @@ namespace IxriVia.ImageProcessing.Operations
 				// Vertical
 				Parallel.For(0, plane.Width, x =>
 				{
-					float accValue = plane[x, 0];
+					float accValue = plane[x, 0] * edgePlane[x, 0];
 					float accEdge = edgePlane[x, 0];
 					for (int y = 1; y < plane.Height; y++)
 					{
@@ -470,7 +470,7 @@ namespace IxriVia.ImageProcessing.Operations
 				// Horizontal
 				Parallel.For(0, plane.Height, y =>
 				{
-					float accValue = plane[0, y];
+					float accValue = plane[0, y] * edgePlane[0, y];
 					float accEdge = edgePlane[0, y];
 					for (int x = 1; x < plane.Width; x++)
 					{
@@ -505,7 +505,7 @@ namespace IxriVia.ImageProcessing.Operations
 				// Vertical
 				Parallel.For(0, plane.Width, x =>
 				{
-					float accValue = plane[x, 0];
+					float accValue = plane[x, 0] * edgePlane[x, 0];
 					float accEdge = edgePlane[x, 0];
 					for (int y = 1; y < plane.Height; y++)
 					{
