@@ -94,9 +94,12 @@ namespace IxriVia.ImageProcessing.Operations
                 {
                     _edgeDetection = value;
                     _updateMinMax = true;
-                    // The edge plane depends on EdgeDetection, so it is dropped here. This happens
-                    // without returning it to the pool.
-                    _edgePlane = null;
+                    // The edge plane depends on EdgeDetection, so it is dropped here. When a pool
+                    // is set, it is taken off the candidate list and returned to the pool.
+                    if (Pool == null)
+                        _edgePlane = null;
+                    else
+                        Pool.Put(ref _edgePlane);
                 }
             }
         }
