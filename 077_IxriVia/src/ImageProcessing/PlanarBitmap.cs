@@ -216,7 +216,7 @@ namespace IxriVia.ImageProcessing
 
 
         /// <summary>
-        /// Plane i reads byte 2 - i of each 4-byte pixel, so planes 0, 1 and 2 come out as R, G and
+        /// Plane i reads byte 2 - i of each 4-byte pixel (alpha plane 3 reads byte 3), so planes 0, 1 and 2 come out as R, G and
         /// B from memory stored in B, G, R order. Rows are packed at Width * 4 bytes.
         /// </summary>
         public unsafe void Assign(LinearBitmap32 source, bool includeAlpha = false)
@@ -229,7 +229,7 @@ namespace IxriVia.ImageProcessing
                 {
                     for (int i = 0; i < PlaneCount; i++)
                     {
-                        Planes[i].SetPixels((byte*)pMap, 2 - i, 4, Width * 4);
+                        Planes[i].SetPixels((byte*)pMap, i == 3 ? 3 : 2 - i, 4, Width * 4);
                     }
                 }
                 else
@@ -237,7 +237,7 @@ namespace IxriVia.ImageProcessing
 
                     for (int i = 0; i < PlaneCount; i++)
                     {
-                        Planes[i].SetPixels((byte*)pMap, 2 - i, 4, Width * 4, InvGammaLUT);
+                        Planes[i].SetPixels((byte*)pMap, i == 3 ? 3 : 2 - i, 4, Width * 4, InvGammaLUT);
                     }
                 }
             }
