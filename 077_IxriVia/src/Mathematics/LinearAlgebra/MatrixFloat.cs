@@ -143,6 +143,7 @@ namespace IxriVia.Mathematics.LinearAlgebra
                 if ( source[ i ] == '\r' || source[ i ] == ' ' )
                     if ( source[ i - 1 ] == source[ i ] )
                         source = source.Remove ( i, 1 );
+            source = source.TrimStart ( '\r' );
 
             int width = 0;
             bool ws = false;
@@ -166,7 +167,7 @@ namespace IxriVia.Mathematics.LinearAlgebra
 
             int height = 1;
             // Counts each '\r' that is followed by content. A trailing line break therefore adds
-            // no row, but a leading one does, which pushes the rows down by one.
+            // no row, and leading ones were trimmed above.
             for ( int i = 0; i < source.Length - 1; i++ )
                 if ( source[ i ] == '\r' && source[ i + 1 ] != '\r' )
                     height++;
