@@ -130,7 +130,7 @@ namespace IxriVia.PaintDotNet.Plugins.LocalStatsDenoisingFilter
         // 60 / 4 = 15, and 15 / 30 = 0.5. With extra chrominance 0 the ratio is 1, and it is
         // capped at 1.
         fv = 20f * (1f + _localStatsDenoising.LocalStatsSmoothing) / (getProp(PropertyNames.Strength) + getProp(PropertyNames.ChrominanceStrength));
-        fv = Math.Min(1, fv / _localStatsDenoising.EdgeStatWeight);
+        fv = fv == _localStatsDenoising.EdgeStatWeight ? 1 : Math.Min(1, fv / _localStatsDenoising.EdgeStatWeight);
         if (fv != _localStatsDenoising.ChrominanceMultiplyer)
         {
           _localStatsDenoising.ChrominanceMultiplyer = fv;
