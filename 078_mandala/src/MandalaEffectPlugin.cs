@@ -488,7 +488,7 @@ namespace mandala
             {
                 tmp = new Surface(srcArgs.Size);
             }
-            Rectangle rect = EnvironmentParameters.GetSelection(tmp.Bounds).GetBoundsInt();
+            Rectangle rect = EnvironmentParameters.GetSelection(srcArgs.Surface.Bounds).GetBoundsInt();
 
             int rotations = iRotations;
             float maxdegrees = 360;
@@ -554,14 +554,13 @@ namespace mandala
                     centerColorAngle = ((float)centroidRadius * 360) / (float)(2 * Math.PI);
 
                     // Order of these transforms matters: GDI+ prepends each call, so points are
-                    // zoomed first, then rotated, then translated to the selection's right/bottom
-                    // edge, and finally halved; the halving is what puts the ornament's origin at
-                    // the middle of a selection anchored at zero.
+                    // zoomed first, then rotated, then translated by the selection's width and
+                    // height, and finally halved; the halving is what puts the ornament's origin
+                    // at the middle of the bitmap.
                     gfx.ScaleTransform(0.5f, 0.5f);
-                    // Translating by rect.Right and rect.Bottom under a 0.5 scale lands the origin
-                    // at (Right/2, Bottom/2) in bitmap space; this equals the bitmap centre only
-                    // when the selection starts at the image origin.
-                    gfx.TranslateTransform((float)rect.Right, (float)(rect.Bottom));
+                    // Translating by rect.Width and rect.Height under a 0.5 scale lands the origin
+                    // at (Width/2, Height/2) in bitmap space, which is the bitmap centre.
+                    gfx.TranslateTransform((float)rect.Width, (float)(rect.Height));
                     FillMode fillMode = FillMode.Alternate;
                     using (GraphicsPath gp = new GraphicsPath())
                     {

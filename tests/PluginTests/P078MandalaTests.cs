@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using Xunit;
 
@@ -31,6 +32,23 @@ namespace PluginTests
                     if (dst[x, y] == Black) continue;
                     figure++;
                     if (dst[x, y] != dst[199 - x, 159 - y]) mismatched++;
+                }
+            Assert.True(figure > 2000, "figure pixels: " + figure);
+            Assert.True(mismatched * 50 < figure, mismatched + " of " + figure + " pixels differ from their mirror");
+        }
+
+        [Fact]
+        public void ASelectionAwayFromTheOriginKeepsTheFigureOnItsCentre()
+        {
+            Surface dst = TestHost.Run("Mandala", TestHost.Gradient(280, 220), new Rectangle(40, 30, 200, 160), ColorBgra.Black, ColorBgra.White,
+                "Rotations=2", "AntiAlias=false", "DrawFill=Both");
+            int figure = 0, mismatched = 0;
+            for (int y = 30; y < 190; y++)
+                for (int x = 40; x < 240; x++)
+                {
+                    if (dst[x, y] == Black) continue;
+                    figure++;
+                    if (dst[x, y] != dst[279 - x, 219 - y]) mismatched++;
                 }
             Assert.True(figure > 2000, "figure pixels: " + figure);
             Assert.True(mismatched * 50 < figure, mismatched + " of " + figure + " pixels differ from their mirror");
