@@ -310,6 +310,8 @@ namespace MeltingEffect
         [ThreadStatic]
         static private Random rnd;
 
+        static private readonly object initLock = new object();
+
         static double SampleLength;						
         static double EffectRange;						
         static double Phases;							
@@ -507,10 +509,13 @@ namespace MeltingEffect
 
             // rnd is per thread, so clearing it here makes this thread draw a new seed and rebuild
             // the shared noise table.
-            if (!init)
+            lock (initLock)
             {
-                rnd = null;
-                Rand();
+                if (!init)
+                {
+                    rnd = null;
+                    Rand();
+                }
             }
 
             int stop = noise.GetUpperBound(0);
@@ -541,21 +546,21 @@ namespace MeltingEffect
                         // Above the drip line the row is resampled: y = 60, cnoise = 0.5 and
                         // SampleLength = 0.3 read row 36. When SampleLength equals cnoise, a row
                         // maps to itself.
-                        double value = (y / cnoise);
+                        double value = ((y - rectselect.Top) / cnoise);
                         double valueP = value * SampleLength;
                         // Rows out of range fall back to the unmoved row y; this covers every
                         // result of a negative sample length.
-                        if (valueP >= h || valueP < 0) { valueP = y; }
-                        CurrentPixel = src[x, (int)valueP];
+                        if (valueP >= h || valueP < 0) { valueP = y - rectselect.Top; }
+                        CurrentPixel = src[x, rectselect.Top + (int)valueP];
                     }
                     else if (bothsides && h != cnoise)
                     {
-                        double value = ((double)(y - SampleLength) / (h - SampleLength));
-                        double valueP = SampleLength + (value * (h - ky));
+                        double value = ((double)(y - rectselect.Top - SampleLength) / (h - SampleLength));
+                        double valueP = SampleLength + (value * (h - (ky - rectselect.Top)));
                         // The same fallback applies here: rows outside 0 to h - 1 keep the source
                         // row y.
-                        if (valueP >= h || valueP < 0) { valueP = y; }
-                        CurrentPixel = src[x, (int)valueP];
+                        if (valueP >= h || valueP < 0) { valueP = y - rectselect.Top; }
+                        CurrentPixel = src[x, rectselect.Top + (int)valueP];
                     }
 
                     // The shadow band covers rows ky - shadowlength through ky inclusive, so it is

@@ -1,3 +1,4 @@
+using System.Drawing;
 using PaintDotNet;
 using Xunit;
 
@@ -42,6 +43,21 @@ namespace PluginTests
             }
             Assert.Equal(20, deepest);   // the table's peak is scaled to Range
             Assert.Equal(line[0], line[19]);
+        }
+
+        [Fact]
+        public void ASelectionBelowTheTopDripsFromItsOwnTopRow()
+        {
+            // Rows 20-39 selected: the drip line is row 20 + 0.5 * 20 = 30, and sample length 0 reads the selection's row 20.
+            Surface src = Rows();
+            Surface dst = TestHost.Run("Melting", src, new Rectangle(0, 20, 20, 20), ColorBgra.Black, ColorBgra.White,
+                "tkMethod=tkMethodOption2", "tkPhases=0", "tkRange=50", "tkSampleLength=0", "tkShadowMode=tkShadowModeOption1");
+            for (int x = 0; x < 20; x += 19)
+            {
+                Assert.Equal(src[x, 10], dst[x, 10]);
+                Assert.Equal(src[x, 20], dst[x, 25]);
+                Assert.Equal(src[x, 35], dst[x, 35]);
+            }
         }
     }
 }
