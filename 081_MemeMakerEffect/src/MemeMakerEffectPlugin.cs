@@ -253,7 +253,14 @@ namespace MemeMakerEffect
             
                 for (int y = rect.Top; y < rect.Bottom; ++y)
                 {
-                    if (IsCancelRequested) return;
+                    if (IsCancelRequested)
+                    {
+                        brushPrimary.Dispose();
+                        brushSecondary.Dispose();
+                        brushBlack.Dispose();
+                        brushWhite.Dispose();
+                        return;
+                    }
                     for (int x = rect.Left; x < rect.Right; ++x)
                     {
                         ColorBgra color = dst[x, y];
@@ -298,10 +305,11 @@ namespace MemeMakerEffect
                 textb = textb.ToUpper();
             }
             // Find the center point and adjust for text
-            Graphics gfx2 = new RenderArgs(dst).Graphics;
+            RenderArgs dstArgs = new RenderArgs(dst);
+            Graphics gfx2 = dstArgs.Graphics;
             // Clipping to the tile stops each tile from drawing outside its own rectangle. Text
             // crossing a tile border is drawn in pieces by each tile.
-            gfx2.Clip = new Region(rect);
+            gfx2.SetClip(rect);
             gfx2.SmoothingMode = SmoothingMode.AntiAlias;
             Font font2 = new Font("Impact", outlinePx2);
             SizeF textSizeb = new SizeF();
@@ -325,10 +333,21 @@ namespace MemeMakerEffect
             // stroke and only the outer rim stays visible.
             gfx2.DrawPath(penBlackOutline, gp);
             gfx2.FillPath(text, gp);
+            gp.Dispose();
             gp = new GraphicsPath();
             gp.AddString(textb, new FontFamily("Impact"), (int)FontStyle.Regular, (gfx2.DpiY * outlinePx2) / 72f, new Point(x2, y2), drawFormat);
             gfx2.DrawPath(penWhiteOutline2, gp);
             gfx2.FillPath(text, gp);
+            gp.Dispose();
+            penBlackOutline.Dispose();
+            penWhiteOutline2.Dispose();
+            drawFormat.Dispose();
+            font2.Dispose();
+            dstArgs.Dispose();
+            brushPrimary.Dispose();
+            brushSecondary.Dispose();
+            brushBlack.Dispose();
+            brushWhite.Dispose();
         }
     }
 }
