@@ -116,9 +116,14 @@ namespace MismatchEraserEffect
 
                 using (GZipStream zip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    // A single Read is used and its count is not checked. Any part of the buffer
-                    // it does not fill stays as zero bytes in the decoded text.
-                    zip.Read(buffer, 0, buffer.Length);
+                    // Reads repeat until the buffer is full or the stream ends. Any part of the
+                    // buffer left unfilled stays as zero bytes in the decoded text.
+                    int offset = 0;
+                    int read;
+                    while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
+                    {
+                        offset += read;
+                    }
                 }
 
                 return Encoding.UTF8.GetString(buffer);
@@ -357,6 +362,7 @@ namespace MismatchEraserEffect
         #endregion        
 
         Surface _img;
+        private readonly object _imgLock = new object();
 
         /// <summary>
         /// Loads the clipboard image lazily on first use. While the clipboard has no usable image,
@@ -368,14 +374,20 @@ namespace MismatchEraserEffect
             {
                 if (_img == null)
                 {
-                    Thread t = new Thread(this.GetImageFromClipboard);
-                    // The Windows Forms clipboard needs a single-threaded apartment, and render
-                    // threads do not guarantee one, so the read runs on a dedicated STA thread.
-                    t.SetApartmentState(ApartmentState.STA);
-                    t.Start();
-                    // Blocks the caller until the clipboard read finishes, so _img is set before
-                    // it is returned.
-                    t.Join();
+                    lock (_imgLock)
+                    {
+                        if (_img == null)
+                        {
+                            Thread t = new Thread(this.GetImageFromClipboard);
+                            // The Windows Forms clipboard needs a single-threaded apartment, and render
+                            // threads do not guarantee one, so the read runs on a dedicated STA thread.
+                            t.SetApartmentState(ApartmentState.STA);
+                            t.Start();
+                            // Blocks the caller until the clipboard read finishes, so _img is set before
+                            // it is returned.
+                            t.Join();
+                        }
+                    }
                 }
 
                 return _img;
