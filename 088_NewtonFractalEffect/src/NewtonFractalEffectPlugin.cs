@@ -390,18 +390,18 @@ namespace NewtonFractalEffect
           return;
         // This is the pixel's vertical offset from the selection center, shifted by the pan / 100.
         // It feeds only the radial term passed to the color function, not the iteration.
-        double num12 = index1 - num8 / 2L - this.Amount3 / 100.0;
+        double num12 = index1 - selection.Top - num8 / 2L - this.Amount3 / 100.0;
         double num13 = num12 * num12;
         for (int index2 = rect.Left; index2 < rect.Right; ++index2)
         {
           ColorBgra color = src[index2, index1];
-          double num14 = index2 - num7 / 2L - this.Amount2 / 100.0;
+          double num14 = index2 - selection.Left - num7 / 2L - this.Amount2 / 100.0;
           double num15 = num14 * num14;
           // This maps a pixel to fractal coordinates. With a 1000-pixel-wide selection and zoom
           // 16, the right edge gives 500 * 100 / (0.16 * 1000) = 312.5, minus the pan / 100. num7
           // / 2L is integer division, so a 101-pixel width centers on 50.
-          double x1 = (index2 - num7 / 2L) * 100.0 / (num3 * (double)num7) - this.Amount2 / 100.0;
-          double x2 = (index1 - num8 / 2L) * 100.0 / (num3 * (double)num8) - this.Amount3 / 100.0;
+          double x1 = (index2 - selection.Left - num7 / 2L) * 100.0 / (num3 * (double)num7) - this.Amount2 / 100.0;
+          double x2 = (index1 - selection.Top - num8 / 2L) * 100.0 / (num3 * (double)num8) - this.Amount3 / 100.0;
           // The count starts at 1 and the loop runs while it is below Amount10. A depth of 1
           // therefore does no iteration and yields 1; otherwise the count ends between 1 and
           // Amount10.

@@ -36,6 +36,15 @@ namespace PluginTests
         }
 
         [Fact]
+        public void SymmetryHoldsInASelectionAwayFromTheOrigin()
+        {
+            Surface dst = TestHost.Run("Newton Fractal", TestHost.Image(60, 60, (x, y) => ColorBgra.Black),
+                new System.Drawing.Rectangle(10, 10, 40, 40), ColorBgra.Black, ColorBgra.White, "Amount14=true");
+            for (int y = 1; y < 40; y++)
+                for (int x = 1; x < 40; x++) Assert.Equal(dst[50 - x, 50 - y], dst[10 + x, 10 + y]);
+        }
+
+        [Fact]
         public void HelpTextIsTheWindowHelpContent()
         {
             PropertyBasedEffect effect = (PropertyBasedEffect)TestHost.Loader.CreateEffect("Newton Fractal");
