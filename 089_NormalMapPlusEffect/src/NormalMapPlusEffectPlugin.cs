@@ -155,7 +155,12 @@ namespace NormalMapPlusEffect
 				using (GZipStream gzipDecompressStream = new GZipStream(compressedStream, CompressionMode.Decompress))
 				{
 					// Read our gzip stream out to our uncompressed array out
-					gzipDecompressStream.Read(uncompressedBytes, 0, uncompressedBytes.Length);
+					int totalRead = 0;
+					int bytesRead;
+					while (totalRead < uncompressedBytes.Length && (bytesRead = gzipDecompressStream.Read(uncompressedBytes, totalRead, uncompressedBytes.Length - totalRead)) > 0)
+					{
+						totalRead += bytesRead;
+					}
 				}
 
 				// Get our string out of the array and return it
