@@ -453,7 +453,7 @@ namespace ObjectBevelEffect
             float Cy = (float)((midy + lightpos.Second * midy) + rect.Top);
 
             // Computed once; only parallel light keeps this angle for every pixel.
-            double langle = Math.Atan2((double)Cy - midy,(double)Cx - midx);  // angle to crosshairs in radians
+            double langle = Math.Atan2((double)Cy - (midy + rect.Top),(double)Cx - (midx + rect.Left));  // angle to crosshairs in radians
             double dangle = langle + pi;    // opposite direction
 
             double ldepth = darkbias * totdepth;
@@ -482,7 +482,7 @@ namespace ObjectBevelEffect
                         if (!para)
                         {
                             // angle from pixel to crosshairs in radians
-                            langle = Math.Atan2((double)Cy - (y - rect.Top), (double)Cx - (x - rect.Left));  // angle to crosshairs
+                            langle = Math.Atan2((double)Cy - y, (double)Cx - x);  // angle to crosshairs
                             dangle = langle + pi;    // opposite direction
                         }
                         
@@ -501,8 +501,8 @@ namespace ObjectBevelEffect
                         ddepth = lightbias * Math.Min(totdepth, depth);
 
                         
-                        double ldepvis = 1.0 - (ldist / ldepth);
-                        double ddepvis = 1.0 - (ddist / ddepth);
+                        double ldepvis = ldepth > 0 ? 1.0 - (ldist / ldepth) : 1.0;
+                        double ddepvis = ddepth > 0 ? 1.0 - (ddist / ddepth) : 1.0;
 
                         bool OnEdge = false;
 

@@ -34,6 +34,26 @@ namespace PluginTests
         }
 
         [Fact]
+        public void ASelectionAwayFromTheOriginIsLitFromAboveToo()
+        {
+            Surface src = TestHost.Image(40, 40, (x, y) => x >= 20 && x < 30 && y >= 20 && y < 30 ? ColorBgra.FromBgr(128, 128, 128) : ColorBgra.TransparentBlack);
+            foreach (string para in new[] { "ParaLight=false", "ParaLight=true" })
+            {
+                Surface dst = TestHost.Run("Object Bevel", src, new System.Drawing.Rectangle(15, 15, 20, 20), ColorBgra.Black, ColorBgra.White, para);
+                Assert.Equal(ColorBgra.White, dst[25, 20]);
+                Assert.Equal(ColorBgra.Black, dst[25, 29]);
+            }
+        }
+
+        [Fact]
+        public void AOnePixelThinLineUnderTheLightIsNotBlack()
+        {
+            Surface dst = TestHost.Run("Object Bevel", TestHost.Image(30, 30, (x, y) => x >= 5 && x < 25 && y == 15 ? ColorBgra.FromBgr(128, 128, 128) : ColorBgra.TransparentBlack),
+                null, ColorBgra.Black, ColorBgra.White);
+            Assert.Equal(ColorBgra.White, dst[15, 15]);
+        }
+
+        [Fact]
         public void BevelColoursOnlyKeepTheBevelAsAlpha()
         {
             Surface dst = Run(255, "BevColsOnly=true");
