@@ -11,22 +11,25 @@ namespace ControlExtensions
         : GroupBox
     {
         private readonly CheckBox _checkBox;
+        private bool _activatable;
         
         public bool Activatable
         {
             get
             {
-                return _checkBox.Visible;
+                return _activatable;
             }
             
             set
             {
-                if (value != _checkBox.Visible)
+                if (value != _activatable)
                 {
+                    string caption = Text;
+                    _activatable = value;
                     _checkBox.Visible = value;
                     // Reassigning Text sends the caption through the setter for the new
                     // Activatable state.
-                    Text = Text;
+                    Text = caption;
                 }
             }
         }
@@ -95,6 +98,7 @@ namespace ControlExtensions
             // The checkbox sits on the top edge, 10 scaled pixels in, at its preferred size.
             _checkBox.Location = new Point(ClientRectangle.X + Ui.ScaleWidth(10), ClientRectangle.Y);
             _checkBox.Size = _checkBox.GetPreferredSize(new Size(0, 0));
+            base.OnLayout(levent);
         }
         
         public ControlGroupBox()
