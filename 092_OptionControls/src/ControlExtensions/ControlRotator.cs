@@ -296,8 +296,8 @@ namespace ControlExtensions
             int y;
             if (ShowAngleZeroOnTop)
             {
-                x = -(mouseClientPos.X - oi.center.X);
-                y = -(mouseClientPos.Y - oi.center.Y);
+                x = -(mouseClientPos.Y - oi.center.Y);
+                y = -(mouseClientPos.X - oi.center.X);
             }
             else
             {
@@ -370,9 +370,10 @@ namespace ControlExtensions
             ObjectInfo oi = new ObjectInfo(ClientRectangle, ShowSemiRotator);
             Point pt = new Point(mouseLocation.X - oi.center.X, mouseLocation.Y - oi.center.Y);
             bool onRadius = Math.Sqrt(pt.X*pt.X + pt.Y*pt.Y) <= oi.radius;
-            // In semi mode, points below the center do not count as part of the dial.
+            // In semi mode, points outside the drawn half (below the center with zero on top,
+            // left of it otherwise) do not count as part of the dial.
             if (ShowSemiRotator)
-                onRadius &= !(mouseLocation.Y > oi.center.Y);
+                onRadius &= ShowAngleZeroOnTop ? !(mouseLocation.Y > oi.center.Y) : !(mouseLocation.X < oi.center.X);
 
             if (onRadius != _onRadius) {
                 _onRadius = onRadius;
