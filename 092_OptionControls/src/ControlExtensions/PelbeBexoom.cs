@@ -16,6 +16,7 @@ namespace ControlExtensions
 			{
 				if (_position == value) return;
 				_position = value;
+				this.value = value;
 				Invalidate();
 				OnPositionChanged();
 				Update();
@@ -168,6 +169,7 @@ namespace ControlExtensions
 				value = new PointF(v.X, v.Y);
 			}
 
+			Position = value;
 			Invalidate();
 		}
 
@@ -211,9 +213,8 @@ namespace ControlExtensions
 
 		protected override void OnMouseDoubleClick(MouseEventArgs e)
 		{
-			// Double-click restores the default but raises no PositionChanged, because value is
-			// separate from Position.
-			value = _defaultValue;
+			// Double-click restores the default position.
+			Position = _defaultValue;
 			Invalidate();
 			base.OnMouseDoubleClick(e);
 		}
