@@ -138,6 +138,7 @@ namespace OptionBased.Dialogs
         }
 
         protected override void OnLoad(EventArgs e) {
+            base.OnLoad(e);
 
             _optionsPanel.AllowLayout = true;
 
