@@ -77,6 +77,7 @@ namespace OptionBased.Dialogs
 
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             if (this.Owner != null)
             {
                 this.CenterToParent();
