@@ -22,7 +22,9 @@ namespace OptionControls {
         protected override void OnEnter(EventArgs e) {
             // Restores the index saved on leave; before the first leave this is 0, which selects
             // the first item.
-            this.SelectedIndex = _lastSelectedIndex;
+            if(_lastSelectedIndex < this.Items.Count) {
+                this.SelectedIndex = _lastSelectedIndex;
+            }
             base.OnEnter(e);
         }
 
