@@ -99,6 +99,7 @@ namespace OptionControls
         private void SetupComboBox()
         {
             _comboBox.Items.Clear();
+            _selectAnyIndex = _selectPrimaryIndex = _selectSecondaryIndex = int.MinValue;
             if ((_colorSelectSet & OptionControls.ColorSelect.Any) != 0) {
                 _comboBox.Items.Add(Ui.MapKeyToText("ColorWheel.Select.Any"));
                 _selectAnyIndex = _comboBox.Items.Count - 1;
@@ -817,6 +818,8 @@ namespace OptionControls
             this.Value = values.TryGetValue(this.Id + ".Color", out value) ? Color.FromArgb((int)value) : this._defaultValue;
             this.ColorSelect = values.TryGetValue(this.Id + ".ColorSelect", out value)
                                           ? (ColorSelect)(ColorSelect)value : OptionControls.ColorSelect.Any;
+            if (this.ColorSelect == OptionControls.ColorSelect.Any)
+                this.Value = values.TryGetValue(this.Id + ".Color", out value) ? Color.FromArgb((int)value) : this._defaultValue;
         }
 
         public static Color GetOptionValue(Enum optId, OptionDictionary values)
