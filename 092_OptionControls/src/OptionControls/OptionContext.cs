@@ -32,11 +32,11 @@ namespace OptionControls
             string assemblyLocation = assembly.Location;
             string dlcLocation;
             // With no DLC name, the file sits beside the assembly, so "Foo.dll" reads "Foo.dlc".
-            // With a DLC name set, the file name comes from Id and sits in the assembly's folder.
+            // With a DLC name set, the file name comes from DlcName and sits in the assembly's folder.
             if (string.IsNullOrEmpty(DlcName)) {
                 dlcLocation = System.IO.Path.ChangeExtension(assemblyLocation, ".dlc");
             } else {
-                dlcLocation = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(assemblyLocation), Id + ".dlc");
+                dlcLocation = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(assemblyLocation), DlcName + ".dlc");
             }
             return Ui.ReadDictionary(language, assemblyLocation, dlcLocation);
         }
