@@ -152,6 +152,8 @@ namespace OptionControls
         }
 
         private double _gadgetScale = 1;
+        private int _gadgetBaseSize;
+        private int _gadgetAppliedSize;
         public double GadgetScale 
         { 
             get
@@ -259,10 +261,13 @@ namespace OptionControls
             Rectangle labelRect;
             left = LayoutLabel(top, out labelRect);
 
-            // With the property-based look the gadget keeps its current square side; otherwise the
+            // With the property-based look the gadget keeps its own unscaled square side; otherwise the
             // side comes from the base gadget size.
+            int currentSize = Math.Min(_zoomControl.Width, _zoomControl.Height);
+            if (currentSize != _gadgetAppliedSize)
+                _gadgetBaseSize = currentSize;
             int gSize = Ui.propertyBasedLook 
-                    ? Math.Min(_zoomControl.Width, _zoomControl.Height) 
+                    ? _gadgetBaseSize 
                     : Math.Min(Ui.baseGadgetWidth, Ui.baseGadgetHeight);
 
             gSize = (int)(gSize * _gadgetScale);
@@ -282,6 +287,7 @@ namespace OptionControls
 
             Size sz = _zoomControl.OptimizeSize(new Size(gSize, gSize));
             _zoomControl.Bounds = new Rectangle(left, top, sz.Width, sz.Height);
+            _gadgetAppliedSize = Math.Min(_zoomControl.Width, _zoomControl.Height);
 
             left = _zoomControl.Right + Ui.hMargin;
 
