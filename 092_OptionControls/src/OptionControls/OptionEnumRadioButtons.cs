@@ -145,6 +145,7 @@ namespace OptionControls
         public OptionEnumRadioButtons(Enum optId, OptionContext optContext, TEnum defaultValue) : base(optId, optContext)
         {
             _defaultValue = defaultValue;
+            _value = defaultValue;
             // Layout stays suspended until every child is added; the explicit PerformLayout below
             // then lays them out once.
             SuspendLayout();
