@@ -142,11 +142,14 @@ namespace OptionControls
 
         /// <summary>
         /// Rebuilds the selector from the allowed set, in the fixed order Any, Primary, Secondary.
-        /// An index field is written only when its entry exists, and the others keep their previous
-        /// value.
+        /// An index field for an entry that does not exist is set to a value no selection can have.
         /// </summary>
         private void SetupComboBox()
         {
+            _selectAnyIndex = int.MinValue;
+            _selectPrimaryIndex = int.MinValue;
+            _selectSecondaryIndex = int.MinValue;
+
             _comboBox.Items.Clear();
 
             if ((_colorSelectSet & OptionControls.ColorSelect.Any) != 0)
@@ -196,8 +199,8 @@ namespace OptionControls
 
         public OptionControls.ColorSelect ColorSelect
         {
-            // Any is tested first. An index field for an option that is not in the set keeps a
-            // stale value, which may equal the Any index.
+            // Any is tested first. An index field for an option that is not in the set never
+            // matches a selection.
             get
             {
                 if (_comboBox.SelectedIndex == _selectAnyIndex)
@@ -1095,6 +1098,11 @@ namespace OptionControls
             else
             {
                 this.ColorSelect = OptionControls.ColorSelect.Any;
+            }
+
+            if (this.ColorSelect == OptionControls.ColorSelect.Any)
+            {
+                this.Value = values.TryGetValue(Id + ".Color", out tempObj) ? Color.FromArgb((int)tempObj) : Color.FromArgb(_defaultValue);
             }
         }
 
