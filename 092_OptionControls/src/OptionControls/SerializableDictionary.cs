@@ -75,8 +75,10 @@ namespace OptionControls
                 reader.ReadStartElement("Value");
                 TValue value;
                 // XmlSerializer for object writes its root as "anyType", so this name tells the
-                // plain branch of WriteXml from the runtime-type branch.
-                if (reader.Name == "anyType")
+                // plain branch of WriteXml from the runtime-type branch. For other value types the
+                // serializer itself recognises the element it writes.
+                if (reader.Name == "anyType" ||
+                    (!typeof(IXmlSerializable).IsAssignableFrom(typeof(TValue)) && valueSerializer.CanDeserialize(reader)))
                 {
                     value = (TValue)valueSerializer.Deserialize(reader);
                 }
