@@ -258,13 +258,18 @@ namespace PatronLivre
                                 }
                             }
                         }
+                        if (Hscale != 0)
+                        {
+                            Array.Resize(ref mysfolds, mysfolds.Length + 1);
+                            mysfolds[mysfolds.Length - 1] = new Folds(Xe, (Hscale - 1) / 10, (Hnum + Hscale) / 10, 0);
+                        }
                     }
 
                     //********** Second run to calculate the Folds(incr b)
                     int ab = 0;
                     // For each column, the first entry's d is set to the number of runs in that
-                    // column; the other entries keep d = 0. Entry 0 is never counted, so a first
-                    // column with k runs gets k − 1.
+                    // column; the other entries keep d = 0. Entry 0 is counted before the loop.
+                    if (mysfolds.Length > 0) mysfolds[0].d = 1;
                     for (int i = 1; i <= mysfolds.Length - 1; i++)
                     {
                         if (mysfolds[i].a == mysfolds[i - 1].a)
@@ -281,7 +286,7 @@ namespace PatronLivre
                     int a = (Amount1 - (mysfolds.Length * 2)) / 2;
                     // Data starts on row 3, because e is incremented before each write.
                     int e = 2;
-                    for (int i = 1; i <= mysfolds.Length - 1; i++)
+                    for (int i = 0; i <= mysfolds.Length - 1; i++)
                     {
 
                         if (mysfolds[i].d == 0)
