@@ -93,7 +93,7 @@ namespace PDNPalette
             ColorPalette palx = bx.Palette;
 
             // Regular expression used to validate hex numbers
-            Regex validate = new Regex(@"[0-9,a-f,A-F]+");
+            Regex validate = new Regex(@"[0-9a-fA-F]+");
 
 
             // Create the entries of the new palette for our palette.
@@ -128,7 +128,7 @@ namespace PDNPalette
 
 
                     // ignore comment lines and process valid colours
-                    if ( !currentLine.StartsWith(";")
+                    if ( !currentLine.StartsWith(";") && (currentLine.Length > 0)
                         && (currentLine.Length <= 8) && (validate.Match(currentLine).Value == currentLine) )
                     {
                         // AllowHexSpecifier lets "FFxxxxxx" parse as a negative int, which
@@ -333,9 +333,20 @@ namespace PDNPalette
 
 
                 // check for presence of old settings file
-                if ( File.Exists(Path.Combine(folder, OLD_SETTINGS_FILE)) )
+                if ( File.Exists(Path.Combine(folder, OLD_SETTINGS_FILE)) && !File.Exists(settingFile) )
                 {
-                    File.Move(Path.Combine(folder, OLD_SETTINGS_FILE), Path.Combine(folder, SETTINGS_FILE));
+                    try
+                    {
+                        File.Move(Path.Combine(folder, OLD_SETTINGS_FILE), Path.Combine(folder, SETTINGS_FILE));
+                    }
+                    catch (IOException)
+                    {
+                        settingFile = Path.Combine(folder, OLD_SETTINGS_FILE);
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        settingFile = Path.Combine(folder, OLD_SETTINGS_FILE);
+                    }
                 }
 
                 // check for a global settings file

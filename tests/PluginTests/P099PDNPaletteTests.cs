@@ -106,6 +106,16 @@ namespace PluginTests
         }
 
         [Fact]
+        public void LoadSkipsEmptyLines()
+        {
+            WithHandler((h, folder) =>
+            {
+                File.WriteAllLines(Path.Combine(folder, "Blank.txt"), new[] { "FF102030", "", "FF0000FF" });
+                Assert.Equal(new[] { unchecked((int)0xFF102030), unchecked((int)0xFF0000FF) }, h.Load("Blank").Take(2).ToArray());
+            });
+        }
+
+        [Fact]
         public void CurrentImagePaletteIsOverwrittenWithoutAsking()
         {
             WithHandler((h, folder) =>
