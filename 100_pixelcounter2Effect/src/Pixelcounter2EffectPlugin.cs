@@ -305,10 +305,11 @@ namespace pixelcounter2Effect
 
 
                         int i;
-                        for (i = selection.Top; i < selection.Bottom; i++)
+                        for (i = selection.Top; i <= selection.Bottom; i++)
                         {
-                            // Sampling at integer coordinates reads each pixel at x, i.
-                            ColorBgra Sampcol = (ColorBgra)src.GetBilinearSample((float)x, (float)i);
+                            // Sampling at integer coordinates reads each pixel at x, i; the one row
+                            // past the bottom reads as white so a run still open there is closed.
+                            ColorBgra Sampcol = (i < selection.Bottom) ? (ColorBgra)src.GetBilinearSample((float)x, (float)i) : ColorBgra.White;
                             int totalcolor = Sampcol.R + Sampcol.G + Sampcol.B; 
 
                             // A run starts only when no run is open; startp is 0 while none is

@@ -36,6 +36,14 @@ namespace PluginTests
         }
 
         [Fact]
+        public void ARunReachingTheBottomRowIsListed()
+        {
+            string[] lines = SaveThrough(() => TestHost.Run("PixelCounter 2",
+                TestHost.Image(2, 20, (x, y) => x == 1 && y >= 12 ? ColorBgra.Black : ColorBgra.White), "Amount3=1", "Amount2=2"));
+            Assert.Equal("1 , 3 , 12px , 19px", lines[1]);
+        }
+
+        [Fact]
         public void SaveFileInTheDialogSavesTheCsvAndOkAsksNoMore()
         {
             // The host's preview renders when the dialog opens and again on the click; the save dialog is answered once.
