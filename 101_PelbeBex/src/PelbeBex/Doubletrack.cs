@@ -109,7 +109,8 @@ namespace PelbeBex
 				topMin = topMin > topMax ? 0 : topMin;
 
 				defaultTop = defaultTop > topMax ? topMax : defaultTop < topMin ? topMin : defaultTop;
-				topValue = topValue > topMax ? topMax : topValue < topMin ? topMin : topValue;
+				TopValue = topValue;
+				Refresh();
 			}
 		}
 		public int BottomMin
@@ -120,8 +121,9 @@ namespace PelbeBex
 				bottomMin = value;
 				bottomMin = bottomMin > bottomMax ? 0 : bottomMin;
 
-				bottomValue = bottomValue > bottomMax ? bottomMax : bottomValue < bottomMin ? bottomMin : bottomValue;
 				defaultBot = defaultBot > bottomMax ? bottomMax : defaultBot < bottomMin ? bottomMin : defaultBot;
+				BottomValue = bottomValue;
+				Refresh();
 			}
 		}
 
@@ -135,7 +137,8 @@ namespace PelbeBex
 				topMax = topMax < topMin ? 10000 : topMax;
 
 				defaultTop = defaultTop > topMax ? topMax : defaultTop < topMin ? topMin : defaultTop;
-				topValue = topValue > topMax ? topMax : topValue < topMin ? topMin : topValue;
+				TopValue = topValue;
+				Refresh();
 			}
 		}
 		public int BottomMax
@@ -146,8 +149,9 @@ namespace PelbeBex
 				bottomMax = value;
 				bottomMax = bottomMax < bottomMin ? 10000 : bottomMax;
 
-				bottomValue = bottomValue > bottomMax ? bottomMax : bottomValue < bottomMin ? bottomMin : bottomValue;
 				defaultBot = defaultBot > bottomMax ? bottomMax : defaultBot < bottomMin ? bottomMin : defaultBot;
+				BottomValue = bottomValue;
+				Refresh();
 			}
 		}
 
