@@ -41,6 +41,15 @@ namespace PluginTests
         }
 
         [Fact]
+        public void ASelectionAwayFromTheOriginGetsTheSameSphere()
+        {
+            Surface at = Run(new Surface(41, 41));
+            Surface away = TestHost.Run("Planetoid", new Surface(81, 81), new Rectangle(20, 30, 41, 41), ColorBgra.Black, ColorBgra.White, OceanOnly);
+            for (int y = 0; y < 41; y++)
+                for (int x = 0; x < 41; x++) Assert.Equal(at[x, y], away[x + 20, y + 30]);
+        }
+
+        [Fact]
         public void DialogGivesTokenBack()
         {
             using (EffectConfigDialog dialog = TestHost.Loader.CreateEffect("Planetoid").CreateConfigDialog())

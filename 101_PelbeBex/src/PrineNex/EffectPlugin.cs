@@ -259,8 +259,8 @@ namespace PrineNex
                             newY = (currentY * lensDist / dist_2) + xCenter;
 
                             // Lighting Effect
-                            LightSphereX = ls_Light_xD - (newX - yCenter) / yCenter * ls_FocusDelta;
-                            LightSphereY = ls_Light_yD - (newY - xCenter) / xCenter * ls_FocusDelta;
+                            LightSphereX = ls_Light_xD - (newX - yCenter) / xDEF * ls_FocusDelta;
+                            LightSphereY = ls_Light_yD - (newY - xCenter) / yDEF * ls_FocusDelta;
                             LightSphereZ = 1 + ls_Intensity - Math.Sqrt(LightSphereX * LightSphereX + LightSphereY * LightSphereY);
                             LightSphereZ = LightSphereZ > 1 ? 1 : LightSphereZ < 0 ? 0 : LightSphereZ;
                             LightSphereZ *= ls_Intensity;
@@ -281,7 +281,7 @@ namespace PrineNex
                             pxOutput = ColorBgra.FromColor(hsv.ToColor());
 
                             // 3D Edge Fade
-                            double AA = Math.Sqrt((xPos - yCenter) * (xPos - yCenter) + (yPos - xCenter) * (yPos - xCenter)) - xCenter;
+                            double AA = Math.Sqrt((xPos - yCenter) * (xPos - yCenter) + (yPos - xCenter) * (yPos - xCenter)) - yDEF;
                             AA = AA > 0 ? 0 : AA < AALevel ? 1 : AA / AALevel;
                             pxOutput.A = (byte)(pxInput.A * AA);
                         
