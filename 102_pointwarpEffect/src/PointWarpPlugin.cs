@@ -182,8 +182,8 @@ namespace pointwarpEffect
         {
             // Radial Influence is scaled and turned into a base-2 log, so the setting changes the
             // falloff slowly. For 10 this gives log2(10000), about 13.29, and for 200 about 17.61.
-            // A setting of 0 gives log2(0), which is negative infinity.
-            double localAmount5 = Amount5 * 1000;
+            // A setting of 0 is treated as 1, since log2(0) would be negative infinity.
+            double localAmount5 = Math.Max(Amount5, 1) * 1000;
             localAmount5 = Math.Log(localAmount5, 2.0);
             double a = localAmount5;
 
@@ -253,8 +253,8 @@ namespace pointwarpEffect
                         // This is a Gaussian-style weight of (a*e)^-(r²/c²), measured from the
                         // shifted centre. It is 1 at the centre. At r = constant it is 1/(a*e),
                         // about 0.028 with the defaults, so the push fades almost entirely within
-                        // one radius.
-                        influence = Math.Pow(a * Math.E, -1 * (Math.Pow((dw - CenterX) / constant, 2) + Math.Pow((w - CenterY) / constant, 2)));
+                        // one radius. A width of 0 gives no push.
+                        influence = constant == 0 ? 0 : Math.Pow(a * Math.E, -1 * (Math.Pow((dw - CenterX) / constant, 2) + Math.Pow((w - CenterY) / constant, 2)));
 
                         sourcex = pointx * influence;
                         sourcey = pointy * influence;

@@ -25,6 +25,15 @@ namespace PluginTests
         }
 
         [Fact]
+        public void RadialInfluenceZeroFallsOffAsOneAndPointWidthZeroMovesNothing()
+        {
+            Surface dst = TestHost.Run("Point Warp", Source, "Amount1=2", "Amount2=4", "Amount4=0", "Amount5=0");
+            Assert.Equal(Source[12, 4], dst[16, 4]);
+            Assert.Equal(Source[0, 4], dst[0, 4]);
+            Assert.Equal(Source[16, 4], TestHost.Run("Point Warp", Source, "Amount1=0", "Amount2=4")[16, 4]);
+        }
+
+        [Fact]
         public void CenterMovesThePointByHalfTheSelectionPerUnitRightAndDown()
         {
             Surface dst = TestHost.Run("Point Warp", Source, "Amount1=2", "Amount2=4", "Amount4=0", "Amount3=0.5,0.5");
