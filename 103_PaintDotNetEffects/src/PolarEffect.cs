@@ -323,6 +323,10 @@ namespace PaintDotNet.Effects
                           {
                             colors[aaIndex] = src.GetBilinearSample((float)sampleLocation_xs, (float)(dst.Bounds.Bottom - 1));
                           }
+                          else
+                          {
+                            colors[aaIndex] = src[x, y];
+                          }
                         }
                     }
                     dst[x, y] = ColorBgra.Blend(colors, this.aaSampleCount);
