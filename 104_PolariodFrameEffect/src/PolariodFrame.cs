@@ -228,10 +228,10 @@ namespace PolariodFrameEffect // Plugin namespace
             // and -1.0 puts its centre on the selection's first edge.
             double XNormal = (Amount2.First + 1.0) / 2.0;
             double YNormal = (Amount2.Second + 1.0) / 2.0;
-            // The offset is the selection width times the normalised value, measured from zero
-            // rather than from selection.Left; e.g. width 800 and 0.0 give XOffset 400.
-            int XOffset = (int)Math.Round((XNormal * (selection.Right - selection.Left)));
-            int YOffset = (int)Math.Round((YNormal * (selection.Bottom - selection.Top)));
+            // The offset is the selection width times the normalised value, measured from
+            // selection.Left; e.g. left 0, width 800 and 0.0 give XOffset 400.
+            int XOffset = selection.Left + (int)Math.Round((XNormal * (selection.Right - selection.Left)));
+            int YOffset = selection.Top + (int)Math.Round((YNormal * (selection.Bottom - selection.Top)));
 
             ColorBgra primaryColor = this.EnvironmentParameters.PrimaryColor;
             ColorBgra secondaryColor = this.EnvironmentParameters.SecondaryColor;
@@ -307,21 +307,27 @@ namespace PolariodFrameEffect // Plugin namespace
             // again for each one.
             try
             {
-                Graphics g = new RenderArgs(dst).Graphics;
+                RenderArgs ra = new RenderArgs(dst);
+                Graphics g = ra.Graphics;
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 // The clip starts just below the photo area, with a gap of 4% of Amount1 (15
                 // pixels for 380), and is as wide as the photo area, so longer captions are cut at
                 // its edges.
-                Rectangle rectB = new Rectangle(textLeft, textBottom + Amount1 * 40 / 1000, Amount1 * 975 / 1000, borderBot);
+                Rectangle rectB = new Rectangle(textLeft, textBottom + Amount1 * 40 / 1000, Amount1 * 975 / 1000, borderBot - (textBottom + Amount1 * 40 / 1000));
                 Region newtextclip = new Region(rectB);
                 
                 g.Clip = newtextclip;
+                g.IntersectClip(rect);
                 SolidBrush drawBrush = new SolidBrush(System.Drawing.Color.FromArgb(secondaryColor.A, secondaryColor.R, secondaryColor.G, secondaryColor.B));
                 System.Drawing.Font fonttodraw = new System.Drawing.Font(Amount5.Name, Amount6);
                 g.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
                 // The text origin matches the clip's top-left corner, so the first line starts
                 // right at the clip edge.
                 g.DrawString(Amount7, fonttodraw, drawBrush, textLeft, (textBottom + Amount1*40/1000));
+                fonttodraw.Dispose();
+                drawBrush.Dispose();
+                newtextclip.Dispose();
+                ra.Dispose();
             }
             catch
                 {

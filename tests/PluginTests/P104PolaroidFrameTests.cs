@@ -37,5 +37,18 @@ namespace PluginTests
             Assert.Equal(ColorBgra.FromBgr(59, 81, 132), dst[50, 50]);
             Assert.Equal(ColorBgra.Black, dst[21, 50]);
         }
+
+        [Fact]
+        public void FrameCentresOnASelectionAwayFromTheOriginAndTheCaptionStaysInside()
+        {
+            // Selection 80,30 100x120: centre (130, 90), so the frame spans x 97..163, y 50..130.
+            Surface dst = TestHost.Run("Polaroid Frame", TestHost.Image(200, 160, (x, y) => Green), new System.Drawing.Rectangle(80, 30, 100, 120),
+                ColorBgra.Black, ColorBgra.White, "Amount1=60", "Amount6=30", "Amount7=IIII");
+            Assert.Equal(ColorBgra.White, dst[97, 50]);
+            Assert.Equal(ColorBgra.White, dst[163, 130]);
+            Assert.Equal(Green, dst[96, 50]);
+            for (int y = 131; y < 150; y++)
+                for (int x = 80; x < 180; x++) Assert.Equal(Green, dst[x, y]);
+        }
     }
 }
