@@ -226,6 +226,14 @@ namespace PluginTests
         }
 
         [Fact]
+        public void ThreeDisplaceReadsAcrossTheHostsBands()
+        {
+            // Red comes from 10 x intensity rows up, also where that row lies in the band above.
+            Surface s = TestHost.Image(4, 64, (x, y) => ColorBgra.FromBgr(255, 255, (byte)(4 * y))), d = TestHost.Run("3Displace", s, "OffsetRed=0,10");
+            for (int y = 0; y < 64; y++) Assert.Equal(s[0, Math.Max(0, y - (int)(10 * s[0, y].GetIntensity()))].R, d[0, y].R);
+        }
+
+        [Fact]
         public void YuvConversionsMapWhiteAndBlackAndBack()
         {
             Surface s = TestHost.Image(2, 1, (x, y) => x == 0 ? ColorBgra.White : ColorBgra.Black);

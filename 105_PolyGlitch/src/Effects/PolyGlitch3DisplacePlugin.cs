@@ -126,13 +126,13 @@ namespace PolyGlitch.Effects
                     // The cast truncates toward zero, so 1.7 becomes 1 and -1.7 becomes -1.
                     var pixel = src[x, y];
 
-                    // Source coordinates are clamped to the current rectangle, so a displaced read
-                    // never leaves it. Order matters: green and blue use the intensity of a pixel
+                    // Source coordinates are clamped to the selection bounds, so a displaced read
+                    // never leaves them. Order matters: green and blue use the intensity of a pixel
                     // whose earlier channels were already replaced, so reordering these lines
                     // changes the output.
-                    pixel.R = src[Clamp(x - (int)(OffsetRed.First * pixel.GetIntensity()), rect.Left, rect.Right - 1), Clamp(y - (int)(OffsetRed.Second * pixel.GetIntensity()),  rect.Top, rect.Bottom - 1)].R;
-                    pixel.G = src[Clamp(x - (int)(OffsetGreen.First * pixel.GetIntensity()), rect.Left, rect.Right - 1), Clamp(y - (int)(OffsetGreen.Second * pixel.GetIntensity()), rect.Top, rect.Bottom - 1)].G;
-                    pixel.B = src[Clamp(x - (int)(OffsetBlue.First * pixel.GetIntensity()), rect.Left, rect.Right - 1), Clamp(y - (int)(OffsetBlue.Second * pixel.GetIntensity()), rect.Top, rect.Bottom - 1)].B;
+                    pixel.R = src[Clamp(x - (int)(OffsetRed.First * pixel.GetIntensity()), selection.Left, selection.Right - 1), Clamp(y - (int)(OffsetRed.Second * pixel.GetIntensity()),  selection.Top, selection.Bottom - 1)].R;
+                    pixel.G = src[Clamp(x - (int)(OffsetGreen.First * pixel.GetIntensity()), selection.Left, selection.Right - 1), Clamp(y - (int)(OffsetGreen.Second * pixel.GetIntensity()), selection.Top, selection.Bottom - 1)].G;
+                    pixel.B = src[Clamp(x - (int)(OffsetBlue.First * pixel.GetIntensity()), selection.Left, selection.Right - 1), Clamp(y - (int)(OffsetBlue.Second * pixel.GetIntensity()), selection.Top, selection.Bottom - 1)].B;
 
                     dst[x, y] = pixel;
                 }
