@@ -402,7 +402,7 @@ namespace PolyGlitch {
 							// Copies width*height*BytesPerPixel bytes from the file, one byte at a
 							// time, starting at Scan0.
 							for (var i = 0; i < width*height*PixelFormat.BytesPerPixel; i++) {
-								Marshal.WriteByte(bitmapData.Scan0, i, input.ReadByte());
+								Marshal.WriteByte(bitmapData.Scan0, i / (width*PixelFormat.BytesPerPixel) * bitmapData.Stride + i % (width*PixelFormat.BytesPerPixel), input.ReadByte());
 							}
 							_bmp.UnlockBits(bitmapData);
 						}

@@ -56,6 +56,18 @@ namespace PluginTests
         }
 
         [Fact]
+        public void RenderRawFilePutsEach24BitRowOfAnOddWidthOnItsOwnRow()
+        {
+            // 5 pixels of 3 bytes make 15-byte rows, which the bitmap pads to 16.
+            string file = Path.GetTempFileName();
+            File.WriteAllBytes(file, Enumerable.Range(0, 4 * 5).SelectMany(i => new byte[] { (byte)(10 * (i % 5)), (byte)(50 * (i / 5)), 200 }).ToArray());
+            Surface d = TestHost.Run("Render Raw File", Flat(5, 4), "FileName=" + file, "PixelFormat=2");
+            File.Delete(file);
+            for (int y = 0; y < 4; y++)
+                for (int x = 0; x < 5; x++) Assert.Equal(Bgr(10 * x, 50 * y, 200), d[x, y]);
+        }
+
+        [Fact]
         public void CodebookEncryptsIdenticalBlocksAlikeAndKeepsAlpha()
         {
             Surface d = TestHost.Run("Codebook", Flat(16, 2, 90));
