@@ -59,7 +59,7 @@ namespace PolyGlitch
         }
 
         /// <summary>
-        /// Encrypts the whole source surface on every call, but restores alpha only inside rect.
+        /// Encrypts the whole source surface on every call, but writes it and restores alpha only inside rect.
         /// </summary>
         private void Render(Surface dst, Surface src, Rectangle rect)
         {
@@ -93,9 +93,13 @@ namespace PolyGlitch
                 }
 
 
-                // The length is capped at the destination buffer size so the padding block is not
-                // written past it.
-                Marshal.Copy(encrypted, 0, dst.Scan0.Pointer, Math.Min(encrypted.Length,dst.Size.Height * dst.Stride));
+                // Only the bytes inside rect are written, so other tiles of the destination are left alone.
+                for (int y = rect.Top; y < rect.Bottom; ++y)
+                {
+                    int srcOffset = y * src.Stride + rect.Left * ColorBgra.SizeOf;
+                    int dstOffset = y * dst.Stride + rect.Left * ColorBgra.SizeOf;
+                    Marshal.Copy(encrypted, srcOffset, IntPtr.Add(dst.Scan0.Pointer, dstOffset), rect.Width * ColorBgra.SizeOf);
+                }
 
 
             }

@@ -16,6 +16,7 @@ namespace PaintDotNet
         [NonSerialized] [FieldOffset(0)] public uint Bgra;
 
         public const int BlueChannel = 0, GreenChannel = 1, RedChannel = 2, AlphaChannel = 3;
+        public const int SizeOf = 4;
 
         public byte this[int channel]
         {

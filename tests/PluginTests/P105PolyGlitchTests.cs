@@ -80,7 +80,7 @@ namespace PluginTests
         [Fact]
         public void CodebookKeepsEachBandsOwnEncryptionAndAlpha()
         {
-            // Each call encrypts the whole surface with a fresh key; the host keeps of each the 16-row band it rendered.
+            // Each call encrypts the whole surface with a fresh key and writes only the 16-row band it renders.
             Surface d = TestHost.Run("Codebook", Flat(64, 48, 255));
             for (int y = 0; y < 48; y++)
                 for (int x = 0; x < 64; x++) Assert.Equal(255, d[x, y].A);
@@ -281,7 +281,7 @@ namespace PluginTests
         [Fact]
         public void CodebookKeepsToTheSelection()
         {
-            // Codebook writes the whole destination; the host keeps only the selection of it.
+            // Codebook writes only the selection of the destination.
             Surface src = TestHost.Gradient(12, 12);
             Surface d = TestHost.Run("Codebook", src, new System.Drawing.Rectangle(4, 4, 4, 4), ColorBgra.Black, ColorBgra.White);
             for (int y = 0; y < 12; y++)
