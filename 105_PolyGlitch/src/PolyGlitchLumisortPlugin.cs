@@ -89,7 +89,7 @@ namespace PolyGlitch
             for (int y = rect.Top; y < rect.Bottom; ++y)
             {
                 if (IsCancelRequested) return;
-                for (int x = rect.Right - 1; x > rect.Left; --x)
+                for (int x = rect.Right - 1; x >= rect.Left; --x)
                 {
                     double intensity = src[x, y].GetIntensity();
                     // Intensity lies in 0..1, so the run length is 0..Amount, truncated. For
