@@ -192,12 +192,12 @@ namespace Taltario {
 
                 Rectangle r = this.ClientRectangle;
 
-                // The stride is rounded to whole pixels, for example 200 / 10 = 20.
-                int strideW = (int)Math.Round(r.Width / (double)w);
+                // The stride matches the one used for painting, for example 200 / 10 = 20.
+                double strideW = r.Width / (double)w;
 
-                // With a 20 px stride, a click at x 40 gives (40 - 15) / 20 = 1.25, which rounds
-                // to swatch 1. A click at x 10 gives -0.25, which rounds to swatch 0.
-                cx = (int)Math.Round((e.X - 15) / (double)strideW);
+                // With a 20 px stride, a click at x 40 gives 40 / 20 = 2, which is swatch 2.
+                // A click at x 10 gives 0.5, which falls in swatch 0.
+                cx = (int)Math.Floor((e.X - r.X) / strideW);
 
 
 
