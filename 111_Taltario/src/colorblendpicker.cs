@@ -18,7 +18,7 @@ namespace Taltario
 
         public event EventHandler PositionChanged;
 
-        [DefaultValue(2)]
+        [DefaultValue(10)]
         public int W
         {
             get
@@ -53,7 +53,7 @@ namespace Taltario
 
         public ColorBlendPicker()
         {
-            // Starts with 10 stops, even though the DefaultValue attribute says 2.
+            // Starts with 10 stops, matching the DefaultValue attribute.
             this.count = 10;
             this.p2 = -1;
             this.colors = new Color[ColorBlendPicker.MAX_COUNT];
