@@ -311,9 +311,9 @@ namespace Taltario
                     }
                     break;
                 case eCollectionType.PrivateFonts:
-                    // With no path set, the private collection is left empty. The list is cleared,
-                    // the count event reports zero, and nothing is selected.
-                    if (_PrivatePath is object) {
+                    // With no path set, or no such folder, the private collection is left empty. The
+                    // list is cleared, the count event reports zero, and nothing is selected.
+                    if (_PrivatePath is object && Directory.Exists(_PrivatePath)) {
                         // A new collection is created on every refill. The family indexes used by
                         // GetFont therefore always refer to the most recent load.
                         PFC = new PrivateFontCollection();
