@@ -89,6 +89,7 @@ namespace Taltario
             _animateSpeed = 5;
             TbarWidth = -7;
             AnimateDirection = _animateSpeed;
+            ApplyDefaultLayout();
         }
 
         /// <summary>
@@ -121,6 +122,7 @@ namespace Taltario
             _animateSpeed = 5;
             TbarWidth = -7;
             AnimateDirection = _animateSpeed;
+            ApplyDefaultLayout();
         }
 
         /// <summary>
@@ -150,6 +152,7 @@ namespace Taltario
             _animateSpeed = 5;
             TbarWidth = -7;
             AnimateDirection = _animateSpeed;
+            ApplyDefaultLayout();
         }
 
         /// <summary>
@@ -184,6 +187,7 @@ namespace Taltario
             _animateSpeed = 5;
             TbarWidth = -7;
             AnimateDirection = _animateSpeed;
+            ApplyDefaultLayout();
         }
 
         /// <summary>
@@ -506,6 +510,20 @@ namespace Taltario
         private void gSizer_Resize(object sender, EventArgs e) { Resizeit(); }
 
         /// <summary>
+        /// Applies the styles, alignment and layout that the default constructor sets.
+        /// </summary>
+        private void ApplyDefaultLayout()
+        {
+            SetStyle(ControlStyles.AllPaintingInWmPaint, true);
+            SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
+            BackColor = SystemColors.Window;
+            sf.LineAlignment = StringAlignment.Center;
+            AutoSize = false;
+            ValueBoxWidth = _valueBoxWidth;
+            Timer1.Interval = 1;
+        }
+
+        /// <summary>
         /// To Resize the Control
         /// </summary>
         private void Resizeit()
@@ -674,6 +692,7 @@ namespace Taltario
             if ((e.Button == System.Windows.Forms.MouseButtons.Left) & IsOverSlider)
             {
                 // set the slider value based on x position
+                sngSliderPos = e.X;
                 SetSliderValue(new Point(e.X, e.Y));   
             }
             // The down button is tested only when the up-button state did not change on this move.
