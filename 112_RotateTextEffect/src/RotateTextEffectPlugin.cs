@@ -183,6 +183,15 @@ namespace RotateTextEffect
                 // use the list's own instance.
                 FontFamily ft = (FontFamily)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount9).Value;
                 this.Amount9 = new FontFamily(ft.Name);
+                string s1 = " You can not use Font-";
+                string s2 = " . " + "\n" + " It does not support FontStyle-Regular." + "\n" + " Changes Font-Arial";
+                // A family with no Regular style is replaced by Arial after a warning, because the
+                // plain Font constructor in Render needs the Regular style.
+                if (!this.Amount9.IsStyleAvailable(FontStyle.Regular))
+                {
+                    System.Windows.Forms.MessageBox.Show(s1 + Amount9.Name + s2, "Font Error");
+                    this.Amount9 = new FontFamily("Arial");
+                }
             }
             Amount10 =  newToken.GetProperty<Int32Property>(PropertyNames.Amount10).Value;
             Amount11 = newToken.GetProperty<Int32Property>(PropertyNames.Amount11).Value;
@@ -228,21 +237,16 @@ namespace RotateTextEffect
 
             // Each call clips drawing to its own rectangle, so text crossing several regions is
             // drawn in pieces that line up.
-            Graphics g = new RenderArgs(dst).Graphics;
+            RenderArgs ra = new RenderArgs(dst);
+            Graphics g = ra.Graphics;
             g.TextRenderingHint = TextRenderingHint.AntiAlias;
-            g.Clip = new Region(rect);
+            using (Region clip = new Region(rect))
+            {
+                g.Clip = clip;
+            }
             // Translate first, then rotate, so the rotation pivots on the chosen center; the text
             // origin is shifted by that same center as well.
-            g.TranslateTransform(offsetX, offsetY);
-            string s1 = " You can not use Font-";
-            string s2 = " . " + "\n" + " It does not support FontStyle-Regular." + "\n" + " Changes Font-Arial";
-            // A family with no Regular style is replaced by Arial after a warning, because the
-            // plain Font constructor below needs the Regular style.
-            if (!this.Amount9.IsStyleAvailable(FontStyle.Regular))
-            {
-                System.Windows.Forms.MessageBox.Show(s1 + Amount9.Name + s2, "Font Error");
-                this.Amount9 = new FontFamily("Arial");
-            }
+            g.TranslateTransform(selection.Left + offsetX, selection.Top + offsetY);
             // The source is copied into the region first so the text is drawn over the original
             // picture.
             for (int y = rect.Top; y < rect.Bottom; y++)
@@ -257,20 +261,24 @@ namespace RotateTextEffect
             // chooser's positive angle is taken as counter-clockwise.
             float halfturn = (float)-this.Amount15;
             g.RotateTransform(halfturn);
+            g.TranslateTransform(-selection.Left, -selection.Top);
 
             // Regular is the default style; the checks below replace it with Italic, Bold, or
             // both.
             Font FontType = new Font(this.Amount9, (float)Amount10);
-            if (!Amount12 && Amount13)
+            if (!Amount12 && Amount13 && this.Amount9.IsStyleAvailable(FontStyle.Italic))
             {
+                FontType.Dispose();
                 FontType = new Font(this.Amount9, (float)Amount10, FontStyle.Italic);
             }
-            if (Amount12 && !Amount13)
+            if (Amount12 && !Amount13 && this.Amount9.IsStyleAvailable(FontStyle.Bold))
             {
+                FontType.Dispose();
                 FontType = new Font(this.Amount9, (float)Amount10, FontStyle.Bold);
             }
-            if (Amount12 && Amount13)
+            if (Amount12 && Amount13 && this.Amount9.IsStyleAvailable(FontStyle.Bold | FontStyle.Italic))
             {
+                FontType.Dispose();
                 FontType = new Font(this.Amount9, (float)Amount10, FontStyle.Bold | FontStyle.Italic);
             }
             // Line pitch is font size plus extra spacing, both counted as pixels; with size 20 and
@@ -281,6 +289,9 @@ namespace RotateTextEffect
             g.DrawString(this.Amount3, FontType, text, (selection.Left + this.Amount4), selection.Top + Amount16);
             g.DrawString(this.Amount5, FontType, text, (selection.Left + this.Amount6), selection.Top + Amount16 * 2);
             g.DrawString(this.Amount7, FontType, text, (selection.Left + this.Amount8), selection.Top + Amount16 * 3);
+            FontType.Dispose();
+            text.Dispose();
+            ra.Dispose();
 
         }
     }

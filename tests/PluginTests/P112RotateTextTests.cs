@@ -47,6 +47,16 @@ namespace PluginTests
         }
 
         [Fact]
+        public void TheTextTurnsAboutTheCentreOfASelectionAwayFromTheOrigin()
+        {
+            // The selection's centre (70, 70) lies 20 px right of and below the image's: the turned text moves with it.
+            int[] whole = Ink(Run("Amount1=Hi", "Amount15=90"));
+            int[] ink = Ink(TestHost.Run(Name, TestHost.Image(100, 100, (x, y) => ColorBgra.White), new System.Drawing.Rectangle(40, 40, 60, 60), Red, ColorBgra.White, "Amount1=Hi", "Amount15=90"));
+            Assert.Equal(whole[0] + 20, ink[0]);
+            Assert.Equal(whole[3] + 20, ink[3]);
+        }
+
+        [Fact]
         public void LinesSitSizePlusSpacingApart()
         {
             int[] one = Ink(Run("Amount1=Hi", "Amount15=0", "Amount14=-1,-1", "Amount11=10"));
