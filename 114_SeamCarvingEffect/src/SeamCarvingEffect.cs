@@ -258,9 +258,13 @@ namespace SeamCarvingEffect
         ms.Position = 0;
         using (GZipStream zip = new GZipStream(ms, CompressionMode.Decompress))
         {
-          // A single Read is trusted to fill the buffer. Any shortfall leaves trailing zero bytes
-          // in the text.
-          zip.Read(buffer, 0, buffer.Length);
+          // Reads repeat until the buffer is full or the stream ends.
+          int offset = 0;
+          int read;
+          while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
+          {
+            offset += read;
+          }
         }
 
         return Encoding.UTF8.GetString(buffer, 0, buffer.Length);
@@ -359,9 +363,11 @@ namespace SeamCarvingEffect
       // per render rather than once per tile.
       if (rect.Contains(new Point(centerx, centery)) && (!Something2Do) && (Amount1 != 0))
       {
-        // MessageBox is shown on the UI thread through the active form, because Render runs off
-        // that thread. This needs an active form to exist.
-        Form.ActiveForm.Invoke((Action)(() =>
+        // MessageBox is shown on the UI thread through the active form, or any open form when none
+        // is active, because Render runs off that thread.
+        Form owner = Form.ActiveForm ?? (Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null);
+        if (owner != null)
+        owner.Invoke((Action)(() =>
         {
           if (SuccessfulCuts == 0)
             MessageBox.Show("There are no unprotected paths through your photograph.\nYou may need to trim excess transparent areas before trying again.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -580,7 +586,12 @@ namespace SeamCarvingEffect
         ms.Position = 0;
         using (GZipStream zip = new GZipStream(ms, CompressionMode.Decompress))
         {
-          zip.Read(buffer, 0, buffer.Length);
+          int offset = 0;
+          int read;
+          while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
+          {
+            offset += read;
+          }
         }
 
         return Encoding.UTF8.GetString(buffer, 0, buffer.Length);
@@ -668,7 +679,9 @@ namespace SeamCarvingEffect
       dst.CopySurface(wrk, rect.Location, rect);
       if (rect.Contains(new Point(centerx, centery)) && (!Something2Do) && (Amount1 != 0))
       {
-        Form.ActiveForm.Invoke((Action)(() =>
+        Form owner = Form.ActiveForm ?? (Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null);
+        if (owner != null)
+        owner.Invoke((Action)(() =>
         {
           if (SuccessfulCuts == 0)
             MessageBox.Show("There are no unprotected paths through your photograph.\nYou may need to trim excess transparent areas before trying again.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
