@@ -40,6 +40,7 @@ namespace Shape3D
         private bool y_repeat;
         private bool alpha_on;
         private float alpha_base;
+        private readonly object renderLock = new object();
 
         /// <summary>
         /// 材質
@@ -467,6 +468,7 @@ namespace Shape3D
             // Each call rebuilds the fields for the chosen shape from the token and the source
             // size before it renders its rectangles. An obj value other than 0, 1 or 2 writes
             // nothing.
+            lock (renderLock)
             if (token.obj == 0)
             {
                 // 球面
