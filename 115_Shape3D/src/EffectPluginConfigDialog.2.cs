@@ -745,7 +745,7 @@ namespace Shape3D
                 string re_lang_name;
 
                 // 指定された言語がJA以外は全部EN
-                if (locale.Equals("JA", StringComparison.OrdinalIgnoreCase))
+                if (locale.Equals("JA", StringComparison.OrdinalIgnoreCase) || locale.StartsWith("JA-", StringComparison.OrdinalIgnoreCase))
                 {
                     re_lang_name = "JA";
                 }
