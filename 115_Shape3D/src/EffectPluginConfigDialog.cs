@@ -545,10 +545,11 @@ namespace Shape3D
 		}
 		/// <summary>
 		/// Fits the dialog onto the screens. The size is shrunk to the smallest working area among
-		/// all screens, and the position is pulled back inside a box formed from the largest
-		/// working-area origin and that smallest size. Example: screens of 1920x1040 at (0,0) and
-		/// 1280x984 at (1920,0) give a limit of 1280x984 with origin (1920,0), so a 1400x1100
-		/// dialog at (100,50) becomes 1280x984 at (1920,0).
+		/// all screens, and the position is pulled back so its far edge stays within the largest
+		/// working-area origin plus that smallest size, and its corner no further out than the
+		/// smallest working-area origin. Example: screens of 1920x1040 at (0,0) and 1280x984 at
+		/// (1920,0) give a far limit from origin (1920,0) and a near limit of (0,0), so a
+		/// 1400x1100 dialog at (100,50) becomes 1280x984 at (100,0).
 		/// </summary>
 		private void displaySize()
 		{ 
@@ -560,6 +561,8 @@ namespace Shape3D
 
 			var maxLeft = 0;
 			var maxTop = 0;
+			var minLeft = 0;
+			var minTop = 0;
 			var maxWidth = 0;
 			var maxHeight = 0;
 
@@ -581,12 +584,16 @@ namespace Shape3D
 				{
 					maxWidth = w;
 					maxHeight = h;
+					minLeft = screen.WorkingArea.X;
+					minTop = screen.WorkingArea.Y;
 					first = false;
 				}
 				else
 				{
 					maxWidth = Math.Min(maxWidth, w);
 					maxHeight = Math.Min(maxHeight, h);
+					minLeft = Math.Min(minLeft, screen.WorkingArea.X);
+					minTop = Math.Min(minTop, screen.WorkingArea.Y);
 				}
 
 				// The origin takes the largest X and Y of all screens, not the X and Y of the
@@ -613,10 +620,10 @@ namespace Shape3D
 				top = maxTop + maxHeight - rheight ;
 			}
 
-			// Applied last, this Math.Max keeps the top-left corner inside the box even when the
-			// shift above pushed it out. In that case the far edge may overflow instead. With the
-			// numbers above, left 100 becomes 1920.
-			Location = new Point(Math.Max(maxLeft, left), Math.Max(maxTop, top));
+			// Applied last, this Math.Max keeps the top-left corner no further out than the
+			// smallest screen origin even when the shift above pushed it out. In that case the far
+			// edge may overflow instead. With the numbers above, left stays 100.
+			Location = new Point(Math.Max(minLeft, left), Math.Max(minTop, top));
 		}
 	}
 }
