@@ -375,6 +375,13 @@ namespace SignatureEffect
                     style = System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic;
                     break;
             }
+            if (!Amount4.IsStyleAvailable(style))
+            {
+                foreach (System.Drawing.FontStyle s in new[] { System.Drawing.FontStyle.Regular, System.Drawing.FontStyle.Bold, System.Drawing.FontStyle.Italic, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic })
+                {
+                    if (Amount4.IsStyleAvailable(s)) { style = s; break; }
+                }
+            }
             System.Drawing.Font drawFont = new System.Drawing.Font(Amount4, Amount3, style);
             string text = Amount2;
             // Size is measured even in image mode, where the image's size then replaces it.
