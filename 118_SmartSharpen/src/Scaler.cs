@@ -46,8 +46,8 @@ namespace SmartSharpen
 
                 if (sharpen)
                 {
-                    sm1 = (src2[i] - ((src1[i - 1] + src3[i + 1]) - (src1[i + 1] + src3[i - 1]) / 2) / 1);
-                    sm2 = (src2[i] - ((src1[i + 1] + src3[i - 1]) - (src1[i - 1] + src3[i + 1]) / 2) / 1);
+                    sm1 = (src2[i] - ((src1[pre] + src3[next]) - (src1[next] + src3[pre]) / 2) / 1);
+                    sm2 = (src2[i] - ((src1[next] + src3[pre]) - (src1[pre] + src3[next]) / 2) / 1);
                     // Keep the diagonal response with the smaller magnitude in sm1, so sharpening
                     // follows the weaker diagonal.
                     if (Math.Abs(sm2) < Math.Abs(sm1))
