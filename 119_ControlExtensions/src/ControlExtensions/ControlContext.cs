@@ -52,11 +52,11 @@ namespace ControlExtensions
             string dllFilename = assembly.Location;
             string dlcFilename;
             // Without a dlc name the file sits beside the dll with a .dlc extension; otherwise it
-            // is named after the context id in that directory.
+            // is named after the dlc name in that directory.
             if (string.IsNullOrEmpty(DlcName))
                 dlcFilename = Path.ChangeExtension(dllFilename, ".dlc");
             else
-                dlcFilename = Path.Combine(Path.GetDirectoryName(dllFilename), Id + ".dlc");
+                dlcFilename = Path.Combine(Path.GetDirectoryName(dllFilename), DlcName + ".dlc");
             return Ui.ReadDictionary(language, dllFilename, dlcFilename);
         }
 
