@@ -56,12 +56,12 @@ namespace ControlExtensions
         {
             get
             {
-                return ((ToolStripButton)Items[0]).Enabled;
+                return ((ToolStripItem)Items[0]).Enabled;
             }
 
             set
             {
-                ((ToolStripButton)Items[0]).Enabled = value;
+                ((ToolStripItem)Items[0]).Enabled = value;
             }
         }
 
