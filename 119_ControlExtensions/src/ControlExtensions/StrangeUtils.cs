@@ -154,9 +154,12 @@ namespace ControlExtensions {
 
 		public void SetMyWindowState(MyWindowState newMyWindowState)
 		{
-			// Compares against the last committed state, not the live form, so a change made
-			// outside this method (for example by the user) is not seen here and a repeated
-			// request is skipped.
+			// The committed state is first refreshed from the live form, so a change made
+			// outside this method (for example by the user) is seen here.
+			_myWindowState = IsFullscreen ? MyWindowState.Fullscreen
+				: (HostedForm.WindowState == FormWindowState.Maximized) ? MyWindowState.Maximized
+				: (HostedForm.WindowState == FormWindowState.Minimized) ? MyWindowState.Minimized
+				: MyWindowState.Normal;
 			if (newMyWindowState != _myWindowState)
 			{
 				switch (newMyWindowState)
