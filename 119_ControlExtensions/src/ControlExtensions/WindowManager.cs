@@ -210,6 +210,7 @@ namespace ControlExtensions
                 case CommandWindowId.WindowMinimize: keep_close = _HostForm.Command_WindowMinimize(cid); break;
                 case CommandWindowId.WindowMaximize: keep_close = _HostForm.Command_WindowMaximize(cid); break;
                 case CommandWindowId.WindowRememberBounds: keep_close = _HostForm.Command_WindowRememberBounds(cid); break;
+                case CommandWindowId.WindowToggleCaptionBar: _HostForm.ShowCaptionBar = !_HostForm.ShowCaptionBar; break;
                 case CommandWindowId.WindowToggleMenuBar: _HostForm.Command_WindowToggleMenuBar(); break;
                 case CommandWindowId.WindowToggleToolBar: _HostForm.Command_WindowToggleToolBar(); break;
                 case CommandWindowId.WindowToggleStatusBar: _HostForm.Command_WindowToggleStatusBar(); break;
