@@ -658,7 +658,7 @@ namespace Effects
                 return false;
 
             SaveFileDialog sfd = new SaveFileDialog();
-            sfd.DefaultExt = ".pdn";
+            sfd.DefaultExt = ".png";
             sfd.Title = Context.MapKeyToText("Dialog.File.SaveAs.Title");
             sfd.Filter = "PNG (Portable Network Graphics)|*.png";
 
