@@ -93,7 +93,7 @@ namespace System.Drawing.Imaging
 
             // Lock bitmap and read the pixels in the bitmap:
             System.Drawing.Imaging.BitmapData bmd = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height),
-                System.Drawing.Imaging.ImageLockMode.ReadWrite, bitmap.PixelFormat);
+                System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
             // Create image in DIB format:
             Byte[] dib = PixelsToDib(bmi, bmd.Scan0, bitmap.Width * bitmap.Height * 4);
