@@ -72,7 +72,7 @@ namespace ToolStripExtensions
                     }
                 }
             }
-            if (e.Item is ToolStripLabel)
+            if (e.Item is ToolStripLabel && e.Item.GetCurrentParent() != null && e.Item.GetCurrentParent().Parent != null)
             {
                 ToolStrip pnt = e.Item.GetCurrentParent();
                 // The space left before the right edge of the strip's container, measured in the
