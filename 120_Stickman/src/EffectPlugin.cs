@@ -60,6 +60,10 @@ namespace Stickman
             var token = (EffectPluginConfigToken)parameters;
             Rectangle selection = this.EnvironmentParameters.GetSelection(srcArgs.Surface.Bounds).GetBoundsInt();
             // A new Bitmap starts fully transparent and is sized to the selection bounds.
+            if (this.scratchsurface != null)
+            {
+                this.scratchsurface.Dispose();
+            }
             this.scratchsurface = new Bitmap(selection.Width, selection.Height);
 
             MyRender(dstArgs.Surface, srcArgs.Surface, token);
@@ -78,6 +82,8 @@ namespace Stickman
             {
                 using (Graphics g = Graphics.FromImage(scratchsurface))
                 {
+                    // Joints are in canvas coordinates; the scratch bitmap starts at the selection's corner.
+                    g.TranslateTransform(-selection.X, -selection.Y);
                     g.SmoothingMode = SmoothingMode.AntiAlias;
                     Pen P1 = new Pen((Color)copter);
                     P1.Width = (myTokens.t_lineThickness);
@@ -117,16 +123,19 @@ namespace Stickman
                             catch (Exception ex)
                             {
                                 MessageBox.Show("Error rendering connector.\n\nFrom: " +
-                                    (myTokens.t_JointList[myTokens.t_BoneList[i].From].loc).ToString() + ", To: " +
-                                    (myTokens.t_JointList[myTokens.t_BoneList[i].To].loc).ToString() +
+                                    (myTokens.t_BoneList[i].From).ToString() + ", To: " +
+                                    (myTokens.t_BoneList[i].To).ToString() +
                                     "\n\n" + ex.Message + ex.ToString());
                             }
                         }
                     }
                 }
             }
-            // Copies the whole scratch image into dst starting at its origin.
-            dst.CopySurface(Surface.CopyFromBitmap(scratchsurface));
+            // Copies the whole scratch image into dst starting at the selection's top-left corner.
+            using (Surface scratch = Surface.CopyFromBitmap(scratchsurface))
+            {
+                dst.CopySurface(scratch, selection.Location);
+            }
         }
 
         /// <summary>

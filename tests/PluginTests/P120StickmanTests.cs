@@ -25,11 +25,11 @@ namespace PluginTests
                 bones.Add(Activator.CreateInstance(asm.GetType("Stickman.Connector"), i - 1, i, joints));
         }
 
-        private static Surface Render(Action<EffectConfigToken> pose)
+        private static Surface Render(Action<EffectConfigToken> pose, Rectangle? selection = null)
         {
             Surface src = TestHost.Image(40, 70, (x, y) => ColorBgra.White);
             Effect effect = TestHost.Loader.CreateEffect("StickMan");
-            EffectHost.SetEnvironment(effect, src, null, Red, ColorBgra.White);
+            EffectHost.SetEnvironment(effect, src, selection, Red, ColorBgra.White);
             EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
             pose(token);
             return EffectHost.Render(effect, token, src);
@@ -46,6 +46,17 @@ namespace PluginTests
             Assert.Equal(Red, dst[20, 10]);
             Assert.Equal(0, dst[20, 20].A);   // the drawing replaces the layer: the rest is transparent
             Assert.Equal(0, dst[5, 65].A);
+        }
+
+        [Fact]
+        public void InASelectionTheFigureStaysAtItsCanvasPlace()
+        {
+            // The right half is selected; the spine runs down x = 30, which lies past the selection's width.
+            Surface dst = Render(t => Pose(t, 30, 20, 30, 30, 30, 60), new Rectangle(20, 0, 20, 70));
+            Assert.Equal(Red, dst[30, 45]);
+            Assert.Equal(Red, dst[39, 20]);
+            Assert.Equal(0, dst[25, 65].A);
+            Assert.Equal(ColorBgra.White, dst[5, 45]);   // outside the selection the source stays
         }
 
         [Fact]
