@@ -1057,7 +1057,7 @@ namespace Stickman
                     {
                         // acos of the normalised dot product gives the unsigned angle between the
                         // two vectors, from 0 to π. For example, (10,0) and (0,10) give π/2.
-                        double dot = Vector.Dot(Vector.Normalize(baseVector), Vector.Normalize(currVector));
+                        double dot = Math.Max(-1.0, Math.Min(1.0, Vector.Dot(Vector.Normalize(baseVector), Vector.Normalize(currVector))));
 
                         double currRadians = Math.Acos(dot);                       
                                                 
@@ -1378,8 +1378,12 @@ namespace Stickman
                 {
                     simpleSound.Play();
 
-                    pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                    Image oldImage = pictureBox1.Image;
+                    Image oldBackground = pictureBox1.BackgroundImage;
+                    pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
                     pictureBox1.BackgroundImage = null;
+                    DisposeReplaced(oldImage, pictureBox1.Image);
+                    DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
                     toolStripStatusLabel3.Text = "Background: Grid";
 
                 }
@@ -1402,8 +1406,12 @@ namespace Stickman
                 {
                     simpleSound.Play();
 
-                    pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                    Image oldImage = pictureBox1.Image;
+                    Image oldBackground = pictureBox1.BackgroundImage;
+                    pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
                     pictureBox1.Image = null;
+                    DisposeReplaced(oldImage, pictureBox1.Image);
+                    DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
                     toolStripStatusLabel3.Text = "Background: Source Layer";
                 }
                 catch (Exception ex)
@@ -1425,8 +1433,12 @@ namespace Stickman
                 {
                     simpleSound.Play();
 
-                    pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
-                    pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                    Image oldImage = pictureBox1.Image;
+                    Image oldBackground = pictureBox1.BackgroundImage;
+                    pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                    pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                    DisposeReplaced(oldImage, pictureBox1.Image);
+                    DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
                     toolStripStatusLabel3.Text = "Background: Layer + Grid";
                 }
 
@@ -1446,22 +1458,39 @@ namespace Stickman
         private void TrackBarOpacity_ValueChanged(object sender, EventArgs e)
         {
             toolStripStatusLabel3.Text = string.Format("Background Opacity: {0}% ", TrackBarOpacity.Value);
+            Image oldImage = pictureBox1.Image;
+            Image oldBackground = pictureBox1.BackgroundImage;
             if (radioGrid.Checked)
             {
-                pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
             }
             if (radioLayer.Checked)
             {
-                pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
             }
             if (radioLayerGrid.Checked)
             {
-                pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
-                pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
             }
+            DisposeReplaced(oldImage, pictureBox1.Image);
+            DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
          
             toolTip1.SetToolTip(sender as TrackBar, string.Format("  {0}%  ", TrackBarOpacity.Value));
             Refresh();
+        }
+
+        private static Bitmap OwnedCopy(Image image)
+        {
+            using (image)
+            {
+                return new Bitmap(image);
+            }
+        }
+
+        private static void DisposeReplaced(Image old, Image current)
+        {
+            if (old != null && old != current) old.Dispose();
         }
 
         /// <summary>
