@@ -982,7 +982,7 @@ namespace Stickman
                         // unsigned angle from 0 to π. The sign of the cross product supplies the
                         // direction. For example, base (1,0) and current (0,1) give π/2 with sign
                         // +1.
-                        totalRadians += Math.Acos(Vector.Dot(Vector.Normalize(baseVector), Vector.Normalize(currentVector))) * Math.Sign(Vector.Cross(baseVector, currentVector));
+                        totalRadians += Math.Acos(Math.Max(-1.0, Math.Min(1.0, Vector.Dot(Vector.Normalize(baseVector), Vector.Normalize(currentVector))))) * Math.Sign(Vector.Cross(baseVector, currentVector));
                         for (int index = 0; index < RotateList.Count; index++)
                         {
                             // A joint sitting exactly on the origin is skipped, so a pinned origin
@@ -1202,8 +1202,12 @@ namespace Stickman
             catch { }
             try
             {
-                pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                Image oldImage = pictureBox1.Image;
+                Image oldBackground = pictureBox1.BackgroundImage;
+                pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
                 pictureBox1.BackgroundImage = null;
+                DisposeReplaced(oldImage, pictureBox1.Image);
+                DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
                 toolStripStatusLabel3.Text = "Фон: сетка";
             }
             catch(Exception err)
@@ -1220,8 +1224,12 @@ namespace Stickman
             catch { }
             try
             {
-                pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                Image oldImage = pictureBox1.Image;
+                Image oldBackground = pictureBox1.BackgroundImage;
+                pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
                 pictureBox1.Image = null;
+                DisposeReplaced(oldImage, pictureBox1.Image);
+                DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
                 toolStripStatusLabel3.Text = "Фон: исходный слой";
             }
             catch (Exception err)
@@ -1239,8 +1247,12 @@ namespace Stickman
             catch {}
             try
             {
-                pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
-                pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                Image oldImage = pictureBox1.Image;
+                Image oldBackground = pictureBox1.BackgroundImage;
+                pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                DisposeReplaced(oldImage, pictureBox1.Image);
+                DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
                 toolStripStatusLabel3.Text = "Фон: слой + сетка";
             }
             catch (Exception err)
@@ -1257,17 +1269,34 @@ namespace Stickman
         private void TrackBarOpacity_ValueChanged(object sender, EventArgs e)
         {
             toolStripStatusLabel3.Text = string.Format("Непрозрачность фона: {0}% ", TrackBarOpacity.Value);
+            Image oldImage = pictureBox1.Image;
+            Image oldBackground = pictureBox1.BackgroundImage;
             if (radioGrid.Checked)
-                pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
             if (radioLayer.Checked)
-                pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
             if (radioLayerGrid.Checked)
             {
-                pictureBox1.Image = new Bitmap(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
-                pictureBox1.BackgroundImage = new Bitmap(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
+                pictureBox1.Image = OwnedCopy(SetImageOpacity(Stickman.Properties.Resources.GraphBg, TrackBarOpacity.Value));
+                pictureBox1.BackgroundImage = OwnedCopy(SetImageOpacity(srcLayerBmp, TrackBarOpacity.Value));
             }
+            DisposeReplaced(oldImage, pictureBox1.Image);
+            DisposeReplaced(oldBackground, pictureBox1.BackgroundImage);
             toolTip1.SetToolTip((sender as TrackBar), string.Format("  {0}%  ", TrackBarOpacity.Value));
             Refresh();
+        }
+
+        private static Bitmap OwnedCopy(Image image)
+        {
+            using (image)
+            {
+                return new Bitmap(image);
+            }
+        }
+
+        private static void DisposeReplaced(Image old, Image current)
+        {
+            if (old != null && old != current) old.Dispose();
         }
 
         /// <summary>
@@ -1366,10 +1395,12 @@ namespace Stickman
             {
                 toolStripStatusLabel3.Text = "Вторичная фигура включена ";
                 ghostcheckBox.Text = "Вторичная фигура вкл.";
+                GhostJoints.Clear();
+                GhostBones.Clear();
                 foreach (Vertex item in JointList)
                 {
-                    // Turning the ghost on appends a snapshot of the current pose. Turning it off
-                    // empties both lists, which are then ready for the next snapshot.
+                    // Turning the ghost on replaces both lists with a snapshot of the current pose.
+                    // Turning it off empties both lists, which are then ready for the next snapshot.
                     GhostJoints.Add(new Vertex(new PointF(item.loc.X, item.loc.Y)));
                 }
                 foreach (Connector item in BoneList)
