@@ -45,12 +45,12 @@ namespace Stickman
             this.t_opacityValue = copyMe.t_opacityValue;
             this.t_showGhost = copyMe.t_showGhost;
             this.t_lineThickness = copyMe.t_lineThickness;
-            // The four lists are assigned by reference, so a clone and copyMe share one figure;
-            // adding or moving a joint or bone through either shows in both.
-            this.t_BoneList = copyMe.t_BoneList;
-            this.t_JointList = copyMe.t_JointList;
-            this.t_GhostJoints = copyMe.t_GhostJoints;
-            this.t_GhostBones = copyMe.t_GhostBones;
+            // The four lists are copied, so a clone and copyMe each hold their own lists;
+            // adding or removing a joint or bone through either does not show in the other.
+            this.t_BoneList = new List<Connector>(copyMe.t_BoneList);
+            this.t_JointList = new List<Vertex>(copyMe.t_JointList);
+            this.t_GhostJoints = new List<Vertex>(copyMe.t_GhostJoints);
+            this.t_GhostBones = new List<Connector>(copyMe.t_GhostBones);
         }
 
         public override object Clone()
