@@ -148,7 +148,7 @@ namespace TesseraeEffect
             // example, a 400 × 300 selection allows up to 75.
             int _2 = selection.Width / 4;
             int _2d = selection.Height / 4;
-            int _3 = (int)Math.Min(selection.Width, selection.Height) / 4;
+            int _3 = Math.Max(12, (int)Math.Min(selection.Width, selection.Height) / 4);
             List<Property> props = new List<Property>();
             ColorBgra EP = EnvironmentParameters.PrimaryColor;
             EP.A = 255;
@@ -297,6 +297,7 @@ namespace TesseraeEffect
 		private double Amountsv = 0d;
 		private int thick = 0;
 		private bool once = true;
+		private readonly object renderLock = new object();
         private ColorBgra CP;
         private void Render(Surface dst, Surface src, Rectangle rect)
 		{
@@ -304,6 +305,8 @@ namespace TesseraeEffect
 			// differs from the previous render, the mosaic is rebuilt; otherwise the cached tmp
 			// surface is reused for each region.
 			Amounts = Amount9 + Amount10 + Amount11 + Amount12 + Amount13 + Amount14 + Amount5 + Amount6 + (Amount15 == true ? 1 : 0) + (Amount7.Bgra) + (Amount4 == true ? 1 : 0) + Amount2 + Amount3 + Amount8 +(Amount1 == true ? 1 : 0);
+			lock (renderLock)
+			{
 			if(Amounts != Amountsv)
 			{
 				Amountsv = Amounts;
@@ -474,6 +477,7 @@ namespace TesseraeEffect
 					tmp = Surface.CopyFromBitmap(v);
 				}
 				once = false;
+			}
 			}
 			// Cancellation is checked once per row, so an aborted render stops within one
 			// scanline.

@@ -30,6 +30,17 @@ namespace PluginTests
         }
 
         [Fact]
+        public void ASmallPictureGetsItsTilesToo()
+        {
+            // 40 x 40: a quarter of a side (10) is below the default of 12 tiles.
+            Surface src = TestHost.Image(40, 40, (x, y) => ColorBgra.FromBgra(128, (byte)(y * 6), (byte)(x * 6), 255));
+            Surface dst = TestHost.Run("Tesserae", src, null, Red, ColorBgra.White, "Amount2=4", "Amount3=4", "Amount5=0", "Amount6=2");
+            Assert.Equal(Red, dst[10, 5]);
+            Assert.Equal(Red, dst[25, 20]);
+            Assert.NotEqual(Red, dst[5, 5]);
+        }
+
+        [Fact]
         public void WithoutCementTheTileEdgesAreTintedTowardsTheCementColour()
         {
             Surface dst = Run("Amount2=4", "Amount3=4", "Amount5=0", "Amount6=0");
