@@ -376,7 +376,7 @@ internal class OptionDistortionButtons<T> : OptionControl
     }
 
     /// <summary>
-    /// Places the buttons in three rows of six square cells, each baseIconButtonHeight wide. The
+    /// Places the buttons in three rows of square cells, each baseIconButtonHeight wide. The
     /// first row shares its line with the reset button and the shape label.
     /// </summary>
     protected override void OnLayout(LayoutEventArgs e)
@@ -462,7 +462,7 @@ internal class OptionDistortionButtons<T> : OptionControl
             = new Rectangle(buttonX1, bulgeTop, ControlExtensions.Ui.baseIconButtonHeight, ControlExtensions.Ui.baseIconButtonHeight);
 
         // Moves to the third row: Up-Down Arrow, Roof, Roof Reflected, Hexagon, Trapezoid L+R,
-        // Height.
+        // Height, Trapezoid Left, Trapezoid Right.
         bulgeTop += ControlExtensions.Ui.baseIconButtonHeight;
 
         _arrowUDRadioButton.Bounds
@@ -493,15 +493,25 @@ internal class OptionDistortionButtons<T> : OptionControl
         _heightRadioButton.Bounds
             = new Rectangle(buttonX2, bulgeTop, ControlExtensions.Ui.baseIconButtonHeight, ControlExtensions.Ui.baseIconButtonHeight);
 
+        buttonX2 += ControlExtensions.Ui.baseIconButtonHeight;
+
+        _trapezoidLeftRadioButton.Bounds
+            = new Rectangle(buttonX2, bulgeTop, ControlExtensions.Ui.baseIconButtonHeight, ControlExtensions.Ui.baseIconButtonHeight);
+
+        buttonX2 += ControlExtensions.Ui.baseIconButtonHeight;
+
+        _trapezoidRightRadioButton.Bounds
+            = new Rectangle(buttonX2, bulgeTop, ControlExtensions.Ui.baseIconButtonHeight, ControlExtensions.Ui.baseIconButtonHeight);
+
         // Steps past the sixth first-row button so the label starts right after it. With a
         // 24-pixel button and x starting at 100, the label begins at 244.
         x += ControlExtensions.Ui.baseIconButtonHeight;
 
-        // The label stretches from there to the reset button's right edge plus hMargin, so its
+        // The label stretches from there to the reset button's left edge less hMargin, so its
         // width depends on where LayoutResetButton put that button.
         _distLabel.Bounds = new Rectangle(x,
                                           top,
-                                          _resetButton.Right - x + ControlExtensions.Ui.hMargin,
+                                          _resetButton.Left - x - ControlExtensions.Ui.hMargin,
                                           ControlExtensions.Ui.baseIconButtonHeight);
 
         _resetButton.Height = ControlExtensions.Ui.baseIconButtonHeight;
