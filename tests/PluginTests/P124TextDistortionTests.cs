@@ -69,6 +69,17 @@ namespace PluginTests
         }
 
         [Fact]
+        public void HeightStretchesTheEndColumnsLikeTheRest()
+        {
+            Surface s = Run("19", 0.5);
+            List<int> bars = Bars(s);
+            int first = Enumerable.Range(0, s.Width).First(x => Enumerable.Range(0, s.Height).Any(y => Ink(s[x, y])));
+            var centre = Span(s, bars[3]);
+            Assert.True(centre.bottom - centre.top > 80);
+            Assert.Equal(centre, Span(s, first));
+        }
+
+        [Fact]
         public void DialogGivesItsTokenBack()
         {
             Effect effect = TestHost.Loader.CreateEffect("Text Distortion");

@@ -80,12 +80,12 @@ namespace TextDistortionEffect.Distortions
                 measurePath.Dispose();
                 var clippedMeasure = ClipperUtility.Clip(measurePathPoints, _distortionPoints);
 
-                // Columns within 0.1 of either source edge take the unstretched source top and
+                // Columns within 0.1 of either source edge take the frame's top and
                 // bottom and are not cached.
                 if (Math.Abs(source.X - _sourceBounds.Left) < .1 || Math.Abs(source.X - _sourceBounds.Right) < .1)
                 {
-                    upperBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Top);
-                    lowerBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Bottom);
+                    upperBoundPoint = new PointF(_sourceBounds.Left, _upperLeft.Y);
+                    lowerBoundPoint = new PointF(_sourceBounds.Left, _lowerLeft.Y);
                 }
                 else
                 {
