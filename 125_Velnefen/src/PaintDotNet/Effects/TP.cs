@@ -10,6 +10,7 @@ namespace PaintDotNet.Effects
     public class TP : Effect
     {
         private System.Drawing.Bitmap srcImg;
+        private readonly object renderLock = new object();
 
         public static Bitmap StaticImage
         {
@@ -61,6 +62,8 @@ namespace PaintDotNet.Effects
 
                 // The text is drawn once and cached; later calls reuse srcImg, so changes to the
                 // token after the first render do not redraw it.
+                lock (renderLock)
+                {
                 if (srcImg == null)
                 {
                     srcImg = new System.Drawing.Bitmap(r.Width, r.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
@@ -117,6 +120,7 @@ namespace PaintDotNet.Effects
                 // Unlock is skipped if the loop throws, and the empty catch swallows every error,
                 // so a failed render leaves the destination partly written.
                 srcImg.UnlockBits(destDat);
+                }
             }
             catch
             {
