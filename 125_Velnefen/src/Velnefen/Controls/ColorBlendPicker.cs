@@ -123,7 +123,7 @@ namespace Velnefen.Controls
 		/// <summary>
 		/// Sets the number of colors available
 		/// </summary>
-		[DefaultValue(2)]
+		[DefaultValue(10)]
 		public int W
 		{
 			set
