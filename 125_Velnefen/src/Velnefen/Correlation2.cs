@@ -114,7 +114,7 @@ namespace Velnefen
                     accA = accR = accG = accB = fact = 0;
 
                     // 设定横向坐标的取值范围
-                    finalx = x + mid;
+                    finalx = x + mid + 1;
                     if (finalx > width)
                         finalx = width;
 
@@ -296,7 +296,7 @@ namespace Velnefen
                     accA = accR = accG = accB = fact = 0;
 
                     // 设定纵向坐标的取值范围
-                    finaly = y + mid;
+                    finaly = y + mid + 1;
                     // Near the top only rows inside the image contribute, and the weight sum is
                     // recomputed for those taps.
                     if (finaly > height)
