@@ -568,11 +568,11 @@ namespace Velnefen
 					va += hs * q[3];
 				}
 			}
-			// The weighted sum is cast straight to byte without clamping to 0 to 255.
-			dst[2] = (byte)vr;
-			dst[1] = (byte)vg;
-			dst[0] = (byte)vb;
-			dst[3] = (byte)va;
+			// The weighted sum is clamped to 0 to 255 before the cast to byte.
+			dst[2] = (byte)Math.Max(0f, Math.Min(255f, vr));
+			dst[1] = (byte)Math.Max(0f, Math.Min(255f, vg));
+			dst[0] = (byte)Math.Max(0f, Math.Min(255f, vb));
+			dst[3] = (byte)Math.Max(0f, Math.Min(255f, va));
 		}
 
 		public unsafe Bitmap ApplyBrush(Bitmap srcImg, Bitmap dstImg)
