@@ -333,7 +333,7 @@ namespace Velnefen
                 case EffectType.LayerMergeGroup: return Text(i, "Merge Group", "Groep verenigen", "Gruppe zusammenfügen", "Fusionner le groupe", "Combinar grupo", "Mesclar grupo", "Unisci gruppo");
                 case EffectType.LayerMergeVisible: return Text(i, "Merge Visible", "Alle zichtbare lagen samenvoegen", "Sichtbare auf eine Ebene reduzieren", "Fusionner les calques visibles", "Combinar las capas visibles", "Mesclar camadas visíveis", "Unisci visibili");
                 case EffectType.LayerMoveDown: return Text(i, "Move Down", "Omlaag verplaatsen", "Nach unten verschieben", "Descendre le calque", "Mover abajo", "Mover para baixo", "Sposta in basso");
-                case EffectType.LayerMoveUp: return Text(i, "Move Up", "Omhoog verplaatsen", "Nach oben verschieben", "Remonter le calque", "Mover arriba", "Mover para cima", "Sposta giù");
+                case EffectType.LayerMoveUp: return Text(i, "Move Up", "Omhoog verplaatsen", "Nach oben verschieben", "Remonter le calque", "Mover arriba", "Mover para cima", "Sposta in alto");
                 case EffectType.LayerName: return Text(i, "Layer Name", "Naam van de laag", "Name der Ebene", "Nom du calque", "Nombre de la capa", "Nome da camada", "Nome del livello");
                 case EffectType.LayerNameAndVisibility: return Text(i, "Layer Name and Visibility", "Naam en zichtbaarheid van de laag", "Name und Sichtbarkeit der Ebene", "Nom et visibilité du calque", "Nombre y visibilidad de la capa", "Nome e visibilidade da camada", "Nome e visibilità del livello");
                 case EffectType.LayerNew: return Text(i, "New", "Nieuw", "Neu", "Nouveau", "Nuevo", "Novo", "Nuovo");
