@@ -1184,9 +1184,11 @@ namespace Velnefen
 				// The image is stored as Base64 text of PNG bytes. A missing value throws here,
 				// and that exception is reported and ends as null.
 				byte[] imageBytes = Convert.FromBase64String(GetString(key));
-				// This stream backs the returned image.
+				// This stream backs the decoded image, which is copied before the stream is closed.
 				MemoryStream stream = new MemoryStream(imageBytes);
-				Image thumb = Image.FromStream(stream);
+				Image decoded = Image.FromStream(stream);
+				Image thumb = new Bitmap(decoded);
+				decoded.Dispose();
 
 				// The stream is closed right after the image is decoded.
 				stream.Close();
