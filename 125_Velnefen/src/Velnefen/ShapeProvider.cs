@@ -370,7 +370,7 @@ namespace Velnefen
 					pointsF[4] = new PointF(x + x2, y + h);
 					pointsF[5] = new PointF(x + x2, y + y6);
 					pointsF[6] = new PointF(x, y + y6);
-					pointsF[7] = new PointF(x + y4, y + y2);
+					pointsF[7] = new PointF(x + x4, y + y2);
 					break;
 				#endregion
 
@@ -1889,7 +1889,7 @@ namespace Velnefen
 				// Bounds are read again after scaling so the centring offset uses the scaled size.
 				// The source origin offset is scaled together with the size, so the earlier bounds
 				// cannot be used.
-				matrix.Translate(x + (w - rectF.Width) / 2, y + (h - rectF.Height) / 2, MatrixOrder.Append);
+				matrix.Translate(x - rectF.X + (w - rectF.Width) / 2, y - rectF.Y + (h - rectF.Height) / 2, MatrixOrder.Append);
 				gPath.Transform(matrix);
 
 				// Rotate
