@@ -2703,7 +2703,7 @@ namespace Velnefen
 				if (textTool.Bol && chkHol.Checked)
 				{
 					updating = true;
-					chkHol.Checked = false;
+					textTool.Hol = chkHol.Checked = false;
 				}
 				this.RefreshFilter();
 			}
@@ -2743,7 +2743,7 @@ namespace Velnefen
 				if (textTool.Hol && chkBol.Checked)
 				{
 					updating = true;
-					chkBol.Checked = false;
+					textTool.Bol = chkBol.Checked = false;
 				}
 				this.RefreshFilter();
 			}
