@@ -888,9 +888,9 @@ namespace Velnefen
             {
                 // When the product of the four sizes exceeds 16,000,000, both sides are divided by
                 // the same square-root factor, which keeps the aspect ratio.
-                if (mw * w * mh * h > 16000000)
+                if ((double)mw * w * mh * h > 16000000)
                 {
-                    double d = Math.Sqrt(mw * w * mh * h / 16000000);
+                    double d = Math.Sqrt((double)mw * w * mh * h / 16000000);
                     size.Width = (int)(w / d);
                     size.Height = (int)(h / d);
                 }
