@@ -168,13 +168,15 @@ namespace Velnefen {
                     // the catch then reports it and the default stays.
                     variable = defaultValue;
                     if (xmlNode != null) {
-                        // Only R, G and B are read; the A child is not looked up on load.
+                        // A is read when present; a colour without an A child loads as opaque.
+                        XmlElement aE = (XmlElement)xmlNode.SelectSingleNode(name + "/A");
                         XmlElement rE = (XmlElement)xmlNode.SelectSingleNode(name + "/R");
                         XmlElement gE = (XmlElement)xmlNode.SelectSingleNode(name + "/G");
                         XmlElement bE = (XmlElement)xmlNode.SelectSingleNode(name + "/B");
-                        // The three-argument FromArgb gives alpha 255, so a loaded colour is
-                        // always opaque. Values outside 0-255 throw and leave the default.
+                        // The saved alpha is restored, or 255 when absent. Values outside 0-255
+                        // throw and leave the default.
                         variable = Color.FromArgb(
+                            aE != null ? int.Parse(aE.InnerText) : 255,
                             int.Parse(rE.InnerText),
                             int.Parse(gE.InnerText),
                             int.Parse(bE.InnerText)
