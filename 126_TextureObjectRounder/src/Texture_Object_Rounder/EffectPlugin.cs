@@ -87,6 +87,7 @@ namespace Texture_Object_Rounder
         private int SelLeft, SelRight, SelTop, SelBottom;
         private int SelWidth, SelHeight;
         private float[,] zBuf;
+        private bool zBufScanned;
 
         /// <summary>
         /// Maps a scaled height to one grey byte. For example, 0x64E4E4 / 0x10000 = 100.89, which
@@ -130,9 +131,9 @@ namespace Texture_Object_Rounder
                 nzScale = .5f * hripple;
             }
 
-            // The scan runs only on the first setup. zBuf keeps radii before HeightScale is
+            // The scan runs until one setup completes it. zBuf keeps radii before HeightScale is
             // applied, so later setups reuse it.
-            if (zBuf == null)
+            if (zBuf == null || !zBufScanned)
             {
                 // A border cell on each side stays 0, so GetGradient can read x ± 1 and y ± 1 at
                 // the selection edge.
@@ -145,11 +146,12 @@ namespace Texture_Object_Rounder
         {
             for (int Y = SelTop; Y < SelBottom; Y++)
             {
-                // A cancelled scan leaves the remaining rows at height 0.
+                // A cancelled scan stops here unfinished, so the next setup scans again.
                 if (IsCancelRequested)
                     return;
                 ProcessRow(Y);
             }
+            zBufScanned = true;
         }
 
         /// <summary>
