@@ -90,6 +90,7 @@ namespace UtensilsPDN
             controlID = -1; 
             mode = Mode.Add; 
             configureControls = new ConfigureControls(pbEffect, propertyCollection);
+            addControls = new AddControls(pbEffect);
         }
 
         #endregion Initialization
