@@ -127,8 +127,8 @@ namespace UtensilsPDN
                     // Adding 0.5 before the cast rounds the non-negative result to nearest instead
                     // of truncating.
                     uint zInt =
-                            (uint)(p00_bgr + lambda_x * p10_minus_p00 +
-                                            lambda_y * (p01_minus_p00 + lambda_x * p11_minus_p01_minus_p10_minus_p00) + 0.5f);
+                            (uint)((double)(p00_bgr + lambda_x * p10_minus_p00 +
+                                            lambda_y * (p01_minus_p00 + lambda_x * p11_minus_p01_minus_p10_minus_p00)) + 0.5);
 
                     // Calculate Alpha
 
@@ -213,8 +213,8 @@ namespace UtensilsPDN
                     float p11_minus_p01_minus_p10_minus_p00 = p11_bgr - p01_bgr - p10_minus_p00;
 
                     uint zInt =
-                            (uint)(p00_bgr + lambda_x * p10_minus_p00 +
-                                            lambda_y * (p01_minus_p00 + lambda_x * p11_minus_p01_minus_p10_minus_p00) + 0.5f);
+                            (uint)((double)(p00_bgr + lambda_x * p10_minus_p00 +
+                                            lambda_y * (p01_minus_p00 + lambda_x * p11_minus_p01_minus_p10_minus_p00)) + 0.5);
 
                     // Calculate Alpha
 
