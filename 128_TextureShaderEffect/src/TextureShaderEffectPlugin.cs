@@ -444,7 +444,7 @@ namespace TextureShaderEffect
             configUI.SetPropertyControlType(PropertyNames.Amount13, PropertyControlType.ColorWheel);
 
             configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.DisplayName, "Directional Light Direction");
-            configUI.SetPropertyControlType(PropertyNames.Amount14, PropertyControlType.AngleChooser);
+            configUI.SetPropertyControlType(PropertyNames.Amount14, PropertyControlType.RollBallAndSliders);
 
             configUI.SetPropertyControlValue(PropertyNames.Amount15, ControlInfoPropertyNames.DisplayName, "Directional Light Intensity");
             configUI.SetPropertyControlValue(PropertyNames.Amount15, ControlInfoPropertyNames.SliderSmallChange, 0.25);
