@@ -145,7 +145,7 @@ namespace TextureSmootherEffect
 			configUI.SetPropertyControlValue(PropertyNames.AmbientLightIntensity, ControlInfoPropertyNames.SmallChangeValue, 0.05);
 			configUI.SetPropertyControlValue(PropertyNames.AmbientLightIntensity, ControlInfoPropertyNames.UpDownIncrement, 0.01);
 			configUI.SetPropertyControlValue(PropertyNames.DirectionalLightDirection, ControlInfoPropertyNames.DisplayName, "Directional Light Direction");
-			configUI.SetPropertyControlType(PropertyNames.DirectionalLightDirection, PropertyControlType.Pan);
+			configUI.SetPropertyControlType(PropertyNames.DirectionalLightDirection, PropertyControlType.RollBallAndSliders);
 			configUI.SetPropertyControlValue(PropertyNames.DirectionalLightIntensity, ControlInfoPropertyNames.DisplayName, "Directional Light Intensity");
 			configUI.SetPropertyControlValue(PropertyNames.DirectionalLightIntensity, ControlInfoPropertyNames.LargeChangeValue, 0.25);
 			configUI.SetPropertyControlValue(PropertyNames.DirectionalLightIntensity, ControlInfoPropertyNames.SmallChangeValue, 0.05);
@@ -224,7 +224,7 @@ namespace TextureSmootherEffect
 			double longitude = degToRad * dir.Item2;
 			double latitude = degToRad * dir.Item3;
 
-			// The name says cosine, but this is sin(latitude). The third pan component runs from 0
+			// The name says cosine, but this is sin(latitude). The third component runs from 0
 			// to 90, measured from the vertical, so 0 gives the light (0, 0, 1) pointing straight
 			// down onto the surface.
 			double cosLatitude = Math.Sin(latitude);
