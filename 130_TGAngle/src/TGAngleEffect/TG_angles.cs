@@ -847,6 +847,7 @@ namespace TGAngleEffect
 
 
       //256 max for each component
+      int B, G, R;
       B = G = R = (int)(uval * 255);
 
       // The colour version scales each source channel by uval, so it never exceeds the source
