@@ -437,6 +437,7 @@ namespace TournesolEffect
                     {
                         current = NumberOfColors + StartingColor - 1;
                     }
+                    CouleurnBrosse.Dispose();
                     CouleurnBrosse = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(Alpha, Couleurn.R, Couleurn.G, Couleurn.B));
                     if (SecColor)
                     {
@@ -447,6 +448,7 @@ namespace TournesolEffect
                         {
                             current = NumberOfColors + StartingColor - 1;
                         }
+                        CouleurnpBrosse.Dispose();
                         CouleurnpBrosse = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(Alpha, Couleurnp.R, Couleurnp.G, Couleurnp.B));
                     }
                     else {
