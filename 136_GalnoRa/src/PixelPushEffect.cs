@@ -98,7 +98,7 @@ namespace GalnoRa
         {
             List<Property> props = new List<Property>();
             #region Example
-            // Both points range from -1 to 1 on each axis, with 0,0 at the selection centre.
+            // Both points range from -1 to 1 on each axis, with 0,0 at the image centre.
             props.Add(new DoubleVectorProperty(PropertyNames.Amount1, Pair.Create(0d, 0d), Pair.Create(-1d, -1d), Pair.Create(1d, 1d)));
             props.Add(new DoubleVectorProperty(PropertyNames.Amount2, Pair.Create(0d, 0d), Pair.Create(-1d, -1d), Pair.Create(1d, 1d)));
             props.Add(new DoubleProperty(PropertyNames.Amount3, 0.4d, 0d, 1d));
@@ -191,12 +191,12 @@ namespace GalnoRa
             // share the same centre, points and radius.
             Rectangle selection = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
 
-            // cw and ch are the centre of the selection's bounding box in surface coordinates.
-            int cw = ((selection.Right - selection.Left) / 2) + selection.Left;
-            int ch = ((selection.Bottom - selection.Top) / 2) + selection.Top;
+            // cw and ch are half the image width and height, which is also the image centre.
+            int cw = src.Width / 2;
+            int ch = src.Height / 2;
 
-            // Picker values in -1..1 are mapped to 0..2*cw. With a selection from 0 to 200,
-            // cw=100, so -0.5 becomes 50.
+            // Picker values in -1..1 are mapped to 0..2*cw, the image span that the picker
+            // underlay shows. With an image 200 wide, cw=100, so -0.5 becomes 50.
             double sx = (cw * (float)Amount1.First) + cw;
             double sy = (ch * (float)Amount1.Second) + ch;
             double dx = (cw * (float)Amount2.First) + cw;
@@ -221,6 +221,10 @@ namespace GalnoRa
                     // f is the distance to the start point in units of the start-to-end distance
                     // d.
                     double f = Math.Sqrt(((x - sx) * (x - sx)) + ((y - sy) * (y - sy))) / d;
+                    if (double.IsNaN(f))
+                    {
+                        f = 1;
+                    }
                     // g is the distance to the end point in units of the radius r.
                     double g = Math.Sqrt(((x - dx) * (x - dx)) + ((y - dy) * (y - dy))) / r;
 

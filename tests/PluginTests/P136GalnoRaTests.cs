@@ -17,5 +17,15 @@ namespace PluginTests
             // Off the push line the rule is symmetric about it.
             Assert.Equal(dst[13, 9].R, dst[13, 11].R);
         }
+
+        [Fact]
+        public void PointsAreImagePositionsWhenTheSelectionIsOffset()
+        {
+            // 40x40 with the right half selected: From 0.25,0 is (25,20) and To 0.75,0 is (35,20), as in the picker's image.
+            Surface src = TestHost.Gradient(40, 40);
+            Surface dst = TestHost.Run("TR's Pixel Pusher", src, new System.Drawing.Rectangle(20, 0, 20, 40), ColorBgra.Black, ColorBgra.White,
+                "Amount1=0.25,0", "Amount2=0.75,0", "Amount3=0.2");
+            Assert.Equal(src[25, 20], dst[35, 20]);
+        }
     }
 }
