@@ -154,7 +154,7 @@ namespace QuaviDor
                 for (int x = selection.Left; x < selection.Right; x++)
                 {
 
-                    dst[x, y] = dst[x, y];
+                    dst[x, y] = src[x, y];
                 }
             }
         }
@@ -187,7 +187,7 @@ namespace QuaviDor
             if (rev)
             {
                 startPoint = selection.Bottom-1;
-                endPoint = selection.Top + 1;
+                endPoint = selection.Top - 1;
                 step = -1;
             }
 
@@ -326,8 +326,10 @@ namespace QuaviDor
                     }
                     else // not doing the above calculations if nothing's changed
                     {
-                        // The offset is an absolute position, so it is clamped into the surface to
+                        // The pixel is shifted like the strokes, then clamped into the surface to
                         // keep the indexer in range.
+                        deltaX = x - deltaX;
+                        deltaY = y - deltaY;
                         deltaX = deltaX < 0 ? 0 : deltaX < dst.Width ? deltaX : dst.Width - 1;
                         deltaY = deltaY < 0 ? 0 : deltaY < dst.Height ? deltaY : dst.Height - 1;
                         dst[deltaX, deltaY] = src[x, y];

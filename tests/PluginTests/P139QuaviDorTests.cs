@@ -29,6 +29,16 @@ namespace PluginTests
         }
 
         [Fact]
+        public void AReversedOneRowSelectionPaintsOnlyThatRow()
+        {
+            // Above 180 the rows run bottom-up; the walk ends after the selection's top row.
+            Surface src = RedBlue();
+            Surface dst = TestHost.Run(Name, src, new System.Drawing.Rectangle(0, 5, 30, 1), ColorBgra.Black, ColorBgra.White, "Direction=181");
+            Assert.True(Enumerable.Range(0, 360).All(i => i / 30 == 5 || dst[i % 30, i / 30] == src[i % 30, i / 30]));
+            Assert.Contains(Enumerable.Range(0, 15), x => dst[x, 5].B > dst[x, 5].R);
+        }
+
+        [Fact]
         public void KeepPaintsNoStrokes()
         {
             Surface src = RedBlue();
