@@ -186,7 +186,8 @@ namespace LansaLia
             // black when the black background is on.
             dst.CopySurface(src, rect.Location, rect);
         
-            Graphics g = new RenderArgs(dst).Graphics;
+            RenderArgs renderArgs = new RenderArgs(dst);
+            Graphics g = renderArgs.Graphics;
 
             // Clipping to the tile keeps the full-selection black fill and every puff inside the
             // area this call owns, so tiles can render in parallel without overwriting each other.
@@ -222,11 +223,12 @@ namespace LansaLia
                     cloudcolor.A = 0x00;
                     // A fully transparent rim lets each puff fade from its centre colour to
                     // nothing, so overlapping puffs build up density.
-                    brush.SurroundColors = new Color[] { Color.FromArgb(0, 0xFF, 0xFF, 0xFF) };
+                    brush.SurroundColors = new Color[] { (Color)cloudcolor };
                     g.FillEllipse(brush, Surface);
                 }
                 path.Dispose();
             }
+            renderArgs.Dispose();
         }
 
         private int Amount3 = 3000;
