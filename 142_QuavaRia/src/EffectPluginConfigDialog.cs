@@ -82,6 +82,8 @@ namespace QuavaRia
 
             ShadowPos = token.ShadowPos;        //Placement Box
             shift = ShadowPos;
+            offXText.Text = shift.X.ToString();
+            offYText.Text = shift.Y.ToString();
             offseter.Refresh();
 
             ShadowLevel = token.ShadowLevel;
