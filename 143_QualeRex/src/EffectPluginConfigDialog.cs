@@ -498,10 +498,10 @@ namespace QualeRex {
                 {
                     // These are the allowed origins for an image bigger than the panel: negative
                     // offsets down to the overflow. A new origin outside this range is ignored.
-                    Rectangle r = new Rectangle(-(pb1.Width - pb.ClientRectangle.Width),
-                        -(pb1.Height - pb.ClientRectangle.Height),
-                        pb1.Width - pb.ClientRectangle.Width,
-                        pb1.Height - pb.ClientRectangle.Height
+                    Rectangle r = new Rectangle(pb1.Width > pb.ClientRectangle.Width ? -(pb1.Width - pb.ClientRectangle.Width) : pb1.X,
+                        pb1.Height > pb.ClientRectangle.Height ? -(pb1.Height - pb.ClientRectangle.Height) : pb1.Y,
+                        pb1.Width > pb.ClientRectangle.Width ? pb1.Width - pb.ClientRectangle.Width : 1,
+                        pb1.Height > pb.ClientRectangle.Height ? pb1.Height - pb.ClientRectangle.Height : 1
                         );
                     int x = pb1.Width > pb.ClientRectangle.Width ? pb1.X + (e.X - mLoc.X) : pb1.X,
                     y = pb1.Height > pb.ClientRectangle.Height ? pb1.Y + (e.Y - mLoc.Y) : pb1.Y;
@@ -544,6 +544,7 @@ namespace QualeRex {
                 }
             }
             e.Graphics.DrawImage(tempMap,0,0);
+            tempMap.Dispose();
         }
 
         protected override void OnPaintBackground(PaintEventArgs e)
