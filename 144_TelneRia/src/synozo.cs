@@ -302,10 +302,10 @@ namespace TelneRia
             	int[] coordy = new int[] { -1, -1, 0, 1, 1, 1, 0, -1 };
             	bool isOut = true;
             	
-            	// Maps the pad value from -1..1 to 0..width of the selection. For example, 0 on a
-            	// 400-wide selection gives x = 200, and -1 gives 0.
-            	Point start = new Point((int)((1+Amount3.First)/2.0 * selection.Width),
-					                    (int)((1+Amount3.Second)/2.0 * selection.Height));
+            	// Maps the pad value from -1..1 to the selection's span. For example, 0 on a
+            	// 400-wide selection gives x = Left + 200, and -1 gives Left.
+            	Point start = new Point(selection.Left + (int)((1+Amount3.First)/2.0 * selection.Width),
+					                    selection.Top + (int)((1+Amount3.Second)/2.0 * selection.Height));
 				int[] color = new int[3];
             	
 				
