@@ -34,6 +34,7 @@ namespace JaldaLio
         Color[] ColorTable = new Color[50];
         Random rnd = new Random();
         bool first = true;
+        bool loading = false;
 
         public EffectPluginConfigDialog()
             : base()
@@ -68,6 +69,7 @@ namespace JaldaLio
         protected override void InitDialogFromToken(EffectConfigToken effectToken)
         {
             EffectPluginConfigToken token = (EffectPluginConfigToken)effectToken;
+            loading = true;
             ColorTable = token.iColor;
             DnDNU.Value = (decimal)token.DripsDriz;
             curveNU.Value = (decimal)token.Curvy;
@@ -75,8 +77,8 @@ namespace JaldaLio
             LineLenNU.Value = (decimal)token.LineLen;
             Trim.Value = (decimal)token.Trim;
             dvlNU.Value = (decimal)token.DrizVsLine;
-            // Each slider assignment above has already fired FinishTokenUpdate through
-            // ValueChanged, before the seed is loaded here.
+            // The slider assignments above do not call FinishTokenUpdate while loading, so the
+            // token is read whole before the seed is loaded here.
             seed = token.Seed;
 
             showcolors();
@@ -92,6 +94,7 @@ namespace JaldaLio
                 dvlNU.DefaultValue = dvlNU.Value;
                 first = false;
             }
+            loading = false;
 
         }
         #endregion
@@ -598,6 +601,7 @@ namespace JaldaLio
 
         private void lordaNix1_ValueChanged(object sender, decimal e)
         {
+            if (loading) return;
             FinishTokenUpdate();
         }
 
