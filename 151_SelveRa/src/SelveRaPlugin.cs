@@ -33,6 +33,7 @@ namespace SelveRa
 		byte Amount8;
 		byte LastButton;
 		string cboard;
+		private readonly object exportLock = new object();
 
 		public enum PropertyNames
 		{
@@ -280,9 +281,14 @@ namespace SelveRa
 
 			// The increment button only changes Amount8, so a changed value since the last render
 			// is taken as a click that asks for an export.
-			if (this.LastButton != this.Amount8)
+			bool exportRequested;
+			lock (this.exportLock)
 			{
+				exportRequested = this.LastButton != this.Amount8;
 				this.LastButton = this.Amount8;
+			}
+			if (exportRequested)
+			{
 				// The save dialog needs a single-threaded apartment, which render threads are not,
 				// so it runs on its own STA thread and the render waits for it.
 				Thread thread = new Thread(SaveImages);
@@ -381,12 +387,13 @@ namespace SelveRa
 			// the work is repeated for every rectangle.
 			for (int y = rect.Top; y < rect.Bottom; y++)
 			{
-				if (IsCancelRequested) return;
+				if (IsCancelRequested) { newSurface.Dispose(); return; }
 				for (int x = rect.Left; x < rect.Right; x++)
 				{
 					dst[x, y] = newSurface[x, y];
 				}
 			}
+			newSurface.Dispose();
 		}
 	}
 }
