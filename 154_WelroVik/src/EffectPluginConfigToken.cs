@@ -51,6 +51,7 @@ namespace WelroVik
             CenterMode = copyMe.CenterMode;
             Gap = copyMe.Gap;
             Overlap = copyMe.Overlap;
+            Reverse = copyMe.Reverse;
         }
 
         public override object Clone()
