@@ -31,6 +31,7 @@ namespace SolroTia
         public CalveRoDialog()
             : base()
         {
+            InitializeComponent();
             // This is the same temp-folder file that the effect reads in OnSetRenderInfo.
             tempImageLocation = System.IO.Path.GetTempPath() + "TRSM.bmp";
 
