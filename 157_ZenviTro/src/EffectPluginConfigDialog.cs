@@ -735,6 +735,11 @@ namespace ZenviTro
             // Truncates to a whole number. Setting the same value again raises no further event,
             // so this cannot loop.
             lenText.Value = (int)lenText.Value;
+            if (lenVal.Value != (int)lenText.Value)
+            {
+                lenVal.Value = (int)lenText.Value;
+                RenderFlake(stream += 1);
+            }
         }
         /// <summary>
         /// Squaring the weight keeps the start colour longer. At half the grow time the end colour
