@@ -48,7 +48,7 @@ namespace LorveTec
 		/// </summary>
 		public static Point[] RemoveP(Point[] source, int index)
 		{
-			Point[] src = new Point[source.Length - 1];
+			Point[] src = new Point[Math.Max(source.Length - 1, 0)];
 			if (index > -1 && index < source.Length) {
 				Array.Copy(source, 0, src, 0, index);
 				Array.Copy(source, index + 1, src, index, (source.Length - index - 1));
