@@ -310,8 +310,12 @@ namespace CytaNex
             Pen strokePen3 = new Pen(strokeColor3[arc]);
             strokePen3.Width = (float)thickness3;
 
-            Graphics gfx = new RenderArgs(dst).Graphics;
-            gfx.Clip = new Region(rect);
+            RenderArgs renderArgs = new RenderArgs(dst);
+            Graphics gfx = renderArgs.Graphics;
+            using (Region clipRegion = new Region(rect))
+            {
+                gfx.Clip = clipRegion;
+            }
             gfx.SmoothingMode = SmoothingMode.AntiAlias;
 
             // The arguments are dx and dy in that order, not the usual (y, x). Cos(direction) and
@@ -381,6 +385,8 @@ namespace CytaNex
             gfx.DrawLines(strokePen3, augusta);
             gfx.DrawLines(strokePen2, augusta);
             gfx.DrawLines(strokePen1, augusta);
+            gfx.Dispose();
+            renderArgs.Dispose();
         }
 
         private void Render(Surface dst, Surface src, Rectangle rect)
