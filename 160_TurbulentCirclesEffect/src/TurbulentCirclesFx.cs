@@ -433,9 +433,9 @@ namespace TurbulentCirclesEffect
 
             Rectangle area = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
             // Integer division halves the selection's width and height before the cast, so a width
-            // of 201 gives 100. These values are used as the ring center.
-            double xpos = (double)((area.Right - area.Left) / 2);
-            double ypos = (double)((area.Bottom - area.Top) / 2);
+            // of 201 gives 100. Added to the selection's left and top, these give the ring center.
+            double xpos = (double)(area.Left + (area.Right - area.Left) / 2);
+            double ypos = (double)(area.Top + (area.Bottom - area.Top) / 2);
 
             double value;
             double noise;

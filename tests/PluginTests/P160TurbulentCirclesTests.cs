@@ -24,6 +24,17 @@ namespace PluginTests
             Assert.Equal(ColorBgra.Red, dst[36, 20]);
         }
 
+        [Fact]
+        public void RingsCentreOnAnOffsetSelection()
+        {
+            // The right half (x 20..40) is selected: the rings centre on (30, 20).
+            Surface dst = TestHost.Run(Name, TestHost.Image(41, 41, (x, y) => ColorBgra.Black), new System.Drawing.Rectangle(20, 0, 21, 41),
+                ColorBgra.Red, ColorBgra.Blue, "LineDistance=16", "TurbulenceAmplitude=0", "LineTransitionChoice=4");
+            Assert.Equal(ColorBgra.Red, dst[30, 20]);
+            Assert.Equal(ColorBgra.Blue, dst[30, 28]);
+            Assert.Equal(ColorBgra.Red, dst[30, 36]);
+        }
+
         [Theory]
         [InlineData(0, 180)] // |sin(pi/4)|
         [InlineData(1, 127)] // triangle 0.5
