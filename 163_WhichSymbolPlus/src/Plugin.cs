@@ -76,7 +76,8 @@ namespace WhichSymbolPlus
 
 
                 // Drawing goes onto the destination surface, over the pixels copied in below.
-                var graphics = new RenderArgs(dstArgs.Surface).Graphics;
+                var renderArgs = new RenderArgs(dstArgs.Surface);
+                var graphics = renderArgs.Graphics;
                 graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 // Limits the drawing to this tile so it never paints pixels that belong to other
                 // tiles.
@@ -113,6 +114,7 @@ namespace WhichSymbolPlus
                 }
 
                 graphics.DrawString(token.Symbol, f , textBrush, (float)bounds.Left, (float)bounds.Top);
+                renderArgs.Dispose();
 
 
 
