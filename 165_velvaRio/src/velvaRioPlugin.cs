@@ -154,13 +154,13 @@ namespace velvaRio
                         G = R;
                         B = R;
                     }
-                    // A=0 is skipped to avoid division by zero. Each channel keeps its remainder,
-                    // e.g. 200 % 64 = 8.
+                    // A=0 is skipped to avoid division by zero. Each channel drops its remainder,
+                    // e.g. 200 - 200 % 64 = 192.
                     if (Amount1 == 5 && A != 0)
                     {
-                        R = R % A;
-                        G = G % A;
-                        B = B % A;
+                        R = R - R % A;
+                        G = G - G % A;
+                        B = B - B % A;
                     }
                     // Channels below A become 0 and channels above 255-A become 255. For A of 128
                     // or more the ranges overlap; the lower test runs first, and its 0 never

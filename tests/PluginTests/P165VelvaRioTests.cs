@@ -11,7 +11,7 @@ namespace PluginTests
         [InlineData(2, 2, 255, 128, 192)]   // brightness times 2, clamped at 255
         [InlineData(3, 0, 127, 191, 159)]   // invert
         [InlineData(4, 0, 96, 96, 96)]      // grey: (128 + 64 + 96) / 3
-        [InlineData(5, 100, 28, 64, 96)]    // coarsen: the remainder
+        [InlineData(5, 100, 100, 0, 0)]     // coarsen: down to a multiple of 100
         [InlineData(5, 0, 128, 64, 96)]     // coarsen by 0 is skipped
         [InlineData(6, 100, 128, 0, 0)]     // threshold: below 100 to 0
         public void EachModeWorksOnTheColourAndKeepsAlpha(int mode, int strength, int r, int g, int b)
