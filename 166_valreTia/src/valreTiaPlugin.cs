@@ -319,7 +319,7 @@ namespace valreTia
                 Mask[1, 4] = 0;
                 Mask[2, 0] = 0;
                 Mask[2, 1] = -3;
-                Mask[2, 2] = -41;
+                Mask[2, 2] = 41;
                 Mask[2, 3] = -3;
                 Mask[2, 4] = 0;
                 Mask[3, 0] = 0;
@@ -817,7 +817,7 @@ namespace valreTia
                         CurrentPixel.G = Int32Util.ClampToByte((int)(((v / size)) + z));
                         CurrentPixel.B = Int32Util.ClampToByte((int)(((b / size)) + z));
                         // Alpha is rewritten only when size equals 25. With the masks above that
-                        // happens only at indexes 0 and 1. For every other filter alpha is copied
+                        // happens only at indexes 0, 1 and 4. For every other filter alpha is copied
                         // from the source pixel.
                         if (size == (RANGE * 2 + 1) * (RANGE * 2 + 1)) CurrentPixel.A = Int32Util.ClampToByte((int)(((a / size)) + z));
                     }

@@ -30,6 +30,16 @@ namespace PluginTests
         }
 
         [Fact]
+        public void TheFirstSharpenRaisesTheContrastAtAnEdge()
+        {
+            Surface src = TestHost.Image(8, 8, (x, y) => x < 4 ? ColorBgra.FromBgra(100, 100, 100, 255) : ColorBgra.FromBgra(150, 150, 150, 255));
+            Surface dst = TestHost.Run(Name, src, "Amount1=Amount1Option5");
+            Assert.Equal(ColorBgra.FromBgra(90, 90, 90, 255), dst[3, 4]);     // (35 * 100 - 5 * 100 - 5 * 150) / 25
+            Assert.Equal(ColorBgra.FromBgra(160, 160, 160, 255), dst[4, 4]);
+            Assert.Equal(src[0, 4], dst[0, 4]);
+        }
+
+        [Fact]
         public void BoxBlurAveragesAlphaAndReadsOnlyInsideTheSelectionBounds()
         {
             Surface src = TestHost.Image(8, 8, (x, y) => x < 4 ? ColorBgra.FromBgra(0, 0, 0, 0) : ColorBgra.FromBgra(250, 250, 250, 250));
