@@ -210,7 +210,8 @@ namespace XYCoordsEffect
                 ra.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 
                 var text = ra.Graphics;
-                text.Clip = new Region(r);
+                using (Region clip = new Region(r))
+                    text.Clip = clip;
                 // Copy the source into this tile before drawing. The labels are then drawn over
                 // the copied pixels.
                 for (int y = r.Top; y < r.Bottom; y++)
@@ -227,7 +228,7 @@ namespace XYCoordsEffect
                 {
                     // Cancellation is checked once per grid row, so a cancel can still let the
                     // current row finish.
-                    if (IsCancelRequested) return;
+                    if (IsCancelRequested) { ra.Dispose(); return; }
                     for (int x = rect.Left; x < rect.Right; x += this.stepx)
                     {
                         Point texte = new Point(x + offsetx, y + offsety);
@@ -268,6 +269,7 @@ namespace XYCoordsEffect
                         
                     }
                 }
+                ra.Dispose();
             }
         }
     }
