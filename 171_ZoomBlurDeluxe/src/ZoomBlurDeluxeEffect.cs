@@ -161,11 +161,14 @@ namespace ZoomBlurDeluxe
 
                         }
 
-                        // Colour becomes mean(channel * alpha) / 256 and alpha the plain mean.
+                        // Colour becomes sum(channel * alpha) / sum(alpha) and alpha the plain mean.
                         // Both stay at most 255, so the byte casts don't wrap.
-                        r >>= zp8;
-                        g >>= zp8;
-                        b >>= zp8;
+                        if (a > 0)
+                        {
+                            r /= a;
+                            g /= a;
+                            b /= a;
+                        }
                         a >>= numBitshift;
 
                         *dstPtr = ColorBgra.FromBgra((byte)b, (byte)g, (byte)r, (byte)a);

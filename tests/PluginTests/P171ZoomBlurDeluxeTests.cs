@@ -28,10 +28,10 @@ namespace PluginTests
         [Fact]
         public void ColourIsWeightedByAlphaAndAlphaIsThePlainMean()
         {
-            // From x 13, seven of eight samples fall on the dot.
-            Assert.Equal(ColorBgra.FromBgra(222, 222, 222, 223), TestHost.Run(Name, Dot(0))[13, 8]);
+            // From x 13, seven of eight samples fall on the dot; the transparent one adds no colour.
+            Assert.Equal(ColorBgra.FromBgra(255, 255, 255, 223), TestHost.Run(Name, Dot(0))[13, 8]);
             // High: 64 samples, 63 on the dot.
-            Assert.Equal(ColorBgra.FromBgra(250, 250, 250, 251), TestHost.Run(Name, Dot(0), "Quality=High")[13, 8]);
+            Assert.Equal(ColorBgra.FromBgra(255, 255, 255, 251), TestHost.Run(Name, Dot(0), "Quality=High")[13, 8]);
         }
 
         [Fact]
