@@ -170,7 +170,9 @@ namespace IsometricTiledEffect
                 outStream.Position = 0;
                 using (GZipStream gzipStream = new GZipStream(outStream, CompressionMode.Decompress))
                 {
-                    gzipStream.Read(decompBuffer, 0, decompBuffer.Length);
+                    int total = 0, n;
+                    while (total < decompBuffer.Length && (n = gzipStream.Read(decompBuffer, total, decompBuffer.Length - total)) > 0)
+                        total += n;
                 }
                 String decompressedString = System.Text.Encoding.UTF8.GetString(decompBuffer);
                 return decompressedString;
