@@ -189,7 +189,12 @@ namespace PasteAlphaEffect
                 memStream.Position = 0;
                 using (GZipStream gZipStream = new GZipStream(memStream, CompressionMode.Decompress))
                 {
-                    gZipStream.Read(outputBuffer, 0, outputBuffer.Length);
+                    int totalRead = 0;
+                    int bytesRead;
+                    while (totalRead < outputBuffer.Length && (bytesRead = gZipStream.Read(outputBuffer, totalRead, outputBuffer.Length - totalRead)) > 0)
+                    {
+                        totalRead += bytesRead;
+                    }
                 }
                 // The decompressed bytes are treated as UTF-8 text.
                 return Encoding.UTF8.GetString(outputBuffer);
