@@ -103,12 +103,12 @@ namespace TextDistortionEffect.Distortions
 
                 var intersectedPath = ClipperUtility.Clip(linePoints, _distortionPoints);
 
-                // Points within 0.1 of either side edge get the unscaled source bounds. At the
+                // Points within 0.1 of either side edge get the frame's corners. At the
                 // edges, the clipped sliver can be empty or degenerate.
                 if (Math.Abs(source.X - _sourceBounds.Left) < 0.1 || Math.Abs(source.X - _sourceBounds.Right) < 0.1)
                 {
-                    upperBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Top);
-                    lowerBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Bottom);
+                    upperBoundPoint = new PointF(_sourceBounds.Left, _upperLeft.Y);
+                    lowerBoundPoint = new PointF(_sourceBounds.Left, _lowerLeft.Y);
                 }
                 else
                 {
