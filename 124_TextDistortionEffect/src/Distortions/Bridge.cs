@@ -84,12 +84,11 @@ namespace TextDistortionEffect.Distortions
 
                     var pathSlice = ClipperUtility.Clip(sourcePoints, _distortionPoints);
 
-                    // Near either side, the source's own top and bottom are used, which leaves Y
-                    // unchanged.
+                    // Near either side, the frame's corners are used.
                     if (Math.Abs(source.X - _sourceBounds.Left) < 0.1 || Math.Abs(source.X - _sourceBounds.Right) < 0.1)
                     {
-                        upperBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Top);
-                        lowerBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Bottom);
+                        upperBoundPoint = new PointF(_sourceBounds.Left, _upperLeft.Y);
+                        lowerBoundPoint = new PointF(_sourceBounds.Left, _lowerLeft.Y);
                     }
                     else
                     {
