@@ -113,10 +113,9 @@ namespace TextDistortionEffect.Distortions
             // If the source is not far enough from the edges of the bounds, use the source bounds' left edge
             if (Math.Abs((source.X - _sourceBounds.Left)) < 0.1 || Math.Abs(source.X - _sourceBounds.Right) < 0.1)
             {
-                // Within 0.1 of either side, the unbent source top and bottom are used, so end
-                // columns keep their original height.
-                upperBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Top);
-                lowerBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Bottom);
+                // Within 0.1 of either side, the frame's corners are used.
+                upperBoundPoint = new PointF(_sourceBounds.Left, _upperLeft.Y);
+                lowerBoundPoint = new PointF(_sourceBounds.Left, _lowerLeft.Y);
             }
             else
             {
