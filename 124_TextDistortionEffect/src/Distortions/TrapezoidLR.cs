@@ -93,12 +93,12 @@ namespace TextDistortionEffect.Distortions
 
                 GraphicsPath croppedPath = ClipperUtility.Clip(cutOutPath, _distortionPoints);
 
-                // Points within 0.1 of either source edge get the original source top and bottom,
-                // and these results skip the cache.
+                // Points within 0.1 of either source edge get the frame's corners, and these
+                // results skip the cache.
                 if (Math.Abs(source.X - _sourceBounds.Left) < .10 || Math.Abs(source.X - _sourceBounds.Right) < .10)
                 {
-                    upperBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Top);
-                    lowerBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Bottom);
+                    upperBoundPoint = new PointF(_sourceBounds.Left, _upperLeft.Y);
+                    lowerBoundPoint = new PointF(_sourceBounds.Left, _lowerLeft.Y);
                     return;
                 }
                 else
