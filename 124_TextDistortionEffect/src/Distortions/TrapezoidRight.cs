@@ -91,12 +91,12 @@ namespace TextDistortionEffect.Distortions
 
                 GraphicsPath croppedPath = ClipperUtility.Clip(cutOutPath, _distortionPoints);
 
-                // Points within 0.1 of either source edge keep the source top and bottom and are
+                // Points within 0.1 of either source edge get that edge's frame corners and are
                 // not added to the cache.
                 if (Math.Abs(source.X - _sourceBounds.Left) < .10 || Math.Abs(source.X - _sourceBounds.Right) < .10)
                 {
-                    upperBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Top);
-                    lowerBoundPoint = new PointF(_sourceBounds.Left, _sourceBounds.Bottom);
+                    upperBoundPoint = new PointF(_sourceBounds.Left, source.X - _sourceBounds.Left < .10 ? _upperLeft.Y : _upperRight.Y);
+                    lowerBoundPoint = new PointF(_sourceBounds.Left, source.X - _sourceBounds.Left < .10 ? _lowerLeft.Y : _lowerRight.Y);
                     return;
                 }
                 else
