@@ -101,13 +101,12 @@ namespace TextDistortionEffect.Distortions
 
                 GraphicsPath _unionPath = ClipperUtility.Clip(a, this._distortionPoints);
 
-                // Within 0.1 of either side, the bounds are the source Top and Bottom, which makes
-                // Distort return Y unchanged.
+                // Within 0.1 of either side, the bounds are that side's frame corners.
                 if (Math.Abs(source.X - this._sourceBounds.Left) < 0.1 ||
                     Math.Abs(source.X - this._sourceBounds.Right) < 0.1)
                 {
-                    upperBoundPoint = new PointF(this._sourceBounds.Left, this._sourceBounds.Top);
-                    lowerBoundPoint = new PointF(this._sourceBounds.Left, this._sourceBounds.Bottom);
+                    upperBoundPoint = new PointF(this._sourceBounds.Left, source.X - this._sourceBounds.Left < 0.1 ? this._upperLeft.Y : this._upperRight.Y);
+                    lowerBoundPoint = new PointF(this._sourceBounds.Left, source.X - this._sourceBounds.Left < 0.1 ? this._lowerLeft.Y : this._lowerRight.Y);
                 }
                 else
                 {
