@@ -395,14 +395,13 @@ namespace CytaNex
             // the same arc until a checkbox changes. The seed is Amount6 * 256 + Amount7, for
             // example 1 * 256 + 0 = 256.
             Random r = new Random((Amount6 * 256) + Amount7);
-            Rectangle sel = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
-            float xcenter = (sel.Right - sel.Left) / 2 + sel.Left;
-            float ycenter = (sel.Bottom - sel.Top) / 2 + sel.Top;
+            float xcenter = src.Width / 2;
+            float ycenter = src.Height / 2;
 
             // RectangleF is used here only to carry two points: Left/Top hold the start and
             // Width/Height hold the end, not a size. A vector value v in [-1, 1] maps to centre *
-            // v + centre, so -1 gives 0 and 1 gives twice the centre. For a selection at 0..400, x
-            // = 1 gives 400.
+            // v + centre, so -1 gives 0 and 1 gives twice the centre: the image that the pickers
+            // show underneath. For an image 400 wide, x = 1 gives 400.
             RectangleF field = new RectangleF(xcenter * (float)Amount1.First + xcenter, ycenter * (float)Amount1.Second + ycenter, xcenter * (float)Amount2.First + xcenter, ycenter * (float)Amount2.Second + ycenter);
             double thickness = Amount4;
             // Amount3 ranges from 10 to 75, so the divisor is between 25 and 90 and is never zero.
