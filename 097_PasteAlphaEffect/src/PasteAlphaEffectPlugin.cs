@@ -285,6 +285,7 @@ namespace PasteAlphaEffect
         #region algorithm
         // Algo
         private Surface _img = null;
+        private readonly object _imgLock = new object();
         protected Surface img
         {
             get
@@ -293,17 +294,23 @@ namespace PasteAlphaEffect
                 if (_img != null)
                     return _img;
 
-                // Force use of single-threaded apartment model.
-                Thread thread = new Thread(new ThreadStart(GetImageFromClipboard));
-                thread.SetApartmentState(ApartmentState.STA);
-                // Start the thread.
-                thread.Start();
-                // Join to wait for thread execution to complete.
-                thread.Join();
+                lock (_imgLock)
+                {
+                    if (_img != null)
+                        return _img;
 
-                // This stays null when the clipboard held no usable picture, so the next access
-                // will try the clipboard again.
-                return _img;
+                    // Force use of single-threaded apartment model.
+                    Thread thread = new Thread(new ThreadStart(GetImageFromClipboard));
+                    thread.SetApartmentState(ApartmentState.STA);
+                    // Start the thread.
+                    thread.Start();
+                    // Join to wait for thread execution to complete.
+                    thread.Join();
+
+                    // This stays null when the clipboard held no usable picture, so the next access
+                    // will try the clipboard again.
+                    return _img;
+                }
             }
         }
 
