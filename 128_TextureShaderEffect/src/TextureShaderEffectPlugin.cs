@@ -221,6 +221,7 @@ namespace TextureShaderEffect
 
         // loads image from clipboard lazily
         Surface _img;
+        private readonly object _imgLock = new object();
         protected Surface img
         {
             get
@@ -229,14 +230,21 @@ namespace TextureShaderEffect
                 {
                     return _img;
                 }
-                // Clipboard access in Windows Forms needs an STA thread, so the read runs on its
-                // own STA thread, and Join blocks the render until it ends. A null result is not
-                // cached, so later reads try the clipboard again.
-                Thread getImageFromClipboardThread = new Thread(new ThreadStart(GetImageFromClipboard));
-                getImageFromClipboardThread.SetApartmentState(ApartmentState.STA);
-                getImageFromClipboardThread.Start();
-                getImageFromClipboardThread.Join();
-                return _img;
+                lock (_imgLock)
+                {
+                    if (_img != null)
+                    {
+                        return _img;
+                    }
+                    // Clipboard access in Windows Forms needs an STA thread, so the read runs on its
+                    // own STA thread, and Join blocks the render until it ends. A null result is not
+                    // cached, so later reads try the clipboard again.
+                    Thread getImageFromClipboardThread = new Thread(new ThreadStart(GetImageFromClipboard));
+                    getImageFromClipboardThread.SetApartmentState(ApartmentState.STA);
+                    getImageFromClipboardThread.Start();
+                    getImageFromClipboardThread.Join();
+                    return _img;
+                }
             }
         }
         void GetImageFromClipboard()
