@@ -99,13 +99,15 @@ namespace Align_Object
                 for (int y = top; y < bottom; y++)
                 {
                     // Reaching the last row without a hit counts as empty, so that row itself is
-                    // never checked. The warning is shown through the active form's Invoke because
-                    // the dialog must run on the UI thread.
+                    // never checked. The warning is shown through the active form's Invoke, or any
+                    // open form's when none is active, because the dialog must run on the UI thread.
                     if (y == bottom - 1)
                     {
                         scan = false;
                         fTime = false;
-                        Form.ActiveForm.Invoke((Action)(() => {
+                        Form owner = Form.ActiveForm ?? (Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null);
+                        if (owner != null)
+                        owner.Invoke((Action)(() => {
                             MessageBox.Show("There is no object on the canvas/selection.\nNo alignment is running.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         }));
                         return;
@@ -205,7 +207,9 @@ namespace Align_Object
                     // this means a complete filled selection
                     scan = false;
                     fTime = false;
-                    Form.ActiveForm.Invoke((Action)(() => {
+                    Form owner = Form.ActiveForm ?? (Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null);
+                    if (owner != null)
+                    owner.Invoke((Action)(() => {
                         MessageBox.Show("Filled canvas/selection or framed.\nNo alignment is running.", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }));
                     return;
