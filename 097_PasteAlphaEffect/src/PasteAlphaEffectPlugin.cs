@@ -189,7 +189,12 @@ namespace PasteAlphaEffect
                 memStream.Position = 0;
                 using (GZipStream gZipStream = new GZipStream(memStream, CompressionMode.Decompress))
                 {
-                    gZipStream.Read(outputBuffer, 0, outputBuffer.Length);
+                    int totalRead = 0;
+                    int bytesRead;
+                    while (totalRead < outputBuffer.Length && (bytesRead = gZipStream.Read(outputBuffer, totalRead, outputBuffer.Length - totalRead)) > 0)
+                    {
+                        totalRead += bytesRead;
+                    }
                 }
                 // The decompressed bytes are treated as UTF-8 text.
                 return Encoding.UTF8.GetString(outputBuffer);
@@ -280,6 +285,7 @@ namespace PasteAlphaEffect
         #region algorithm
         // Algo
         private Surface _img = null;
+        private readonly object _imgLock = new object();
         protected Surface img
         {
             get
@@ -288,17 +294,23 @@ namespace PasteAlphaEffect
                 if (_img != null)
                     return _img;
 
-                // Force use of single-threaded apartment model.
-                Thread thread = new Thread(new ThreadStart(GetImageFromClipboard));
-                thread.SetApartmentState(ApartmentState.STA);
-                // Start the thread.
-                thread.Start();
-                // Join to wait for thread execution to complete.
-                thread.Join();
+                lock (_imgLock)
+                {
+                    if (_img != null)
+                        return _img;
 
-                // This stays null when the clipboard held no usable picture, so the next access
-                // will try the clipboard again.
-                return _img;
+                    // Force use of single-threaded apartment model.
+                    Thread thread = new Thread(new ThreadStart(GetImageFromClipboard));
+                    thread.SetApartmentState(ApartmentState.STA);
+                    // Start the thread.
+                    thread.Start();
+                    // Join to wait for thread execution to complete.
+                    thread.Join();
+
+                    // This stays null when the clipboard held no usable picture, so the next access
+                    // will try the clipboard again.
+                    return _img;
+                }
             }
         }
 

@@ -56,6 +56,18 @@ namespace PluginTests
         }
 
         [Fact]
+        public void RenderRawFilePutsEach24BitRowOfAnOddWidthOnItsOwnRow()
+        {
+            // 5 pixels of 3 bytes make 15-byte rows, which the bitmap pads to 16.
+            string file = Path.GetTempFileName();
+            File.WriteAllBytes(file, Enumerable.Range(0, 4 * 5).SelectMany(i => new byte[] { (byte)(10 * (i % 5)), (byte)(50 * (i / 5)), 200 }).ToArray());
+            Surface d = TestHost.Run("Render Raw File", Flat(5, 4), "FileName=" + file, "PixelFormat=2");
+            File.Delete(file);
+            for (int y = 0; y < 4; y++)
+                for (int x = 0; x < 5; x++) Assert.Equal(Bgr(10 * x, 50 * y, 200), d[x, y]);
+        }
+
+        [Fact]
         public void CodebookEncryptsIdenticalBlocksAlikeAndKeepsAlpha()
         {
             Surface d = TestHost.Run("Codebook", Flat(16, 2, 90));
@@ -68,7 +80,7 @@ namespace PluginTests
         [Fact]
         public void CodebookKeepsEachBandsOwnEncryptionAndAlpha()
         {
-            // Each call encrypts the whole surface with a fresh key; the host keeps of each the 16-row band it rendered.
+            // Each call encrypts the whole surface with a fresh key and writes only the 16-row band it renders.
             Surface d = TestHost.Run("Codebook", Flat(64, 48, 255));
             for (int y = 0; y < 48; y++)
                 for (int x = 0; x < 64; x++) Assert.Equal(255, d[x, y].A);
@@ -226,6 +238,14 @@ namespace PluginTests
         }
 
         [Fact]
+        public void ThreeDisplaceReadsAcrossTheHostsBands()
+        {
+            // Red comes from 10 x intensity rows up, also where that row lies in the band above.
+            Surface s = TestHost.Image(4, 64, (x, y) => ColorBgra.FromBgr(255, 255, (byte)(4 * y))), d = TestHost.Run("3Displace", s, "OffsetRed=0,10");
+            for (int y = 0; y < 64; y++) Assert.Equal(s[0, Math.Max(0, y - (int)(10 * s[0, y].GetIntensity()))].R, d[0, y].R);
+        }
+
+        [Fact]
         public void YuvConversionsMapWhiteAndBlackAndBack()
         {
             Surface s = TestHost.Image(2, 1, (x, y) => x == 0 ? ColorBgra.White : ColorBgra.Black);
@@ -261,7 +281,7 @@ namespace PluginTests
         [Fact]
         public void CodebookKeepsToTheSelection()
         {
-            // Codebook writes the whole destination; the host keeps only the selection of it.
+            // Codebook writes only the selection of the destination.
             Surface src = TestHost.Gradient(12, 12);
             Surface d = TestHost.Run("Codebook", src, new System.Drawing.Rectangle(4, 4, 4, 4), ColorBgra.Black, ColorBgra.White);
             for (int y = 0; y < 12; y++)
