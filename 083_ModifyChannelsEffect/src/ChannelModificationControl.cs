@@ -1,405 +1,489 @@
+using System;
+using System.Windows.Forms;
+
 namespace ModifyChannelsEffect
 {
-    partial class ChannelModificationControl
+    public partial class ChannelModificationControl : UserControl
     {
+        #region fields and properties
         /// <summary>
-        /// Shared by the label captions and the nested combo box item classes, which read their
-        /// display text from it by key when each item is constructed.
+        /// Handlers write each edited value into this field before the host is notified, and
+        /// UpdateLayout reads it to choose which inputs show.
         /// </summary>
-        private readonly static System.Resources.ResourceManager s_ResourceManager = Resources.ResourceManager;
-
-        /// <summary>
-        /// Required designer variable.
-        /// </summary>
-        private System.ComponentModel.IContainer components = null;
-
-        /// <summary>
-        /// Clean up any resources being used.
-        /// </summary>
-        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
-        protected override void Dispose(bool disposing)
-        {
-            // The designer container is disposed only on an explicit Dispose call; on the
-            // finalizer path managed objects are left alone.
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
-        #region Component Designer generated code
-
-        /// <summary>
-        /// Required method for Designer support - do not modify
-        /// the contents of this method with the code editor.
-        /// </summary>
-        private void InitializeComponent()
-		{
-            this.tlp_Main = new System.Windows.Forms.TableLayoutPanel();
-            this.lbl_Source1 = new System.Windows.Forms.Label();
-            this.lbl_Source2 = new System.Windows.Forms.Label();
-            this.flp_Source1 = new System.Windows.Forms.FlowLayoutPanel();
-            this.cbx_SourceChannel1Operation = new System.Windows.Forms.ComboBox();
-            this.cbx_SourceChannel1 = new System.Windows.Forms.ComboBox();
-            this.nud_Value1 = new System.Windows.Forms.NumericUpDown();
-            this.flp_Source2 = new System.Windows.Forms.FlowLayoutPanel();
-            this.cbx_SourceChannel2Operation = new System.Windows.Forms.ComboBox();
-            this.cbx_SourceChannel2 = new System.Windows.Forms.ComboBox();
-            this.nud_Value2 = new System.Windows.Forms.NumericUpDown();
-            this.cbx_TargetChannelOperation = new System.Windows.Forms.ComboBox();
-            this.lbl_Equals = new System.Windows.Forms.Label();
-            this.cbx_TargetChannel = new System.Windows.Forms.ComboBox();
-            this.lbl_TargetOperation = new System.Windows.Forms.Label();
-            this.lbl_TargetChannel = new System.Windows.Forms.Label();
-            this.btn_MoveDown = new System.Windows.Forms.Button();
-            this.btn_MoveUp = new System.Windows.Forms.Button();
-            this.btn_Add = new System.Windows.Forms.Button();
-            this.btn_Remove = new System.Windows.Forms.Button();
-            this.chb_Enabled = new System.Windows.Forms.CheckBox();
-            this.tlp_Main.SuspendLayout();
-            this.flp_Source1.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.nud_Value1)).BeginInit();
-            this.flp_Source2.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.nud_Value2)).BeginInit();
-            this.SuspendLayout();
-            // 
-            // tlp_Main
-            // 
-            this.tlp_Main.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.tlp_Main.ColumnCount = 7;
-            this.tlp_Main.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 23F));
-            this.tlp_Main.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 23F));
-            this.tlp_Main.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 93F));
-            this.tlp_Main.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 14F));
-            this.tlp_Main.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 92F));
-            this.tlp_Main.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 92F));
-            this.tlp_Main.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 143F));
-            this.tlp_Main.Controls.Add(this.lbl_Source1, 5, 0);
-            this.tlp_Main.Controls.Add(this.lbl_Source2, 6, 0);
-            this.tlp_Main.Controls.Add(this.flp_Source1, 5, 1);
-            this.tlp_Main.Controls.Add(this.flp_Source2, 5, 2);
-            this.tlp_Main.Controls.Add(this.cbx_TargetChannelOperation, 4, 1);
-            this.tlp_Main.Controls.Add(this.lbl_Equals, 3, 1);
-            this.tlp_Main.Controls.Add(this.cbx_TargetChannel, 2, 1);
-            this.tlp_Main.Controls.Add(this.lbl_TargetOperation, 4, 0);
-            this.tlp_Main.Controls.Add(this.lbl_TargetChannel, 2, 0);
-            this.tlp_Main.Controls.Add(this.btn_MoveDown, 1, 2);
-            this.tlp_Main.Controls.Add(this.btn_MoveUp, 0, 2);
-            this.tlp_Main.Controls.Add(this.btn_Add, 1, 1);
-            this.tlp_Main.Controls.Add(this.btn_Remove, 0, 1);
-            this.tlp_Main.Controls.Add(this.chb_Enabled, 2, 2);
-            this.tlp_Main.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tlp_Main.Location = new System.Drawing.Point(0, 0);
-            this.tlp_Main.Margin = new System.Windows.Forms.Padding(0);
-            this.tlp_Main.Name = "tlp_Main";
-            this.tlp_Main.RowCount = 3;
-            this.tlp_Main.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 16F));
-            this.tlp_Main.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 23F));
-            this.tlp_Main.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 23F));
-            this.tlp_Main.Size = new System.Drawing.Size(480, 62);
-            this.tlp_Main.TabIndex = 0;
-            // 
-            // lbl_Source1
-            // 
-            this.lbl_Source1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lbl_Source1.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.lbl_Source1.Location = new System.Drawing.Point(246, 1);
-            this.lbl_Source1.Margin = new System.Windows.Forms.Padding(1, 1, 0, 0);
-            this.lbl_Source1.Name = "lbl_Source1";
-            this.lbl_Source1.Size = new System.Drawing.Size(91, 15);
-            this.lbl_Source1.TabIndex = 2;
-            this.lbl_Source1.Text = "Source operation";
-            this.lbl_Source1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            // 
-            // lbl_Source2
-            // 
-            this.lbl_Source2.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lbl_Source2.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.lbl_Source2.ImageAlign = System.Drawing.ContentAlignment.MiddleRight;
-            this.lbl_Source2.Location = new System.Drawing.Point(338, 1);
-            this.lbl_Source2.Margin = new System.Windows.Forms.Padding(1, 1, 0, 0);
-            this.lbl_Source2.Name = "lbl_Source2";
-            this.lbl_Source2.Size = new System.Drawing.Size(142, 15);
-            this.lbl_Source2.TabIndex = 3;
-            this.lbl_Source2.Text = "Source";
-            this.lbl_Source2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            // 
-            // flp_Source1
-            // 
-            this.flp_Source1.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.tlp_Main.SetColumnSpan(this.flp_Source1, 2);
-            this.flp_Source1.Controls.Add(this.cbx_SourceChannel1Operation);
-            this.flp_Source1.Controls.Add(this.cbx_SourceChannel1);
-            this.flp_Source1.Controls.Add(this.nud_Value1);
-            this.flp_Source1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.flp_Source1.Location = new System.Drawing.Point(246, 17);
-            this.flp_Source1.Margin = new System.Windows.Forms.Padding(1, 1, 0, 0);
-            this.flp_Source1.Name = "flp_Source1";
-            this.flp_Source1.Size = new System.Drawing.Size(234, 22);
-            this.flp_Source1.TabIndex = 9;
-            this.flp_Source1.WrapContents = false;
-            // 
-            // cbx_SourceChannel1Operation
-            // 
-            this.cbx_SourceChannel1Operation.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cbx_SourceChannel1Operation.FormattingEnabled = true;
-            this.cbx_SourceChannel1Operation.Location = new System.Drawing.Point(0, 0);
-            this.cbx_SourceChannel1Operation.Margin = new System.Windows.Forms.Padding(0, 0, 2, 0);
-            this.cbx_SourceChannel1Operation.MaxDropDownItems = 10;
-            this.cbx_SourceChannel1Operation.Name = "cbx_SourceChannel1Operation";
-            this.cbx_SourceChannel1Operation.Size = new System.Drawing.Size(90, 21);
-            this.cbx_SourceChannel1Operation.TabIndex = 0;
-            this.cbx_SourceChannel1Operation.SelectedIndexChanged += new System.EventHandler(this.cbx_SourceChannel1Operation_SelectedIndexChanged);
-            // 
-            // cbx_SourceChannel1
-            // 
-            this.cbx_SourceChannel1.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cbx_SourceChannel1.FormattingEnabled = true;
-            this.cbx_SourceChannel1.Location = new System.Drawing.Point(92, 0);
-            this.cbx_SourceChannel1.Margin = new System.Windows.Forms.Padding(0, 0, 2, 0);
-            this.cbx_SourceChannel1.MaxDropDownItems = 10;
-            this.cbx_SourceChannel1.Name = "cbx_SourceChannel1";
-            this.cbx_SourceChannel1.Size = new System.Drawing.Size(90, 21);
-            this.cbx_SourceChannel1.TabIndex = 1;
-            this.cbx_SourceChannel1.SelectedIndexChanged += new System.EventHandler(this.cbx_SourceChannel1_SelectedIndexChanged);
-            // 
-            // nud_Value1
-            // 
-            this.nud_Value1.Location = new System.Drawing.Point(184, 0);
-            this.nud_Value1.Margin = new System.Windows.Forms.Padding(0);
-            this.nud_Value1.Maximum = new decimal(new int[] {
-            255,
-            0,
-            0,
-            0});
-            this.nud_Value1.Name = "nud_Value1";
-            this.nud_Value1.Size = new System.Drawing.Size(50, 20);
-            this.nud_Value1.TabIndex = 2;
-            this.nud_Value1.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            this.nud_Value1.Visible = false;
-            this.nud_Value1.ValueChanged += new System.EventHandler(this.nud_Value1_ValueChanged);
-            // 
-            // flp_Source2
-            // 
-            this.flp_Source2.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.tlp_Main.SetColumnSpan(this.flp_Source2, 2);
-            this.flp_Source2.Controls.Add(this.cbx_SourceChannel2Operation);
-            this.flp_Source2.Controls.Add(this.cbx_SourceChannel2);
-            this.flp_Source2.Controls.Add(this.nud_Value2);
-            this.flp_Source2.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.flp_Source2.Location = new System.Drawing.Point(246, 40);
-            this.flp_Source2.Margin = new System.Windows.Forms.Padding(1, 1, 0, 0);
-            this.flp_Source2.Name = "flp_Source2";
-            this.flp_Source2.Size = new System.Drawing.Size(234, 22);
-            this.flp_Source2.TabIndex = 13;
-            this.flp_Source2.WrapContents = false;
-            // 
-            // cbx_SourceChannel2Operation
-            // 
-            this.cbx_SourceChannel2Operation.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cbx_SourceChannel2Operation.FormattingEnabled = true;
-            this.cbx_SourceChannel2Operation.Location = new System.Drawing.Point(0, 0);
-            this.cbx_SourceChannel2Operation.Margin = new System.Windows.Forms.Padding(0, 0, 2, 0);
-            this.cbx_SourceChannel2Operation.MaxDropDownItems = 10;
-            this.cbx_SourceChannel2Operation.Name = "cbx_SourceChannel2Operation";
-            this.cbx_SourceChannel2Operation.Size = new System.Drawing.Size(90, 21);
-            this.cbx_SourceChannel2Operation.TabIndex = 0;
-            this.cbx_SourceChannel2Operation.SelectedIndexChanged += new System.EventHandler(this.cbx_SourceChannel2Operation_SelectedIndexChanged);
-            // 
-            // cbx_SourceChannel2
-            // 
-            this.cbx_SourceChannel2.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cbx_SourceChannel2.FormattingEnabled = true;
-            this.cbx_SourceChannel2.Location = new System.Drawing.Point(92, 0);
-            this.cbx_SourceChannel2.Margin = new System.Windows.Forms.Padding(0, 0, 2, 0);
-            this.cbx_SourceChannel2.MaxDropDownItems = 10;
-            this.cbx_SourceChannel2.Name = "cbx_SourceChannel2";
-            this.cbx_SourceChannel2.Size = new System.Drawing.Size(90, 21);
-            this.cbx_SourceChannel2.TabIndex = 1;
-            this.cbx_SourceChannel2.SelectedIndexChanged += new System.EventHandler(this.cbx_SourceChannel2_SelectedIndexChanged);
-            // 
-            // nud_Value2
-            // 
-            this.nud_Value2.Location = new System.Drawing.Point(184, 0);
-            this.nud_Value2.Margin = new System.Windows.Forms.Padding(0);
-            this.nud_Value2.Maximum = new decimal(new int[] {
-            255,
-            0,
-            0,
-            0});
-            this.nud_Value2.Name = "nud_Value2";
-            this.nud_Value2.Size = new System.Drawing.Size(50, 20);
-            this.nud_Value2.TabIndex = 2;
-            this.nud_Value2.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-            this.nud_Value2.Visible = false;
-            this.nud_Value2.ValueChanged += new System.EventHandler(this.nud_Value2_ValueChanged);
-            // 
-            // cbx_TargetChannelOperation
-            // 
-            this.cbx_TargetChannelOperation.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cbx_TargetChannelOperation.FormattingEnabled = true;
-            this.cbx_TargetChannelOperation.Location = new System.Drawing.Point(154, 17);
-            this.cbx_TargetChannelOperation.Margin = new System.Windows.Forms.Padding(1, 1, 1, 0);
-            this.cbx_TargetChannelOperation.MaxDropDownItems = 10;
-            this.cbx_TargetChannelOperation.Name = "cbx_TargetChannelOperation";
-            this.cbx_TargetChannelOperation.Size = new System.Drawing.Size(90, 21);
-            this.cbx_TargetChannelOperation.TabIndex = 8;
-            this.cbx_TargetChannelOperation.SelectedIndexChanged += new System.EventHandler(this.cbx_TargetChannelOperation_SelectedIndexChanged);
-            // 
-            // lbl_Equals
-            // 
-            this.lbl_Equals.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lbl_Equals.Location = new System.Drawing.Point(140, 17);
-            this.lbl_Equals.Margin = new System.Windows.Forms.Padding(1, 1, 0, 0);
-            this.lbl_Equals.Name = "lbl_Equals";
-            this.lbl_Equals.Size = new System.Drawing.Size(13, 22);
-            this.lbl_Equals.TabIndex = 7;
-            this.lbl_Equals.Text = "=";
-            this.lbl_Equals.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            // 
-            // cbx_TargetChannel
-            // 
-            this.cbx_TargetChannel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.cbx_TargetChannel.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.cbx_TargetChannel.FormattingEnabled = true;
-            this.cbx_TargetChannel.Location = new System.Drawing.Point(49, 17);
-            this.cbx_TargetChannel.Margin = new System.Windows.Forms.Padding(3, 1, 0, 0);
-            this.cbx_TargetChannel.MaxDropDownItems = 10;
-            this.cbx_TargetChannel.Name = "cbx_TargetChannel";
-            this.cbx_TargetChannel.Size = new System.Drawing.Size(90, 21);
-            this.cbx_TargetChannel.TabIndex = 6;
-            this.cbx_TargetChannel.SelectedIndexChanged += new System.EventHandler(this.cbx_TargetChannel_SelectedIndexChanged);
-            // 
-            // lbl_TargetOperation
-            // 
-            this.lbl_TargetOperation.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lbl_TargetOperation.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.lbl_TargetOperation.Location = new System.Drawing.Point(154, 1);
-            this.lbl_TargetOperation.Margin = new System.Windows.Forms.Padding(1, 1, 0, 0);
-            this.lbl_TargetOperation.Name = "lbl_TargetOperation";
-            this.lbl_TargetOperation.Size = new System.Drawing.Size(91, 15);
-            this.lbl_TargetOperation.TabIndex = 1;
-            this.lbl_TargetOperation.Text = "Target operation";
-            this.lbl_TargetOperation.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            // 
-            // lbl_TargetChannel
-            // 
-            this.lbl_TargetChannel.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.lbl_TargetChannel.Location = new System.Drawing.Point(49, 1);
-            this.lbl_TargetChannel.Margin = new System.Windows.Forms.Padding(3, 1, 0, 0);
-            this.lbl_TargetChannel.Name = "lbl_TargetChannel";
-            this.lbl_TargetChannel.Size = new System.Drawing.Size(90, 15);
-            this.lbl_TargetChannel.TabIndex = 0;
-            this.lbl_TargetChannel.Text = "Target channel";
-            this.lbl_TargetChannel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            // 
-            // btn_MoveDown
-            // 
-            this.btn_MoveDown.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.btn_MoveDown.Location = new System.Drawing.Point(23, 39);
-            this.btn_MoveDown.Margin = new System.Windows.Forms.Padding(0);
-            this.btn_MoveDown.Name = "btn_MoveDown";
-            this.btn_MoveDown.Size = new System.Drawing.Size(23, 23);
-            this.btn_MoveDown.TabIndex = 11;
-            this.btn_MoveDown.Text = "˅";
-            this.btn_MoveDown.UseVisualStyleBackColor = true;
-            this.btn_MoveDown.Click += new System.EventHandler(this.btn_MoveDown_Click);
-            // 
-            // btn_MoveUp
-            // 
-            this.btn_MoveUp.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.btn_MoveUp.Location = new System.Drawing.Point(0, 39);
-            this.btn_MoveUp.Margin = new System.Windows.Forms.Padding(0);
-            this.btn_MoveUp.Name = "btn_MoveUp";
-            this.btn_MoveUp.Size = new System.Drawing.Size(23, 23);
-            this.btn_MoveUp.TabIndex = 10;
-            this.btn_MoveUp.Text = "˄";
-            this.btn_MoveUp.UseVisualStyleBackColor = true;
-            this.btn_MoveUp.Click += new System.EventHandler(this.btn_MoveUp_Click);
-            // 
-            // btn_Add
-            // 
-            this.btn_Add.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.btn_Add.Location = new System.Drawing.Point(23, 16);
-            this.btn_Add.Margin = new System.Windows.Forms.Padding(0);
-            this.btn_Add.Name = "btn_Add";
-            this.btn_Add.Size = new System.Drawing.Size(23, 23);
-            this.btn_Add.TabIndex = 5;
-            this.btn_Add.Text = "+";
-            this.btn_Add.UseVisualStyleBackColor = true;
-            this.btn_Add.Click += new System.EventHandler(this.btn_Add_Click);
-            // 
-            // btn_Remove
-            // 
-            this.btn_Remove.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.btn_Remove.Location = new System.Drawing.Point(0, 16);
-            this.btn_Remove.Margin = new System.Windows.Forms.Padding(0);
-            this.btn_Remove.Name = "btn_Remove";
-            this.btn_Remove.Size = new System.Drawing.Size(23, 23);
-            this.btn_Remove.TabIndex = 4;
-            this.btn_Remove.Text = "×";
-            this.btn_Remove.UseVisualStyleBackColor = true;
-            this.btn_Remove.Click += new System.EventHandler(this.btn_Remove_Click);
-            // 
-            // chb_Enabled
-            // 
-            this.chb_Enabled.AutoSize = true;
-            this.chb_Enabled.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.chb_Enabled.Location = new System.Drawing.Point(49, 40);
-            this.chb_Enabled.Margin = new System.Windows.Forms.Padding(3, 1, 0, 0);
-            this.chb_Enabled.Name = "chb_Enabled";
-            this.chb_Enabled.Padding = new System.Windows.Forms.Padding(10, 0, 0, 0);
-            this.chb_Enabled.Size = new System.Drawing.Size(90, 22);
-            this.chb_Enabled.TabIndex = 12;
-            this.chb_Enabled.Text = "Enabled";
-            this.chb_Enabled.UseVisualStyleBackColor = true;
-            this.chb_Enabled.CheckedChanged += new System.EventHandler(this.chb_Enabled_CheckedChanged);
-            // 
-            // ChannelModificationControl
-            // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
-            this.Controls.Add(this.tlp_Main);
-            this.DoubleBuffered = true;
-            this.Margin = new System.Windows.Forms.Padding(0, 0, 0, 3);
-            this.Name = "ChannelModificationControl";
-            this.Size = new System.Drawing.Size(480, 62);
-            this.tlp_Main.ResumeLayout(false);
-            this.tlp_Main.PerformLayout();
-            this.flp_Source1.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.nud_Value1)).EndInit();
-            this.flp_Source2.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize)(this.nud_Value2)).EndInit();
-            this.ResumeLayout(false);
-		}
+        private ChannelModification m_Modification;
+        public ChannelModification Modification => m_Modification;
         #endregion
 
+        #region events
+        public event Action<ChannelModificationControl> RequestMoveUp;
+        public event Action<ChannelModificationControl> RequestMoveDown;
+        public event Action<ChannelModificationControl> RequestAdd;
+        public event Action<ChannelModificationControl> RequestRemoval;
         /// <summary>
-        /// Filled in by InitializeComponent, which the constructor runs before anything else
-        /// touches these fields.
+        /// Raised for field changes only while the rule is enabled; toggling Enabled raises it
+        /// whichever way it goes.
         /// </summary>
-        private System.Windows.Forms.TableLayoutPanel tlp_Main;
-        private System.Windows.Forms.Button btn_MoveDown;
-        private System.Windows.Forms.Button btn_MoveUp;
-        private System.Windows.Forms.Button btn_Add;
-        private System.Windows.Forms.Label lbl_Source2;
-        private System.Windows.Forms.FlowLayoutPanel flp_Source1;
-        private System.Windows.Forms.ComboBox cbx_SourceChannel1Operation;
-        private System.Windows.Forms.ComboBox cbx_SourceChannel1;
-        private System.Windows.Forms.NumericUpDown nud_Value1;
-        private System.Windows.Forms.Label lbl_Source1;
-        private System.Windows.Forms.FlowLayoutPanel flp_Source2;
-        private System.Windows.Forms.ComboBox cbx_SourceChannel2Operation;
-        private System.Windows.Forms.ComboBox cbx_SourceChannel2;
-        private System.Windows.Forms.NumericUpDown nud_Value2;
-        private System.Windows.Forms.ComboBox cbx_TargetChannelOperation;
-        private System.Windows.Forms.Label lbl_Equals;
-        private System.Windows.Forms.ComboBox cbx_TargetChannel;
-        private System.Windows.Forms.Label lbl_TargetOperation;
-        private System.Windows.Forms.Label lbl_TargetChannel;
-        private System.Windows.Forms.Button btn_Remove;
-        private System.Windows.Forms.CheckBox chb_Enabled;
+        public event Action ValueUpdated;
+        #endregion
+
+        public ChannelModificationControl()
+            : this(ChannelModification.GetIdentity(TargetChannel.Red))
+        { }
+
+        public ChannelModificationControl(ChannelModification mod)
+        {
+            InitializeComponent();
+            // Fills the lists that UpdateLayout(true) selects from; with empty lists every
+            // selection would come out empty.
+            SetupComboBoxItems();
+
+            // Must be set before UpdateLayout(true): the selections made there fire the change
+            // handlers, which read this field. Its two constants must lie in 0..255, or assigning
+            // them to the spinners throws.
+            m_Modification = mod;
+            this.UpdateLayout(true);
+        }
+
+        #region GUI control state
+        public bool CanMoveUp
+        {
+            // Visible reads false while this control is not displayed, so the getter can disagree
+            // with the last value set.
+            get => btn_MoveUp.Visible;
+            set => btn_MoveUp.Visible = value;
+        }
+        public bool CanMoveDown
+        {
+            get => btn_MoveDown.Visible;
+            set => btn_MoveDown.Visible = value;
+        }
+        public bool CanBeRemoved
+        {
+            get => btn_Remove.Enabled;
+            set => btn_Remove.Enabled = value;
+        }
+        #endregion
+
+        #region GUI event handling
+        private void btn_MoveUp_Click(object sender, EventArgs e)
+        {
+            RequestMoveUp?.Invoke(this);
+        }
+
+        private void btn_MoveDown_Click(object sender, EventArgs e)
+        {
+            RequestMoveDown?.Invoke(this);
+        }
+
+        private void btn_Remove_Click(object sender, EventArgs e)
+        {
+            RequestRemoval?.Invoke(this);
+        }
+
+        private void btn_Add_Click(object sender, EventArgs e)
+        {
+            RequestAdd?.Invoke(this);
+        }
+
+        private void cbx_TargetChannel_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // Also fires when UpdateLayout(true) selects in code; the inequality check keeps that
+            // from relaying out or notifying. Every handler below follows this rule.
+            TargetChannel value = (cbx_TargetChannel.SelectedItem as TargetChannelComboBoxItem).Value;
+            if(m_Modification.TargetChannel != value)
+            {
+                m_Modification.TargetChannel = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void cbx_TargetChannelOperation_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            TargetChannelOperation value = (cbx_TargetChannelOperation.SelectedItem as TargetChannelOperationComboBoxItem).Value;
+            if(m_Modification.TargetChannelOperation != value)
+            {
+                m_Modification.TargetChannelOperation = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void cbx_SourceChannel1Operation_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            SourceChannelOperation value = (cbx_SourceChannel1Operation.SelectedItem as SourceChannelOperationComboBoxItem).Value;
+            if(m_Modification.SourceChannel1Operation != value)
+            {
+                m_Modification.SourceChannel1Operation = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void cbx_SourceChannel2Operation_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            SourceChannelOperation value = (cbx_SourceChannel2Operation.SelectedItem as SourceChannelOperationComboBoxItem).Value;
+            if(m_Modification.SourceChannel2Operation != value)
+            {
+                m_Modification.SourceChannel2Operation = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void cbx_SourceChannel1_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            SourceChannel value = (cbx_SourceChannel1.SelectedItem as SourceChannelComboBoxItem).Value;
+            if(m_Modification.SourceChannel1 != value)
+            {
+                m_Modification.SourceChannel1 = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void cbx_SourceChannel2_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            SourceChannel value = (cbx_SourceChannel2.SelectedItem as SourceChannelComboBoxItem).Value;
+            if(m_Modification.SourceChannel2 != value)
+            {
+                m_Modification.SourceChannel2 = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void nud_Value1_ValueChanged(object sender, EventArgs e)
+        {
+            // The guard also ends the round trip when UpdateLayout writes a clamped or raised
+            // constant back into this spinner.
+            int value = (int)nud_Value1.Value;
+            if(m_Modification.ConstValue1 != value)
+            {
+                m_Modification.ConstValue1 = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void nud_Value2_ValueChanged(object sender, EventArgs e)
+        {
+            int value = (int)nud_Value2.Value;
+            if(m_Modification.ConstValue2 != value)
+            {
+                m_Modification.ConstValue2 = value;
+                AfterValueUpdate();
+            }
+        }
+
+        private void chb_Enabled_CheckedChanged(object sender, EventArgs e)
+        {
+            // Unlike AfterValueUpdate, this notifies in both directions and skips the relayout,
+            // since Enabled decides no input's visibility.
+            bool enabled = chb_Enabled.Checked;
+            if(m_Modification.Enabled != enabled)
+            {
+                m_Modification.Enabled = enabled;
+                ValueUpdated?.Invoke();
+            }
+        }
+
+        private void AfterValueUpdate()
+        {
+            // Relayout always runs so visibility and limits follow the new value; the host is told
+            // only while the rule is enabled.
+            UpdateLayout(false);
+            if(m_Modification.Enabled)
+            {
+                ValueUpdated?.Invoke();
+            }
+        }
+
+        private void UpdateLayout(bool updateControlValues)
+        {
+            // Suspensions nest, so a nested UpdateLayout set off below lays out only when this
+            // outer call resumes.
+            this.SuspendLayout();
+            this.flp_Source1.SuspendLayout();
+            this.flp_Source2.SuspendLayout();
+
+            if(updateControlValues)
+            {
+                // update control values from modification
+                cbx_TargetChannel.SelectedItem = new TargetChannelComboBoxItem((byte)m_Modification.TargetChannel);
+                cbx_SourceChannel1.SelectedItem = new SourceChannelComboBoxItem((byte)m_Modification.SourceChannel1);
+                cbx_SourceChannel2.SelectedItem = new SourceChannelComboBoxItem((byte)m_Modification.SourceChannel2);
+
+                cbx_TargetChannelOperation.SelectedItem = new TargetChannelOperationComboBoxItem((byte)m_Modification.TargetChannelOperation);
+                cbx_SourceChannel1Operation.SelectedItem = new SourceChannelOperationComboBoxItem((byte)m_Modification.SourceChannel1Operation);
+                cbx_SourceChannel2Operation.SelectedItem = new SourceChannelOperationComboBoxItem((byte)m_Modification.SourceChannel2Operation);
+
+                nud_Value1.Value = m_Modification.ConstValue1;
+                nud_Value2.Value = m_Modification.ConstValue2;
+
+                chb_Enabled.Checked = m_Modification.Enabled;
+            }
+
+            bool visibleCbx1 = false;
+            bool visibleCbx2 = false;
+            bool visibleSrc1 = false;
+            bool visibleSrc2 = false;
+            bool visibleNud1 = false;
+            bool visibleNud2 = false;
+            bool visibleFlp2 = false;
+
+            // reset nud maximum and margin
+            nud_Value1.Maximum = 255;
+            // Clamp and Divide narrow these limits; without the reset they would persist after the
+            // row leaves those operations.
+            nud_Value2.Minimum = 0;
+            nud_Value2.Margin = new Padding(0);
+
+            switch(m_Modification.TargetChannelOperationType)
+            {
+            case TargetChannelOperationType.Constant:
+                // no source channel, use const
+                visibleNud1 = true;
+                break;
+            case TargetChannelOperationType.Unary:
+                // source 1 is always a channel
+                visibleSrc1 = true;
+                break;
+            case TargetChannelOperationType.Binary:
+                // source 1 can be a unary operation on a channel or a constant
+                visibleCbx1 = true;
+                visibleSrc1 = m_Modification.SourceChannel1OperationType == SourceChannelOperationType.Unary;
+                visibleNud1 = !visibleSrc1;
+
+                // source 2 can be a unary operation on a channel or a constant
+                visibleCbx2 = true;
+                visibleSrc2 = m_Modification.SourceChannel2OperationType == SourceChannelOperationType.Unary;
+                visibleNud2 = !visibleSrc2;
+                visibleFlp2 = true;
+                break;
+            case TargetChannelOperationType.Ternary:
+                // source 1 is a channel with a constant
+                visibleSrc1 = true;
+                visibleNud1 = true;
+
+                // source 2 is always a constant
+                visibleNud2 = true;
+                visibleFlp2 = true;
+
+                if(m_Modification.TargetChannelOperation == TargetChannelOperation.Clamp)
+                {
+                    // enforce minimum and maximum
+                    int minimum = m_Modification.ConstValue1;
+                    int maximum = m_Modification.ConstValue2;
+                    // Both limits come from the constants as entered, so afterwards ConstValue1 <
+                    // ConstValue2 holds for any inputs in 0..255. Example: minimum 200 and maximum
+                    // 100 give limits 99 and 201, so the rule becomes 99..201.
+                    byte mimimumLimitMax = (byte)Math.Max(maximum - 1, 0);
+                    byte maximumLimitMin = (byte)Math.Min(minimum + 1, 255);
+
+                    minimum = Math.Min(minimum, mimimumLimitMax);
+                    maximum = Math.Max(maximum, maximumLimitMin);
+
+                    // The model is updated before the spinners so their ValueChanged handlers see
+                    // no difference and do not re-enter UpdateLayout.
+                    m_Modification.ConstValue1 = minimum;
+                    m_Modification.ConstValue2 = maximum;
+
+                    nud_Value1.Value = minimum;
+                    nud_Value2.Value = maximum;
+
+                    // set corresponding minimum and maximum values
+                    nud_Value1.Maximum = mimimumLimitMax;
+                    nud_Value2.Minimum = maximumLimitMin;
+                }
+
+                // align value 2 below value 1
+                nud_Value2.Margin = new Padding(92, 0, 0, 0);
+                break;
+            }
+
+            if(m_Modification.TargetChannelOperation == TargetChannelOperation.Divide)
+            {
+                visibleNud2 = true;
+
+                // don't allow a constant divisor of zero
+                if(m_Modification.SourceChannel2Operation == SourceChannelOperation.Constant)
+                {
+                    // A stored 0 is lifted to 1 here; the spinner's ValueChanged writes 1 back to
+                    // the rule and runs a nested UpdateLayout.
+                    nud_Value2.Minimum = 1;
+                }
+            }
+
+            if(visibleCbx1 || visibleCbx2)
+            {
+                lbl_Source1.Text = s_ResourceManager.GetString("SourceOperationLabel");
+                lbl_Source2.Visible = true;
+            }
+            else
+            {
+                lbl_Source1.Text = s_ResourceManager.GetString("SourceLabel");
+                lbl_Source2.Visible = false;
+            }
+            // While the second panel is hidden its children keep their previous visibility; the
+            // panel hides them anyway.
+            if(visibleFlp2)
+            {
+                cbx_SourceChannel2Operation.Visible = visibleCbx2;
+                cbx_SourceChannel2.Visible = visibleSrc2;
+                nud_Value2.Visible = visibleNud2;
+            }
+            cbx_SourceChannel1Operation.Visible = visibleCbx1;
+            cbx_SourceChannel1.Visible = visibleSrc1;
+            nud_Value1.Visible = visibleNud1;
+
+            this.flp_Source2.Visible = visibleFlp2;
+
+            this.flp_Source1.ResumeLayout(true);
+            this.flp_Source2.ResumeLayout(true);
+            this.ResumeLayout(true);
+        }
+        #endregion
+
+        private void SetupComboBoxItems()
+        {
+            ComboBox.ObjectCollection cbxTargetItems = cbx_TargetChannel.Items;
+            ComboBox.ObjectCollection cbxTargetOperationItems = cbx_TargetChannelOperation.Items;
+
+            // Items come from raw enum values: targets 0 to 5 and 11, target operations 0 to 12,
+            // source channels 0 to 10, source operations 0 to 4. A rule value outside these has no
+            // item to select.
+            cbxTargetItems.Clear();
+
+            for(int i = 0; i <= 5; i++)
+            {
+                cbxTargetItems.Add(new TargetChannelComboBoxItem(i));
+            }
+            cbxTargetItems.Add(new TargetChannelComboBoxItem(11));
+
+            cbxTargetOperationItems.Clear();
+
+            for(int i = 0; i <= 12; i++)
+            {
+                cbxTargetOperationItems.Add(new TargetChannelOperationComboBoxItem(i));
+            }
+
+            // The two locals are reused for the source lists, so from here on their names do not
+            // match the boxes they hold.
+            cbxTargetItems = cbx_SourceChannel1.Items;
+            cbxTargetOperationItems = cbx_SourceChannel2.Items;
+
+            cbxTargetItems.Clear();
+            cbxTargetOperationItems.Clear();
+
+            for(int i = 0; i <= 10; i++)
+            {
+                cbxTargetItems.Add(new SourceChannelComboBoxItem(i));
+                cbxTargetOperationItems.Add(new SourceChannelComboBoxItem(i));
+            }
+
+            cbxTargetItems = cbx_SourceChannel1Operation.Items;
+            cbxTargetOperationItems = cbx_SourceChannel2Operation.Items;
+
+            cbxTargetItems.Clear();
+            cbxTargetOperationItems.Clear();
+
+            for(int i = 0; i <= 4; i++)
+            {
+                cbxTargetItems.Add(new SourceChannelOperationComboBoxItem(i));
+                cbxTargetOperationItems.Add(new SourceChannelOperationComboBoxItem(i));
+            }
+        }
+
+        /// <summary>
+        /// Equality compares only Value, so UpdateLayout(true) can select an item by building a new
+        /// one. The other three item classes work the same way.
+        /// </summary>
+        private class TargetChannelComboBoxItem
+        {
+            private readonly int hashCode;
+            private readonly string m_DisplayValue;
+            public TargetChannel Value { get; }
+
+            public TargetChannelComboBoxItem(int value)
+            {
+                this.Value = (TargetChannel)(byte)value;
+                this.hashCode = value;
+                this.m_DisplayValue = s_ResourceManager.GetString("Channel" + value);
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is TargetChannelComboBoxItem item &&
+                    this.Value == item.Value;
+            }
+
+            public override int GetHashCode() => this.hashCode;
+            public override string ToString() => m_DisplayValue;
+        }
+
+        private class TargetChannelOperationComboBoxItem
+        {
+            private readonly int hashCode;
+            private readonly string m_DisplayValue;
+            public TargetChannelOperation Value { get; }
+
+            public TargetChannelOperationComboBoxItem(int value)
+            {
+                this.Value = (TargetChannelOperation)(byte)value;
+                this.hashCode = value;
+                this.m_DisplayValue = s_ResourceManager.GetString("ChannelOperation" + value);
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is TargetChannelOperationComboBoxItem item &&
+                    this.Value == item.Value;
+            }
+
+            public override int GetHashCode() => this.hashCode;
+            public override string ToString() => m_DisplayValue;
+        }
+
+        private class SourceChannelComboBoxItem
+        {
+            private readonly int hashCode;
+            private readonly string m_DisplayValue;
+            public SourceChannel Value { get; }
+
+            public SourceChannelComboBoxItem(int value)
+            {
+                this.Value = (SourceChannel)(byte)value;
+                this.hashCode = value;
+                // Source and target channel items share the Channel keys, and both operation item
+                // kinds share the ChannelOperation keys, so equal numbers show equal text.
+                this.m_DisplayValue = s_ResourceManager.GetString("Channel" + value);
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is SourceChannelComboBoxItem item &&
+                    this.Value == item.Value;
+            }
+
+            public override int GetHashCode() => this.hashCode;
+            public override string ToString() => m_DisplayValue;
+        }
+
+        private class SourceChannelOperationComboBoxItem
+        {
+            private readonly int hashCode;
+            private readonly string m_DisplayValue;
+            public SourceChannelOperation Value { get; }
+
+            public SourceChannelOperationComboBoxItem(int value)
+            {
+                this.Value = (SourceChannelOperation)(byte)value;
+                this.hashCode = value;
+                this.m_DisplayValue = s_ResourceManager.GetString("ChannelOperation" + value);
+            }
+
+            public override bool Equals(object obj)
+            {
+                return obj is SourceChannelOperationComboBoxItem item &&
+                    this.Value == item.Value;
+            }
+
+            public override int GetHashCode() => this.hashCode;
+            public override string ToString() => m_DisplayValue;
+        }
     }
 }
