@@ -110,11 +110,11 @@ namespace PropertyBasedFileTypes
                 Context.MapKeyToText(@"ImageType.Description"));
 
             // localize the radiobutton values:
-            PropertyControlInfo pnola = configUI.FindControlForPropertyName(PropertyNames.ImageType);
-            pnola.SetValueDisplayName(ImageTypeEnum.Png, Context.MapKeyToText(@"ImageTypeEnum.Png"));
-            pnola.SetValueDisplayName(ImageTypeEnum.Bmp, Context.MapKeyToText(@"ImageTypeEnum.Bmp"));
-            pnola.SetValueDisplayName(ImageTypeEnum.Gif, Context.MapKeyToText(@"ImageTypeEnum.Gif"));
-            pnola.SetValueDisplayName(ImageTypeEnum.Jpeg, Context.MapKeyToText(@"ImageTypeEnum.Jpeg"));
+            PropertyControlInfo controlInfo = configUI.FindControlForPropertyName(PropertyNames.ImageType);
+            controlInfo.SetValueDisplayName(ImageTypeEnum.Png, Context.MapKeyToText(@"ImageTypeEnum.Png"));
+            controlInfo.SetValueDisplayName(ImageTypeEnum.Bmp, Context.MapKeyToText(@"ImageTypeEnum.Bmp"));
+            controlInfo.SetValueDisplayName(ImageTypeEnum.Gif, Context.MapKeyToText(@"ImageTypeEnum.Gif"));
+            controlInfo.SetValueDisplayName(ImageTypeEnum.Jpeg, Context.MapKeyToText(@"ImageTypeEnum.Jpeg"));
 
             #region Name for a thumbnail checkbox
             // Has to be loaded from resource files using Context.MapKeyToText:
@@ -147,11 +147,11 @@ namespace PropertyBasedFileTypes
             // Set the display names and control types for all controls above:
             configUI.SetPropertyControlValue(PropertyNames.TilingChoice, ControlInfoPropertyNames.DisplayName,
                 Context.MapKeyToText(@"TilingChoice.DisplayName"));
-            pnola = configUI.FindControlForPropertyName(PropertyNames.TilingChoice);
+            controlInfo = configUI.FindControlForPropertyName(PropertyNames.TilingChoice);
             // Localize radiobuttons values:
-            pnola.SetValueDisplayName(TilingEnum.None, Context.MapKeyToText(@"TilingEnum.None"));
-            pnola.SetValueDisplayName(TilingEnum.Square, Context.MapKeyToText(@"TilingEnum.Square"));
-            pnola.SetValueDisplayName(TilingEnum.Rectangle, Context.MapKeyToText(@"TilingEnum.Rectangle"));
+            controlInfo.SetValueDisplayName(TilingEnum.None, Context.MapKeyToText(@"TilingEnum.None"));
+            controlInfo.SetValueDisplayName(TilingEnum.Square, Context.MapKeyToText(@"TilingEnum.Square"));
+            controlInfo.SetValueDisplayName(TilingEnum.Rectangle, Context.MapKeyToText(@"TilingEnum.Rectangle"));
 
             configUI.SetPropertyControlValue(PropertyNames.TileWidth, ControlInfoPropertyNames.DisplayName, @"");
             configUI.SetPropertyControlValue(PropertyNames.TileHeight, ControlInfoPropertyNames.DisplayName, @"");
