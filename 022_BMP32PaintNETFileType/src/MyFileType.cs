@@ -140,8 +140,8 @@ namespace BMP32_Paint.NET_FileType
 
             Bitmap imgInput = ra.Bitmap;
 
-            byte[] Zero = BitConverter.GetBytes((int)0);
-            byte[] One = BitConverter.GetBytes((int)1);
+            byte[] Zero = BitConverter.GetBytes(0);
+            byte[] One = BitConverter.GetBytes(1);
 
             int width = imgInput.Width, height = imgInput.Height;
             // 14-byte file header plus the 108-byte V4 info header; pixel data starts right after,
@@ -172,37 +172,37 @@ namespace BMP32_Paint.NET_FileType
             output.Write(BitConverter.GetBytes((short)32), 0, 2);
             // Compression 3 means the channel masks that follow define where each colour sits in a
             // pixel.
-            output.Write(BitConverter.GetBytes((int)3), 0, 4);
+            output.Write(BitConverter.GetBytes(3), 0, 4);
             output.Write(BitConverter.GetBytes((int)dwImageSize), 0, 4);
             output.Write(BitConverter.GetBytes((int)dwXResMeters), 0, 4);
             output.Write(BitConverter.GetBytes((int)dwYResMeteres), 0, 4);
-            output.Write(BitConverter.GetBytes((int)0), 0, 4);
-            output.Write(BitConverter.GetBytes((int)0), 0, 4);
+            output.Write(BitConverter.GetBytes(0), 0, 4);
+            output.Write(BitConverter.GetBytes(0), 0, 4);
 
             ///*bmv4Header*/
-            output.Write(BitConverter.GetBytes((int)0xFF0000), 0, 4);
-            output.Write(BitConverter.GetBytes((int)0x00FF00), 0, 4);
-            output.Write(BitConverter.GetBytes((int)0x0000FF), 0, 4);
+            output.Write(BitConverter.GetBytes(0xFF0000), 0, 4);
+            output.Write(BitConverter.GetBytes(0x00FF00), 0, 4);
+            output.Write(BitConverter.GetBytes(0x0000FF), 0, 4);
             // The alpha mask marks the top byte of each little-endian pixel as alpha, matching the
             // B, G, R, A byte order written below.
             output.Write(BitConverter.GetBytes((uint)0xFF000000), 0, 4);
-            output.Write(BitConverter.GetBytes((int)1), 0, 4);
+            output.Write(BitConverter.GetBytes(1), 0, 4);
 
             // XYZ Ciexyztrile : 
             for (int i = 0; i < 3; i++)
             {
-                output.Write(BitConverter.GetBytes((int)0), 0, 4);
-                output.Write(BitConverter.GetBytes((int)0), 0, 4);
-                output.Write(BitConverter.GetBytes((int)1), 0, 4);
+                output.Write(BitConverter.GetBytes(0), 0, 4);
+                output.Write(BitConverter.GetBytes(0), 0, 4);
+                output.Write(BitConverter.GetBytes(1), 0, 4);
 
             }
 
             // biGammaRed; ///* Gamma red coordinate scale value. */
-            output.Write(BitConverter.GetBytes((int)0), 0, 4);
+            output.Write(BitConverter.GetBytes(0), 0, 4);
             // biGammaGreen; ///* Gamma green coordinate scale value. */
-            output.Write(BitConverter.GetBytes((int)0), 0, 4);
+            output.Write(BitConverter.GetBytes(0), 0, 4);
             // biGammaBlue; ///* Gamma blue coordinate scale value. */
-            output.Write(BitConverter.GetBytes((int)0), 0, 4);
+            output.Write(BitConverter.GetBytes(0), 0, 4);
 
             if (imgInput.PixelFormat == PixelFormat.Format32bppArgb)
             {

@@ -285,7 +285,7 @@ namespace DimensionsEffect
             // The em size is converted from points to pixels using the graphics DPI, so a width of
             // 3 asks for 9 points, which is 12 pixels at 96 DPI. The path is still empty after the
             // reset, so it holds only the text, centred on the midpoint by the format.
-            ep.AddString(Amount5, new FontFamily("Arial"), (int)0, (g.DpiY * (Amount3 * 3)) / 72, new Point(midPointX, midPointY), SF);
+            ep.AddString(Amount5, new FontFamily("Arial"), 0, (g.DpiY * (Amount3 * 3)) / 72, new Point(midPointX, midPointY), SF);
             if (Amount6)
             {
                 matrix = new Matrix();

@@ -309,8 +309,8 @@ namespace LevelHorizonEffect
                 // Windows language. The English text is the fallback.
                 form.Text = StaticName + " - " + LoadLocalizedString("user32.dll", 808, "Help");
                 form.AutoSize = false;
-                form.Size = new Size((int)580, (int)430);
-                form.MinimumSize = new Size((int)330, (int)282);
+                form.Size = new Size(580, 430);
+                form.MinimumSize = new Size(330, 282);
                 form.FormBorderStyle = FormBorderStyle.Sizable;
                 form.ShowInTaskbar = false;
                 form.MinimizeBox = false;
@@ -332,8 +332,8 @@ namespace LevelHorizonEffect
 
                 // Set up the Help Form's RichTextBox
                 rtb_HelpBox = new RichTextBox();
-                rtb_HelpBox.Size = new Size((int)564, (int)348);
-                rtb_HelpBox.Location = new Point((int)0, (int)0);
+                rtb_HelpBox.Size = new Size(564, 348);
+                rtb_HelpBox.Location = new Point(0, 0);
                 rtb_HelpBox.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
                 rtb_HelpBox.DetectUrls = true;
                 rtb_HelpBox.WordWrap = true;

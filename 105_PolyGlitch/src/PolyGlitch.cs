@@ -339,7 +339,7 @@ namespace PolyGlitch {
 		protected override PropertyCollection OnCreatePropertyCollection() {
 			List<Property> props = new List<Property> {
 				new StringProperty(PropertyNames.FileName, ""),
-				new StaticListChoiceProperty(PropertyNames.PixelFormat, GetPixelFormats(), (int)0),
+				new StaticListChoiceProperty(PropertyNames.PixelFormat, GetPixelFormats(), 0),
 				new Int32Property(PropertyNames.Offset, 0, 0, 7)
 			};
 
