@@ -44,7 +44,7 @@ namespace EdgeExpanderEffect {
             List<Property> props = new List<Property>();
 
             props.Add(new BooleanProperty(PropertyNames.UseFullRange, false));
-            props.Add(new Int32Property(PropertyNames.MaximumDistance, 50, 1, 200));
+            props.Add(new Int32Property(PropertyNames.MaximumDistance, 50, 1, MaximumDistanceRange));
             props.Add(new DoubleProperty(PropertyNames.FadeRate, 0, 0, 2));
             props.Add(new Int32Property(PropertyNames.OpacityThreshold, 255, 1, 255));
             props.Add(new BooleanProperty(PropertyNames.ForceOpaque, true));

@@ -102,7 +102,7 @@ namespace SynoVex
             if (ver == 2)
             {
                 /* this is the lines needed to fill 32 palette entrys per line */
-                bitmap_row = (2 * (1 + (colourMap.overide_size - 1) / 32)) - 0 ;
+                bitmap_row = 2 * (1 + (colourMap.overide_size - 1) / bitmap_col);
             }
             BitmapLayer layer = Layer.CreateBackgroundLayer(bitmap_col, bitmap_row);
 
@@ -234,7 +234,7 @@ namespace SynoVex
             if (ver == 2)
             {
                 // Half the rows hold colours, 32 each, so a 6-row image gives a 96-entry palette.
-                colourMap = new TpfPalette((bitmap_row/2) * 32); // only half the rows hold palette entries
+                colourMap = new TpfPalette((bitmap_row/2) * bitmap_col); // only half the rows hold palette entries
             }
             else this.colourMap = new TpfPalette(); // quick workaround for spurnious colourmaps (hopefully zero)
         
