@@ -109,7 +109,7 @@ namespace UtensilsPDN
 		/// absent or the string is missing, defaultText is returned. The 1024-character buffer cuts
 		/// longer text.
 		/// </summary>
-		private static string LoadLocalizedString(string libraryName, uint ident, string defaultText, int formHeight = 430)
+		private static string LoadLocalizedString(string libraryName, uint ident, string defaultText, int formHeight = DefaultHelpMenuHeight)
 		{
 			if (formHeight <= 0)
 				formHeight = DefaultHelpMenuHeight;
@@ -130,7 +130,7 @@ namespace UtensilsPDN
 		private RichTextBox rtb_HelpBox;
 		private Button btn_HelpBoxOKButton;
 
-		public void ShowMenu(PropertyBasedEffect effect, string formName, Image formIcon, object helpTextObj, int formHeight = 430)
+		public void ShowMenu(PropertyBasedEffect effect, string formName, Image formIcon, object helpTextObj, int formHeight = DefaultHelpMenuHeight)
 		{
 			string helpText = null;
 			// A string is used as is, and a byte array is read as a zip archive holding an RTF
