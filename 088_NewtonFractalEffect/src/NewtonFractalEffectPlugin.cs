@@ -98,24 +98,24 @@ namespace NewtonFractalEffect
 
     protected override PropertyCollection OnCreatePropertyCollection()
     {
-      List<Property> list = new List<Property>();
+      List<Property> props = new List<Property>();
       // The minimum and maximum here bound the values Render receives. The zoom minimum of 1 keeps
-      // num3 above zero, and the exponent maximum of 17 matches the last tolerance case.
-      list.Add(new Int32Property(PropertyNames.Amount1, 16, 1, 999999));
-      list.Add(new Int32Property(PropertyNames.Amount2, 0, -9999, 9999));
-      list.Add(new Int32Property(PropertyNames.Amount3, 0, -9999, 9999));
-      list.Add(new Int32Property(PropertyNames.Amount4, 128, 0, 255));
-      list.Add(new DoubleProperty(PropertyNames.Amount5, 9.0, -100.0, 100.0));
-      list.Add(new DoubleProperty(PropertyNames.Amount6, 0.0, -100.0, 100.0));
-      list.Add(new DoubleProperty(PropertyNames.Amount7, 75.0, -100.0, 100.0));
-      list.Add(new DoubleProperty(PropertyNames.Amount8, 5.0, -100.0, 100.0));
-      list.Add(new Int32Property(PropertyNames.Amount9, 10, 0, 17));
-      list.Add(new Int32Property(PropertyNames.Amount10, 50, 1, 500));
-      list.Add(new Int32Property(PropertyNames.Amount11, 50, 1, 500));
-      list.Add(new DoubleProperty(PropertyNames.Amount12, 45.0, -180.0, 180.0));
-      list.Add(new BooleanProperty(PropertyNames.Amount13, false));
-      list.Add(new BooleanProperty(PropertyNames.Amount14, false));
-      return new PropertyCollection(list);
+      // zoomFactor above zero, and the exponent maximum of 17 matches the last tolerance case.
+      props.Add(new Int32Property(PropertyNames.Amount1, 16, 1, 999999));
+      props.Add(new Int32Property(PropertyNames.Amount2, 0, -9999, 9999));
+      props.Add(new Int32Property(PropertyNames.Amount3, 0, -9999, 9999));
+      props.Add(new Int32Property(PropertyNames.Amount4, 128, 0, 255));
+      props.Add(new DoubleProperty(PropertyNames.Amount5, 9.0, -100.0, 100.0));
+      props.Add(new DoubleProperty(PropertyNames.Amount6, 0.0, -100.0, 100.0));
+      props.Add(new DoubleProperty(PropertyNames.Amount7, 75.0, -100.0, 100.0));
+      props.Add(new DoubleProperty(PropertyNames.Amount8, 5.0, -100.0, 100.0));
+      props.Add(new Int32Property(PropertyNames.Amount9, 10, 0, 17));
+      props.Add(new Int32Property(PropertyNames.Amount10, 50, 1, 500));
+      props.Add(new Int32Property(PropertyNames.Amount11, 50, 1, 500));
+      props.Add(new DoubleProperty(PropertyNames.Amount12, 45.0, -180.0, 180.0));
+      props.Add(new BooleanProperty(PropertyNames.Amount13, false));
+      props.Add(new BooleanProperty(PropertyNames.Amount14, false));
+      return new PropertyCollection(props);
     }
 
     protected override ControlInfo OnCreateConfigUI(PropertyCollection props)
@@ -291,98 +291,98 @@ namespace NewtonFractalEffect
       // origin and the texture has no seams between tiles.
       Rectangle selection = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
       // The zoom percentage becomes a plain factor; the default of 16 gives 0.16.
-      double num3 = (double)this.Amount1 / 100.0;
-      // The base factor stays near 0.889. Amount6 is limited to ±100, so num4 runs from 0.78888888
-      // to 0.98888888.
-      double num4 = 0.88888888 + this.Amount6 / 1000.0;
-      double num5 = this.Amount7 / 10.0;
-      double num6 = this.Amount8 / 10.0;
+      double zoomFactor = (double)this.Amount1 / 100.0;
+      // The base factor stays near 0.889. Amount6 is limited to ±100, so baseFactor runs from
+      // 0.78888888 to 0.98888888.
+      double baseFactor = 0.88888888 + this.Amount6 / 1000.0;
+      double factorC = this.Amount7 / 10.0;
+      double factorD = this.Amount8 / 10.0;
       // The percentage becomes a factor; the default of 50 gives 0.5. The angle is converted from
       // degrees to radians.
       this.bgfreq = (double)this.Amount11 / 100.0;
       this.ang = this.Amount12 * Math.PI / 180.0;
-      long num7 = (long)(selection.Right - selection.Left);
-      long num8 = (long)(selection.Bottom - selection.Top);
-      int num10 = 0;
-      double num11 = 1.0;
+      long selectionWidth = (long)(selection.Right - selection.Left);
+      long selectionHeight = (long)(selection.Bottom - selection.Top);
+      int iterationCount = 0;
+      double tolerance = 1.0;
       // The tolerance is 10 to the power of minus Amount9. The property is limited to 0..17, so
       // every allowed value has a case. A setting of 10 stops at 1E-10; 0 stops as soon as both
       // coordinates move less than 1.
       switch (this.Amount9)
       {
         case 0:
-          num11 = 1.0;
+          tolerance = 1.0;
           break;
 
         case 1:
-          num11 = 0.1;
+          tolerance = 0.1;
           break;
 
         case 2:
-          num11 = 0.01;
+          tolerance = 0.01;
           break;
 
         case 3:
-          num11 = 0.001;
+          tolerance = 0.001;
           break;
 
         case 4:
-          num11 = 0.0001;
+          tolerance = 0.0001;
           break;
 
         case 5:
-          num11 = 1E-05;
+          tolerance = 1E-05;
           break;
 
         case 6:
-          num11 = 1E-06;
+          tolerance = 1E-06;
           break;
 
         case 7:
-          num11 = 1E-07;
+          tolerance = 1E-07;
           break;
 
         case 8:
-          num11 = 1E-08;
+          tolerance = 1E-08;
           break;
 
         case 9:
-          num11 = 1E-09;
+          tolerance = 1E-09;
           break;
 
         case 10:
-          num11 = 1E-10;
+          tolerance = 1E-10;
           break;
 
         case 11:
-          num11 = 1E-11;
+          tolerance = 1E-11;
           break;
 
         case 12:
-          num11 = 1E-12;
+          tolerance = 1E-12;
           break;
 
         case 13:
-          num11 = 1E-13;
+          tolerance = 1E-13;
           break;
 
         case 14:
-          num11 = 1E-14;
+          tolerance = 1E-14;
           break;
 
         case 15:
-          num11 = 1E-15;
+          tolerance = 1E-15;
           break;
 
         case 16:
-          num11 = 1E-16;
+          tolerance = 1E-16;
           break;
 
         case 17:
-          num11 = 1E-17;
+          tolerance = 1E-17;
           break;
       }
-      for (int index1 = rect.Top; index1 < rect.Bottom; ++index1)
+      for (int y = rect.Top; y < rect.Bottom; ++y)
       {
         // Cancellation is checked once per row, so a long depth setting still stops within one
         // row.
@@ -390,114 +390,115 @@ namespace NewtonFractalEffect
           return;
         // This is the pixel's vertical offset from the selection center, shifted by the pan / 100.
         // It feeds only the radial term passed to the color function, not the iteration.
-        double num12 = index1 - selection.Top - num8 / 2L - this.Amount3 / 100.0;
-        double num13 = num12 * num12;
-        for (int index2 = rect.Left; index2 < rect.Right; ++index2)
+        double dy = y - selection.Top - selectionHeight / 2L - this.Amount3 / 100.0;
+        double dySquared = dy * dy;
+        for (int x = rect.Left; x < rect.Right; ++x)
         {
-          ColorBgra color = src[index2, index1];
-          double num14 = index2 - selection.Left - num7 / 2L - this.Amount2 / 100.0;
-          double num15 = num14 * num14;
+          ColorBgra color = src[x, y];
+          double dx = x - selection.Left - selectionWidth / 2L - this.Amount2 / 100.0;
+          double dxSquared = dx * dx;
           // This maps a pixel to fractal coordinates. With a 1000-pixel-wide selection and zoom
-          // 16, the right edge gives 500 * 100 / (0.16 * 1000) = 312.5, minus the pan / 100. num7
-          // / 2L is integer division, so a 101-pixel width centers on 50.
-          double x1 = (index2 - selection.Left - num7 / 2L) * 100.0 / (num3 * (double)num7) - this.Amount2 / 100.0;
-          double x2 = (index1 - selection.Top - num8 / 2L) * 100.0 / (num3 * (double)num8) - this.Amount3 / 100.0;
+          // 16, the right edge gives 500 * 100 / (0.16 * 1000) = 312.5, minus the pan / 100.
+          // selectionWidth / 2L is integer division, so a 101-pixel width centers on 50.
+          double orbitX = (x - selection.Left - selectionWidth / 2L) * 100.0 / (zoomFactor * (double)selectionWidth) - this.Amount2 / 100.0;
+          double orbitY = (y - selection.Top - selectionHeight / 2L) * 100.0 / (zoomFactor * (double)selectionHeight) - this.Amount3 / 100.0;
           // The count starts at 1 and the loop runs while it is below Amount10. A depth of 1
           // therefore does no iteration and yields 1; otherwise the count ends between 1 and
           // Amount10.
-          int index3 = 1;
-          while (index3 < this.Amount10)
+          int iteration = 1;
+          while (iteration < this.Amount10)
           {
-            double num16 = x1 * x1;
-            double num17 = num16 * x1;
-            double num18 = num17 * x1;
-            double num19 = num18 * x1;
-            double num20 = num19 * x1;
-            double num21 = num20 * x1;
-            double num22 = num21 * x1;
-            double num23 = x2 * x2;
-            double num24 = num23 * x2;
-            double num25 = num24 * x2;
-            double num26 = num25 * x2;
-            double num27 = num26 * x2;
-            double num28 = num27 * x2;
-            double num29 = num28 * x2;
-            // num31 is half the squared radius raised to the eighth power by three squarings. For
-            // x = y = 1 it is 1, and for x = y = 2 it is 4^8 = 65536.
-            double num30 = (num16 + num23) / 2.0;
-            double num31 = num30 * num30;
-            num31 *= num31;
-            num31 *= num31;
+            double xPow2 = orbitX * orbitX;
+            double xPow3 = xPow2 * orbitX;
+            double xPow4 = xPow3 * orbitX;
+            double xPow5 = xPow4 * orbitX;
+            double xPow6 = xPow5 * orbitX;
+            double xPow7 = xPow6 * orbitX;
+            double xPow8 = xPow7 * orbitX;
+            double yPow2 = orbitY * orbitY;
+            double yPow3 = yPow2 * orbitY;
+            double yPow4 = yPow3 * orbitY;
+            double yPow5 = yPow4 * orbitY;
+            double yPow6 = yPow5 * orbitY;
+            double yPow7 = yPow6 * orbitY;
+            double yPow8 = yPow7 * orbitY;
+            // halfSquaredRadiusPow8 is half the squared radius raised to the eighth power by three
+            // squarings. For orbitX = orbitY = 1 it is 1, and for orbitX = orbitY = 2 it is
+            // 4^8 = 65536.
+            double halfSquaredRadius = (xPow2 + yPow2) / 2.0;
+            double halfSquaredRadiusPow8 = halfSquaredRadius * halfSquaredRadius;
+            halfSquaredRadiusPow8 *= halfSquaredRadiusPow8;
+            halfSquaredRadiusPow8 *= halfSquaredRadiusPow8;
             // Both products depend only on the settings, not on the orbit. With the defaults (A =
-            // 9, num5 = 7.5, num6 = 0.5), num32 = 67.5 and num33 = 33.75.
-            double num32 = num5 * (double)this.Amount5;
-            double num33 = num32 * num6;
-            double num34 = num4 * x2 - ((double)this.Amount5 * num21 * x2 - num32 * num19 * num24 + num32 * num17 * num26 - (double)this.Amount5 * x1 * num28) / num31;
-            double num35 = num4 * x1 + (num22 - num33 * num20 * num23 + 2.5 * num33 * num18 * num25 - num33 * num16 * num27 + num29) / num31;
+            // 9, factorC = 7.5, factorD = 0.5), productAC = 67.5 and productACD = 33.75.
+            double productAC = factorC * (double)this.Amount5;
+            double productACD = productAC * factorD;
+            double nextY = baseFactor * orbitY - ((double)this.Amount5 * xPow7 * orbitY - productAC * xPow5 * yPow3 + productAC * xPow3 * yPow5 - (double)this.Amount5 * orbitX * yPow7) / halfSquaredRadiusPow8;
+            double nextX = baseFactor * orbitX + (xPow8 - productACD * xPow6 * yPow2 + 2.5 * productACD * xPow4 * yPow4 - productACD * xPow2 * yPow6 + yPow8) / halfSquaredRadiusPow8;
             // The orbit stops only when both components have moved less than the tolerance in this
             // step. Otherwise it moves to the new point and counts one more iteration.
-            if (Math.Abs(num35 - x1) < num11 && Math.Abs(num34 - x2) < num11)
+            if (Math.Abs(nextX - orbitX) < tolerance && Math.Abs(nextY - orbitY) < tolerance)
               break;
-            x1 = num35;
-            x2 = num34;
-            ++index3;
+            orbitX = nextX;
+            orbitY = nextY;
+            ++iteration;
           }
           // The iteration count is the value the color functions turn into a hue phase.
-          num10 = index3;
+          iterationCount = iteration;
           // With symmetry on, a second orbit starts from the pixel mirrored through the
           // selection's far edges. Its count is averaged with the first by integer division, so 7
           // and 10 give 8.
           if (this.Amount14)
           {
-            double x3 = (selection.Right - index2 - num7 / 2L) * 100.0 / (num3 * (double)num7) - this.Amount2 / 100.0;
-            double x4 = (selection.Bottom - index1 - num8 / 2L) * 100.0 / (num3 * (double)num8) - this.Amount3 / 100.0;
-            int index4 = 1;
-            double x5;
-            double x6;
-            while (index4 < Amount10)
+            double mirrorX = (selection.Right - x - selectionWidth / 2L) * 100.0 / (zoomFactor * (double)selectionWidth) - this.Amount2 / 100.0;
+            double mirrorY = (selection.Bottom - y - selectionHeight / 2L) * 100.0 / (zoomFactor * (double)selectionHeight) - this.Amount3 / 100.0;
+            int mirrorIteration = 1;
+            double nextMirrorY;
+            double nextMirrorX;
+            while (mirrorIteration < Amount10)
             {
-              double num38 = x3 * x3;
-              double num39 = num38 * x3;
-              double num40 = num39 * x3;
-              double num41 = num40 * x3;
-              double num42 = num41 * x3;
-              double num43 = num42 * x3;
-              double num44 = num43 * x3;
-              double num45 = x4 * x4;
-              double num46 = num45 * x4;
-              double num47 = num46 * x4;
-              double num48 = num47 * x4;
-              double num49 = num48 * x4;
-              double num50 = num49 * x4;
-              double num51 = num50 * x4;
-              double num52 = (num38 + num45) / 2.0;
-              double num53 = num52 * num52;
-              num53 *= num53;
-              num53 *= num53;
-              double num54 = num5 * (double)this.Amount5;
-              double num55 = num54 * num6;
-              x5 = num4 * x4 - ((double)this.Amount5 * num43 * x4 - num54 * num41 * num46 + num54 * num39 * num48 - (double)this.Amount5 * x3 * num50) / num53;
-              x6 = num4 * x3 + (num44 - num55 * num42 * num45 + 2.5 * num55 * num40 * num47 - num55 * num38 * num49 + num51) / num53;
+              double mirrorXPow2 = mirrorX * mirrorX;
+              double mirrorXPow3 = mirrorXPow2 * mirrorX;
+              double mirrorXPow4 = mirrorXPow3 * mirrorX;
+              double mirrorXPow5 = mirrorXPow4 * mirrorX;
+              double mirrorXPow6 = mirrorXPow5 * mirrorX;
+              double mirrorXPow7 = mirrorXPow6 * mirrorX;
+              double mirrorXPow8 = mirrorXPow7 * mirrorX;
+              double mirrorYPow2 = mirrorY * mirrorY;
+              double mirrorYPow3 = mirrorYPow2 * mirrorY;
+              double mirrorYPow4 = mirrorYPow3 * mirrorY;
+              double mirrorYPow5 = mirrorYPow4 * mirrorY;
+              double mirrorYPow6 = mirrorYPow5 * mirrorY;
+              double mirrorYPow7 = mirrorYPow6 * mirrorY;
+              double mirrorYPow8 = mirrorYPow7 * mirrorY;
+              double mirrorHalfSquaredRadius = (mirrorXPow2 + mirrorYPow2) / 2.0;
+              double mirrorHalfSquaredRadiusPow8 = mirrorHalfSquaredRadius * mirrorHalfSquaredRadius;
+              mirrorHalfSquaredRadiusPow8 *= mirrorHalfSquaredRadiusPow8;
+              mirrorHalfSquaredRadiusPow8 *= mirrorHalfSquaredRadiusPow8;
+              double mirrorProductAC = factorC * (double)this.Amount5;
+              double mirrorProductACD = mirrorProductAC * factorD;
+              nextMirrorY = baseFactor * mirrorY - ((double)this.Amount5 * mirrorXPow7 * mirrorY - mirrorProductAC * mirrorXPow5 * mirrorYPow3 + mirrorProductAC * mirrorXPow3 * mirrorYPow5 - (double)this.Amount5 * mirrorX * mirrorYPow7) / mirrorHalfSquaredRadiusPow8;
+              nextMirrorX = baseFactor * mirrorX + (mirrorXPow8 - mirrorProductACD * mirrorXPow6 * mirrorYPow2 + 2.5 * mirrorProductACD * mirrorXPow4 * mirrorYPow4 - mirrorProductACD * mirrorXPow2 * mirrorYPow6 + mirrorYPow8) / mirrorHalfSquaredRadiusPow8;
               // This uses the same stop rule as the first orbit, written as its negation, so both
               // orbits count steps the same way.
-              if (Math.Abs(x6 - x3) >= num11 || Math.Abs(x5 - x4) >= num11)
+              if (Math.Abs(nextMirrorX - mirrorX) >= tolerance || Math.Abs(nextMirrorY - mirrorY) >= tolerance)
               {
-                ++index4;
-                x3 = x6;
-                x4 = x5;
+                ++mirrorIteration;
+                mirrorX = nextMirrorX;
+                mirrorY = nextMirrorY;
               }
               else
                 break;
             }
-            num10 += index4;
-            num10 /= 2;
+            iterationCount += mirrorIteration;
+            iterationCount /= 2;
           }
           // w is the pixel's distance in pixels from the panned center. With the alternate
           // function, w and the count are both scaled from degrees. Otherwise only w is scaled,
           // and the count adds to the phase in radians, which shifts hue much faster.
-          ColorBgra ch = this.Amount13 ? this.Func(Math.Sqrt(num15 + num13), (double)num10) : this.Funcb(Math.Sqrt(num15 + num13), (double)num10);
+          ColorBgra ch = this.Amount13 ? this.Func(Math.Sqrt(dxSquared + dySquared), (double)iterationCount) : this.Funcb(Math.Sqrt(dxSquared + dySquared), (double)iterationCount);
           // Each pixel is overwritten. The source color read above does not enter the result.
-          dst[index2, index1] = ch;
+          dst[x, y] = ch;
         }
       }
     }
