@@ -63,25 +63,25 @@ namespace Taltario
             this.dlg = new ColorDialog();
             this.InitializeComponent();
             base.SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            int num = 0;
+            int slot = 0;
             do
             {
                 // Alternating placeholder colours so neighbouring stops can be told apart before
                 // SetColor is called; this fills all 20 slots.
-                this.colors[num] = (num % 2 == 0) ? Color.White : Color.LightGray;
-                num = checked(num + 1);
+                this.colors[slot] = (slot % 2 == 0) ? Color.White : Color.LightGray;
+                slot = checked(slot + 1);
             }
-            while (num <= 19);
+            while (slot <= 19);
             this.arrow = Resources.mark;
             checked
             {
                 // Opaque pure-red pixels in the marker bitmap work as a key colour and are
                 // replaced with the control background colour.
-                int num2 = this.arrow.Width - 1;
-                for (int i = 0; i <= num2; i++)
+                int lastX = this.arrow.Width - 1;
+                for (int i = 0; i <= lastX; i++)
                 {
-                    int num3 = this.arrow.Height - 1;
-                    for (int j = 0; j <= num3; j++)
+                    int lastY = this.arrow.Height - 1;
+                    for (int j = 0; j <= lastY; j++)
                     {
                         Color pixel = this.arrow.GetPixel(i, j);
                         if (pixel.R == 255 && pixel.G == 0 && pixel.B == 0 && pixel.A == 255)
@@ -203,66 +203,66 @@ namespace Taltario
                 // and a ruler row of the same height at the bottom. The swatch band between them
                 // has height h = Height - 2*arrowHeight, and each end swatch is h wide and square.
                 // For example, Height 52 with a 16-pixel arrow gives h = 20.
-                float num = (float)this.arrow.Height;
-                float num2 = (float)this.arrow.Width;
-                float num3 = (float)clientRectangle.Height - 2f * num;
+                float arrowHeight = (float)this.arrow.Height;
+                float arrowWidth = (float)this.arrow.Width;
+                float bandHeight = (float)clientRectangle.Height - 2f * arrowHeight;
                 checked
                 {
-                    graphics.FillRectangle(Brushes.White, (float)clientRectangle.X, num + num3, (float)(clientRectangle.Width - 1), num3);
+                    graphics.FillRectangle(Brushes.White, (float)clientRectangle.X, arrowHeight + bandHeight, (float)(clientRectangle.Width - 1), bandHeight);
                     SolidBrush solidBrush = new SolidBrush(Color.White);
                     solidBrush.Color = this.colors[0];
-                    graphics.FillRectangle(solidBrush, (float)clientRectangle.X, num, num3, num3);
+                    graphics.FillRectangle(solidBrush, (float)clientRectangle.X, arrowHeight, bandHeight, bandHeight);
                     solidBrush.Color = this.colors[this.count - 1];
-                    graphics.FillRectangle(solidBrush, (float)clientRectangle.Right - num3, num, num3, num3);
+                    graphics.FillRectangle(solidBrush, (float)clientRectangle.Right - bandHeight, arrowHeight, bandHeight, bandHeight);
                     Pen pen = new Pen(Color.FromArgb(127, 157, 185));
-                    graphics.DrawString("0", this.font6, Brushes.Black, (float)(clientRectangle.X + 1), (float)clientRectangle.Bottom - num + 1f);
-                    graphics.DrawString("100", this.font6, Brushes.Black, (float)(clientRectangle.Right - 20), (float)clientRectangle.Bottom - num + 1f);
-                    int num4 = 0;
-                    float num5;
+                    graphics.DrawString("0", this.font6, Brushes.Black, (float)(clientRectangle.X + 1), (float)clientRectangle.Bottom - arrowHeight + 1f);
+                    graphics.DrawString("100", this.font6, Brushes.Black, (float)(clientRectangle.Right - 20), (float)clientRectangle.Bottom - arrowHeight + 1f);
+                    int tick = 0;
+                    float tickX;
                     do
                     {
                         // Ruler ticks over the inner span [X+h, Right-h], in 20 steps of 5
                         // percent. Tick 10 is the long labelled 50 mark; even ticks are half
                         // height and odd ticks are quarter height.
-                        num5 = (float)clientRectangle.X + num3 + (float)num4 * ((float)clientRectangle.Width - 2f * num3) / 20f;
-                        if (num4 % 2 == 0)
+                        tickX = (float)clientRectangle.X + bandHeight + (float)tick * ((float)clientRectangle.Width - 2f * bandHeight) / 20f;
+                        if (tick % 2 == 0)
                         {
-                            if (num4 == 10)
+                            if (tick == 10)
                             {
-                                graphics.DrawLine(Pens.Black, num5, (float)clientRectangle.Bottom - num, num5, (float)clientRectangle.Bottom);
-                                graphics.DrawString("50", this.font6, Brushes.Black, num5 + 1f, (float)clientRectangle.Bottom - num + 1f);
+                                graphics.DrawLine(Pens.Black, tickX, (float)clientRectangle.Bottom - arrowHeight, tickX, (float)clientRectangle.Bottom);
+                                graphics.DrawString("50", this.font6, Brushes.Black, tickX + 1f, (float)clientRectangle.Bottom - arrowHeight + 1f);
                             }
                             else
                             {
-                                graphics.DrawLine(Pens.Black, num5, (float)clientRectangle.Bottom - num / 2f, num5, (float)clientRectangle.Bottom);
+                                graphics.DrawLine(Pens.Black, tickX, (float)clientRectangle.Bottom - arrowHeight / 2f, tickX, (float)clientRectangle.Bottom);
                             }
                         }
                         else
                         {
-                            graphics.DrawLine(Pens.Black, num5, (float)clientRectangle.Bottom - num / 4f, num5, (float)clientRectangle.Bottom);
+                            graphics.DrawLine(Pens.Black, tickX, (float)clientRectangle.Bottom - arrowHeight / 4f, tickX, (float)clientRectangle.Bottom);
                         }
-                        num4++;
+                        tick++;
                     }
-                    while (num4 <= ColorBlendPicker.MAX_COUNT);
-                    int num6 = this.count - 1 - 1;
-                    for (int i = 1; i <= num6; i++)
+                    while (tick <= ColorBlendPicker.MAX_COUNT);
+                    int lastInterior = this.count - 1 - 1;
+                    for (int i = 1; i <= lastInterior; i++)
                     {
                         // Maps a 0..1 position onto the inner span: x = X + h + (Width - 2h) *
                         // pos. The hit tests and the mouse handlers use the same formula, so
                         // changes here must be made there too.
-                        float num7 = (float)clientRectangle.X + num3 + ((float)clientRectangle.Width - 2f * num3) * this.positions[i];
+                        float stopX = (float)clientRectangle.X + bandHeight + ((float)clientRectangle.Width - 2f * bandHeight) * this.positions[i];
                         solidBrush.Color = this.colors[i];
-                        graphics.FillRectangle(solidBrush, num7 - 5f, num, 10f, num3);
+                        graphics.FillRectangle(solidBrush, stopX - 5f, arrowHeight, 10f, bandHeight);
                         if (i > 0 && i < this.count - 1)
                         {
                             // The end stops get no marker, so they can be picked for recolouring
                             // but never dragged.
-                            graphics.DrawImage(this.arrow, num7 - num2 / 2f, (float)clientRectangle.Y, num2, num);
-                            graphics.DrawLine(Pens.OrangeRed, num7, (float)clientRectangle.Bottom - num, num7, (float)clientRectangle.Bottom);
+                            graphics.DrawImage(this.arrow, stopX - arrowWidth / 2f, (float)clientRectangle.Y, arrowWidth, arrowHeight);
+                            graphics.DrawLine(Pens.OrangeRed, stopX, (float)clientRectangle.Bottom - arrowHeight, stopX, (float)clientRectangle.Bottom);
                         }
                     }
-                    graphics.DrawRectangle(pen, (float)clientRectangle.X, num, (float)(clientRectangle.Width - 1), num3);
-                    graphics.DrawRectangle(pen, (float)clientRectangle.X, num, (float)(clientRectangle.Width - 1), (float)clientRectangle.Height - num - 1f);
+                    graphics.DrawRectangle(pen, (float)clientRectangle.X, arrowHeight, (float)(clientRectangle.Width - 1), bandHeight);
+                    graphics.DrawRectangle(pen, (float)clientRectangle.X, arrowHeight, (float)(clientRectangle.Width - 1), (float)clientRectangle.Height - arrowHeight - 1f);
                     pen.Dispose();
                     solidBrush.Dispose();
                 }
@@ -293,11 +293,11 @@ namespace Taltario
             checked
             {
                 Rectangle clientRectangle = base.ClientRectangle;
-                float num = (float)this.arrow.Height;
+                float arrowHeight = (float)this.arrow.Height;
                 int result;
                 try
                 {
-                    if ((float)eY < num || (float)eY > (float)clientRectangle.Bottom - num)
+                    if ((float)eY < arrowHeight || (float)eY > (float)clientRectangle.Bottom - arrowHeight)
                     {
                         int count = this.count;
                         if (count == 2)
@@ -310,22 +310,22 @@ namespace Taltario
                             result = 1;
                             return result;
                         }
-                        float num3 = (float)clientRectangle.Height - 2f * num;
-                        int num4 = -1;
-                        int num5 = 1000000;
-                        int num6 = this.count - 1 - 1;
-                        for (int i = 1; i <= num6; i++)
+                        float bandHeight = (float)clientRectangle.Height - 2f * arrowHeight;
+                        int nearest = -1;
+                        int bestDistance = 1000000;
+                        int lastInterior = this.count - 1 - 1;
+                        for (int i = 1; i <= lastInterior; i++)
                         {
-                            float num7 = (float)clientRectangle.X + num3 + ((float)clientRectangle.Width - 2f * num3) * this.positions[i];
-                            if (Math.Abs(num7 - (float)eX) < (float)num5)
+                            float stopX = (float)clientRectangle.X + bandHeight + ((float)clientRectangle.Width - 2f * bandHeight) * this.positions[i];
+                            if (Math.Abs(stopX - (float)eX) < (float)bestDistance)
                             {
-                                num4 = i;
+                                nearest = i;
                                 // The best distance is rounded to a whole pixel, so a later stop
                                 // within 0.5 px of the best one can still win the comparison.
-                                num5 = (int)Math.Round((double)Math.Abs(num7 - (float)eX));
+                                bestDistance = (int)Math.Round((double)Math.Abs(stopX - (float)eX));
                             }
                         }
-                        result = num4;
+                        result = nearest;
                         return result;
                     }
                 }
@@ -349,19 +349,19 @@ namespace Taltario
             checked
             {
                 Rectangle clientRectangle = base.ClientRectangle;
-                float num = (float)this.arrow.Height;
-                float num2 = (float)this.arrow.Width;
+                float arrowHeight = (float)this.arrow.Height;
+                float arrowWidth = (float)this.arrow.Width;
                 int result;
                 try
                 {
-                    if ((float)eY < num || (float)eY > (float)clientRectangle.Bottom - num)
+                    if ((float)eY < arrowHeight || (float)eY > (float)clientRectangle.Bottom - arrowHeight)
                     {
-                        float num3 = (float)clientRectangle.Height - 2f * num;
-                        int num4 = this.count - 1 - 1;
-                        for (int i = 1; i <= num4; i++)
+                        float bandHeight = (float)clientRectangle.Height - 2f * arrowHeight;
+                        int lastInterior = this.count - 1 - 1;
+                        for (int i = 1; i <= lastInterior; i++)
                         {
-                            float num5 = (float)clientRectangle.X + num3 + ((float)clientRectangle.Width - 2f * num3) * this.positions[i];
-                            if ((float)eX >= num5 - num2 / 2f && (float)eX <= num5 + num2 / 2f)
+                            float stopX = (float)clientRectangle.X + bandHeight + ((float)clientRectangle.Width - 2f * bandHeight) * this.positions[i];
+                            if ((float)eX >= stopX - arrowWidth / 2f && (float)eX <= stopX + arrowWidth / 2f)
                             {
                                 result = i;
                                 return result;
@@ -388,37 +388,37 @@ namespace Taltario
         private void ColorBlendPicker_MouseUp(object sender, MouseEventArgs e)
         {
             Rectangle clientRectangle = base.ClientRectangle;
-            float num = (float)this.arrow.Height;
+            float arrowHeight = (float)this.arrow.Height;
             checked
             {
                 if (this.trackMode == -1)
                 {
-                    if ((float)e.Y < num || (float)e.Y > (float)clientRectangle.Bottom - num)
+                    if ((float)e.Y < arrowHeight || (float)e.Y > (float)clientRectangle.Bottom - arrowHeight)
                     {
                         int nearest = this.GetNearest(e.X, e.Y);
                         if (nearest != -1)
                         {
                             this.p1 = nearest;
-                            float num2 = (float)clientRectangle.Height - 2f * num;
-                            float num3 = (float)clientRectangle.X + num2 + ((float)clientRectangle.Width - 2f * num2) * this.positions[this.p1];
-                            float num4 = this.positions[this.p1];
-                            if ((float)e.X > num3)
+                            float bandHeight = (float)clientRectangle.Height - 2f * arrowHeight;
+                            float stopX = (float)clientRectangle.X + bandHeight + ((float)clientRectangle.Width - 2f * bandHeight) * this.positions[this.p1];
+                            float newPosition = this.positions[this.p1];
+                            if ((float)e.X > stopX)
                             {
                                 // The nudged position is not clamped, so repeated clicks can push
                                 // it a little past 0 or 1.
-                                num4 = (num3 + 1f - (float)clientRectangle.X - num2) / ((float)clientRectangle.Width - 2f * num2);
+                                newPosition = (stopX + 1f - (float)clientRectangle.X - bandHeight) / ((float)clientRectangle.Width - 2f * bandHeight);
                             }
                             else
                             {
-                                num4 = (num3 - 1f - (float)clientRectangle.X - num2) / ((float)clientRectangle.Width - 2f * num2);
+                                newPosition = (stopX - 1f - (float)clientRectangle.X - bandHeight) / ((float)clientRectangle.Width - 2f * bandHeight);
                             }
                             // Leaving early when nothing changed skips the capture and label reset
                             // below, but trackMode is already -1 on this path.
-                            if (this.positions[this.p1] == num4)
+                            if (this.positions[this.p1] == newPosition)
                             {
                                 return;
                             }
-                            this.positions[this.p1] = num4;
+                            this.positions[this.p1] = newPosition;
                             base.Invalidate();
                             EventHandler positionChangedEvent = this.PositionChanged;
                             if (positionChangedEvent != null)
@@ -429,34 +429,34 @@ namespace Taltario
                     }
                     else
                     {
-                        float num5 = (float)clientRectangle.Height - 2f * num;
-                        int num6 = -1;
+                        float bandHeight = (float)clientRectangle.Height - 2f * arrowHeight;
+                        int clickedStop = -1;
                         // End swatches are tested first, by their square areas. Interior stops are
                         // hit within ±5 px, which matches the 10-px strip drawn for them.
-                        if ((float)e.X >= (float)clientRectangle.X && (float)e.X <= (float)clientRectangle.X + num5)
+                        if ((float)e.X >= (float)clientRectangle.X && (float)e.X <= (float)clientRectangle.X + bandHeight)
                         {
-                            num6 = 0;
+                            clickedStop = 0;
                         }
-                        else if ((float)e.X >= (float)(clientRectangle.Right - (int)Math.Round(num5)) && (float)e.X <= (float)clientRectangle.Right)
+                        else if ((float)e.X >= (float)(clientRectangle.Right - (int)Math.Round(bandHeight)) && (float)e.X <= (float)clientRectangle.Right)
                         {
-                            num6 = this.count - 1;
+                            clickedStop = this.count - 1;
                         }
                         else
                         {
-                            int num7 = this.count - 1 - 1;
-                            for (int i = 1; i <= num7; i++)
+                            int lastInterior = this.count - 1 - 1;
+                            for (int i = 1; i <= lastInterior; i++)
                             {
-                                float num8 = (float)clientRectangle.X + num5 + ((float)clientRectangle.Width - 2f * num5) * this.positions[i];
-                                if ((float)e.X >= num8 - 5f && (float)e.X <= num8 + 5f)
+                                float stopX = (float)clientRectangle.X + bandHeight + ((float)clientRectangle.Width - 2f * bandHeight) * this.positions[i];
+                                if ((float)e.X >= stopX - 5f && (float)e.X <= stopX + 5f)
                                 {
-                                    num6 = i;
+                                    clickedStop = i;
                                     break;
                                 }
                             }
                         }
-                        if (num6 >= 0 && num6 < this.count)
+                        if (clickedStop >= 0 && clickedStop < this.count)
                         {
-                            this.p1 = num6;
+                            this.p1 = clickedStop;
                             this.dlg.Color = this.colors[this.p1];
                             try
                             {
@@ -474,8 +474,8 @@ namespace Taltario
                             catch (Exception ex)
                             {
                                 ProjectData.SetProjectError(ex);
-                                Exception ex2 = ex;
-                                Interaction.MsgBox(ex2.ToString(), MsgBoxStyle.OkOnly, null);
+                                Exception error = ex;
+                                Interaction.MsgBox(error.ToString(), MsgBoxStyle.OkOnly, null);
                                 ProjectData.ClearProjectError();
                             }
                         }
@@ -495,7 +495,7 @@ namespace Taltario
         private void ColorBlendPicker_MouseMove(object sender, MouseEventArgs e)
         {
             Rectangle clientRectangle = base.ClientRectangle;
-            float num = (float)this.arrow.Height;
+            float arrowHeight = (float)this.arrow.Height;
             checked
             {
                 this.p2 = -1;
@@ -514,17 +514,17 @@ namespace Taltario
                 else if (this.trackMode > 0 && this.trackMode < this.count - 1 && e.X > clientRectangle.X && e.X < clientRectangle.Right)
                 {
                     this.p1 = this.trackMode;
-                    float num2 = (float)clientRectangle.Height - 2f * num;
-                    float num3 = Math.Min(1f, Math.Max(0f, ((float)(e.X - clientRectangle.X) - num2) / ((float)clientRectangle.Width - 2f * num2)));
+                    float bandHeight = (float)clientRectangle.Height - 2f * arrowHeight;
+                    float newPosition = Math.Min(1f, Math.Max(0f, ((float)(e.X - clientRectangle.X) - bandHeight) / ((float)clientRectangle.Width - 2f * bandHeight)));
                     // Crossing a neighbour swaps colours with it and makes the dragged stop follow
                     // that slot, so positions stay sorted in index order. Stop 1 cannot swap left
                     // and stop count-2 cannot swap right. The p1 > 1 test keeps the fixed end stop
                     // 0 out of the swap.
-                    if (this.p1 > 1 && num3 < this.positions[this.p1 - 1])
+                    if (this.p1 > 1 && newPosition < this.positions[this.p1 - 1])
                     {
-                        Color color = this.colors[this.p1 - 1];
+                        Color leftColor = this.colors[this.p1 - 1];
                         this.colors[this.p1 - 1] = this.colors[this.p1];
-                        this.colors[this.p1] = color;
+                        this.colors[this.p1] = leftColor;
                         // The vacated slot takes the neighbour's position, and the neighbour index
                         // is kept in p2, which LEP2 exposes until the next mouse move.
                         this.positions[this.p1] = this.positions[this.p1 - 1];
@@ -537,28 +537,28 @@ namespace Taltario
                             colorChangedEvent(this, new EventArgs());
                         }
                     }
-                    else if (this.p1 < this.count - 2 && num3 > this.positions[this.p1 + 1])
+                    else if (this.p1 < this.count - 2 && newPosition > this.positions[this.p1 + 1])
                     {
-                        Color color2 = this.colors[this.p1 + 1];
+                        Color rightColor = this.colors[this.p1 + 1];
                         this.colors[this.p1 + 1] = this.colors[this.p1];
-                        this.colors[this.p1] = color2;
+                        this.colors[this.p1] = rightColor;
                         this.positions[this.p1] = this.positions[this.p1 + 1];
                         this.trackMode++;
                         this.p1++;
                         this.p2 = this.p1 - 1;
-                        EventHandler colorChangedEvent2 = this.ColorChanged;
-                        if (colorChangedEvent2 != null)
+                        EventHandler colorChangedEvent = this.ColorChanged;
+                        if (colorChangedEvent != null)
                         {
-                            colorChangedEvent2(this, new EventArgs());
+                            colorChangedEvent(this, new EventArgs());
                         }
                     }
-                    if (this.positions[this.p1] != num3)
+                    if (this.positions[this.p1] != newPosition)
                     {
-                        this.positions[this.p1] = num3;
-                        this.lblPosition.Text = ((int)Math.Round((double)(num3 * 100f))).ToString();
+                        this.positions[this.p1] = newPosition;
+                        this.lblPosition.Text = ((int)Math.Round((double)(newPosition * 100f))).ToString();
                         // Above 90 percent the label is placed left of the pointer so it stays
                         // inside the control.
-                        this.panel1.Location = new Point((num3 > 0.9f) ? (e.X - this.panel1.Width - 16) : (e.X + 16), base.ClientRectangle.Y);
+                        this.panel1.Location = new Point((newPosition > 0.9f) ? (e.X - this.panel1.Width - 16) : (e.X + 16), base.ClientRectangle.Y);
                         // Refresh repaints at once, so the marker follows the pointer while
                         // capture holds the mouse.
                         base.Refresh();
