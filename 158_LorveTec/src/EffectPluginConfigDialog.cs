@@ -691,8 +691,8 @@ namespace LorveTec
 			SCap.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			SCap.DropDownStyle = ComboBoxStyle.DropDownList;
 			SCap.FormattingEnabled = true;
-			ComboBox.ObjectCollection items = SCap.Items;
-			object[] obj = new object[9]
+			ComboBox.ObjectCollection startCapItems = SCap.Items;
+			object[] itemNames = new object[9]
 			{
 				"No Start Cap",
 				"Start Arrow",
@@ -704,7 +704,7 @@ namespace LorveTec
 				"Start BigSquare",
 				"Start Triangle"
 			};
-			items.AddRange(obj);
+			startCapItems.AddRange(itemNames);
 			SCap.Location = new Point(9, 3);
 			SCap.Name = "SCap";
 			SCap.Size = new Size(106, 20);
@@ -713,8 +713,8 @@ namespace LorveTec
 			LStyle.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			LStyle.DropDownStyle = ComboBoxStyle.DropDownList;
 			LStyle.FormattingEnabled = true;
-			ComboBox.ObjectCollection items2 = LStyle.Items;
-			object[] array2 = obj = new object[5]
+			ComboBox.ObjectCollection lineStyleItems = LStyle.Items;
+			object[] lineStyleNames = itemNames = new object[5]
 			{
 				"Solid Line",
 				"Dash Line",
@@ -722,7 +722,7 @@ namespace LorveTec
 				"DashDotDot Line",
 				"Dot Line"
 			};
-			items2.AddRange(obj);
+			lineStyleItems.AddRange(itemNames);
 			LStyle.Location = new Point(126, 3);
 			LStyle.Name = "LStyle";
 			LStyle.Size = new Size(106, 20);
@@ -731,8 +731,8 @@ namespace LorveTec
 			ECap.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			ECap.DropDownStyle = ComboBoxStyle.DropDownList;
 			ECap.FormattingEnabled = true;
-			ComboBox.ObjectCollection items3 = ECap.Items;
-			object[] array3 = obj = new object[9]
+			ComboBox.ObjectCollection endCapItems = ECap.Items;
+			object[] endCapNames = itemNames = new object[9]
 			{
 				"No End Cap",
 				"End Arrow",
@@ -744,7 +744,7 @@ namespace LorveTec
 				"End BigSquare",
 				"End Triangle"
 			};
-			items3.AddRange(obj);
+			endCapItems.AddRange(itemNames);
 			ECap.Location = new Point(243, 3);
 			ECap.Name = "ECap";
 			ECap.Size = new Size(106, 20);
@@ -1046,19 +1046,19 @@ namespace LorveTec
 		private unsafe void savebutton_Click(object sender, EventArgs e)
 		{
 			ApplyChanges();
-			Bitmap bitmap = new Bitmap(MyBounds.Width, MyBounds.Height);
-			Bitmap bitmap2 = new RenderArgs(base.EffectSourceSurface).Bitmap;
-			Graphics graphics = Graphics.FromImage(bitmap);
+			Bitmap outputBitmap = new Bitmap(MyBounds.Width, MyBounds.Height);
+			Bitmap sourceBitmap = new RenderArgs(base.EffectSourceSurface).Bitmap;
+			Graphics graphics = Graphics.FromImage(outputBitmap);
 			graphics.CompositingMode = CompositingMode.SourceOver;
 			if (Xparent.Checked)
 			{
-				graphics.DrawImage(bitmap2, 0, 0);
+				graphics.DrawImage(sourceBitmap, 0, 0);
 				// Both bitmaps are locked for the full bounds and must be unlocked before the
 				// Graphics is disposed or the file is saved.
-				System.Drawing.Imaging.BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, MyBounds.Width, MyBounds.Height), System.Drawing.Imaging.ImageLockMode.ReadWrite, bitmap.PixelFormat);
-				System.Drawing.Imaging.BitmapData bitmapData2 = OverlayBMP.LockBits(new Rectangle(0, 0, MyBounds.Width, MyBounds.Height), System.Drawing.Imaging.ImageLockMode.ReadWrite, OverlayBMP.PixelFormat);
-				byte* ptr = (byte*)(void*)bitmapData2.Scan0;
-				byte* ptr2 = (byte*)(void*)bitmapData.Scan0;
+				System.Drawing.Imaging.BitmapData outputData = outputBitmap.LockBits(new Rectangle(0, 0, MyBounds.Width, MyBounds.Height), System.Drawing.Imaging.ImageLockMode.ReadWrite, outputBitmap.PixelFormat);
+				System.Drawing.Imaging.BitmapData overlayData = OverlayBMP.LockBits(new Rectangle(0, 0, MyBounds.Width, MyBounds.Height), System.Drawing.Imaging.ImageLockMode.ReadWrite, OverlayBMP.PixelFormat);
+				byte* overlayPixels = (byte*)(void*)overlayData.Scan0;
+				byte* outputPixels = (byte*)(void*)outputData.Scan0;
 				for (int i = 0; i < MyBounds.Height; i++)
 				{
 					for (int j = 0; j < MyBounds.Width; j++)
@@ -1068,26 +1068,26 @@ namespace LorveTec
 						// mask over the picture. Assumes both bitmaps are 32 bits per pixel; the
 						// source row offset uses the destination stride and vice versa, which
 						// works only while both strides match.
-						ptr2[i * bitmapData.Stride + 4 * j + 3] = ptr[i * bitmapData2.Stride + 4 * j + 3];
+						outputPixels[i * outputData.Stride + 4 * j + 3] = overlayPixels[i * overlayData.Stride + 4 * j + 3];
 					}
 				}
-				bitmap.UnlockBits(bitmapData);
-				OverlayBMP.UnlockBits(bitmapData2);
+				outputBitmap.UnlockBits(outputData);
+				OverlayBMP.UnlockBits(overlayData);
 			}
 			else
 			{
 				if (!BGClear.Checked)
 				{
-					graphics.DrawImage(bitmap2, 0, 0);
+					graphics.DrawImage(sourceBitmap, 0, 0);
 				}
 				graphics.DrawImage(OverlayBMP, 0, 0);
 			}
 			// The merged result is written to a fixed file name in the temp folder; the effect
 			// side is expected to read it back after the token reports Save as true.
-			bitmap.Save(Path.GetTempPath() + "VALBEVIA.bmp");
+			outputBitmap.Save(Path.GetTempPath() + "VALBEVIA.bmp");
 			graphics.Dispose();
-			bitmap2.Dispose();
-			bitmap.Dispose();
+			sourceBitmap.Dispose();
+			outputBitmap.Dispose();
 			// Set before FinishTokenUpdate so InitTokenFromDialog copies true into the token.
 			saver = true;
 			FinishTokenUpdate();
@@ -1114,7 +1114,7 @@ namespace LorveTec
 					graphics.SmoothingMode = SmoothingMode.None;
 				}
 				// Scroll bar 0 to 200 maps to a curve tension of 0.0 to 2.0.
-				float num = (float)Tension.Value / 100f;
+				float curveTension = (float)Tension.Value / 100f;
 				Color backColor = ColorPanel.BackColor;
 				Pen pen = new Pen(backColor);
 				pen.Color = Color.FromArgb(Opaque.Value, (int)backColor.R, (int)backColor.G, (int)backColor.B);
@@ -1131,15 +1131,15 @@ namespace LorveTec
 				{
 					if (ClosedBox.Checked && !FilledBox.Checked)
 					{
-						graphics.DrawClosedCurve(pen, Nodes, num, FillMode.Alternate);
+						graphics.DrawClosedCurve(pen, Nodes, curveTension, FillMode.Alternate);
 					}
 					else if (ClosedBox.Checked & FilledBox.Checked)
 					{
-						graphics.FillClosedCurve(solidBrush, Nodes, FillMode.Alternate, num);
+						graphics.FillClosedCurve(solidBrush, Nodes, FillMode.Alternate, curveTension);
 					}
 					else
 					{
-						graphics.DrawCurve(pen, Nodes, num);
+						graphics.DrawCurve(pen, Nodes, curveTension);
 					}
 				}
 				pen.Dispose();
@@ -1176,29 +1176,29 @@ namespace LorveTec
 						// the centroid. The added 0.1 keeps the divisor from being zero when the
 						// press was exactly on the centre column, e.g. start 10 px right of centre
 						// and now 20 px gives 20/10.1, about 1.98.
-						double num = ((double)motion.X - (double)Center.X) / ((double)premotion.X - (double)Center.X + 0.1);
+						double scaleX = ((double)motion.X - (double)Center.X) / ((double)premotion.X - (double)Center.X + 0.1);
 						// With Shift and Control together the Y factor equals the X factor, giving
 						// uniform scaling; Shift alone scales each axis separately.
-						double num2 = num;
+						double scaleY = scaleX;
 						if (ModifierKeys == Keys.Shift)
 						{
-							num2 = ((double)motion.Y - (double)Center.Y) / ((double)premotion.Y - (double)Center.Y + 0.1);
+							scaleY = ((double)motion.Y - (double)Center.Y) / ((double)premotion.Y - (double)Center.Y + 0.1);
 						}
 						// Always scales from cloneNodes, the snapshot taken on mouse down, so the
 						// factor is absolute for the whole drag and errors do not build up.
-						Nodes = MyUtils.ScaleArray(cloneNodes, Center, num, num2);
+						Nodes = MyUtils.ScaleArray(cloneNodes, Center, scaleX, scaleY);
 						if (ViewAll.Checked)
 						{
-							num = ((double)motion.X - (double)FullCenter.X) / ((double)premotion.X - (double)FullCenter.X + 0.1);
-							num2 = num;
+							scaleX = ((double)motion.X - (double)FullCenter.X) / ((double)premotion.X - (double)FullCenter.X + 0.1);
+							scaleY = scaleX;
 							if (ModifierKeys == Keys.Shift)
 							{
-								num2 = ((double)motion.Y - (double)FullCenter.Y) / ((double)premotion.Y - (double)FullCenter.Y + 0.1);
+								scaleY = ((double)motion.Y - (double)FullCenter.Y) / ((double)premotion.Y - (double)FullCenter.Y + 0.1);
 							}
 							for (int i = 0; i < Splines.Count; i++)
 							{
-								Point[] array = (Point[])Splines[i];
-								cloneSplines[i] = MyUtils.ScaleArray(array, FullCenter, num, num2);
+								Point[] spline = (Point[])Splines[i];
+								cloneSplines[i] = MyUtils.ScaleArray(spline, FullCenter, scaleX, scaleY);
 							}
 						}
 					}
@@ -1210,17 +1210,17 @@ namespace LorveTec
 						}
 						// The X difference is taken as centre minus point, mirroring the angle;
 						// the same form is used for both angles so their difference is consistent.
-						double num3 = Math.Atan2((double)((double)motion.Y - (double)Center.Y), (double)((double)Center.X - (double)motion.X));
+						double currentAngle = Math.Atan2((double)((double)motion.Y - (double)Center.Y), (double)((double)Center.X - (double)motion.X));
 						double endRad = Math.Atan2((double)((double)premotion.Y - (double)Center.Y), (double)((double)Center.X - (double)premotion.X));
-						Nodes = MyUtils.RotateArray(cloneNodes, Center, endRad, num3);
+						Nodes = MyUtils.RotateArray(cloneNodes, Center, endRad, currentAngle);
 						if (ViewAll.Checked)
 						{
-							num3 = Math.Atan2((double)((double)motion.Y - (double)FullCenter.Y), (double)((double)FullCenter.X - (double)motion.X));
+							currentAngle = Math.Atan2((double)((double)motion.Y - (double)FullCenter.Y), (double)((double)FullCenter.X - (double)motion.X));
 							endRad = Math.Atan2((double)((double)premotion.Y - (double)FullCenter.Y), (double)((double)FullCenter.X - (double)premotion.X));
 							for (int j = 0; j < Splines.Count; j++)
 							{
-								Point[] array2 = (Point[])Splines[j];
-								cloneSplines[j] = MyUtils.RotateArray(array2, FullCenter, endRad, num3);
+								Point[] spline = (Point[])Splines[j];
+								cloneSplines[j] = MyUtils.RotateArray(spline, FullCenter, endRad, currentAngle);
 							}
 						}
 					}
@@ -1229,11 +1229,11 @@ namespace LorveTec
 						anchor = false;
 						// Moving is incremental: premotion is advanced each event and Nodes itself
 						// is shifted, unlike scale and rotate, which rebuild from the snapshot.
-						int num4 = motion.X - premotion.X;
+						int shiftX = motion.X - premotion.X;
 						premotion.X = motion.X;
-						int num5 = motion.Y - premotion.Y;
+						int shiftY = motion.Y - premotion.Y;
 						premotion.Y = motion.Y;
-						Nodes = MyUtils.ShiftArray(Nodes, num4, num5);
+						Nodes = MyUtils.ShiftArray(Nodes, shiftX, shiftY);
 						if (ViewAll.Checked)
 						{
 							for (int k = 0; k < Splines.Count; k++)
@@ -1241,8 +1241,8 @@ namespace LorveTec
 								// With Edit All, shifting acts on cloneSplines; the stored Splines
 								// change only when Save Transform or Apply All copies the clones
 								// back.
-								Point[] array3 = (Point[])cloneSplines[k];
-								cloneSplines[k] = MyUtils.ShiftArray(array3, num4, num5);
+								Point[] spline = (Point[])cloneSplines[k];
+								cloneSplines[k] = MyUtils.ShiftArray(spline, shiftX, shiftY);
 							}
 						}
 					}
@@ -1251,19 +1251,19 @@ namespace LorveTec
 				{
 					// Dragging right moves the view left, so the pan offset grows by start minus
 					// current.
-					int num6 = premotion.X - motion.X + PanBase.X;
+					int panX = premotion.X - motion.X + PanBase.X;
 					premotion.X = motion.X;
-					int num7 = premotion.Y - motion.Y + PanBase.Y;
+					int panY = premotion.Y - motion.Y + PanBase.Y;
 					premotion.Y = motion.Y;
 					// Panning is allowed only along an axis where the image is larger than the
 					// preview, and stays within 0 to the hidden extent.
 					if (PreViewBMP.Width < MyBounds.Width)
 					{
-						PanBase.X = MyUtils.clamp(num6, 0, MyBounds.Width - PreViewBMP.Width);
+						PanBase.X = MyUtils.clamp(panX, 0, MyBounds.Width - PreViewBMP.Width);
 					}
 					if (PreViewBMP.Height < MyBounds.Height)
 					{
-						PanBase.Y = MyUtils.clamp(num7, 0, MyBounds.Height - PreViewBMP.Height);
+						PanBase.Y = MyUtils.clamp(panY, 0, MyBounds.Height - PreViewBMP.Height);
 					}
 				}
 				DrawGraphics();
@@ -1286,9 +1286,9 @@ namespace LorveTec
 			}
 			try
 			{
-				Bitmap bitmap = new Bitmap(MyBounds.Width, MyBounds.Height);
-				Bitmap bitmap2 = new RenderArgs(base.EffectSourceSurface).Bitmap;
-				Graphics graphics = Graphics.FromImage(bitmap);
+				Bitmap frameBitmap = new Bitmap(MyBounds.Width, MyBounds.Height);
+				Bitmap sourceBitmap = new RenderArgs(base.EffectSourceSurface).Bitmap;
+				Graphics graphics = Graphics.FromImage(frameBitmap);
 				graphics.CompositingMode = CompositingMode.SourceOver;
 				if (AntiAliasBox.Checked)
 				{
@@ -1301,9 +1301,9 @@ namespace LorveTec
 				// Layers in order: checkerboard, source image, already applied lines, then the
 				// curve being edited and its handles on top.
 				graphics.DrawImage(CheckerBG, 0, 0);
-				graphics.DrawImage(bitmap2, 0, 0);
+				graphics.DrawImage(sourceBitmap, 0, 0);
 				graphics.DrawImage(OverlayBMP, 0, 0);
-				float num = (float)Tension.Value / 100f;
+				float curveTension = (float)Tension.Value / 100f;
 				Color backColor = ColorPanel.BackColor;
 				Pen pen = new Pen(backColor);
 				pen.Color = Color.FromArgb(Opaque.Value, (int)backColor.R, (int)backColor.G, (int)backColor.B);
@@ -1318,32 +1318,32 @@ namespace LorveTec
 				{
 					if (ClosedBox.Checked && !FilledBox.Checked)
 					{
-						graphics.DrawClosedCurve(pen, Nodes, num, FillMode.Alternate);
+						graphics.DrawClosedCurve(pen, Nodes, curveTension, FillMode.Alternate);
 					}
 					else if (ClosedBox.Checked & FilledBox.Checked)
 					{
-						graphics.FillClosedCurve(solidBrush, Nodes, FillMode.Alternate, num);
+						graphics.FillClosedCurve(solidBrush, Nodes, FillMode.Alternate, curveTension);
 					}
 					else
 					{
-						graphics.DrawCurve(pen, Nodes, num);
+						graphics.DrawCurve(pen, Nodes, curveTension);
 					}
 				}
 				pen.Dispose();
 				solidBrush.Dispose();
 				if (ViewAll.Checked && cloneSplines.Count > 0)
 				{
-					Point[] array = new Point[0];
-					Pen pen2 = new Pen(SelectPanel.BackColor);
+					Point[] spline = new Point[0];
+					Pen splinePen = new Pen(SelectPanel.BackColor);
 					for (int i = 0; i < cloneSplines.Count; i++)
 					{
-						array = (Point[])cloneSplines[i];
-						if (array.Length > 1)
+						spline = (Point[])cloneSplines[i];
+						if (spline.Length > 1)
 						{
-							graphics.DrawCurve(pen2, array, num);
+							graphics.DrawCurve(splinePen, spline, curveTension);
 						}
 					}
-					pen2.Dispose();
+					splinePen.Dispose();
 				}
 				if (Nodes.Length > 0 && ShowHandles.Checked)
 				{
@@ -1351,33 +1351,33 @@ namespace LorveTec
 					{
 						if (j == NodeSelect)
 						{
-							Pen pen3 = new Pen(SelectPanel.BackColor);
-							graphics.DrawEllipse(pen3, Nodes[j].X - 5, Nodes[j].Y - 5, 10, 10);
-							pen3.Dispose();
+							Pen selectedNodePen = new Pen(SelectPanel.BackColor);
+							graphics.DrawEllipse(selectedNodePen, Nodes[j].X - 5, Nodes[j].Y - 5, 10, 10);
+							selectedNodePen.Dispose();
 						}
 						else
 						{
-							Pen pen4 = new Pen(NodePanel.BackColor);
-							graphics.DrawEllipse(pen4, Nodes[j].X - 5, Nodes[j].Y - 5, 10, 10);
-							pen4.Dispose();
+							Pen nodePen = new Pen(NodePanel.BackColor);
+							graphics.DrawEllipse(nodePen, Nodes[j].X - 5, Nodes[j].Y - 5, 10, 10);
+							nodePen.Dispose();
 						}
 					}
 					if (anchor)
 					{
-						Pen pen5 = new Pen(SelectPanel.BackColor);
-						graphics.DrawEllipse(pen5, Center.X - 5, Center.Y - 5, 10, 10);
-						pen5.Dispose();
+						Pen centerPen = new Pen(SelectPanel.BackColor);
+						graphics.DrawEllipse(centerPen, Center.X - 5, Center.Y - 5, 10, 10);
+						centerPen.Dispose();
 					}
 				}
-				Graphics graphics2 = PreViewBMP.CreateGraphics();
-				graphics2.CompositingMode = CompositingMode.SourceOver;
+				Graphics previewGraphics = PreViewBMP.CreateGraphics();
+				previewGraphics.CompositingMode = CompositingMode.SourceOver;
 				// Only the part of the full-size frame at the pan offset is copied to the preview
 				// panel.
-				graphics2.DrawImage(bitmap, PreViewBMP.ClientRectangle, PanBase.X, PanBase.Y, PreViewBMP.Bounds.Width, PreViewBMP.Bounds.Height, GraphicsUnit.Pixel);
-				graphics2.Dispose();
+				previewGraphics.DrawImage(frameBitmap, PreViewBMP.ClientRectangle, PanBase.X, PanBase.Y, PreViewBMP.Bounds.Width, PreViewBMP.Bounds.Height, GraphicsUnit.Pixel);
+				previewGraphics.Dispose();
 				graphics.Dispose();
-				bitmap2.Dispose();
-				bitmap.Dispose();
+				sourceBitmap.Dispose();
+				frameBitmap.Dispose();
 				GC.Collect();
 			}
 			catch (Exception)
@@ -1410,10 +1410,10 @@ namespace LorveTec
 				// count.
 				for (int i = 0; i < cloneSplines.Count; i++)
 				{
-					Point[] array = (Point[])cloneSplines[i];
-					Point point = MyUtils.Centroid(array);
-					FullCenter.X += point.X;
-					FullCenter.Y += point.Y;
+					Point[] spline = (Point[])cloneSplines[i];
+					Point centroid = MyUtils.Centroid(spline);
+					FullCenter.X += centroid.X;
+					FullCenter.Y += centroid.Y;
 				}
 				if (cloneSplines.Count > 0)
 				{
@@ -1447,8 +1447,8 @@ namespace LorveTec
 			        }
 
 			        Array.Resize(ref Nodes, Nodes.Length + 1);
-			        ref Point reference = ref Nodes[Nodes.Length - 1];
-			        reference = fixmotion;
+			        ref Point newNode = ref Nodes[Nodes.Length - 1];
+			        newNode = fixmotion;
 			    }
 			    return;
 			}
@@ -1637,15 +1637,15 @@ namespace LorveTec
 				saveFileDialog1.AddExtension = true;
 				if (saveFileDialog1.ShowDialog() == DialogResult.OK)
 				{
-					string[] array = new string[SplineList.Items.Count];
-					SplineList.Items.CopyTo(array, 0);
+					string[] splineNames = new string[SplineList.Items.Count];
+					SplineList.Items.CopyTo(splineNames, 0);
 					BinaryFormatter binaryFormatter = new BinaryFormatter();
 					using (FileStream serializationStream = File.OpenWrite(saveFileDialog1.FileName))
 					{
 						// File layout: the spline ArrayList first, then the array of names; Import
 						// reads them back in the same order.
 						binaryFormatter.Serialize(serializationStream, Splines);
-						binaryFormatter.Serialize(serializationStream, array);
+						binaryFormatter.Serialize(serializationStream, splineNames);
 					}
 				}
 				DrawGraphics();
@@ -1669,18 +1669,18 @@ namespace LorveTec
 				// Restricts deserialized types to the few collection and point types a spline file
 				// holds; any other type raises an exception caught below.
 				binaryFormatter.Binder = new SplineFileBinder();
-				string[] array;
+				string[] splineNames;
 				using (FileStream serializationStream = File.OpenRead(openFileDialog1.FileName))
 				{
 					Splines = (ArrayList)binaryFormatter.Deserialize(serializationStream);
-					array = (string[])binaryFormatter.Deserialize(serializationStream);
+					splineNames = (string[])binaryFormatter.Deserialize(serializationStream);
 				}
 				SplineList.Items.Clear();
 				// Names are read by spline index, so a file with fewer names than splines ends in
 				// the error message.
 				for (int i = 0; i < Splines.Count; i++)
 				{
-					SplineList.Items.Add(array[i]);
+					SplineList.Items.Add(splineNames[i]);
 				}
 			}
 			catch (Exception ex)
@@ -1745,10 +1745,10 @@ namespace LorveTec
 			{
 				NodeSelect = -1;
 				Array.Resize(ref Nodes, 0);
-				Point[] array = (Point[])Splines[SplineList.SelectedIndex];
+				Point[] selectedSpline = (Point[])Splines[SplineList.SelectedIndex];
 				// Copies the points so editing the clone leaves the stored spline unchanged.
-				Array.Resize(ref Nodes, array.Length);
-				Array.Copy(array, Nodes, array.Length);
+				Array.Resize(ref Nodes, selectedSpline.Length);
+				Array.Copy(selectedSpline, Nodes, selectedSpline.Length);
 				SplineList.SelectedIndex = -1;
 				DrawGraphics();
 			}
@@ -1765,11 +1765,11 @@ namespace LorveTec
 
 		private void EffectPluginConfigDialog_Resize(object sender, EventArgs e)
 		{
-			Control obj = (Control)sender;
+			Control form = (Control)sender;
 			// Keeps the form maximized and locks its size to the current size.
 			base.WindowState = FormWindowState.Maximized;
-			base.MinimumSize = obj.Size;
-			base.MaximumSize = obj.Size;
+			base.MinimumSize = form.Size;
+			base.MaximumSize = form.Size;
 			DrawGraphics();
 		}
 
@@ -1779,8 +1779,8 @@ namespace LorveTec
 			// cannot be moved by that system command.
 			if (message.Msg == 274)
 			{
-				int num = message.WParam.ToInt32() & 0xFFF0;
-				if (num == 61456)
+				int sysCommand = message.WParam.ToInt32() & 0xFFF0;
+				if (sysCommand == 61456)
 				{
 					return;
 				}
