@@ -155,18 +155,18 @@ namespace miviLix
     private byte GetNewColor(int gnc_color, int gnc_key, double gnc_alpha)
     {
       // Un-blends for the alpha Render writes: c = key * (1 - a) + new * a.
-      double num = gnc_alpha > 0.0 ? ((double) gnc_color - (double) gnc_key * (1.0 - gnc_alpha)) / gnc_alpha : (double) gnc_color;
-      if (num < 0.0)
-        num = 0.0;
-      if (num > (double) byte.MaxValue)
-        num = (double) byte.MaxValue;
-      return (byte) num;
+      double unblended = gnc_alpha > 0.0 ? ((double) gnc_color - (double) gnc_key * (1.0 - gnc_alpha)) / gnc_alpha : (double) gnc_color;
+      if (unblended < 0.0)
+        unblended = 0.0;
+      if (unblended > (double) byte.MaxValue)
+        unblended = (double) byte.MaxValue;
+      return (byte) unblended;
     }
 
     private void Render(Surface dst, Surface src, Rectangle rect)
     {
       this.EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
-      int num1 = 40000;
+      int thresholdScale = 40000;
       int amount1R = (int) this.Amount1.R;
       int amount1G = (int) this.Amount1.G;
       int amount1B = (int) this.Amount1.B;
@@ -181,23 +181,23 @@ namespace miviLix
           int b = (int) color.B;
           // Weighted squared distance from the chosen color, with green weighted most (30/50/11).
           // A pixel off by 100 in green alone scores 50 × 10000 = 500000.
-          double num2 = 30.0 * (double) ((r - amount1R) * (r - amount1R)) + 50.0 * (double) ((g - amount1G) * (g - amount1G)) + 11.0 * (double) ((b - amount1B) * (b - amount1B));
+          double distance = 30.0 * (double) ((r - amount1R) * (r - amount1R)) + 50.0 * (double) ((g - amount1G) * (g - amount1G)) + 11.0 * (double) ((b - amount1B) * (b - amount1B));
           // The threshold is sensitivity × 40000, so the default 25 allows 1000000. At 0 only an
           // exact match passes. The largest possible distance is 91 × 65025 = 5917275, which means
           // even sensitivity 100 (4000000) leaves the farthest colors outside.
-          if (num2 <= (double) (this.Amount2 * num1))
+          if (distance <= (double) (this.Amount2 * thresholdScale))
           {
             if ((int) this.Amount3 == 2)
             {
               // Ratio of distance to threshold, always from 0 to 1 inside this branch. An exact
               // match gives 0 and the edge of the range gives 1.
-              double num3 = num2 / (double) (this.Amount2 * num1);
-              color.R = this.GetNewColor(r, amount1R, num3);
-              color.G = this.GetNewColor(g, amount1G, num3);
-              color.B = this.GetNewColor(b, amount1B, num3);
+              double ratio = distance / (double) (this.Amount2 * thresholdScale);
+              color.R = this.GetNewColor(r, amount1R, ratio);
+              color.G = this.GetNewColor(g, amount1G, ratio);
+              color.B = this.GetNewColor(b, amount1B, ratio);
               // Alpha grows with distance, so an exact match becomes fully transparent (0) and
               // pixels at the threshold stay nearly opaque (255).
-              color.A = (byte) (255.0 * num3);
+              color.A = (byte) (255.0 * ratio);
               dst[left, top] = color;
             }
             else
@@ -215,10 +215,10 @@ namespace miviLix
             {
               // The sum is divided as integers before the cast, so the fraction is dropped:
               // (10+11+11)/3 gives 10.
-              double num3 = (double) ((r + g + b) / 3);
-              color.R = (byte) num3;
-              color.G = (byte) num3;
-              color.B = (byte) num3;
+              double gray = (double) ((r + g + b) / 3);
+              color.R = (byte) gray;
+              color.G = (byte) gray;
+              color.B = (byte) gray;
               dst[left, top] = color;
             }
             // In fade mode, pixels outside the range are copied unchanged.
