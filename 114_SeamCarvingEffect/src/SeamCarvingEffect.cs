@@ -574,28 +574,8 @@ namespace SeamCarvingEffect
 
     public static string DecompressString(string compressedText)
     {
-      byte[] gzBuffer = Convert.FromBase64String(compressedText);
-
-      using (MemoryStream ms = new MemoryStream())
-      {
-        int msgLength = BitConverter.ToInt32(gzBuffer, 0);
-        ms.Write(gzBuffer, 4, gzBuffer.Length - 4);
-
-        byte[] buffer = new byte[msgLength];
-
-        ms.Position = 0;
-        using (GZipStream zip = new GZipStream(ms, CompressionMode.Decompress))
-        {
-          int offset = 0;
-          int read;
-          while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
-          {
-            offset += read;
-          }
-        }
-
-        return Encoding.UTF8.GetString(buffer, 0, buffer.Length);
-      }
+      // The same help text format as SeamCarvingEffectPlugin's, so its reader serves both.
+      return SeamCarvingEffectPlugin.DecompressString(compressedText);
     }
 
     // Added for External .rtz file help text display.
