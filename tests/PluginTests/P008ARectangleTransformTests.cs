@@ -21,10 +21,11 @@ namespace PluginTests
         [Fact]
         public void ARightHandSelectionZoomedOutSamplesInsideTheImage()
         {
-            // Selection 10..20 of 20: centre (15, 10), bounds 30 x 20; zoom 5 maps far past the image's right edge.
+            // Selection 10..20 of 20: centre (15, 10), bounds 30 x 20; zoom 5 maps (12, 10) to column 29, past the
+            // image's right edge, so it samples at the edge: columns 18, 19, 19 and rows 9, 10, 11 averaged.
             Surface src = TestHost.Image(20, 20, (x, y) => ColorBgra.FromBgra(0, (byte)(10 * y), (byte)(10 * x), 255));
             Surface dst = TestHost.Run("Cubic Transformation", src, new Rectangle(10, 0, 10, 20), ColorBgra.Black, ColorBgra.White, "Amount5=5");
-            Assert.Equal(src[15, 10], dst[15, 10]);
+            Assert.Equal(ColorBgra.FromBgra(0, 100, 186, 255), dst[12, 10]);
         }
     }
 }
