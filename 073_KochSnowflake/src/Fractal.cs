@@ -267,10 +267,11 @@ namespace Koch_Snowflake {
             this.Begin();
             if (head != null) {
                 do {
-                    // Transforms the stored coordinates in place before drawing. A second draw
-                    // applies the offset and scale again to the already moved points.
+                    // Transforms the stored coordinates in place for drawing, then restores them,
+                    // so every draw gives the same figure.
                     current_line.Compensate(xoffset, yoffset, scale);
                     dst.DrawLine(myPen, (float)current_line.A.X, (float)current_line.A.Y, (float)current_line.B.X, (float)current_line.B.Y);
+                    current_line.Restore(xoffset, yoffset, scale);
                 }
                 while (this.Forward() == true);
             }

@@ -43,5 +43,22 @@ namespace PluginTests
                 Assert.Equal(Color.White.ToArgb(), b.GetPixel(55, 74).ToArgb());
             }
         }
+
+        [Fact]
+        public void DrawingTwiceDrawsTheSameFigure()
+        {
+            Type fractal = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Fractal")).First(t => t != null);
+            object f = Activator.CreateInstance(fractal, new PointF(0, 0), new PointF(90, 0));
+            using (Bitmap b = new Bitmap(110, 200))
+            using (Graphics g = Graphics.FromImage(b))
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    g.Clear(Color.White);
+                    fractal.GetMethod("drawFractal").Invoke(f, new object[] { g, Pens.Black, 10.0, 100.0, 1.0 });
+                }
+                Assert.Equal(Color.Black.ToArgb(), b.GetPixel(25, 100).ToArgb());
+            }
+        }
     }
 }
