@@ -52,11 +52,11 @@ namespace Koch_Snowflake {
         }
 
         public void Restore(double xoffset, double yoffset, double scale) {
-            _a.X = (float)((_a.X / scale) - xoffset);
-            _a.Y = (float)((_a.Y / scale) - yoffset);
+            _a.X = (float)((_a.X - xoffset) / scale);
+            _a.Y = (float)((_a.Y - yoffset) / scale);
 
-            _b.X = (float)((_b.X / scale) - xoffset);
-            _b.Y = (float)((_b.Y / scale) - yoffset);
+            _b.X = (float)((_b.X - xoffset) / scale);
+            _b.Y = (float)((_b.Y - yoffset) / scale);
         }
 
         public Line(Line previous, Line next, PointF a, PointF b) {

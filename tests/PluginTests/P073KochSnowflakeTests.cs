@@ -60,5 +60,15 @@ namespace PluginTests
                 Assert.Equal(Color.Black.ToArgb(), b.GetPixel(25, 100).ToArgb());
             }
         }
+
+        [Fact]
+        public void RestoreUndoesCompensate()
+        {
+            Type line = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Line")).First(t => t != null);
+            object l = Activator.CreateInstance(line, null, null, new PointF(3, 4), new PointF(5, 6));
+            line.GetMethod("Compensate").Invoke(l, new object[] { 10.0, 20.0, 2.0 });
+            line.GetMethod("Restore").Invoke(l, new object[] { 10.0, 20.0, 2.0 });
+            Assert.Equal(new PointF(3, 4), line.GetProperty("A").GetValue(l));
+        }
     }
 }
