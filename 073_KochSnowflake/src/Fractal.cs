@@ -116,7 +116,7 @@ namespace Koch_Snowflake {
                 current_line = tail = current_line.Next = new Line(current_line, null, a, b);
             }
             else {
-                current_line = current_line.Next = new Line(current_line, current_line.Next, a, b);
+                current_line = current_line.Next = current_line.Next.Previous = new Line(current_line, current_line.Next, a, b);
             }
             num_lines++;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace PluginTests
@@ -69,6 +70,24 @@ namespace PluginTests
             line.GetMethod("Compensate").Invoke(l, new object[] { 10.0, 20.0, 2.0 });
             line.GetMethod("Restore").Invoke(l, new object[] { 10.0, 20.0, 2.0 });
             Assert.Equal(new PointF(3, 4), line.GetProperty("A").GetValue(l));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        public void BackwardFromTheTailReachesASegmentInsertedBeforeIt(bool pointOverload)
+        {
+            Type fractal = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Fractal")).First(t => t != null);
+            object f = Activator.CreateInstance(fractal, new PointF(0, 0), new PointF(10, 0));
+            fractal.GetMethod("Append", new[] { typeof(PointF), typeof(PointF) }).Invoke(f, new object[] { new PointF(10, 0), new PointF(20, 0) });
+            fractal.GetMethod("Begin").Invoke(f, null);
+            if (pointOverload)
+                fractal.GetMethod("Insert", new[] { typeof(PointF), typeof(PointF) }).Invoke(f, new object[] { new PointF(5, 5), new PointF(6, 6) });
+            else
+                fractal.GetMethod("Insert", new[] { typeof(float), typeof(float), typeof(float), typeof(float) }).Invoke(f, new object[] { 5f, 5f, 6f, 6f });
+            fractal.GetMethod("End").Invoke(f, null);
+            fractal.GetMethod("Backward").Invoke(f, null);
+            object current = fractal.GetField("current_line", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+            Assert.Equal(new PointF(5, 5), current.GetType().GetProperty("A").GetValue(current));
         }
     }
 }
