@@ -127,7 +127,7 @@ namespace Koch_Snowflake {
                 current_line = tail = current_line.Next = new Line(current_line, null, _a, _b);
             }
             else {
-                current_line = current_line.Next = new Line(current_line, current_line.Next, _a, _b);
+                current_line = current_line.Next = current_line.Next.Previous = new Line(current_line, current_line.Next, _a, _b);
             }
             num_lines++;
         }

@@ -74,6 +74,7 @@ namespace PluginTests
 
         [Theory]
         [InlineData(false)]
+        [InlineData(true)]
         public void BackwardFromTheTailReachesASegmentInsertedBeforeIt(bool pointOverload)
         {
             Type fractal = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Fractal")).First(t => t != null);
