@@ -157,6 +157,8 @@ namespace CondEffects
                 CondMode.SelectedIndex = 1;
             }
 
+            useCond.Checked = token.UseCond;
+
             // Setting Text on a DropDownList combo selects the matching item. Text that matches no
             // item leaves the selection as it was.
             adj1.Text = token.adj1;

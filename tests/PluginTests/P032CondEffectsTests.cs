@@ -47,5 +47,18 @@ namespace PluginTests
                     Assert.Equal(f.GetValue(token) ?? "", f.GetValue(dialog.EffectToken));
             }
         }
+
+        [Fact]
+        public void DialogKeepsConditionsOffFromTheToken()
+        {
+            using (EffectConfigDialog dialog = TestHost.Loader.CreateEffect("Conditional Effects").CreateConfigDialog())
+            {
+                EffectConfigToken token = (EffectConfigToken)dialog.EffectToken.Clone();
+                EffectHost.SetValue(token, "UseCond", "false");
+                dialog.EffectToken = token;
+                dialog.FinishTokenUpdate();
+                Assert.False((bool)token.GetType().GetField("UseCond").GetValue(dialog.EffectToken));
+            }
+        }
     }
 }
