@@ -50,11 +50,14 @@ namespace IxriVia.PaintDotNet.Plugins
     }
     private void CopyResultApplyGamma(IxriVia.ImageProcessing.PlanarBitmap result, System.Drawing.Rectangle rect)
     {
+      // As on writing a bitmap, each 0..1 plane value (clamped) is looked up in the float-to-byte table, which applies 1 / Gamma.
+      var lut = result.GammaLUT;
+      Func<float, byte> toByte = v => lut[(int)(Math.Min(Math.Max(v, 0f), 1f) * IxriVia.ImageProcessing.BitmapGammaLookup.FloatGammaLUTMax + 0.5f)];
       System.Threading.Tasks.Parallel.For(rect.Top, rect.Bottom, y =>
       {
         for (var x = rect.Left; x < rect.Right; x++)
         {
-          DstArgs.Surface[x, y] = result[x, y];
+          DstArgs.Surface[x, y] = ColorBgra.FromBgra(toByte(result.Planes[2][x, y]), toByte(result.Planes[1][x, y]), toByte(result.Planes[0][x, y]), 255);
         }
       });
     }
