@@ -186,10 +186,10 @@ namespace IxriVia.Mathematics.LinearAlgebra
                     if ( source[ i ] == ' ' || source[ i ] == '\r' )
                     {
                         ws = false;
-                        // Parsing uses the current culture, so the decimal separator depends on
-                        // the locale. Bad text throws a FormatException after the matrix has
+                        // Parsing uses the invariant culture, so the decimal separator is '.'
+                        // whatever the locale. Bad text throws a FormatException after the matrix has
                         // already been resized.
-                        _elements[ row, col ] = float.Parse ( token );
+                        _elements[ row, col ] = float.Parse ( token, System.Globalization.CultureInfo.InvariantCulture );
                         col++;
                         if ( source[ i ] == '\r' )
                         {
