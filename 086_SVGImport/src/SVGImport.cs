@@ -16,8 +16,7 @@ namespace SVGImport
     {
         public MyFileType()
             : base("Scalable Vector Graphics",
-                   FileTypeFlags.SupportsLoading |
-                   FileTypeFlags.SupportsSaving,
+                   FileTypeFlags.SupportsLoading,
                    new string[] { ".svg" })
         {
         }

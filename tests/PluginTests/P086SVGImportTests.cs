@@ -32,5 +32,12 @@ namespace PluginTests
             Assert.Equal(ColorBgra.FromBgra(0, 0, 255, 255), s[9, 9]);
             Assert.Equal(ColorBgra.FromBgra(255, 0, 0, 128), s[10, 0]);
         }
+
+        // The part can't write SVG, so the host offers no type that saves .svg and the user's file is left alone.
+        [Fact]
+        public void SvgIsNotOfferedForSaving()
+        {
+            Assert.Throws<ArgumentException>(() => TestHost.Loader.FindFileType("picture.svg", true));
+        }
     }
 }
