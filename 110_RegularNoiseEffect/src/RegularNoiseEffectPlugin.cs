@@ -365,13 +365,13 @@ namespace RegularNoiseEffect
 
         /// <summary>
         /// Weighted sum of three neighbouring cells, each divided by its matrix weight. A weight of
-        /// 0 gives an infinite or NaN result, and a negative weight flips that term's sign.
+        /// 0 leaves that term out, and a negative weight flips that term's sign.
         /// </summary>
         private double smoothnoise(int x, int y)
         {
-            double b = (noise2d(x - 1, y - 1) * 4.0) / k1;
-            double a = (noise2d(x - 1, y) * 4.0) / k2;
-            double c = noise2d(x, y) / k3;
+            double b = k1 == 0 ? 0 : (noise2d(x - 1, y - 1) * 4.0) / k1;
+            double a = k2 == 0 ? 0 : (noise2d(x - 1, y) * 4.0) / k2;
+            double c = k3 == 0 ? 0 : noise2d(x, y) / k3;
             return (b + a + c) * 256.0;
         }
 

@@ -43,5 +43,14 @@ namespace PluginTests
             for (int y = 0; y < 16; y++)
                 for (int x = 0; x < 16; x++) Assert.Equal(linked[x, y], set[x, y]);
         }
+
+        [Fact]
+        public void ZeroCornersLeaveNoNoiseRatherThanDividingByZero()
+        {
+            // Linked, all three weights are 0: every term drops out and only the angle's sine colour is left.
+            Surface dst = TestHost.Run(Name, White, "Amount1=0");
+            for (int y = 0; y < 16; y++)
+                for (int x = 0; x < 16; x++) Assert.Equal(ColorBgra.FromBgr(127, 254, 128), dst[x, y]);
+        }
     }
 }
