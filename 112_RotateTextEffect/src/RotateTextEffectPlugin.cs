@@ -281,9 +281,9 @@ namespace RotateTextEffect
                 FontType.Dispose();
                 FontType = new Font(this.Amount9, (float)Amount10, FontStyle.Bold | FontStyle.Italic);
             }
-            // Line pitch is font size plus extra spacing, both counted as pixels; with size 20 and
-            // spacing 10 the lines sit 30 pixels apart.
-            int Amount16 = (this.Amount10 + this.Amount11);
+            // Line pitch is the font's line height in pixels plus extra spacing; the size is in
+            // points, so at 96 dpi a size-20 font with spacing 10 gives about 31 + 10 pixels.
+            float Amount16 = (FontType.GetHeight(g) + this.Amount11);
 
             g.DrawString(this.Amount1, FontType, text, (selection.Left + this.Amount2), selection.Top);
             g.DrawString(this.Amount3, FontType, text, (selection.Left + this.Amount4), selection.Top + Amount16);

@@ -57,12 +57,22 @@ namespace PluginTests
         }
 
         [Fact]
-        public void LinesSitSizePlusSpacingApart()
+        public void LinesSitLineHeightPlusSpacingApart()
         {
-            int[] one = Ink(Run("Amount1=Hi", "Amount15=0", "Amount14=-1,-1", "Amount11=10"));
-            int[] three = Ink(Run("Amount5=Hi", "Amount15=0", "Amount14=-1,-1", "Amount11=10"));
-            Assert.Equal(one[1] + 60, three[1]);
-            Assert.Equal(one[0], three[0]);
+            int[] tight = Ink(Run("Amount3=Hi", "Amount15=0", "Amount14=-1,-1"));
+            int[] two = Ink(Run("Amount3=Hi", "Amount15=0", "Amount14=-1,-1", "Amount11=10"));
+            Assert.Equal(tight[1] + 10, two[1]);
+            Assert.Equal(tight[0], two[0]);
+        }
+
+        [Fact]
+        public void LinesWithNoExtraSpacingDoNotOverlap()
+        {
+            // The size is in points: "Hg" at 20 pt is more than 20 px tall, so a 20 px pitch would overlap the lines.
+            const string Font = "Amount9=[FontFamily: Name=DejaVu Sans]";
+            int[] one = Ink(Run("Amount1=Hg", "Amount15=0", "Amount14=-1,-1", Font));
+            int[] two = Ink(Run("Amount3=Hg", "Amount15=0", "Amount14=-1,-1", Font));
+            Assert.True(two[1] > one[3]);
         }
     }
 }
