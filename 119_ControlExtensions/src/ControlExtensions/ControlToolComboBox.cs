@@ -65,43 +65,47 @@ namespace ControlExtensions
             }
         }
 
+        // The combo box has no check state of its own, so the strip keeps these values.
+        private bool checkOnClick;
+        private CheckState checkState;
+
         /// <summary>
-        /// Gets or sets a value indicating whether the ToolStripButton raises the Click event when the mouse is released.
+        /// Gets or sets the check-on-click value; it is only kept, since a click on the combo box toggles nothing.
         /// </summary>
-        /// <returns>true to raise the Click event when the mouse is released; otherwise, false. The default is false.</returns>
+        /// <returns>The value last set. The default is false.</returns>
         public bool CheckOnClick
         {
             get
             {
-                return ((ToolStripButton)Items[0]).CheckOnClick;
+                return checkOnClick;
             }
 
             set
             {
-                ((ToolStripButton)Items[0]).CheckOnClick = value;
+                checkOnClick = value;
             }
         }
 
         /// <summary>
-        /// Gets or sets a value indicating whether the ToolStripButton is in the checked state.
+        /// Gets or sets a value indicating whether the strip is in the checked state.
         /// </summary>
-        /// <returns>true if the ToolStripButton is in the checked state; otherwise, false. The default is false.
+        /// <returns>true if the strip is in the checked state; otherwise, false. The default is false.
         /// </returns>
         public bool Checked
         {
             get
             {
-                return ((ToolStripButton)Items[0]).Checked;
+                return checkState != CheckState.Unchecked;
             }
 
             set
             {
-                ((ToolStripButton)Items[0]).Checked = value;
+                checkState = value ? CheckState.Checked : CheckState.Unchecked;
             }
         }
 
         /// <summary>
-        /// Gets or sets the check state of the ToolStripButton.
+        /// Gets or sets the check state of the strip.
         /// </summary>
         /// <returns>One of the System.Windows.Forms.CheckState values. The default is CheckState.Unchecked.
         /// </returns>
@@ -109,12 +113,12 @@ namespace ControlExtensions
         {
             get
             {
-                return ((ToolStripButton)Items[0]).CheckState;
+                return checkState;
             }
 
             set
             {
-                ((ToolStripButton)Items[0]).CheckState = value;
+                checkState = value;
             }
         }
 
