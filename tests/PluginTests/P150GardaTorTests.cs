@@ -44,6 +44,16 @@ namespace PluginTests
         }
 
         [Fact]
+        public void PreviewStartsTheFillAtTheEpicentreOfTheShrunkenCopy()
+        {
+            // 800 px wide halves to 400 in preview; the epicentre (200,4) is in the blue half, so the ring edges the grey half at x 400.
+            Surface src = TestHost.Image(800, 16, (x, y) => x >= 400 ? ColorBgra.FromBgra(200, 200, 200, 255) : Blue);
+            Surface dst = TestHost.Run(Name, src, "Preview=true", "Magnitude=100", "Frequency=50", "RealColor=false", "Smooth=false");
+            Assert.NotEqual(ColorBgra.Black, dst[400, 2]);   // the ring, stretched back, runs down the whole edge
+            Assert.Equal(dst[400, 2], dst[400, 10]);
+        }
+
+        [Fact]
         public void DialogEpicenterReachesPastTheCentre()
         {
             // The effect places the epicentre at (W/2)X, (H/2)Y: 1.75,1.75 is (14,14), in the blue.

@@ -311,7 +311,7 @@ namespace GardaTor
 									int tx,ty;
 									tx = (epiX + PreProcess.Width)/2;
 									ty = (epiY + PreProcess.Height)/2;
-									this.seekout(new Point(epiX,epiY),StartColor,i,ref colormap,ref bit_map,ref PreProcess,(float)LineWidth,bd,hid,_smooth);
+									this.seekout(new Point(epiX/ratio,epiY/ratio),StartColor,i,ref colormap,ref bit_map,ref PreProcess,(float)LineWidth,bd,hid,_smooth);
 									PdnRegion reg = EnvironmentParameters.GetSelection(src.Bounds);
 									using (Graphics g = new RenderArgs(dst).Graphics)
 	                				{
