@@ -185,10 +185,10 @@ namespace ElraNix
         public static bool SetSource(IntPtr hParent, Rectangle box)
         {
             if (ElraNix.Selfeez.hCapture == (IntPtr)0) return false;
-            // Releasing first sets hCapture to zero, so the source dialog message that follows
-            // goes to a zero handle before a new window is created.
-            ReleaseCaptureWindow();
+            // The source dialog is sent to the open window, before the release zeroes the
+            // handle; the window is then made again.
             SendMessage(hCapture, WM_CAP_DLG_VIDEOSOURCE, 0, 0);
+            ReleaseCaptureWindow();
             return CreateCaptureWindow(hParent, box);
         }
         public static void GetFrame()
