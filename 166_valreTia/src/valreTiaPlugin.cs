@@ -350,7 +350,7 @@ namespace valreTia
                 Mask[1, 4] = -1;
                 Mask[2, 0] = -1;
                 Mask[2, 1] = -1;
-                Mask[2, 2] = -1;
+                Mask[2, 2] = 49;
                 Mask[2, 3] = -1;
                 Mask[2, 4] = -1;
                 Mask[3, 0] = -1;
@@ -817,7 +817,7 @@ namespace valreTia
                         CurrentPixel.G = Int32Util.ClampToByte((int)(((v / size)) + z));
                         CurrentPixel.B = Int32Util.ClampToByte((int)(((b / size)) + z));
                         // Alpha is rewritten only when size equals 25. With the masks above that
-                        // happens only at indexes 0, 1 and 4. For every other filter alpha is copied
+                        // happens only at indexes 0, 1, 4 and 5. For every other filter alpha is copied
                         // from the source pixel.
                         if (size == (RANGE * 2 + 1) * (RANGE * 2 + 1)) CurrentPixel.A = Int32Util.ClampToByte((int)(((a / size)) + z));
                     }

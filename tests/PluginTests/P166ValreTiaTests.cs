@@ -40,6 +40,15 @@ namespace PluginTests
         }
 
         [Fact]
+        public void TheSecondSharpenRaisesTheContrastAtAnEdge()
+        {
+            Surface src = TestHost.Image(8, 8, (x, y) => x < 4 ? ColorBgra.FromBgra(100, 100, 100, 255) : ColorBgra.FromBgra(150, 150, 150, 255));
+            Surface dst = TestHost.Run(Name, src, "Amount1=Amount1Option6");
+            Assert.Equal(ColorBgra.FromBgra(80, 80, 80, 255), dst[3, 4]);     // (49 * 100 - 14 * 100 - 10 * 150) / 25
+            Assert.Equal(ColorBgra.FromBgra(170, 170, 170, 255), dst[4, 4]);
+        }
+
+        [Fact]
         public void BoxBlurAveragesAlphaAndReadsOnlyInsideTheSelectionBounds()
         {
             Surface src = TestHost.Image(8, 8, (x, y) => x < 4 ? ColorBgra.FromBgra(0, 0, 0, 0) : ColorBgra.FromBgra(250, 250, 250, 250));
