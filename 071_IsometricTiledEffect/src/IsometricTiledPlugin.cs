@@ -528,11 +528,10 @@ namespace IsometricTiledEffect
                 {
                     for (int xx = 0; xx < Width; xx++)
                     {
-                        // A tile counts as occupied only if some R, G or B lies strictly between 0
-                        // and 255. Tiles holding only channel values of 0 or 255, such as the
-                        // black fill or pure red (255,0,0), are treated as empty and dropped.
-                        // Alpha is ignored.
-                        if ((pixels[xx, yy].R > 0 && pixels[xx, yy].R < 255) || (pixels[xx, yy].G > 0 && pixels[xx, yy].G < 255) || (pixels[xx, yy].B > 0 && pixels[xx, yy].B < 255))
+                        // A tile counts as occupied only if some pixel is neither transparent
+                        // (alpha 0) nor black. Tiles holding only the black fill, unset pixels or
+                        // transparent source pixels are treated as empty and dropped.
+                        if (pixels[xx, yy].A > 0 && (pixels[xx, yy].R > 0 || pixels[xx, yy].G > 0 || pixels[xx, yy].B > 0))
                             return true;
                     }
                 }

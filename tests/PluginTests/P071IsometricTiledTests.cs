@@ -28,6 +28,16 @@ namespace PluginTests
             Assert.Equal(src[64, 32], dst[192, 96]); // the fourth tile, (0, 1)
         }
 
+        [Theory]
+        [InlineData(255, 255, 255)]
+        [InlineData(0, 0, 255)]
+        public void PureWhiteOrSaturatedTilesAreKept(byte b, byte g, byte r)
+        {
+            Surface src = TestHost.Image(256, 128, (x, y) => ColorBgra.FromBgr(b, g, r));
+            Surface dst = TestHost.Run("Isometric Tiler", src, "Amount1=false", "Amount2=false");
+            Assert.Equal(src[1, 1], dst[65, 33]);    // the first tile is not dropped as empty
+        }
+
         [Fact]
         public void EachRenderCallWritesOnlyItsOwnRectangle()
         {
