@@ -28,6 +28,17 @@ namespace PluginTests
             Assert.Equal(ColorBgra.FromBgra(255, 255, 255, 96), dst[0, 0]);
         }
 
+        [Theory]
+        [InlineData(37, 223, 255, 128, 0)]    // black at alpha 191 over white at alpha 128
+        [InlineData(218, 223, 0, 128, 255)]   // white at alpha 191 over black at alpha 128
+        [InlineData(190, 25, 0, 7, 255)]      // white at alpha 19 over black at alpha 7: solves to 257 before the bytes are rounded
+        public void UnblendsAPartlyTransparentBackground(int grey, int alpha, int bgGrey, int bgAlpha, int expected)
+        {
+            Surface src = TestHost.Image(1, 1, (x, y) => ColorBgra.FromBgra((byte)grey, (byte)grey, (byte)grey, (byte)alpha));
+            ColorBgra primary = ColorBgra.FromBgra((byte)bgGrey, (byte)bgGrey, (byte)bgGrey, (byte)bgAlpha);
+            Assert.Equal(expected, TestHost.Run("Reverse Blend", src, null, primary, ColorBgra.Black)[0, 0].R);
+        }
+
         [Fact]
         public void DominantColorDropsOutliersWhereAverageDoesNot()
         {

@@ -437,12 +437,13 @@ namespace TorviRen.ReverseBlend
             retVal.A = (byte)Math.Round(a_f * 255.0d);
             if (background.A < 255)
             {
-                double z = blend.A / 255.0d * a_f;
+                double z = blend.A / 255.0d / a_f;
                 double z2 = (1.0d - a_f) * (background.A / 255.0d) / a_f;
 
-                retVal.R = (byte)Math.Round((blend.R * z - z2 * background.R));
-                retVal.G = (byte)Math.Round((blend.G * z - z2 * background.G));
-                retVal.B = (byte)Math.Round((blend.B * z - z2 * background.B));
+                // The blend's bytes are rounded, so the solved colour can land just outside 0..255.
+                retVal.R = (byte)Math.Round(Math.Max(0.0d, Math.Min(255.0d, blend.R * z - z2 * background.R)));
+                retVal.G = (byte)Math.Round(Math.Max(0.0d, Math.Min(255.0d, blend.G * z - z2 * background.G)));
+                retVal.B = (byte)Math.Round(Math.Max(0.0d, Math.Min(255.0d, blend.B * z - z2 * background.B)));
             }
             else
             {
