@@ -1,4 +1,5 @@
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using PaintDotNet;
 using Xunit;
@@ -46,6 +47,17 @@ namespace PluginTests
             Surface src = TestHost.Image(8, 1, (x, y) => x == 0 ? ColorBgra.Black : ColorBgra.White);
             Assert.Equal(0, TestHost.Run("Reverse Blend", src, "Background=Dominant Color")[5, 0].A);
             Assert.Equal(ColorBgra.White, TestHost.Run("Reverse Blend", src, "Background=Average Color")[5, 0]);
+        }
+
+        [Fact]
+        public void DominantColorOfTwoEqualClustersEnds()
+        {
+            // Four black and four white pixels: the range stays 0..255, so the average grey 128 is taken.
+            Surface src = TestHost.Image(8, 1, (x, y) => x < 4 ? ColorBgra.Black : ColorBgra.White);
+            Task<Surface> render = Task.Run(() => TestHost.Run("Reverse Blend", src, "Background=Dominant Color"));
+            Assert.True(render.Wait(20000));
+            Assert.Equal(ColorBgra.Black, render.Result[0, 0]);
+            Assert.Equal(ColorBgra.White, render.Result[7, 0]);
         }
 
         [Fact]

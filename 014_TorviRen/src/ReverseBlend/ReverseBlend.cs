@@ -185,12 +185,14 @@ namespace TorviRen.ReverseBlend
                 ColorBgra stdDev = GetStdDev(src, dst, renderRects, bg, minValue, maxValue);
                 // Narrows the accepted range to average ± deviation per channel and recomputes
                 // both. This repeats until no channel spreads more than maxDev, so pixels far from
-                // the main cluster drop out each round.
+                // the main cluster drop out each round, or until a round leaves the range as it
+                // was (two equal clusters), when the average of what is left is taken.
                 while (stdDev.R > maxDev || stdDev.G > maxDev || stdDev.B > maxDev || stdDev.A > maxDev)
                 {
                     // Checked every round so the narrowing loop can be cancelled.
                     if (IsCancelRequested) return;
 
+                    ColorBgra oldMin = minValue, oldMax = maxValue;
                     minValue.R = (byte)Math.Max(0, bg.R - stdDev.R);
                     minValue.G = (byte)Math.Max(0, bg.G - stdDev.G);
                     minValue.B = (byte)Math.Max(0, bg.B - stdDev.B);
@@ -199,6 +201,7 @@ namespace TorviRen.ReverseBlend
                     maxValue.G = (byte)Math.Min(byte.MaxValue, bg.G + stdDev.G);
                     maxValue.B = (byte)Math.Min(byte.MaxValue, bg.B + stdDev.B);
                     maxValue.A = (byte)Math.Min(byte.MaxValue, bg.A + stdDev.A);
+                    if (minValue == oldMin && maxValue == oldMax) break;
 
                     bg = GetAverage(src, dst, renderRects, minValue, maxValue);
                     stdDev = GetStdDev(src, dst, renderRects, bg, minValue, maxValue);
