@@ -1,7 +1,10 @@
+using System.Drawing;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using PaintDotNet;
+using PaintDotNet.Effects;
+using PdnHost;
 using Xunit;
 
 namespace PluginTests
@@ -71,6 +74,24 @@ namespace PluginTests
             Assert.Equal(ColorBgra.FromBgra(0, 0, 255, 127), dst[1, 0]);
             Sta(() => hasImage = Clipboard.ContainsImage());
             Assert.True(hasImage);
+        }
+
+        [Fact]
+        public void AverageColorIsTakenOverTheWholeSelection()
+        {
+            // Grey 50 in the top band, 200 in the two below: the average is 150 for every band. The host hands
+            // each render only its own tile's rectangles; here each band is one tile.
+            Surface src = TestHost.Image(4, 48, (x, y) => y < 16 ? ColorBgra.FromBgr(50, 50, 50) : ColorBgra.FromBgr(200, 200, 200));
+            Effect effect = TestHost.Loader.CreateEffect("Reverse Blend");
+            EffectHost.SetEnvironment(effect, src, null, ColorBgra.Black, ColorBgra.White);
+            EffectConfigToken token = EffectHost.CreateDefaultToken(effect);
+            EffectHost.SetValues(token, new[] { "Background=Average Color" });
+            RenderArgs dstArgs = new RenderArgs(src.Clone()), srcArgs = new RenderArgs(src);
+            effect.SetRenderInfo(token, dstArgs, srcArgs);
+            foreach (Rectangle band in EffectHost.Bands(new PdnRegion(src.Bounds)))
+                effect.Render(token, dstArgs, srcArgs, new[] { band });
+            Assert.Equal(ColorBgra.FromBgra(0, 0, 0, 170), dstArgs.Surface[0, 0]);
+            Assert.Equal(ColorBgra.FromBgra(255, 255, 255, 121), dstArgs.Surface[0, 47]);
         }
 
         private static void Sta(ThreadStart action)

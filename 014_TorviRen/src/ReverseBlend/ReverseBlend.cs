@@ -157,6 +157,9 @@ namespace TorviRen.ReverseBlend
             Surface src, dst, bgSurface = null, background;
             src = base.SrcArgs.Surface;
             dst = base.DstArgs.Surface;
+            // The background colour is taken over the whole selection, not only this call's
+            // renderRects, so that every chunk gets the same one.
+            Rectangle[] selection = base.EnvironmentParameters.GetSelection(src.Bounds).GetRegionScansReadOnlyInt();
             // Starts at 255 per channel so that the tolerance setting alone scales it. With
             // standard deviation on, the deviation replaces it. Example: tolerance 20% gives 51,
             // and a deviation of 40 gives 8.
@@ -169,20 +172,19 @@ namespace TorviRen.ReverseBlend
             }
             else if (_bgSource == BackgroundSources.AverageColor)
             {
-                // The average and the deviation cover only the pixels in renderRects.
-                bg = GetAverage(src, dst, renderRects);
-                if (_useStdDeviation) tol = GetStdDev(src, dst, renderRects, bg);
+                bg = GetAverage(src, dst, selection);
+                if (_useStdDeviation) tol = GetStdDev(src, dst, selection, bg);
             }
             else if (_bgSource == BackgroundSources.DominantColor)
             {
                 ColorBgra minValue = new ColorBgra();
                 ColorBgra maxValue = new ColorBgra() { Bgra = 0xFFFFFFFF };
-                bg = GetAverage(src, dst, renderRects, minValue, maxValue);
+                bg = GetAverage(src, dst, selection, minValue, maxValue);
 
                 // The default 0.1 gives 26. The minimum of 1% gives 3, so the target is never
                 // zero.
                 byte maxDev = (byte)Math.Round(_dominandColorMaxDev * (double)byte.MaxValue);
-                ColorBgra stdDev = GetStdDev(src, dst, renderRects, bg, minValue, maxValue);
+                ColorBgra stdDev = GetStdDev(src, dst, selection, bg, minValue, maxValue);
                 // Narrows the accepted range to average ± deviation per channel and recomputes
                 // both. This repeats until no channel spreads more than maxDev, so pixels far from
                 // the main cluster drop out each round, or until a round leaves the range as it
@@ -203,8 +205,8 @@ namespace TorviRen.ReverseBlend
                     maxValue.A = (byte)Math.Min(byte.MaxValue, bg.A + stdDev.A);
                     if (minValue == oldMin && maxValue == oldMax) break;
 
-                    bg = GetAverage(src, dst, renderRects, minValue, maxValue);
-                    stdDev = GetStdDev(src, dst, renderRects, bg, minValue, maxValue);
+                    bg = GetAverage(src, dst, selection, minValue, maxValue);
+                    stdDev = GetStdDev(src, dst, selection, bg, minValue, maxValue);
                 }
             }
             else if (_bgSource == BackgroundSources.ClipboardImage)
