@@ -228,9 +228,14 @@ namespace TorviRen.ReverseBlend
             background = null;
             if (_copyBackgroundToClipboard)
             {
-                // Pixels outside renderRects keep the secondary colour in the copied image.
+                // Pixels outside the selection keep the secondary colour in the copied image. The
+                // whole selection is filled, not only renderRects, so every call copies all of it.
                 background = new Surface(src.Size, SurfaceCreationFlags.None);
                 background.Clear(base.EnvironmentParameters.SecondaryColor);
+                foreach (Rectangle rect in selection)
+                    for (int y = rect.Top; y < rect.Bottom; y++)
+                        for (int x = rect.Left; x < rect.Right; x++)
+                            background[x, y] = (bgSurface != null) ? bgSurface[x, y] : bg;
             }
 
             Parallel.For(0, renderRects.Length, delegate(int i)
@@ -246,9 +251,6 @@ namespace TorviRen.ReverseBlend
                     {
                         ColorBgra pixelBg = (bgSurface != null) ? bgSurface[x, y] : bg;
                         dst[x, y] = ReverseBlend(src[x, y], pixelBg, tol);
-                        // After a cancel the write stops, and the clipboard copy below is skipped
-                        // too.
-                        if (_copyBackgroundToClipboard && !IsCancelRequested) background[x, y] = pixelBg;
                     }
                 });
             });
