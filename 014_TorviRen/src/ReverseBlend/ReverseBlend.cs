@@ -448,9 +448,9 @@ namespace TorviRen.ReverseBlend
                 double z2 = (1.0d - a_f) * (background.A / 255.0d) / a_f;
 
                 // The blend's bytes are rounded, so the solved colour can land just outside 0..255.
-                retVal.R = (byte)Math.Round(Math.Max(0.0d, Math.Min(255.0d, blend.R * z - z2 * background.R)));
-                retVal.G = (byte)Math.Round(Math.Max(0.0d, Math.Min(255.0d, blend.G * z - z2 * background.G)));
-                retVal.B = (byte)Math.Round(Math.Max(0.0d, Math.Min(255.0d, blend.B * z - z2 * background.B)));
+                retVal.R = Int32Util.ClampToByte((int)Math.Round(blend.R * z - z2 * background.R));
+                retVal.G = Int32Util.ClampToByte((int)Math.Round(blend.G * z - z2 * background.G));
+                retVal.B = Int32Util.ClampToByte((int)Math.Round(blend.B * z - z2 * background.B));
             }
             else
             {
