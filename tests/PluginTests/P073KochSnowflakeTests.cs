@@ -8,10 +8,12 @@ namespace PluginTests
 {
     public class P073KochSnowflakeTests
     {
+        private static Type KochType(string name) => TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake." + name)).First(t => t != null);
+
         /// <summary>One segment (0,0)-(90,0), one subdivision pass, drawn 1 px wide at offset (10, 100).</summary>
         private static Bitmap Draw(double drawAngle)
         {
-            Type fractal = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Fractal")).First(t => t != null);
+            Type fractal = KochType("Fractal");
             object f = Activator.CreateInstance(fractal, new PointF(0, 0), new PointF(90, 0));
             fractal.GetMethod("inComplexity").Invoke(f, new object[] { drawAngle });
             Bitmap b = new Bitmap(110, 200);
@@ -48,7 +50,7 @@ namespace PluginTests
         [Fact]
         public void DrawingTwiceDrawsTheSameFigure()
         {
-            Type fractal = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Fractal")).First(t => t != null);
+            Type fractal = KochType("Fractal");
             object f = Activator.CreateInstance(fractal, new PointF(0, 0), new PointF(90, 0));
             using (Bitmap b = new Bitmap(110, 200))
             using (Graphics g = Graphics.FromImage(b))
@@ -65,7 +67,7 @@ namespace PluginTests
         [Fact]
         public void RestoreUndoesCompensate()
         {
-            Type line = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Line")).First(t => t != null);
+            Type line = KochType("Line");
             object l = Activator.CreateInstance(line, null, null, new PointF(3, 4), new PointF(5, 6));
             line.GetMethod("Compensate").Invoke(l, new object[] { 10.0, 20.0, 2.0 });
             line.GetMethod("Restore").Invoke(l, new object[] { 10.0, 20.0, 2.0 });
@@ -77,7 +79,7 @@ namespace PluginTests
         [InlineData(true)]
         public void BackwardFromTheTailReachesASegmentInsertedBeforeIt(bool pointOverload)
         {
-            Type fractal = TestHost.Loader.Assemblies.Select(a => a.GetType("Koch_Snowflake.Fractal")).First(t => t != null);
+            Type fractal = KochType("Fractal");
             object f = Activator.CreateInstance(fractal, new PointF(0, 0), new PointF(10, 0));
             fractal.GetMethod("Append", new[] { typeof(PointF), typeof(PointF) }).Invoke(f, new object[] { new PointF(10, 0), new PointF(20, 0) });
             fractal.GetMethod("Begin").Invoke(f, null);

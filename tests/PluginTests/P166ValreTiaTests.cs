@@ -29,23 +29,16 @@ namespace PluginTests
             Assert.Equal(ColorBgra.FromBgra(28, 28, 28, 90), dst[3, 4]);    // 100 - 200 + 128
         }
 
-        [Fact]
-        public void TheFirstSharpenRaisesTheContrastAtAnEdge()
+        [Theory]
+        [InlineData("Amount1Option5", 90, 160)]     // (35 * 100 - 5 * 100 - 5 * 150) / 25
+        [InlineData("Amount1Option6", 80, 170)]     // (49 * 100 - 14 * 100 - 10 * 150) / 25
+        public void EachSharpenRaisesTheContrastAtAnEdge(string sharpen, byte left, byte right)
         {
             Surface src = TestHost.Image(8, 8, (x, y) => x < 4 ? ColorBgra.FromBgra(100, 100, 100, 255) : ColorBgra.FromBgra(150, 150, 150, 255));
-            Surface dst = TestHost.Run(Name, src, "Amount1=Amount1Option5");
-            Assert.Equal(ColorBgra.FromBgra(90, 90, 90, 255), dst[3, 4]);     // (35 * 100 - 5 * 100 - 5 * 150) / 25
-            Assert.Equal(ColorBgra.FromBgra(160, 160, 160, 255), dst[4, 4]);
+            Surface dst = TestHost.Run(Name, src, "Amount1=" + sharpen);
+            Assert.Equal(ColorBgra.FromBgra(left, left, left, 255), dst[3, 4]);
+            Assert.Equal(ColorBgra.FromBgra(right, right, right, 255), dst[4, 4]);
             Assert.Equal(src[0, 4], dst[0, 4]);
-        }
-
-        [Fact]
-        public void TheSecondSharpenRaisesTheContrastAtAnEdge()
-        {
-            Surface src = TestHost.Image(8, 8, (x, y) => x < 4 ? ColorBgra.FromBgra(100, 100, 100, 255) : ColorBgra.FromBgra(150, 150, 150, 255));
-            Surface dst = TestHost.Run(Name, src, "Amount1=Amount1Option6");
-            Assert.Equal(ColorBgra.FromBgra(80, 80, 80, 255), dst[3, 4]);     // (49 * 100 - 14 * 100 - 10 * 150) / 25
-            Assert.Equal(ColorBgra.FromBgra(170, 170, 170, 255), dst[4, 4]);
         }
 
         [Fact]
